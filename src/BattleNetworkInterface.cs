@@ -392,7 +392,7 @@ public class BattleNetworkInterface : BaseNetworkInterface {
 			GameDataManager.Instance.GetRaidInfo().channelID = channelID;
 		}
 
-		Messenger<List<UIRaid.RaidPartyInfo>>.Broadcast("OnStartBattle", listRaidPartyInfo);
+		Messenger.Broadcast("OnStartBattle");
 
 		return true;
 	}

@@ -51,7 +51,7 @@ public class CompletionHelper
 
 		#region 튜토리얼
 		// 튜토리얼의 개별 임무 처리
-		List<CompletionInfo> list = Root.Instance.UserInfo.GetCompletionByCategory( (int)ECategory.Tutorial );
+		List<CompletionInfo> list = Root.Instance.UserInfo.GetCompletionByCategory( (int)ECompletionCategory.Tutorial );
 		if( list != null )
 		{
 			for( int i = 0; i < list.Count; i++ )
@@ -143,7 +143,7 @@ public class CompletionHelper
 			completionInfo = Root.Instance.UserInfo.GetCompletion( data.GetID() );
 			if( completionInfo == null ) return completion;
 			if( completionInfo.count >= data.GetCOUNT() ) return completion;
-			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.Daily )
+			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.DAILY )
 			{
 				Dictionary<uint, DataCompletion> lDataCompletions = DataCompletion.GetDicDataCompletion();
 				// A daily mission with an opening achievement waits until that achievement's table
@@ -201,7 +201,7 @@ public class CompletionHelper
 				}
 			}
 
-			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.Daily )
+			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.DAILY )
 			{
 				Dictionary<uint, DataCompletion> lDataCompletions = DataCompletion.GetDicDataCompletion();
 				if( data.GetOPEN_ACHIEVEMENT_ID() != null )
@@ -299,7 +299,7 @@ public class CompletionHelper
 			completionInfo = Root.Instance.UserInfo.GetCompletion( data.GetID() );
 			if( completionInfo == null ) return completion;
 			if( completionInfo.count >= data.GetCOUNT() ) return completion;
-			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.Daily && data.GetOPEN_ACHIEVEMENT_ID() != null )
+			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.DAILY && data.GetOPEN_ACHIEVEMENT_ID() != null )
 			{
 				CompletionInfo openCompletion = Root.Instance.UserInfo.GetCompletion( data.GetOPEN_ACHIEVEMENT_ID().GetID() );
 				if( openCompletion == null || openCompletion.rewardState == (int)EMissionState.NotCompleted )
@@ -319,7 +319,7 @@ public class CompletionHelper
 					return completion;
 			}
 
-			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.Daily && data.GetOPEN_ACHIEVEMENT_ID() != null )
+			if( data.GetTERM_TYPE() == (uint)ECompletionTermType.DAILY && data.GetOPEN_ACHIEVEMENT_ID() != null )
 			{
 				CompletionInfo openCompletion = Root.Instance.UserInfo.GetCompletion( data.GetOPEN_ACHIEVEMENT_ID().GetID() );
 				if( openCompletion == null || openCompletion.rewardState == (int)EMissionState.NotCompleted )
@@ -477,7 +477,7 @@ public class CompletionHelper
 		DateTime dateTime = TimeHelper.GetServerCurrentTime();
 		switch( (ECompletionTermType)data.GetTERM_TYPE() )
 		{
-			case ECompletionTermType.Daily	:
+			case ECompletionTermType.DAILY	:
 				if( data.GetSTART_TIME() != null && data.GetEND_TIME() != null )
 				{
 					// Convert.ToDateTime uses the current culture, so the table strings must parse
@@ -493,7 +493,7 @@ public class CompletionHelper
 					}
 				}
 				break;
-			case ECompletionTermType.Weekly	:		// Weekly는 start_time의 요일부터 다시 시작한다, 다른 요일에 종료 임무가 판단되도 start_time의 요일전까지 작동하지 않음, end_time의 요일이 End Point임.
+			case ECompletionTermType.WEEKLY	:		// Weekly는 start_time의 요일부터 다시 시작한다, 다른 요일에 종료 임무가 판단되도 start_time의 요일전까지 작동하지 않음, end_time의 요일이 End Point임.
 				if( data.GetSTART_TIME() != null && data.GetEND_TIME() != null )
 				{
 					int hour = NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "completionWeeklyResetHour");
@@ -652,7 +652,7 @@ public class CompletionHelper
 		AllyInfo allyInfo = GameDataManager.Instance.GetBattleInfo().AllyInfo;
 		if( allyInfo != null )
 		{
-			if( allyInfo.IsSummonAlly && allyInfo.AllyInfoType == EAllyInfoType.Friend )	// 친구 소환 하고 클리어 할때.
+			if( allyInfo.IsSummonAlly && allyInfo.AllyInfoType == AllyInfo.AllyType.NORMAL )	// 친구 소환 하고 클리어 할때.
 			{
 				string allyCompletion = checkCompletion( ECompletionType.ClearDungeonWithAlly, "1", 1 );
 				if( allyCompletion != string.Empty )
@@ -911,7 +911,7 @@ public class CompletionHelper
 			return false;
 		}
 		
-		if( data.GetCATEGORY() == (uint)ECategory.Quest
+		if( data.GetCATEGORY() == (uint)ECompletionCategory.Episode
 		   && data.GetTYPE() == (uint)ECompletionType.MovePage
 		   && data.GetREWARD_TYPE() == (uint)EGoodsType.Guide )
 		{

@@ -1,5 +1,4 @@
 using UnityEngine;
-using zlib;
 using System;
 using System.IO;
 using System.Collections;

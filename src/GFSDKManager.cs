@@ -419,7 +419,7 @@ public class GFSDKManager : MonoBehaviour
 
 		if (payLoad.ToString()!=string.Empty){
 			payLoad.Remove (0, 1);
-			NetworkManager.Instance.Call (OnNetworkCallback_GetFriendsLastDungeonID, "FacebookService.getFriendsLastDungeonID",payLoad);
+			NetworkManager.Instance.Call (OnNetworkCallback_GetFriendsLastDungeonID, "FacebookService.getFriendsLastDungeonID",payLoad.ToString());
 		}
 	}
 	

@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using PathologicalGames;
-using Network;
-using SimpleJson;
 using System.IO;
 using System.Text;
 

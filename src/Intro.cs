@@ -610,7 +610,7 @@ public class Intro : FSM<Intro.State>
 	{
 		if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
 		{
-			if (GFSDKManager.Instance.userInfo.loginType == LoginType.None)
+			if (GFSDKManager.Instance.userInfo.loginType == GFUserInfo.LoginType.NotLogin)
 			{
 				uiAuth.SetActive(true);
 				GFSDKManager.Instance.CallLogin();
@@ -618,7 +618,7 @@ public class Intro : FSM<Intro.State>
 		}
 		while (IsNotChangedState)
 		{
-			// 0 is compared as the value of LoginType.None.
+			// 0 is compared as the value of LoginType.NotLogin.
 			if (GFSDKManager.Instance.userInfo.loginType != 0)
 			{
 				uiAuth.SetActive(false);

@@ -93,7 +93,7 @@ public class LocalPush : MonoBehaviour
 				ItemGachaNormalPush.ID = (int)ePUSHID.ITEM_GACHA_NORMAL;
 
 			if( ItemGachaAdvancedPush != null )
-				ItemGachaAdvancedPush.ID = 1;
+				ItemGachaAdvancedPush.ID = (int)ePUSHID.ITEM_GACHA_ADVANCED;
 
 			if( FreeGoldPush != null )
 				FreeGoldPush.ID = (int)ePUSHID.FREE_GOLD;

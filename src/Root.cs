@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using zlib;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Text;
 using System;
@@ -460,7 +459,7 @@ public class Root : MonoBehaviour
 		// Language value 0 skips the download.
 		if (download != null && (int)lang != 0)
 		{
-			download.url = "https://patch.example/live/Filter/Filter_" + lang.ToString() + ".txt";
+			download.url = buildSettings.filterUrl + "/Filter_" + lang.ToString() + ".txt";
 			download.OnRefresh();
 		}
 	}

@@ -31,7 +31,7 @@ public class UIAuth : MonoBehaviour
 
             // Guest login shows only for server types ordered at or below Test in the ServerType
             // enum.
-            if(Root.Instance.buildSettings.serverType <= ServerType.Test)
+            if(Root.Instance.buildSettings.serverType <= BuildSettings.ServerType.Test)
             {
                 authButton[(int)eState.Guest].SetActive(true);
             }
@@ -51,7 +51,7 @@ public class UIAuth : MonoBehaviour
         {
             if (Application.platform == RuntimePlatform.Android)
             {
-                if (Root.Instance.buildSettings.serverType <= ServerType.Test)
+                if (Root.Instance.buildSettings.serverType <= BuildSettings.ServerType.Test)
                 {
 
                 }

@@ -72,7 +72,7 @@ public class UIDungeonEvent : FSM<UIDungeonEvent.State>
 
     private List<GameDungeonInfo> events = new List<GameDungeonInfo>();
 
-    protected override void Awake()
+    public override void Awake()
     {
         base.Awake();
 

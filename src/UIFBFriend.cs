@@ -351,7 +351,7 @@ public class UIFBFriend : FSM<UIFBFriend.State>
 		// The event tab lists Facebook-category completions instead of friends.
 		if ( tab == Tab.FacebookEvent)
 		{
-			listMissionInfo = Root.Instance.UserInfo.GetCompletionByCategory((int)ECompletionCategoryType.Facebook);
+			listMissionInfo = Root.Instance.UserInfo.GetCompletionByCategory((int)ECompletionCategory.Facebook);
 
 			penalList[(int)tab].BuildInventory(listMissionInfo.Count, FacebookEventList, gameObject, null, (int)tab);
 		}

@@ -49,7 +49,7 @@ public class UIFindAlly : UIManager
 		var allyInfo = Root.Instance.UserInfo.GetAllyByNickName(nickname);
 		if (allyInfo == null)
 		{
-			NetworkManager.Instance.Call(OnNetworkCallback_FindAlly, "UserService.findUser", (int)UserInfo.EUserKeyType.Nickname, nickname);
+			NetworkManager.Instance.Call(OnNetworkCallback_FindAlly, "UserService.findUser", (int)ESearchUserType.ES_Nickname, nickname);
 		}
 		else
 		{

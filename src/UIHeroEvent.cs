@@ -12,7 +12,7 @@ public class UIHeroEvent : UIManager
     private GameObject eff_selection;
     private int todayIndex = -1;
 
-    protected override void Awake()
+    public override void Awake()
     {
         base.Awake();
         eff_selection = GetControlGameObject("Eff_Selection", gameObject);

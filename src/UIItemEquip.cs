@@ -249,7 +249,7 @@ public class UIItemEquip : MonoBehaviour
 	{
 		this.uiItem.uiItemExpBarState.SetActive("Func");
 		// Any type outside Weapon..Glove, including None, hides every worn-item button.
-		if (this.selectedEquipType <= EEquipItemType.None || this.selectedEquipType > EEquipItemType.Glove)
+		if (this.selectedEquipType <= EEquipItemType.None || this.selectedEquipType > EEquipItemType.Accessory)
 		{
 			this.equipedInfo.selectState.SetActive("SelectOff");
 			this.equipedInfo.Reset();
@@ -284,8 +284,8 @@ public class UIItemEquip : MonoBehaviour
 		{
 			this.invenInfo.selectState.SetActive("SelectOn");
 			this.uiInven.selectedItem.SetUI(this.invenInfo);
-			this.btnEquip.SetActive(this.selectedEquipType > EEquipItemType.None && this.selectedEquipType <= EEquipItemType.Glove);
-			this.btnSell.SetActive(this.selectedEquipType > EEquipItemType.None && this.selectedEquipType <= EEquipItemType.Glove);
+			this.btnEquip.SetActive(this.selectedEquipType > EEquipItemType.None && this.selectedEquipType <= EEquipItemType.Accessory);
+			this.btnSell.SetActive(this.selectedEquipType > EEquipItemType.None && this.selectedEquipType <= EEquipItemType.Accessory);
 			DataEquipment byID = DataEquipment.GetByID(this.uiInven.selectedItem.id);
 			if (byID != null)
 			{

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Shared;
 
 /// <summary>
 /// Lobby main screen. Listeners are registered in OnEnable and removed in OnDisable, so a handler
@@ -343,7 +342,7 @@ public class UILobbyMain : UIManager
 										// sampled in OnEnable). Every other type shows while
 										// HotTime reports it as existing.
 										obj.SetActive(HotTime.isExist(eType) && (eType == ECompletionType.Attendance ? 
-										    Root.Instance.buildSettings.serverType <= ServerType.Developer || addBuffActive : true));
+										    Root.Instance.buildSettings.serverType <= BuildSettings.ServerType.Developer || addBuffActive : true));
 
 										if(obj.activeSelf)
 										{

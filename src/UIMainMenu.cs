@@ -1,5 +1,4 @@
 using System.Collections;
-using Event;
 using UnityEngine;
 
 public class UIMainMenu : UIManager

@@ -81,7 +81,7 @@ public class UIManager : MonoBehaviour
     }
 
     // 更新文字
-    public void RefreshLabels()
+    public virtual void RefreshLabels()
     {
         // 找出繼承UILabel的所有物件
         UILabel[] items = gameObject.transform.GetComponentsInChildren<UILabel>(true);

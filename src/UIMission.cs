@@ -74,7 +74,7 @@ public class UIMission : FSM<ECompletionTermType>
 
 	public void ReSetMissionList()
 	{
-		listCompletionInfo = Root.Instance.UserInfo.GetCompletionByCategory((uint)CompletionInfo.ECategory.MISSION);
+		listCompletionInfo = Root.Instance.UserInfo.GetCompletionByCategory((uint)ECompletionCategory.MISSION);
 		
 		for(int i = 0; i < listMissionInfo.Length; i++)
 		{
@@ -88,7 +88,7 @@ public class UIMission : FSM<ECompletionTermType>
 			if (Root.Instance.UserInfo.isCompleteTutorial && CompletionInfo.IsTutorial(listCompletionInfo[i].id)) //튜토리얼을 완료했을시 tutorial 미션 제거
 				continue;
 
-			if ( listCompletionInfo[i].category != (uint)CompletionInfo.ECategory.MISSION ) //닐을 제거
+			if ( listCompletionInfo[i].category != (uint)ECompletionCategory.MISSION ) //닐을 제거
 				continue;
 			
 			if (!Root.Instance.UserInfo.isCompleteTutorial && !CompletionInfo.IsTutorial(listCompletionInfo[i].id)) //튜토리얼을 완료하지 못했을때 tutorial이 아닌 미션 제거
@@ -185,7 +185,7 @@ public class UIMission : FSM<ECompletionTermType>
 	/// <param name='go'>
 	/// Go.
 	/// </param>
-	void OnclickBack( GameObject go )
+	void OnClickBack( GameObject go )
 	{
 		gameObject.SetActive( false );
 	}

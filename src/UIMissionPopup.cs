@@ -163,12 +163,11 @@ public class UIMissionPopup : MonoBehaviour
         //目前顯示的成就
         completionInfo = ci;
 
-        // The title is localized, but the description labels get the raw title key.
         labelTitle.text = DatabaseHelper.OnLocalization(Localization.instance.Get(ci.title));
 
         foreach (UILabel label in labelDesc)
         {
-            label.text = ci.title;
+            label.text = DatabaseHelper.OnLocalization(Localization.instance.Get(ci.desc));
         }
 
 

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using App.Core;
-using App.Quickstrike;
 using UnityEngine;
 
 public class UIRewardShellGame : FSM<UIRewardShellGame.State>
@@ -650,32 +648,32 @@ public class UIRewardShellGame : FSM<UIRewardShellGame.State>
                 Root.Instance.UserInfo.LastDungeonContentsOpenFlag |= flag;
                 var strLocal = Localization.instance.Get("UI_LABEL_OPEN_NOTICE_" + ((EContentsByLastDungeon)i).ToString());
 
-                if (i == (int)EContentsByLastDungeon.ARENA)
+                if (i == (int)EContentsByLastDungeon.Arena)
                 {
                     strLocal += ";Arena";
                     GameDataManager.Instance.SetOpenContents(UIContentSelect.ContentsType.ARENA, true);
                 }
-                else if (i == (int)EContentsByLastDungeon.EXPEDITION
-                      || i == (int)EContentsByLastDungeon.MEMORYEXPEDITION
-                      || i == (int)EContentsByLastDungeon.HELLEXPEDITION
-                      || i == (int)EContentsByLastDungeon.HARDENEXPEDITION
-                      || i == (int)EContentsByLastDungeon.MEMORYHARDENEXPEDITION
-                      || i == (int)EContentsByLastDungeon.HELLHARDENEXPEDITION
-                      || i == (int)EContentsByLastDungeon.LEGENDEXPEDITION
-                      || i == (int)EContentsByLastDungeon.MEMORYLEGENDEXPEDITION
-                      || i == (int)EContentsByLastDungeon.HELLLEGENDEXPEDITION
+                else if (i == (int)EContentsByLastDungeon.SingleRaidEasy
+                      || i == (int)EContentsByLastDungeon.SingleRaidNormal
+                      || i == (int)EContentsByLastDungeon.SingleRaidHard
+                      || i == (int)EContentsByLastDungeon.MultiRaidEasy
+                      || i == (int)EContentsByLastDungeon.MultiRaidNormal
+                      || i == (int)EContentsByLastDungeon.MultiRaidHard
+                      || i == (int)EContentsByLastDungeon.MultiRaidSpiderQueenEasy
+                      || i == (int)EContentsByLastDungeon.SingleRaidSpiderQueenEasy
+                      || i == (int)EContentsByLastDungeon.SingleRaidSpiderQueenNormal
                         )
                 {
                     strLocal += ";Raid";
-                    if (i == (int)EContentsByLastDungeon.EXPEDITION)
+                    if (i == (int)EContentsByLastDungeon.SingleRaidEasy)
                         GameDataManager.Instance.SetOpenContents(UIContentSelect.ContentsType.EXPEDITION, true);
                 }
-                else if (i == (int)EContentsByLastDungeon.DAILY)
+                else if (i == (int)EContentsByLastDungeon.Treasure)
                 {
                     strLocal += ";TreasureIsland";
                     GameDataManager.Instance.SetOpenContents(UIContentSelect.ContentsType.DAILY, true);
                 }
-                else if (i == (int)EContentsByLastDungeon.HOTTIME)
+                else if (i == (int)EContentsByLastDungeon.Daily)
                 {
                     strLocal += ";DailyDungeon";
                     GameDataManager.Instance.SetOpenContents(UIContentSelect.ContentsType.HOTTIME, true);

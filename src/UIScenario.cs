@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MadLevelManager;
 using UnityEngine;
 
 public class UIScenario : UIManager

@@ -6,7 +6,6 @@ using System.Text;
 using System.IO;
 
 using UnityEngine;
-using KLibrary;
 
 /// <summary>
 /// Screen that lets the player pick a helper ally before a dungeon. States run in the order
@@ -450,7 +449,7 @@ public class UISelectAlly : FSM<UISelectAlly.State>
     
     void OnClickUnit(GameObject go)
     {
-        UIWindowManager.Instance.OnShowUIWindow("UnitNew");
+        UIWindowManager.Instance.OnShowUIWindow("Unit");
     }        
 
     void OnCheckSelectAlly(UICheckbox check)
@@ -741,7 +740,7 @@ public class UISelectAlly : FSM<UISelectAlly.State>
         {
             if (selectedAlly.isExosAlly == true)
             {
-                selectedAlly.NationSkill = Root.Instance.UserInfo.nationSkill;
+                selectedAlly.NationSkill = Root.Instance.UserInfo.NationSkill;
             }
             else
             {

@@ -90,7 +90,7 @@ public class UISelectBattleArea : UIManager
 		base.Awake();
 	}
 	
-	protected override void RefreshLabels()
+	public override void RefreshLabels()
 	{
 		base.RefreshLabels();
 	}

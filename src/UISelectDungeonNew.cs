@@ -916,10 +916,7 @@ public class UISelectDungeonNew : UIManager
                 dropItem.gold = (int)(long)hInfos["rewardGold"];
                 uiDropInfo.listInstantDropInfoItem.Add(dropItem);
 
-                // GainGold is assigned, not added, on each pass, so after the loop it holds only
-                // the last entry's gold; the extra rewards further down are added on top of that
-                // value.
-                playRecordInfo.GainGold = (int)(long)hInfos["rewardGold"];
+                playRecordInfo.GainGold += (int)(long)hInfos["rewardGold"];
             }
         }
 

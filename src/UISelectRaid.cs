@@ -200,7 +200,7 @@ public class UISelectRaid : UIManager
             }        
             else if (level == eLevelState.Normal)
             {
-                return ((mode == eMode.Single) ? DataDungeon.eDungeonID.N_SWN_RAID_SINGLE : DataDungeon.eDungeonID.DUNGEON_MAX);
+                return ((mode == eMode.Single) ? DataDungeon.eDungeonID.N_SWN_RAID_SINGLE_NORMAL : DataDungeon.eDungeonID.DUNGEON_MAX);
             }        
         }
 

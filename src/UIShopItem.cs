@@ -209,7 +209,7 @@ public class UIShopItem : MonoBehaviour
 
     public void SetRebuy()
     {
-        if(this.state != (uint)EShopCategory.Package)
+        if(this.state != (uint)EShopCategory.PackageItem)
         {
             labelRebuy.SetActive(false);
             progressbarRebuy.SetActive(false);
@@ -612,7 +612,7 @@ public class UIShopItem : MonoBehaviour
                 break;
             case EGoodsType.Gem:
                 shop_cost += Localization.instance.Get("MSG_GEM");
-                shop_cost = string.Format(Localization.instance.Get("MSG_GEM"), shop_cost);
+                shop_cost = string.Format(Localization.instance.Get("MSG_GEM_COLOR"), shop_cost);
                 break;
             default:
                 break;
@@ -954,7 +954,7 @@ public class UIShopItem : MonoBehaviour
     private void OnClickBuy(GameObject go)
     {
         UIShop.selectedItem = this;
-        if (state == (uint)EShopCategory.Package)
+        if (state == (uint)EShopCategory.PackageItem)
         {
             bool showPackage = Root.Instance.IsShowPackageItem(uint.Parse(this.gameObject.name));
             if (showPackage == true)

@@ -121,9 +121,9 @@ public class UISummonSequence : UIManager {
 		LobbyActor.Action action = LobbyActor.Action.None;
 		// Grade 3 and above play Summon03, grade 2 plays Summon02, and anything lower plays
 		// Summon01.
-		if (info.GetGrade() >= 3) {
+		if ((int)info.GetGrade() >= 3) {
 			action = LobbyActor.Action.Summon03;
-		} else if (info.GetGrade() >= 2) {
+		} else if ((int)info.GetGrade() >= 2) {
 			action = LobbyActor.Action.Summon02;
 		} else {
 			action = LobbyActor.Action.Summon01;

@@ -256,7 +256,7 @@ public class UIUnit : FSM<UIUnit.State>
 					if(item.Key == SelectedCharacterInfo.Key) continue;
 					
 					//선택한 캐릭터보다 높거나 동일한등급(하이퍼레어 이상), 동일시나리오라면 추가
-					if(item.GetGrade() < GRADE.HYPER || item.GetGrade() > SelectedCharacterInfo.GetGrade()) continue;
+					if(item.GetGrade() < EGrade.A || item.GetGrade() > SelectedCharacterInfo.GetGrade()) continue;
 					if(item.CharacterData.GetROOT_CHARACTER().GetID() != SelectedCharacterInfo.CharacterData.GetROOT_CHARACTER().GetID()) continue;
 
 					if(GameDataManager.Instance.IsLike(item.Key)) continue;
@@ -299,10 +299,10 @@ public class UIUnit : FSM<UIUnit.State>
 
 					if(actor.GetSCENARIO() == target.GetSCENARIO())
 					{
-						// The material must share the target's scenario. Pets always qualify,
-						// while other characters need a grade above HYPER plus both max level and
+						// The material must share the target's scenario. Pets (ROLE 4) always qualify,
+						// while other characters need a grade above A (hyper rare) plus both max level and
 						// max enchant.
-						if((actor.GetGRADE() > GRADE.HYPER && item.IsMaxLevel && item.IsMaxEnchant) || actor.GetROLE() == ROLE.PET)
+						if((actor.GetGRADE() > (uint)EGrade.A && item.IsMaxLevel && item.IsMaxEnchant) || actor.GetROLE() == 4)
 						{
 							listCharInfo.Add(item);
 						}

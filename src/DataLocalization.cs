@@ -1,0 +1,5 @@
+public class DataLocalization : DataTable<DataLocalization>
+{
+	public string GetKOR() { return S("KOR"); }
+	public string GetTWN() { return S("TWN"); }
+}

@@ -1,0 +1,7 @@
+public enum EAllyStateType
+{
+	None,
+	Request,
+	WaittingForAccept,
+	Allied,
+}

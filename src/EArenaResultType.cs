@@ -1,0 +1,5 @@
+public enum EArenaResultType
+{
+	Win,
+	Lose,
+}

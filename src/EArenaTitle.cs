@@ -1,0 +1,6 @@
+public enum EArenaTitle
+{
+	Novice,
+	TENBOYS,
+	SSS,
+}

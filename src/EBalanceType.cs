@@ -1,0 +1,4 @@
+public enum EBalanceType
+{
+	VIPLevel = 1100012,
+}

@@ -1,0 +1,5 @@
+public enum EBattleResultType
+{
+	Lose,
+	Win,
+}

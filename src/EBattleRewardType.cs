@@ -1,0 +1,7 @@
+public enum EBattleRewardType
+{
+	Gold,
+	Character,
+	Equipment,
+	Material,
+}

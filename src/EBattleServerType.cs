@@ -1,0 +1,7 @@
+/// <summary> Kind of battle a battle server channel is opened for. </summary>
+public enum EBattleServerType
+{
+	Raid,
+	Siege,
+	Tournament,
+}

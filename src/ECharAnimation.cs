@@ -1,0 +1,8 @@
+public enum ECharAnimation
+{
+	Idle,
+	ShowJump,
+	Attack1,
+	SitDown,
+	Win,
+}

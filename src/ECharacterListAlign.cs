@@ -1,0 +1,19 @@
+public enum ECharacterListAlign
+{
+	RoleUp,
+	RoleDown,
+	LevelUp,
+	LevelDown,
+	GradeUp,
+	GradeDown,
+	DefenceUp,
+	DefenceDown,
+	DamageUp,
+	DamageDown,
+	AttackTypeUp,
+	AttackTypeDown,
+	NationUp,
+	NationDown,
+	GetUp,
+	GetDown,
+}

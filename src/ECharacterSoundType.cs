@@ -1,0 +1,7 @@
+public enum ECharacterSoundType
+{
+	Idle,
+	Damaged,
+	Die,
+	Custom,
+}

@@ -1,0 +1,6 @@
+public enum EChatType
+{
+	Normal,
+	Raid,
+	Guild,
+}

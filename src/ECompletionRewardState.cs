@@ -1,0 +1,6 @@
+public enum ECompletionRewardState
+{
+	NOT_GAIN,
+	WaitForReward,
+	COMPLETE_RECEIVED,
+}

@@ -1,0 +1,6 @@
+public enum ECompletionTermType
+{
+	DAILY,
+	WEEKLY,
+	MONTHLY,
+}

@@ -1,0 +1,4 @@
+public enum EContents
+{
+	Raid = 2,
+}

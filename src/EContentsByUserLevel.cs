@@ -1,0 +1,4 @@
+public enum EContentsByUserLevel
+{
+	HeroTournament,
+}

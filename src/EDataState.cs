@@ -1,0 +1,4 @@
+public enum EDataState
+{
+	Using = 3,
+}

@@ -1,0 +1,4 @@
+public enum EDeckPos
+{
+	Landing,
+}

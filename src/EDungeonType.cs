@@ -1,0 +1,5 @@
+public enum EDungeonType
+{
+	BattleNormal,
+	BattleRaid,
+}

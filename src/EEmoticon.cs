@@ -1,0 +1,10 @@
+public enum EEmoticon
+{
+	None,
+	SMILE,
+	ANGRY,
+	SATISFACTION,
+	CRYING,
+	CHEERUP,
+	UPGRADABLE,
+}

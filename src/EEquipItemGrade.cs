@@ -1,0 +1,9 @@
+public enum EEquipItemGrade
+{
+	Normal,
+	Magic,
+	Rare,
+	Hero,
+	Legend,
+	Legendary,
+}

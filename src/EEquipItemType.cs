@@ -1,0 +1,11 @@
+public enum EEquipItemType
+{
+	None,
+	Weapon,
+	Armor,
+	Accessory,
+	Max,
+	Ruby,
+	Sapphire,
+	Topaz,
+}

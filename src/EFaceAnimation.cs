@@ -1,0 +1,10 @@
+public enum EFaceAnimation
+{
+	None,
+	Idle,
+	Laugh,
+	Damage,
+	Stun,
+	Sleep,
+	Dead,
+}

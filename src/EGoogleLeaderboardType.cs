@@ -1,0 +1,6 @@
+public enum EGoogleLeaderboardType
+{
+	UserEXP,
+	Arena,
+	Gold,
+}

@@ -1,0 +1,12 @@
+public enum EGrade
+{
+	D,
+	C,
+	B,
+	A,
+	S,
+	SS,
+	SSS,
+	U,
+	COUNT,
+}

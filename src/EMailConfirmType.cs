@@ -1,0 +1,6 @@
+public enum EMailConfirmType
+{
+	None,
+	ConfirmMessage,
+	GetContents,
+}

@@ -1,0 +1,11 @@
+public enum EMaterialType
+{
+	Equipment,
+	Character,
+	Skill,
+	EquipmentPotion,
+	CharacterPotion,
+	DungeonTicket,
+	Antiquity,
+	EventMaterial,
+}

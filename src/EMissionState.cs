@@ -1,0 +1,5 @@
+public enum EMissionState
+{
+	NotCompleted,
+	Acceptable,
+}

@@ -1,0 +1,9 @@
+public enum ENation
+{
+	None,
+	Green,
+	SaintWest,
+	Marinos,
+	Estoris,
+	Wasted,
+}

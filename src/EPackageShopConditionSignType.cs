@@ -1,0 +1,8 @@
+public enum EPackageShopConditionSignType
+{
+	All,
+	Equal,
+	Greater,
+	Less,
+	Range,
+}

@@ -1,0 +1,6 @@
+public enum EPackageShopConditionType
+{
+	None,
+	LastDungeonID,
+	VipLevel,
+}

@@ -1,0 +1,7 @@
+public enum EPackageShopPopupType
+{
+	Login,
+	EnterShop,
+	LoginAndEnterShop,
+	EquipmentEnchant,
+}

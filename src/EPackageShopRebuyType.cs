@@ -1,0 +1,6 @@
+public enum EPackageShopRebuyType
+{
+	Once,
+	Period,
+	Monthly,
+}

@@ -1,0 +1,9 @@
+public enum EPortraitEmotion
+{
+	Normal,
+	Angry,
+	Shout,
+	Happy,
+	Joy,
+	Sad,
+}

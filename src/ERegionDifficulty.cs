@@ -1,0 +1,6 @@
+public enum ERegionDifficulty
+{
+	Easy,
+	Normal,
+	Hard,
+}

@@ -1,0 +1,4 @@
+public enum ESearchUserType
+{
+	ES_Nickname = 1,
+}

@@ -1,0 +1,12 @@
+public enum EShopCategory
+{
+	None,
+	Character,
+	EquipItem,
+	Stamina,
+	PStamina,
+	Gold,
+	Cash,
+	Nation,
+	PackageItem,
+}

@@ -1,0 +1,12 @@
+public enum EShopLimitedType
+{
+	None,
+	Normal,
+	Rebuy,
+	FreeRebuy,
+	DailyRebuy,
+	DailyFreeRebuy,
+	RebuyVip,
+	DailyRebuyVip,
+	Monthly,
+}

@@ -1,0 +1,7 @@
+public enum ESpecialShopType
+{
+	Normal,
+	Arena,
+	Guerrilla,
+	Event,
+}

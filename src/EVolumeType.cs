@@ -1,0 +1,4 @@
+public enum EVolumeType
+{
+	SUB = 1,
+}

@@ -1,0 +1,7 @@
+public enum FB_ShareType
+{
+	Summon1,
+	Summon10,
+	Combine,
+	Stage,
+}

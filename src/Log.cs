@@ -1,0 +1,6 @@
+/// <summary>
+/// The file log that Root keeps for the session.
+/// </summary>
+public class Log
+{
+}

@@ -1,0 +1,10 @@
+namespace Protocol
+{
+	public enum InviteRejectType
+	{
+		None,
+		StaminaNotEnough,
+		CannotEnterDungeonByLimit,
+		ItemFull,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Tip
+{
+	public enum LODTab
+	{
+		Easy,
+		Normal,
+		Hard,
+		VeryHard,
+	}
+}

@@ -1,0 +1,9 @@
+namespace Tip
+{
+	/// <summary>
+	/// The order of the rating board's postings.
+	/// </summary>
+	public enum Order
+	{
+	}
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// The unit screen's ultimate page: the character selected when it opens is the target, the one
+/// picked in the inventory after that is the material.
+/// </summary>
+public class UIUltimate : UIManager
+{
+	public UIUnit uiUnit;
+	public UICharacterFrameLow uiTargetCharacterFrame;
+	public UICharacterFrameLow uiMaterialCharacterFrame;
+
+	public CharInfo material;
+
+	CharInfo targetCharacterInfo;
+
+	void OnEnable()
+	{
+		targetCharacterInfo = uiUnit.SelectedCharacterInfo;
+		material = null;
+		Messenger<CharInfo>.AddListener("OnSelectedInventoryCharacter", OnSelectedInventoryCharacter);
+		Messenger<ECharacterListAlign>.Broadcast("OnRefreshInventoryList", SettingPrefs.Instance.CharacterListAlign, MessengerMode.DONT_REQUIRE_LISTENER);
+		RefreshCharacterFrames();
+	}
+
+	void OnDisable()
+	{
+		Messenger<CharInfo>.RemoveListener("OnSelectedInventoryCharacter", OnSelectedInventoryCharacter);
+		material = null;
+		Messenger<ECharacterListAlign>.Broadcast("OnRefreshInventoryList", SettingPrefs.Instance.CharacterListAlign, MessengerMode.DONT_REQUIRE_LISTENER);
+	}
+
+	void OnSelectedInventoryCharacter(CharInfo charInfo)
+	{
+		material = (charInfo.Key == targetCharacterInfo.Key) ? null : charInfo;
+		RefreshCharacterFrames();
+	}
+
+	void RefreshCharacterFrames()
+	{
+		uiTargetCharacterFrame.Setup(targetCharacterInfo.ID, targetCharacterInfo.Level, targetCharacterInfo.LvEnchant, targetCharacterInfo.ultimate, targetCharacterInfo);
+		if (material != null)
+		{
+			uiMaterialCharacterFrame.Setup(material.ID, material.Level, material.LvEnchant, material.ultimate, material);
+		}
+		else
+		{
+			uiMaterialCharacterFrame.Reset();
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// The unit screen's upgrade page: the selected character and the form it upgrades into.
+/// </summary>
+public class UIUpgrade : UIManager
+{
+	public UIUnit uiUnit;
+	public UICharacterFrameMid uiTargetCharacterFrame;
+	public UICharacterFrameMid uiResultCharacterFrame;
+
+	void OnEnable()
+	{
+		CharInfo target = uiUnit.SelectedCharacterInfo;
+		uiTargetCharacterFrame.SetPlayerCharacterKey((int)target.ID, (int)target.Key, target.Level, target.LvEnchant, target.ultimate);
+
+		DataActor result = target.CharacterData.GetUPGRADE_CHAR_ID();
+		if (result != null)
+		{
+			uiResultCharacterFrame.SetCharacterID((int)result.GetID());
+		}
+		else
+		{
+			uiResultCharacterFrame.Reset();
+		}
+	}
+}

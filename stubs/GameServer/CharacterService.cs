@@ -1,0 +1,78 @@
+// Stand-in for the game's servers: CharacterService (the user's characters, combining, equipment slots).
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class CharacterService
+	{
+		public static JsonObject getMyCharacters(Call call)
+		{
+			return new JsonObject { ["characters"] = call.account.characters.DeepClone() };
+		}
+
+		/// <summary>(characterKeys): those characters' rows.</summary>
+		public static JsonObject getCharactersSimpleInfo(Call call)
+		{
+			string[] keys = call.List(0);
+			return new JsonObject { ["characters"] = new JsonArray(call.account.characters.Where(c => keys.Contains((string)c["characterKey"])).Select(c => c.DeepClone()).ToArray()) };
+		}
+
+		static long Grade(Call call, JsonObject character)
+		{
+			return call.data.Row("DataActor", (string)character["characterID"]).L("GRADE");
+		}
+
+		/// <summary>The character a combine makes: the next form (DataActor UPGRADE_CHAR_ID), or the same one at the last form.</summary>
+		static uint Combined(Call call, JsonObject target)
+		{
+			string next = call.data.Row("DataActor", (string)target["characterID"]).S("UPGRADE_CHAR_ID");
+			return uint.Parse(next.Length > 0 ? next : (string)target["characterID"]);
+		}
+
+		static JsonObject Reply(JsonObject combined, string goods, long total)
+		{
+			return new JsonObject { [goods] = total, ["combineCharacterID"] = long.Parse((string)combined["characterID"]), ["combineCharacterKey"] = long.Parse((string)combined["characterKey"]) };
+		}
+
+		/// <summary>(targetKey, materialKey): both characters go into one combined character, for prices.combineCharacterByGrade gold.</summary>
+		public static JsonObject combineCharacter(Call call)
+		{
+			Account account = call.account;
+			JsonObject target = account.Character(call.S(0));
+			JsonObject material = account.Character(call.S(1));
+			long gold = account.Add("gold", -call.world.ExtraInfo("prices", "combineCharacterByGrade", Grade(call, target).ToString()));
+			account.RemoveCharacter(target);
+			account.RemoveCharacter(material);
+			return Reply(account.AddCharacter(Combined(call, target)), "gold", gold);
+		}
+
+		/// <summary>(characterKey, characterID): the combine is made again on that character, for prices.reCombineCharacterByGrade cash.</summary>
+		public static JsonObject reCombineCharacter(Call call)
+		{
+			Account account = call.account;
+			JsonObject target = account.Character(call.S(0));
+			long cash = account.Add("cash", -call.world.ExtraInfo("prices", "reCombineCharacterByGrade", Grade(call, target).ToString()));
+			account.RemoveCharacter(target);
+			return Reply(account.AddCharacter(Combined(call, target)), "cash", cash);
+		}
+
+		/// <summary>(targetKey, materialKey): opens the target's first closed equipment slot, using up the material character, for prices.openEquipmentSlotByGrade gold.</summary>
+		public static JsonObject openEquipmentSlot(Call call)
+		{
+			Account account = call.account;
+			JsonObject target = account.Character(call.S(0));
+			JsonObject material = account.Character(call.S(1));
+			long gold = account.Add("gold", -call.world.ExtraInfo("prices", "openEquipmentSlotByGrade", Grade(call, target).ToString()));
+			string[] slots = ((string)target["openEquipmentSlot"]).Split(',');
+			int closed = System.Array.IndexOf(slots, "0");
+			if (closed >= 0)
+			{
+				slots[closed] = "1";
+			}
+			target["openEquipmentSlot"] = string.Join(",", slots);
+			account.RemoveCharacter(material);
+			return new JsonObject { ["gold"] = gold, ["openEquipmentSlot"] = (string)target["openEquipmentSlot"], ["materialKey"] = long.Parse((string)material["characterKey"]) };
+		}
+	}
+}

@@ -1,0 +1,174 @@
+// Stand-in for the game's chat sockets: the chat manager and the chat server on one port, in the packet form of src/Protocol.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Protocol;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Authorize answers with this same address as the chat server; channels hold the users who
+	/// entered them, messages go to everyone in the sender's channel, invitations and refusals to
+	/// the named user.
+	/// </summary>
+	public class ChatSocketServer : IDisposable
+	{
+		const int MaxChannelCount = 1000;
+
+		/// <summary>Checks an Authorize's account and session keys; null accepts any.</summary>
+		public static Func<uint, string, bool> CheckSession;
+		/// <summary>A user's nickname for invitations; null uses the name of the user's last message.</summary>
+		public static Func<uint, string> FindNickname;
+		/// <summary>The wheel of destiny counts that every keep-alive answer carries.</summary>
+		public static int WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount;
+
+		readonly IPAddress address;
+		readonly List<SocketConnection> connections = new List<SocketConnection>();
+		TcpListener listener;
+
+		public int Port { get; private set; }
+
+		ChatSocketServer(IPAddress address)
+		{
+			this.address = address;
+		}
+
+		public static ChatSocketServer Start(IPAddress address, int port)
+		{
+			ChatSocketServer server = new ChatSocketServer(address);
+			server.listener = SocketConnection.Listen(address, port, server.Handle, server.Remove);
+			server.Port = ((IPEndPoint)server.listener.LocalEndpoint).Port;
+			return server;
+		}
+
+		public void Stop()
+		{
+			listener.Stop();
+			lock (this)
+			{
+				connections.ForEach(c => c.Close());
+			}
+		}
+
+		public void Dispose()
+		{
+			Stop();
+		}
+
+		void Remove(SocketConnection connection)
+		{
+			lock (this)
+			{
+				connections.Remove(connection);
+			}
+		}
+
+		static string Date(DateTime time)
+		{
+			return time.ToString("yyyy-MM-dd HH:mm:ss");
+		}
+
+		string Nickname(SocketConnection connection)
+		{
+			return FindNickname != null ? FindNickname(connection.UserKey) : connection.NickName;
+		}
+
+		void Handle(SocketConnection connection, PacketReadStream stream, byte[] packet)
+		{
+			uint userKey, accountKey;
+			int channelNo;
+			string text;
+			lock (this)
+			{
+				switch ((ChatPacketType)stream.Type)
+				{
+				case ChatPacketType.Authorize:
+					stream.Read(out accountKey);
+					stream.Read(out connection.UserKey);
+					stream.Read(out text);
+					stream.Read(out channelNo);
+					if (CheckSession != null && !CheckSession(accountKey, text))
+					{
+						connection.Send(ChatPacketType.Error, (int)ErrorCode.ERROR_SESSION_EXPIRED, "session expired");
+						break;
+					}
+					DateTime tomorrow = DateTime.Today.AddDays(1);
+					connection.Send(ChatPacketType.Authorize, channelNo < 1 || channelNo > MaxChannelCount ? 1 : channelNo, address.ToString(), Port, MaxChannelCount, Date(DateTime.Now), Date(tomorrow), Date(tomorrow));
+					break;
+				case ChatPacketType.EnterChannel:
+				case ChatPacketType.ChangeChannel:
+					stream.Read(out connection.UserKey);
+					stream.Read(out channelNo);
+					if (channelNo < 1 || channelNo > MaxChannelCount)
+					{
+						connection.Send(ChatPacketType.Error, (int)ErrorCode.ERROR_CHATSERVER_WRONG_CHANNELNO, "wrong channel " + channelNo);
+						break;
+					}
+					connection.ChannelID = channelNo;
+					if (!connections.Contains(connection))
+					{
+						connections.Add(connection);
+					}
+					// Port 0: the channel is on this same server.
+					if (stream.Type == (ushort)ChatPacketType.EnterChannel)
+					{
+						connection.Send(ChatPacketType.EnterChannel, channelNo);
+					}
+					else
+					{
+						connection.Send(ChatPacketType.ChangeChannel, channelNo, string.Empty, 0);
+					}
+					break;
+				case ChatPacketType.KeepAlive:
+					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount, string.Empty, string.Empty, false);
+					break;
+				case ChatPacketType.SendMessage:
+					string nickName, message;
+					int type;
+					stream.Read(out userKey);
+					stream.Read(out nickName);
+					stream.Read(out message);
+					stream.Read(out type);
+					// The nickname travels as "arenaTitle|nickname".
+					connection.NickName = nickName.Substring(nickName.IndexOf('|') + 1);
+					foreach (SocketConnection c in connections.Where(c => c.ChannelID == connection.ChannelID))
+					{
+						c.Send(ChatPacketType.SendMessage, type, userKey, nickName, message);
+					}
+					break;
+				case ChatPacketType.GetNextArenaRankUpdateDateTime:
+					connection.Send(ChatPacketType.GetNextArenaRankUpdateDateTime, Date(DateTime.Today.AddDays(1)));
+					break;
+				case ChatPacketType.GetOnlineAllies:
+					List<uint> allyKeys;
+					stream.Read(out userKey);
+					stream.Read(out allyKeys);
+					connection.Send(ChatPacketType.GetOnlineAllies, allyKeys.Where(k => connections.Any(c => c.UserKey == k)).ToList());
+					break;
+				case ChatPacketType.InviteUser:
+					int dungeonID, battleChannelID;
+					stream.Read(out userKey);
+					stream.Read(out text);
+					stream.Read(out dungeonID);
+					stream.Read(out battleChannelID);
+					foreach (SocketConnection c in connections.Where(c => c.UserKey == userKey))
+					{
+						c.Send(ChatPacketType.InviteUser, connection.UserKey, Nickname(connection), dungeonID, battleChannelID);
+					}
+					break;
+				case ChatPacketType.RejectUser:
+					int cause;
+					stream.Read(out userKey);
+					stream.Read(out cause);
+					foreach (SocketConnection c in connections.Where(c => c.UserKey == userKey))
+					{
+						c.Send(ChatPacketType.RejectUser, connection.UserKey, Nickname(connection), cause);
+					}
+					break;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,158 @@
+// Stand-in for the game's servers: the HTTP side (config XML, patch files, fan site, the API) and the sockets beside it.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace GameServer
+{
+	public class Server : IDisposable
+	{
+		public readonly Settings settings;
+		public readonly GameData data;
+		public readonly World world;
+		public int HttpPort { get; private set; }
+		public int ChatPort { get; private set; }
+		public int BattlePort { get; private set; }
+		readonly HttpListener listener = new HttpListener();
+		ChatSocketServer chat;
+		BattleSocketServer battle;
+
+		Server(Settings settings)
+		{
+			this.settings = settings;
+			data = new GameData(settings.data);
+			world = new World(this);
+		}
+
+		/// <summary>Starts every server on the settings' ports (0 = a free one) and returns at once.</summary>
+		public static Server Start(Settings settings)
+		{
+			Server server = new Server(settings);
+			IPAddress address = IPAddress.Parse(settings.host);
+			server.chat = ChatSocketServer.Start(address, settings.chatPort != 0 ? settings.chatPort : FreePort(address));
+			server.battle = BattleSocketServer.Start(address, settings.battlePort != 0 ? settings.battlePort : FreePort(address));
+			server.ChatPort = server.chat.Port;
+			server.BattlePort = server.battle.Port;
+			ChatSocketServer.CheckSession = BattleSocketServer.CheckSession = server.world.CheckSession;
+			ChatSocketServer.FindNickname = server.world.Nickname;
+			BattleSocketServer.GetCharacter = server.world.CharacterSlot;
+			server.HttpPort = settings.httpPort != 0 ? settings.httpPort : FreePort(address);
+			server.listener.Prefixes.Add("http://" + settings.host + ":" + server.HttpPort + "/");
+			server.listener.Start();
+			Task.Run(server.Serve);
+			return server;
+		}
+
+		/// <summary>A free port below 32768: the client keeps the socket ports in a short.</summary>
+		static int FreePort(IPAddress address)
+		{
+			while (true)
+			{
+				int port = Random.Shared.Next(20000, 32768);
+				TcpListener probe = new TcpListener(address, port);
+				try
+				{
+					probe.Start();
+					probe.Stop();
+					return port;
+				}
+				catch (SocketException)
+				{
+				}
+			}
+		}
+
+		public string Url(string path)
+		{
+			return "http://" + settings.host + ":" + HttpPort + path;
+		}
+
+		async Task Serve()
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = await listener.GetContextAsync();
+				}
+				catch (Exception)
+				{
+					return;
+				}
+				_ = Task.Run(() => Handle(context));
+			}
+		}
+
+		void Handle(HttpListenerContext context)
+		{
+			string path = context.Request.Url.AbsolutePath;
+			byte[] body = null;
+			string type = "text/plain";
+			if (path == "/config.xml")
+			{
+				type = "text/xml";
+				body = Encoding.UTF8.GetBytes("<config><maintenance>0</maintenance><time>00:00~00:00</time><server_list><branch code=\"1\"><server id=\"1\"><server_maintenance>0</server_maintenance><ip>" + Url("/api") + "</ip><suffix></suffix></server></branch></server_list></config>");
+			}
+			else if (path == "/api" && context.Request.HttpMethod == "POST")
+			{
+				type = "application/json";
+				using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+				{
+					body = Encoding.UTF8.GetBytes(world.Handle(reader.ReadToEnd()));
+				}
+			}
+			else if (path == "/fansite")
+			{
+				type = "text/html";
+				body = Encoding.UTF8.GetBytes("<html><body><h1>Fan site</h1></body></html>");
+			}
+			else if (path.StartsWith("/patch/"))
+			{
+				body = PatchFile(path.Substring("/patch/".Length));
+			}
+			context.Response.StatusCode = body == null ? 404 : 200;
+			context.Response.ContentType = type;
+			if (body != null)
+			{
+				context.Response.OutputStream.Write(body, 0, body.Length);
+			}
+			context.Response.Close();
+		}
+
+		/// <summary>
+		/// data/data_v&lt;N&gt;.bytes is the data file; dungeon/&lt;name&gt;.bytes holds the DataDungeon rows that
+		/// import that file, in the data file's form. A .txt beside a file is its lower-case hex MD5.
+		/// </summary>
+		byte[] PatchFile(string path)
+		{
+			string name = Path.GetFileNameWithoutExtension(path);
+			byte[] file = null;
+			if (path.StartsWith("data/") && name == "data_v" + data.version)
+			{
+				file = data.bytes;
+			}
+			else if (path.StartsWith("dungeon/"))
+			{
+				string[] rows = data.Rows("DataDungeon").Where(r => r.S("IMPORT_FILE_NAME") == name).Select(r => string.Join("\t", r.Values)).ToArray();
+				file = rows.Length == 0 ? null : Encoding.UTF8.GetBytes("version\t" + data.version + "\n#DataDungeon\n" + string.Join("\t", data.Rows("DataDungeon")[0].Keys) + "\n" + string.Join("\n", rows) + "\n");
+			}
+			if (file == null)
+			{
+				return null;
+			}
+			return path.EndsWith(".txt") ? Encoding.ASCII.GetBytes(GameData.Md5(file)) : path.EndsWith(".bytes") ? file : null;
+		}
+
+		public void Dispose()
+		{
+			listener.Close();
+			chat.Stop();
+			battle.Stop();
+		}
+	}
+}

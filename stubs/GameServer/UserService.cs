@@ -1,0 +1,160 @@
+// Stand-in for the game's servers: UserService (the user record, stamina, nation skills, attendance, finding users).
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Protocol;
+
+namespace GameServer
+{
+	public static class UserService
+	{
+		/// <summary>The user's record as UserInfo reads it, with its arena match count.</summary>
+		public static JsonObject loginUser(Call call)
+		{
+			if (call.user == null)
+			{
+				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+			}
+			call.account.Get("stamina");
+			call.account.Get("pstamina");
+			call.account.DungeonRetry();
+			JsonObject reply = (JsonObject)call.user.DeepClone();
+			reply["totalMatchCount"] = call.account.arenaMatchCount;
+			return reply;
+		}
+
+		/// <summary>
+		/// (nickname, nation, profile, language, deviceModel, signatures...): a nickname is taken
+		/// once; the user starts with the nation's characters (DataNation ACTOR_ID) in one deck.
+		/// </summary>
+		public static JsonObject createUser(Call call)
+		{
+			string nickname = call.S(0);
+			int nation = (int)call.N(1);
+			Account account = call.account;
+			if (account.user != null || nickname.Length == 0 || call.world.accounts.Any(a => (string)a.user?["nickname"] == nickname))
+			{
+				throw new ApiError(ErrorCode.ERROR_GAME_NICKNAME_ALREADY);
+			}
+			var nationRow = call.data.Row("DataNation", ((ENation)nation).ToString().ToUpper());
+			string now = Account.Now();
+			account.user = new JsonObject
+			{
+				["userKey"] = account.key, ["nickname"] = nickname, ["exp"] = 0L, ["userType"] = 0L, ["gameDBServerID"] = 1L, ["countryCode"] = "TW",
+				["portrait"] = long.Parse(nationRow.List("ACTOR_ID")[0]),
+				["cash"] = 100L, ["gold"] = 10000L, ["allyPoint"] = 0L, ["skullRing"] = 0L, ["trophy"] = 0L, ["silver"] = 0L, ["gem"] = 0L, ["eventMaterial"] = 0L, ["myCardCoin"] = 0L,
+				["vipLevel"] = 0L, ["vipExp"] = 0L, ["stamina"] = 50L, ["maxStamina"] = 50L, ["staminaUpdateTime"] = now, ["pstamina"] = 5L, ["maxPStamina"] = 5L, ["pstaminaUpdateTime"] = now,
+				["characterInventoryCount"] = 30L, ["selectedDeckKey"] = 0L, ["maxDeckCount"] = 1L, ["lastDungeonID"] = 800001L, ["lastDungeonContentsOpenFlag"] = 0L,
+				["isCompleteTutorial"] = true, ["isCompletedBootCamp"] = false, ["selectedNation"] = (long)nation, ["nations"] = 1L << nation,
+				["arenaTitle"] = 0L, ["guildKey"] = 0L, ["recommendation"] = 0L, ["nationSkillUserLevel"] = 0L,
+				["nationSkillLevels"] = string.Join(",", nationRow.List("SKILL_ID").Select(s => "0")), ["dungeonTicketCount"] = 5L,
+				["dungeonRatings"] = string.Join(",", call.data.Rows("DataDungeon").Where(d => d.L("ID") / 10000 == 80).Select(d => "0")),
+				["dungeonRetry"] = new JsonObject(), ["rebuy"] = string.Empty, ["monthly"] = string.Empty
+			};
+			string slots = string.Join(",", nationRow.List("ACTOR_ID").Select(id => (string)account.AddCharacter(uint.Parse(id))["characterKey"]).Concat(Enumerable.Repeat("0", 5)).Take(5));
+			account.user["selectedDeckKey"] = account.AddDeck(slots);
+			return loginUser(call);
+		}
+
+		public static JsonObject getNationSkill(Call call)
+		{
+			return new JsonObject { ["nationSkill"] = new JsonObject { ["nationSkillUserLevel"] = call.account.Get("nationSkillUserLevel"), ["nationSkillLevels"] = (string)call.user["nationSkillLevels"] } };
+		}
+
+		/// <summary>(skillIndex): raises that nation skill one level for gold, at the price UINationSkillInfo shows.</summary>
+		public static JsonObject enchantNationSkill(Call call)
+		{
+			int index = (int)call.N(0);
+			string[] levels = ((string)call.user["nationSkillLevels"]).Split(',');
+			int level = int.Parse(levels[index]);
+			double price = call.world.ExtraInfo("prices", "enchantNationSkillValue1") * (Math.Pow(level, (double)call.world.extraInfos["prices"]["enchantNationSkillValue2"]) / 17600 + 0.0088);
+			long gold = call.account.Add("gold", -(long)Math.Round(price, MidpointRounding.AwayFromZero));
+			levels[index] = (level + 1).ToString();
+			call.user["nationSkillLevels"] = string.Join(",", levels);
+			return new JsonObject { ["gold"] = gold, ["skillNo"] = index, ["level"] = level + 1 };
+		}
+
+		public static JsonObject rechargeUserStamina(Call call)
+		{
+			call.account.Add("cash", -call.world.ExtraInfo("prices", "rechargeStamina"));
+			call.user["stamina"] = call.account.Get("maxStamina");
+			return new JsonObject { ["stamina"] = call.account.Get("stamina") };
+		}
+
+		public static JsonObject rechargeUserPStamina(Call call)
+		{
+			call.account.Add("cash", -call.world.ExtraInfo("prices", "rechargeStamina"));
+			call.user["pstamina"] = call.account.Get("maxPStamina");
+			return new JsonObject { ["pstamina"] = call.account.Get("pstamina") };
+		}
+
+		/// <summary>
+		/// Counts the first call of a day (a new month starts the sheet again) and mails that day's
+		/// DataAttendance reward (row 1600000 + month; past the sheet, rewards.attendanceOverSheet gold).
+		/// </summary>
+		public static JsonObject attendance(Call call)
+		{
+			Account account = call.account;
+			DateTime today = DateTime.Today;
+			bool isUpdate = account.attendanceDate != today;
+			if (isUpdate)
+			{
+				account.attendanceCount = account.attendanceDate.Month == today.Month && account.attendanceDate.Year == today.Year ? account.attendanceCount + 1 : 1;
+				account.attendanceDate = today;
+				var sheet = call.data.Row("DataAttendance", 1600000 + today.Month);
+				string[] types = sheet.List("REWARD_TYPE");
+				bool onSheet = account.attendanceCount <= types.Length;
+				int day = account.attendanceCount - 1;
+				account.AddMail(6, onSheet ? long.Parse(types[day]) : (long)EGoodsType.Gold, onSheet ? sheet.List("REWARD_VALUE", ';')[day] : call.world.ExtraInfo("rewards", "attendanceOverSheet").ToString(),
+					onSheet ? sheet.List("NAME")[day] : "MSG_GOLD", string.Empty);
+			}
+			var heroEvents = call.data.Rows("DataHeroEvent");
+			return new JsonObject
+			{
+				["isUpdate"] = isUpdate ? 1 : 0, ["attendanceCount"] = account.attendanceCount,
+				["heroEventID"] = heroEvents.Count > 0 ? heroEvents[0].L("ID") : 0, ["nextHeroEventID"] = heroEvents.Count > 1 ? heroEvents[1].L("ID") : 0,
+				["heroEventCount"] = heroEvents.Count > 0 ? account.attendanceCount : 0, ["returnCount"] = 0
+			};
+		}
+
+		/// <summary>(searchType, nickname or user key): the user as an ally row.</summary>
+		public static JsonObject findUser(Call call)
+		{
+			string value = call.S(1);
+			Account found = call.world.accounts.FirstOrDefault(a => a.user != null && ((string)a.user["nickname"] == value || a.key.ToString() == value));
+			if (found == null)
+			{
+				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+			}
+			return call.account.AllyRowOf(found);
+		}
+
+		/// <summary>Other users who are not allies yet, to take along as mercenaries.</summary>
+		public static JsonObject getRecommandedMercenaries(Call call)
+		{
+			return new JsonObject { ["mercenaries"] = new JsonArray(call.world.accounts.Where(a => a.user != null && a != call.account && !call.account.allies.ContainsKey(a.key)).Take(10).Select(a => (JsonNode)a.AllyRow((int)EAllyStateType.None)).ToArray()) };
+		}
+
+		/// <summary>(userKey): recommends that user once, up to maxes.recommendation.</summary>
+		public static JsonObject recommendation(Call call)
+		{
+			uint target = (uint)call.N(0);
+			if (target == call.account.key || call.world.Find(target) == null || call.account.recommended.Contains(target) || call.account.Get("recommendation") >= call.world.ExtraInfo("maxes", "recommendation"))
+			{
+				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+			}
+			call.account.recommended.Add(target);
+			return new JsonObject { ["recommendation"] = call.account.Add("recommendation", 1) };
+		}
+
+		public static JsonObject applicationPause(Call call)
+		{
+			return new JsonObject { ["result"] = call.N(0) };
+		}
+
+		public static JsonObject addDeviceInfo(Call call)
+		{
+			return new JsonObject { ["result"] = "ok" };
+		}
+	}
+}

@@ -1,0 +1,15 @@
+// Stands in for NGUI's UIDrawCall: one batch of a panel's widgets that share a material.
+using UnityEngine;
+
+public class UIDrawCall
+{
+	public enum Clipping
+	{
+		None,
+		HardClip,
+		AlphaClip,
+		SoftClip,
+	}
+
+	public Material material;
+}

@@ -1,0 +1,190 @@
+// Stand-in for Unity's AndroidJavaObject/AndroidJavaClass: calls go to .NET classes marked [JavaClass("java.class.Name")].
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class AndroidJavaException : Exception
+	{
+		public AndroidJavaException(string message) : base(message)
+		{
+		}
+	}
+
+	public class AndroidJavaObject : IDisposable
+	{
+		static Dictionary<string, Type> s_Classes;
+
+		internal Type m_Class;
+		internal object m_Object;
+
+		public AndroidJavaObject(string className, params object[] args)
+		{
+			m_Class = FindClass(className);
+			try
+			{
+				m_Object = Activator.CreateInstance(m_Class, Unwrap(args ?? new object[0]));
+			}
+			catch (MissingMethodException)
+			{
+				throw new AndroidJavaException("java.lang.NoSuchMethodError: <init> of " + className);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw new AndroidJavaException(e.InnerException.ToString());
+			}
+		}
+
+		internal AndroidJavaObject(Type type, object obj)
+		{
+			m_Class = type;
+			m_Object = obj;
+		}
+
+		internal static Type FindClass(string className)
+		{
+			if (s_Classes == null || !s_Classes.ContainsKey(className))
+			{
+				Dictionary<string, Type> classes = new Dictionary<string, Type>();
+				foreach (Assembly a in EngineHost.AllAssemblies())
+				{
+					Type[] types;
+					try
+					{
+						types = a.GetTypes();
+					}
+					catch (ReflectionTypeLoadException e)
+					{
+						types = e.Types.Where(t => t != null).ToArray();
+					}
+					foreach (Type t in types)
+					{
+						JavaClassAttribute attr = t.GetCustomAttribute<JavaClassAttribute>();
+						if (attr != null)
+							classes[attr.name] = t;
+					}
+				}
+				s_Classes = classes;
+			}
+			if (!s_Classes.TryGetValue(className, out Type type))
+				throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
+			return type;
+		}
+
+		static object[] Unwrap(object[] args)
+		{
+			return args.Select(a => a is AndroidJavaObject o ? o.m_Object : a).ToArray();
+		}
+
+		object Invoke(string methodName, bool isStatic, object[] args)
+		{
+			args = Unwrap(args ?? new object[0]);
+			BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+			foreach (MethodInfo m in m_Class.GetMethods(flags))
+			{
+				ParameterInfo[] p = m.GetParameters();
+				if (m.Name != methodName || p.Length != args.Length)
+					continue;
+				object[] converted = new object[args.Length];
+				bool ok = true;
+				for (int i = 0; i < args.Length && ok; i++)
+					ok = TryConvert(args[i], p[i].ParameterType, out converted[i]);
+				if (!ok)
+					continue;
+				try
+				{
+					return m.Invoke(isStatic ? null : m_Object, converted);
+				}
+				catch (TargetInvocationException e)
+				{
+					throw new AndroidJavaException(e.InnerException.ToString());
+				}
+			}
+			throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName + " in " + m_Class.Name);
+		}
+
+		static bool TryConvert(object value, Type type, out object result)
+		{
+			result = value;
+			if (value == null)
+				return !type.IsValueType;
+			if (type.IsInstanceOfType(value))
+				return true;
+			try
+			{
+				result = Convert.ChangeType(value, type);
+				return true;
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+		}
+
+		static T Result<T>(object value)
+		{
+			if (typeof(T) == typeof(AndroidJavaObject))
+				return value == null ? default(T) : (T)(object)new AndroidJavaObject(value.GetType(), value);
+			if (value == null)
+				return default(T);
+			if (value is T t)
+				return t;
+			return (T)Convert.ChangeType(value, typeof(T));
+		}
+
+		MemberInfo Member(string fieldName, bool isStatic)
+		{
+			BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+			MemberInfo m = (MemberInfo)m_Class.GetField(fieldName, flags) ?? m_Class.GetProperty(fieldName, flags);
+			if (m == null)
+				throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName + " in " + m_Class.Name);
+			return m;
+		}
+
+		object GetValue(string fieldName, bool isStatic)
+		{
+			MemberInfo m = Member(fieldName, isStatic);
+			object target = isStatic ? null : m_Object;
+			return m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target);
+		}
+
+		void SetValue(string fieldName, bool isStatic, object value)
+		{
+			MemberInfo m = Member(fieldName, isStatic);
+			object target = isStatic ? null : m_Object;
+			value = value is AndroidJavaObject o ? o.m_Object : value;
+			if (m is FieldInfo f)
+				f.SetValue(target, value);
+			else
+				((PropertyInfo)m).SetValue(target, value);
+		}
+
+		public void Call(string methodName, params object[] args) { Invoke(methodName, false, args); }
+		public T Call<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, false, args)); }
+		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, true, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, true, args)); }
+		public T Get<T>(string fieldName) { return Result<T>(GetValue(fieldName, false)); }
+		public void Set<T>(string fieldName, T val) { SetValue(fieldName, false, val); }
+		public T GetStatic<T>(string fieldName) { return Result<T>(GetValue(fieldName, true)); }
+		public void SetStatic<T>(string fieldName, T val) { SetValue(fieldName, true, val); }
+
+		public void Dispose()
+		{
+			m_Object = null;
+		}
+
+		public override string ToString()
+		{
+			return m_Object != null ? m_Object.ToString() : m_Class.Name;
+		}
+	}
+
+	public class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(FindClass(className), null)
+		{
+		}
+	}
+}

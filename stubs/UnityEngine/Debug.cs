@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.Debug: one console line per message.
+using System;
+
+namespace UnityEngine
+{
+	public sealed class Debug
+	{
+		static readonly object s_Lock = new object();
+
+		public static bool isDebugBuild { get { return false; } }
+
+		internal static void Write(string prefix, object message)
+		{
+			lock (s_Lock)
+				Console.WriteLine(prefix + " " + (message ?? "Null"));
+		}
+
+		public static void Log(object message) { Write("[log]", message); }
+		public static void Log(object message, Object context) { Write("[log]", message); }
+		public static void LogWarning(object message) { Write("[warn]", message); }
+		public static void LogWarning(object message, Object context) { Write("[warn]", message); }
+		public static void LogError(object message) { Write("[error]", message); }
+		public static void LogError(object message, Object context) { Write("[error]", message); }
+		public static void LogException(Exception exception) { Write("[exception]", exception); }
+		public static void LogException(Exception exception, Object context) { Write("[exception]", exception); }
+		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+	}
+}

@@ -1,0 +1,205 @@
+// Stand-in for UnityEngine.Quaternion (Unity's Euler order: Z, then X, then Y).
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Quaternion
+	{
+		public float x, y, z, w;
+
+		public Quaternion(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public static Quaternion operator *(Quaternion a, Quaternion b)
+		{
+			return new Quaternion(
+				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		}
+
+		public static Vector3 operator *(Quaternion q, Vector3 v)
+		{
+			Vector3 u = new Vector3(q.x, q.y, q.z);
+			Vector3 t = 2f * Vector3.Cross(u, v);
+			return v + q.w * t + Vector3.Cross(u, t);
+		}
+
+		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+
+		public static float Dot(Quaternion a, Quaternion b)
+		{
+			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		}
+
+		public static Quaternion Inverse(Quaternion q)
+		{
+			float n = Dot(q, q);
+			return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : q;
+		}
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			axis = axis.normalized;
+			float h = angle * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
+		}
+
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+		}
+
+		public static Quaternion Euler(Vector3 euler)
+		{
+			return Euler(euler.x, euler.y, euler.z);
+		}
+
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				float m12 = 2f * (y * z - w * x), m02 = 2f * (x * z + w * y), m22 = 1f - 2f * (x * x + y * y);
+				float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z), m20 = 2f * (x * z - w * y), m00 = 1f - 2f * (y * y + z * z);
+				float ex = (float)Math.Asin(Mathf.Clamp(-m12, -1f, 1f)), ey, ez;
+				if (Math.Abs(m12) < 0.9999f)
+				{
+					ey = (float)Math.Atan2(m02, m22);
+					ez = (float)Math.Atan2(m10, m11);
+				}
+				else
+				{
+					ey = (float)Math.Atan2(-m20, m00);
+					ez = 0f;
+				}
+				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
+			}
+			set { this = Euler(value); }
+		}
+
+		static float Wrap(float a)
+		{
+			a %= 360f;
+			return a < 0f ? a + 360f : a;
+		}
+
+		public static Quaternion LookRotation(Vector3 forward)
+		{
+			return LookRotation(forward, Vector3.up);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			Vector3 f = forward.normalized;
+			if (f.sqrMagnitude < 1E-10f)
+				return identity;
+			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			if (r.sqrMagnitude < 1E-10f)
+				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f).normalized;
+			Vector3 u = Vector3.Cross(f, r);
+			float m00 = r.x, m01 = u.x, m02 = f.x, m10 = r.y, m11 = u.y, m12 = f.y, m20 = r.z, m21 = u.z, m22 = f.z;
+			float trace = m00 + m11 + m22;
+			Quaternion q;
+			if (trace > 0f)
+			{
+				float s = (float)Math.Sqrt(trace + 1f) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if (m11 > m22)
+			{
+				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return q;
+		}
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			float cos = Dot(a, b);
+			if (cos < 0f)
+			{
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+				cos = -cos;
+			}
+			float ka = 1f - t, kb = t;
+			if (cos < 0.9995f)
+			{
+				float angle = (float)Math.Acos(cos), sin = (float)Math.Sin(angle);
+				ka = (float)Math.Sin((1f - t) * angle) / sin;
+				kb = (float)Math.Sin(t * angle) / sin;
+			}
+			return Normalize(new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb));
+		}
+
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			if (Dot(a, b) < 0f)
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+		}
+
+		static Quaternion Normalize(Quaternion q)
+		{
+			float n = (float)Math.Sqrt(Dot(q, q));
+			return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
+		}
+
+		public static float Angle(Quaternion a, Quaternion b)
+		{
+			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
+			return (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
+		}
+
+		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
+		{
+			Vector3 axis = Vector3.Cross(from, to);
+			float angle = Vector3.Angle(from, to);
+			if (axis.sqrMagnitude < 1E-10f)
+				axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
+			return AngleAxis(angle, axis);
+		}
+
+		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+		{
+			float angle = Angle(from, to);
+			return angle == 0f ? to : Slerp(from, to, Math.Min(1f, maxDegreesDelta / angle));
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
+		}
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2 ^ w.GetHashCode() >> 1;
+		}
+
+		public override string ToString()
+		{
+			return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+		}
+	}
+}
