@@ -7,7 +7,7 @@ using System.Text;
 /// Game server calls and the chat and battle links. A call posts
 /// {"method", "params", "accountKey", "sessionKey", "payload"} as JSON to ServerProperty.ApiServerUrl
 /// and hands the reply's "result" to the callback; an "error" reply shows the error's message
-/// instead and the callback is not called.
+/// instead (a user not made yet goes to character creation) and the callback is not called.
 /// </summary>
 public class NetworkManager : MonoBehaviour
 {
@@ -151,10 +151,19 @@ public class NetworkManager : MonoBehaviour
 		Hashtable reply = (Hashtable)MiniJSON.jsonDecode(www.text);
 		if (reply.ContainsKey("error"))
 		{
-			ShowError(method, (Hashtable)reply["error"]);
+			Hashtable error = (Hashtable)reply["error"];
+			Root.Instance.CommonUIManager.HideServerLoading();
+			if (Convert.ToInt32(error["code"]) == (int)Protocol.ErrorCode.ERROR_NOTEXIST_USER)
+			{
+				Messenger.Broadcast("OnCreateNewCharacter");
+			}
+			else
+			{
+				ShowError(method, error);
+			}
 			if (errorCallback != null)
 			{
-				errorCallback((Hashtable)reply["error"]);
+				errorCallback(error);
 			}
 		}
 		else if (callback != null)

@@ -98,14 +98,6 @@ namespace GameServer
 			return value;
 		}
 
-		/// <summary>Adds VIP points; the VIP level follows the USER_VIP_EXP table (level 0 at no points).</summary>
-		public long AddVipExp(long points)
-		{
-			long vipExp = Add("vipExp", points);
-			user["vipLevel"] = (long)world.Level("USER_VIP_EXP", vipExp) - 1;
-			return vipExp;
-		}
-
 		/// <summary>Adds user exp; a new user level (USER_EXP table) fills the stamina up by its maximum. Returns the stamina added.</summary>
 		public long AddExp(long exp)
 		{
@@ -179,8 +171,8 @@ namespace GameServer
 			JsonObject row = new JsonObject
 			{
 				["characterKey"] = world.NextKey().ToString(), ["characterID"] = id.ToString(), ["exp"] = "0", ["enchantCount"] = "0",
-				["enchantPoint"] = "0", ["skillLevel"] = string.Join(",", Enumerable.Repeat("1", Math.Max(1, skills))),
-				["openEquipmentSlot"] = "1,1,1,0,0,0", ["ultimateCount"] = "0", ["createDate"] = Now(), ["isNew"] = "1"
+				["enchantPoint"] = "0", ["skillLevel"] = new string('1', Math.Max(1, skills)), ["openEquipmentSlot"] = "000", ["ultimateCount"] = "0",
+				["createDate"] = Now(), ["isNew"] = "1"
 			};
 			characters.Add(row);
 			book.Add(id);
@@ -197,6 +189,18 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>One piece of equipment (or a jewel), not worn; returns its key. "jewels" keeps what its sockets hold.</summary>
+		public uint AddEquipment(uint id)
+		{
+			uint itemKey = world.NextKey();
+			equipItems.Add(new JsonObject
+			{
+				["equipItemKey"] = itemKey.ToString(), ["equipItemID"] = id.ToString(), ["userKey"] = key.ToString(), ["characterKey"] = "0",
+				["slotNo"] = "0", ["enchantExp"] = "0", ["count"] = "1", ["jewels"] = "0,0,0"
+			});
+			return itemKey;
+		}
+
 		/// <summary>
 		/// Adds equipment (one row a piece) or a material (one row a kind, counted); the id's band
 		/// says which, as GameHelper.GetGoodsTypeByID reads it. Returns "key,id,count,total" a row.
@@ -208,13 +212,7 @@ namespace GameServer
 			{
 				for (int i = 0; i < count; i++)
 				{
-					uint itemKey = world.NextKey();
-					equipItems.Add(new JsonObject
-					{
-						["equipItemKey"] = itemKey.ToString(), ["equipItemID"] = id.ToString(), ["userKey"] = key.ToString(), ["characterKey"] = "0",
-						["slotNo"] = "0", ["enchantExp"] = "0", ["enchantCount"] = "0", ["count"] = "1", ["jewels"] = "0,0,0"
-					});
-					added.Add(itemKey + "," + id + ",1,1");
+					added.Add(AddEquipment(id) + "," + id + ",1,1");
 				}
 			}
 			else
@@ -335,7 +333,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["userKey"] = key.ToString(), ["accountKey"] = key.ToString(), ["nickname"] = (string)user["nickname"], ["exp"] = Get("exp").ToString(),
-				["arenaTitle"] = Get("arenaTitle").ToString(), ["vipLevel"] = Get("vipLevel").ToString(), ["loginTime"] = Now(), ["state"] = state.ToString(),
+				["arenaTitle"] = Get("arenaTitle").ToString(), ["lastDungeonID"] = Get("lastDungeonID").ToString(), ["loginTime"] = Now(), ["state"] = state.ToString(),
 				["mainCharacter"] = leader?.DeepClone(), ["nationSkillUserLevel"] = Get("nationSkillUserLevel").ToString(), ["nationSkillLevels"] = (string)user["nationSkillLevels"]
 			};
 		}

@@ -64,13 +64,13 @@ namespace GameServer
 			JsonObject target = account.Character(call.S(0));
 			JsonObject material = account.Character(call.S(1));
 			long gold = account.Add("gold", -call.world.ExtraInfo("prices", "openEquipmentSlotByGrade", Grade(call, target).ToString()));
-			string[] slots = ((string)target["openEquipmentSlot"]).Split(',');
-			int closed = System.Array.IndexOf(slots, "0");
+			char[] slots = ((string)target["openEquipmentSlot"]).ToCharArray();
+			int closed = System.Array.IndexOf(slots, '0');
 			if (closed >= 0)
 			{
-				slots[closed] = "1";
+				slots[closed] = '1';
 			}
-			target["openEquipmentSlot"] = string.Join(",", slots);
+			target["openEquipmentSlot"] = new string(slots);
 			account.RemoveCharacter(material);
 			return new JsonObject { ["gold"] = gold, ["openEquipmentSlot"] = (string)target["openEquipmentSlot"], ["materialKey"] = long.Parse((string)material["characterKey"]) };
 		}

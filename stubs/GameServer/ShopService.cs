@@ -133,7 +133,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A cash row gives VALUE cash and its VIP_POINT; the monthly pass (VALUE {"period": days})
-		/// records its end instead.
+		/// records its end as the rewardExpiredTime of its rebuy entry ("shopID,count,expiredTime,rewardExpiredTime;...").
 		/// </summary>
 		static JsonObject BuyCash(Call call, Dictionary<string, string> shop)
 		{
@@ -141,13 +141,14 @@ namespace GameServer
 			string value = shop.S("VALUE");
 			if (value.StartsWith("{"))
 			{
-				account.user["monthly"] = shop["ID"] + "," + DateTime.Now.AddDays((long)JsonNode.Parse(value)["period"]).ToString(Account.DateFormat);
+				string end = DateTime.Now.AddDays((long)JsonNode.Parse(value)["period"]).ToString(Account.DateFormat);
+				account.user["rebuy"] = string.Join(";", ((string)account.user["rebuy"]).Split(';', StringSplitOptions.RemoveEmptyEntries).Where(r => r.Split(',')[0] != shop["ID"]).Append(shop["ID"] + ",1,," + end));
 			}
 			else
 			{
 				account.Add("cash", long.Parse(value));
 			}
-			return new JsonObject { ["cash"] = account.Get("cash"), ["vipExp"] = account.AddVipExp(shop.L("VIP_POINT")), ["bonus"] = new JsonArray() };
+			return new JsonObject { ["cash"] = account.Get("cash"), ["vipExp"] = account.Add("vipExp", shop.L("VIP_POINT")), ["bonus"] = new JsonArray() };
 		}
 
 		/// <summary>(shopID, purchaseData, cost): paid in the store.</summary>
@@ -202,7 +203,7 @@ namespace GameServer
 				["rebuyPeriod"] = packageShop.S("REBUY_PERIOD"), ["rebuyType"] = packageShop.S("REBUY_TYPE"), ["updateDateTime"] = Account.Now()
 			});
 			account.AddMail(14, (long)EGoodsType.Package, package["ID"], shop.S("NAME"), shop.S("DESC"));
-			return new JsonObject { ["vipExp"] = account.AddVipExp(shop.L("VIP_POINT")), ["packageShopKey"] = shopKey.ToString(), ["serverTime"] = Account.Now() };
+			return new JsonObject { ["vipExp"] = account.Add("vipExp", shop.L("VIP_POINT")), ["packageShopKey"] = shopKey.ToString(), ["serverTime"] = Account.Now() };
 		}
 
 		/// <summary>(shopID, purchaseData, cost): paid in the store.</summary>

@@ -13,7 +13,7 @@ namespace GameServer
 		{
 			if (call.user == null)
 			{
-				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+				throw new ApiError(ErrorCode.ERROR_NOTEXIST_USER);
 			}
 			call.account.Get("stamina");
 			call.account.Get("pstamina");
@@ -40,16 +40,15 @@ namespace GameServer
 			string now = Account.Now();
 			account.user = new JsonObject
 			{
-				["userKey"] = account.key, ["nickname"] = nickname, ["exp"] = 0L, ["userType"] = 0L, ["gameDBServerID"] = 1L, ["countryCode"] = "TW",
-				["portrait"] = long.Parse(nationRow.List("ACTOR_ID")[0]),
+				["userKey"] = account.key, ["nickname"] = nickname, ["exp"] = 0L, ["userType"] = 0L, ["gameDBServerID"] = 1L, ["countryCode"] = "tw",
 				["cash"] = 100L, ["gold"] = 10000L, ["allyPoint"] = 0L, ["skullRing"] = 0L, ["trophy"] = 0L, ["silver"] = 0L, ["gem"] = 0L, ["eventMaterial"] = 0L, ["myCardCoin"] = 0L,
-				["vipLevel"] = 0L, ["vipExp"] = 0L, ["stamina"] = 50L, ["maxStamina"] = 50L, ["staminaUpdateTime"] = now, ["pstamina"] = 5L, ["maxPStamina"] = 5L, ["pstaminaUpdateTime"] = now,
-				["characterInventoryCount"] = 30L, ["selectedDeckKey"] = 0L, ["maxDeckCount"] = 1L, ["lastDungeonID"] = 800001L, ["lastDungeonContentsOpenFlag"] = 0L,
+				["vipExp"] = 0L, ["stamina"] = 50L, ["maxStamina"] = 50L, ["staminaUpdateTime"] = now, ["pstamina"] = 5L, ["maxPStamina"] = 5L, ["pstaminaUpdateTime"] = now,
+				["characterInventoryCount"] = 30L, ["itemInventoryCount"] = 50L, ["selectedDeckKey"] = 0L, ["maxDeckCount"] = 1L, ["maxAllyCount"] = 20L, ["lastDungeonID"] = 800001L,
 				["isCompleteTutorial"] = true, ["isCompletedBootCamp"] = false, ["selectedNation"] = (long)nation, ["nations"] = 1L << nation,
-				["arenaTitle"] = 0L, ["guildKey"] = 0L, ["recommendation"] = 0L, ["nationSkillUserLevel"] = 0L,
+				["arenaTitle"] = 0L, ["guildKey"] = 0L, ["guildAlert"] = 0L, ["recommendation"] = 0L, ["nationSkillUserLevel"] = 0L,
 				["nationSkillLevels"] = string.Join(",", nationRow.List("SKILL_ID").Select(s => "0")), ["dungeonTicketCount"] = 5L,
 				["dungeonRatings"] = string.Join(",", call.data.Rows("DataDungeon").Where(d => d.L("ID") / 10000 == 80).Select(d => "0")),
-				["dungeonRetry"] = new JsonObject(), ["rebuy"] = string.Empty, ["monthly"] = string.Empty
+				["dungeonRetry"] = new JsonObject(), ["rebuy"] = string.Empty
 			};
 			string slots = string.Join(",", nationRow.List("ACTOR_ID").Select(id => (string)account.AddCharacter(uint.Parse(id))["characterKey"]).Concat(Enumerable.Repeat("0", 5)).Take(5));
 			account.user["selectedDeckKey"] = account.AddDeck(slots);

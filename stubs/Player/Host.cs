@@ -34,7 +34,7 @@ namespace Player
 			}
 			catch (Exception e)
 			{
-				Console.WriteLine("[player] " + e);
+				Console.WriteLine("[player] " + e.Message);
 			}
 			finally
 			{

@@ -9,7 +9,7 @@ namespace Player
 	{
 		public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 		{
-			{ "01.Logo", new[] { "Scenes/01.Logo/Root", "Scenes/01.Logo/Logo" } },
+			{ "01.Logo", new[] { "Scenes/01.Logo/Root", "Scenes/01.Logo/LocalPush", "Scenes/01.Logo/Logo" } },
 			{ "02.Intro", new[] { "Scenes/02.Intro/Intro" } },
 			{ "03.Openning", new[] { "Scenes/03.Openning/Openning" } },
 			{ "03.PrologueBattle", new[] { "Scenes/03.PrologueBattle/[Scene] PrologueBattle" } },

@@ -45,28 +45,15 @@ namespace UnityEngine
 
 		internal static Type FindClass(string className)
 		{
-			if (s_Classes == null || !s_Classes.ContainsKey(className))
+			if (s_Classes == null)
 			{
-				Dictionary<string, Type> classes = new Dictionary<string, Type>();
-				foreach (Assembly a in EngineHost.AllAssemblies())
+				s_Classes = new Dictionary<string, Type>();
+				foreach (Type t in EngineHost.AllTypes())
 				{
-					Type[] types;
-					try
-					{
-						types = a.GetTypes();
-					}
-					catch (ReflectionTypeLoadException e)
-					{
-						types = e.Types.Where(t => t != null).ToArray();
-					}
-					foreach (Type t in types)
-					{
-						JavaClassAttribute attr = t.GetCustomAttribute<JavaClassAttribute>();
-						if (attr != null)
-							classes[attr.name] = t;
-					}
+					JavaClassAttribute attr = t.GetCustomAttribute<JavaClassAttribute>();
+					if (attr != null)
+						s_Classes[attr.name] = t;
 				}
-				s_Classes = classes;
 			}
 			if (!s_Classes.TryGetValue(className, out Type type))
 				throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);

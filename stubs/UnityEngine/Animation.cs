@@ -1,6 +1,5 @@
 // Stand-in for Unity's legacy Animation, AnimationState and AnimationClip: play state and time only, nothing is animated.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +7,6 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
-		public float frameRate = 30f;
 		public WrapMode wrapMode;
 	}
 
@@ -22,9 +20,6 @@ namespace UnityEngine
 		public string name;
 		public AnimationClip clip;
 		public WrapMode wrapMode;
-		public float weight = 1f;
-		public int layer;
-		public bool enabled;
 
 		public float length { get { return clip != null ? clip.length : 0f; } }
 
@@ -41,12 +36,7 @@ namespace UnityEngine
 			set { m_Time = time; m_StartTime = Time.time; m_Speed = value; }
 		}
 
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 1f; }
-			set { time = value * length; }
-		}
-
+		// A clip that does not loop stops when its time runs past its length.
 		internal bool running
 		{
 			get
@@ -59,7 +49,7 @@ namespace UnityEngine
 				if (m_Speed != 0f && (time >= length || time < 0f))
 				{
 					m_Time = Mathf.Clamp(time, 0f, length);
-					m_Playing = enabled = false;
+					m_Playing = false;
 				}
 				return m_Playing;
 			}
@@ -71,7 +61,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class Animation : Behaviour, IEnumerable
+	public sealed class Animation : Behaviour
 	{
 		[SerializeField] AnimationClip m_Animation;
 		[SerializeField] AnimationClip[] m_Animations = new AnimationClip[0];
@@ -79,7 +69,6 @@ namespace UnityEngine
 
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
 
 		public AnimationClip clip
 		{
@@ -129,19 +118,9 @@ namespace UnityEngine
 			States[newName] = new AnimationState { m_Owner = this, name = newName, clip = clip, wrapMode = clip.wrapMode };
 		}
 
-		public void RemoveClip(string clipName)
-		{
-			States.Remove(clipName);
-		}
-
 		public AnimationClip GetClip(string name)
 		{
 			return this[name]?.clip;
-		}
-
-		public int GetClipCount()
-		{
-			return States.Count;
 		}
 
 		public bool Play()
@@ -149,17 +128,7 @@ namespace UnityEngine
 			return m_Animation != null && Play(m_Animation.name);
 		}
 
-		public bool Play(PlayMode mode)
-		{
-			return Play();
-		}
-
 		public bool Play(string animation)
-		{
-			return Play(animation, PlayMode.StopSameLayer);
-		}
-
-		public bool Play(string animation, PlayMode mode)
 		{
 			AnimationState s = this[animation];
 			if (s == null)
@@ -169,35 +138,19 @@ namespace UnityEngine
 			}
 			foreach (AnimationState other in States.Values)
 			{
-				if (other != s && (mode == PlayMode.StopAll || other.layer == s.layer))
-					other.m_Playing = other.enabled = false;
+				if (other != s)
+					other.m_Playing = false;
 			}
 			if (!s.m_Playing)
 				s.time = 0f;
-			s.m_Playing = s.enabled = true;
+			s.m_Playing = true;
 			s.m_StartTime = Time.time;
 			return true;
-		}
-
-		public void CrossFade(string animation)
-		{
-			Play(animation);
 		}
 
 		public void CrossFade(string animation, float fadeLength)
 		{
 			Play(animation);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			Play(animation, mode);
-		}
-
-		public AnimationState PlayQueued(string animation)
-		{
-			Play(animation);
-			return this[animation];
 		}
 
 		public bool IsPlaying(string name)
@@ -221,13 +174,8 @@ namespace UnityEngine
 
 		static void Stop(AnimationState s)
 		{
-			s.m_Playing = s.enabled = false;
+			s.m_Playing = false;
 			s.time = 0f;
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return new List<AnimationState>(States.Values).GetEnumerator();
 		}
 
 		internal override void OnStateChanged(bool on)

@@ -10,11 +10,8 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-		public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
 		public static string temporaryCachePath
 		{
@@ -27,13 +24,10 @@ namespace UnityEngine
 		}
 
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
-		public static bool isLoadingLevel { get; internal set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
 		public static string version { get { return "1.0.0"; } }
-		public static string unityVersion { get { return "4.6.0f3"; } }
 		public static string bundleIdentifier { get { return "com.example.game"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Korean; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		public static void LoadLevel(string name)

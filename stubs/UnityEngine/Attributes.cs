@@ -27,21 +27,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 
 		public RequireComponent(Type requiredComponent)
 		{
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent)
-		{
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2)
-		{
-			m_Type2 = requiredComponent3;
 		}
 	}
 
@@ -53,34 +43,6 @@ namespace UnityEngine
 		public TooltipAttribute(string tooltip)
 		{
 			this.tooltip = tooltip;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class RangeAttribute : Attribute
-	{
-		public readonly float min, max;
-
-		public RangeAttribute(float min, float max)
-		{
-			this.min = min;
-			this.max = max;
-		}
-	}
-
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute
-	{
-	}
-
-	[AttributeUsage(AttributeTargets.Method)]
-	public sealed class ContextMenu : Attribute
-	{
-		public readonly string menuItem;
-
-		public ContextMenu(string name)
-		{
-			menuItem = name;
 		}
 	}
 

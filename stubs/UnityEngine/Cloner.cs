@@ -49,7 +49,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = source.m_ActiveSelf;
 			go.layer = source.layer;
 			go.tag = source.tag;
-			go.isStatic = source.isStatic;
 			Transform t = go.m_Transform, st = source.m_Transform;
 			map[st] = t;
 			t.localPosition = st.localPosition;

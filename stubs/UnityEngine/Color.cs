@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Color and Color32.
+// Stand-in for UnityEngine.Color.
 using System;
 
 namespace UnityEngine
@@ -23,29 +23,9 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
-		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
-		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-		public float this[int index]
-		{
-			get { return index == 0 ? r : index == 1 ? g : index == 2 ? b : index == 3 ? a : throw new IndexOutOfRangeException("Invalid Color index!"); }
-			set
-			{
-				if (index == 0) r = value;
-				else if (index == 1) g = value;
-				else if (index == 2) b = value;
-				else if (index == 3) a = value;
-				else throw new IndexOutOfRangeException("Invalid Color index!");
-			}
-		}
 
 		public static Color Lerp(Color x, Color y, float t)
 		{
@@ -57,13 +37,8 @@ namespace UnityEngine
 		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
 		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
 		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-		public static Color operator *(float d, Color x) { return x * d; }
-		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
-		public static bool operator ==(Color x, Color y) { return (Vector4)x == (Vector4)y; }
+		public static bool operator ==(Color x, Color y) { return new Vector4(x.r, x.g, x.b, x.a) == new Vector4(y.r, y.g, y.b, y.a); }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
-
-		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
 
 		public override bool Equals(object other)
 		{
@@ -72,46 +47,12 @@ namespace UnityEngine
 
 		public override int GetHashCode()
 		{
-			return ((Vector4)this).GetHashCode();
+			return new Vector4(r, g, b, a).GetHashCode();
 		}
 
 		public override string ToString()
 		{
 			return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
-	}
-
-	[Serializable]
-	public struct Color32
-	{
-		public byte r, g, b, a;
-
-		public Color32(byte r, byte g, byte b, byte a)
-		{
-			this.r = r;
-			this.g = g;
-			this.b = b;
-			this.a = a;
-		}
-
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-		}
-
-		public static implicit operator Color(Color32 c)
-		{
-			return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-		}
-
-		static byte ToByte(float f)
-		{
-			return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-		}
-
-		public override string ToString()
-		{
-			return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component and Behaviour: a part of a GameObject, with the GameObject shortcuts.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -30,10 +29,8 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { m_GameObject.GetComponentsInChildren(includeInactive, result); }
 		public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
@@ -48,10 +45,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Behaviour : Component
@@ -71,11 +64,6 @@ namespace UnityEngine
 				m_Enabled = value;
 				EngineHost.RefreshComponent(this);
 			}
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; }
 		}
 
 		// Called when the behaviour starts or stops running (OnEnable/OnDisable).

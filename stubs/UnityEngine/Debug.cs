@@ -7,8 +7,6 @@ namespace UnityEngine
 	{
 		static readonly object s_Lock = new object();
 
-		public static bool isDebugBuild { get { return false; } }
-
 		internal static void Write(string prefix, object message)
 		{
 			lock (s_Lock)
@@ -23,8 +21,5 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write("[error]", message); }
 		public static void LogException(Exception exception) { Write("[exception]", exception); }
 		public static void LogException(Exception exception, Object context) { Write("[exception]", exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 	}
 }

@@ -57,7 +57,6 @@ namespace UnityEngine
 			RunLoads();
 			Time.Advance(FixedStep);
 			RunStarts();
-			CallAll("FixedUpdate");
 			CallAll("Update");
 			RunCoroutines(false);
 			RunInvokes();
@@ -122,7 +121,6 @@ namespace UnityEngine
 						DestroyNow(go);
 				}
 				Application.s_LoadedLevelName = name;
-				Time.s_LevelLoadTime = Time.time;
 			}
 			if (SceneLoader == null)
 			{
@@ -239,7 +237,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Sends the application messages (OnApplicationPause, OnApplicationQuit) to every running behaviour.
+		// Sends an application message (OnApplicationQuit) to every awake behaviour.
 		internal static void Broadcast(string message, object value)
 		{
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
@@ -524,72 +522,59 @@ namespace UnityEngine
 			}
 		}
 
+		static List<Type> s_AllTypes;
 		static Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
-		// Every loaded assembly, the assemblies beside the program and those they reference (so Game, NGUI and Plugins are found before first use).
-		internal static List<Assembly> AllAssemblies()
+		// Every type in the loaded assemblies, the assemblies beside the program and those they reference (so Game, NGUI and Plugins are found before first use).
+		internal static List<Type> AllTypes()
 		{
-			var seen = new Dictionary<string, Assembly>();
-			var queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			if (s_AllTypes != null)
+				return s_AllTypes;
+			s_AllTypes = new List<Type>();
+			HashSet<string> seen = new HashSet<string>();
+			Queue<Assembly> queue = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
 			foreach (string dll in Directory.GetFiles(AppContext.BaseDirectory, "*.dll"))
-			{
-				try
-				{
-					queue.Enqueue(Assembly.Load(AssemblyName.GetAssemblyName(dll)));
-				}
-				catch (Exception)
-				{
-				}
-			}
+				queue.Enqueue(TryLoad(() => AssemblyName.GetAssemblyName(dll)));
 			while (queue.Count > 0)
 			{
 				Assembly a = queue.Dequeue();
-				string n = a.GetName().Name;
-				if (seen.ContainsKey(n) || a.IsDynamic || n.StartsWith("System") || n.StartsWith("Microsoft") || n == "netstandard" || n == "mscorlib")
+				string n = a?.GetName().Name;
+				if (a == null || a.IsDynamic || n.StartsWith("System") || n.StartsWith("Microsoft") || n == "netstandard" || n == "mscorlib" || !seen.Add(n))
 					continue;
-				seen[n] = a;
 				foreach (AssemblyName r in a.GetReferencedAssemblies())
-				{
-					if (seen.ContainsKey(r.Name) || r.Name.StartsWith("System") || r.Name.StartsWith("Microsoft"))
-						continue;
-					try
-					{
-						queue.Enqueue(Assembly.Load(r));
-					}
-					catch (Exception)
-					{
-					}
-				}
-			}
-			return seen.Values.ToList();
-		}
-
-		// A component or other engine type by class name, in any loaded assembly.
-		internal static Type FindType(string name)
-		{
-			if (s_Types.TryGetValue(name, out Type type))
-				return type;
-			foreach (Assembly a in AllAssemblies())
-			{
-				Type[] types;
+					queue.Enqueue(TryLoad(() => r));
 				try
 				{
-					types = a.GetTypes();
+					s_AllTypes.AddRange(a.GetTypes());
 				}
 				catch (ReflectionTypeLoadException e)
 				{
-					types = e.Types.Where(t => t != null).ToArray();
+					s_AllTypes.AddRange(e.Types.Where(t => t != null));
 				}
-				foreach (Type t in types)
-				{
-					if ((t.Name == name || t.FullName == name) && typeof(Object).IsAssignableFrom(t))
-						type = t;
-				}
-				if (type != null)
-					break;
 			}
-			if (type != null)
+			return s_AllTypes;
+		}
+
+		static Assembly TryLoad(Func<AssemblyName> name)
+		{
+			try
+			{
+				return Assembly.Load(name());
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		// A component or other engine type by class name.
+		internal static Type FindType(string name)
+		{
+			if (!s_Types.TryGetValue(name, out Type type))
+			{
+				type = AllTypes().LastOrDefault(t => (t.Name == name || t.FullName == name) && typeof(Object).IsAssignableFrom(t));
 				s_Types[name] = type;
+			}
 			return type;
 		}
 	}

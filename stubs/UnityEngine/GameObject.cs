@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public int layer;
 		public string tag = "Untagged";
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -81,13 +80,6 @@ namespace UnityEngine
 			EngineHost.Refresh(this);
 		}
 
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in m_Transform.GetComponentsInChildren<Transform>(true))
-				t.m_GameObject.m_ActiveSelf = state;
-			EngineHost.Refresh(this);
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return this.tag == tag;
@@ -102,11 +94,8 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (r != null && GetComponent(r) == null)
-						AddComponent(r);
-				}
+				if (GetComponent(req.m_Type0) == null)
+					AddComponent(req.m_Type0);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
@@ -120,11 +109,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
-		}
-
-		public Component AddComponent(string className)
-		{
-			return AddComponent(EngineHost.FindType(className));
 		}
 
 		public Component GetComponent(Type type)
@@ -225,12 +209,6 @@ namespace UnityEngine
 			return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-		{
-			result.Clear();
-			result.AddRange(GetComponentsInChildren<T>(includeInactive));
-		}
-
 		public Component GetComponentInParent(Type type)
 		{
 			for (Transform t = m_Transform; t != null; t = t.m_Parent)
@@ -245,17 +223,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>()
 		{
 			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<Component> list = new List<Component>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (includeInactive || t.m_GameObject.activeInHierarchy)
-					list.AddRange(t.m_GameObject.GetComponents(typeof(T)));
-			}
-			return Cast<T>(list.ToArray());
 		}
 
 		internal static T[] Cast<T>(Component[] list)
@@ -359,33 +326,17 @@ namespace UnityEngine
 
 		public static GameObject FindWithTag(string tag)
 		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
 			foreach (Transform t in EngineHost.FindObjects(typeof(Transform)))
 			{
 				if (t.m_GameObject.tag == tag)
-					list.Add(t.m_GameObject);
+					return t.m_GameObject;
 			}
-			return list.ToArray();
+			return null;
 		}
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 }

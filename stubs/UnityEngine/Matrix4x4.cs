@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Matrix4x4 (column vectors, as Unity).
+// Stand-in for UnityEngine.Matrix4x4: the transform matrices behind Transform.worldToLocalMatrix.
 using System;
 
 namespace UnityEngine
@@ -6,92 +6,36 @@ namespace UnityEngine
 	[Serializable]
 	public struct Matrix4x4
 	{
-		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
-
-		public float this[int row, int column]
-		{
-			get { return this[row + column * 4]; }
-			set { this[row + column * 4] = value; }
-		}
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
-					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
-					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
-					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-					default: throw new IndexOutOfRangeException("Invalid matrix index!");
-				}
-			}
-		}
-
-		public static Matrix4x4 identity
-		{
-			get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f }; }
-		}
+		float[,] m;
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
-			Matrix4x4 r = new Matrix4x4();
+			float[,] r = new float[4, 4];
 			for (int i = 0; i < 4; i++)
 			{
 				for (int j = 0; j < 4; j++)
 				{
-					float s = 0f;
 					for (int k = 0; k < 4; k++)
-						s += a[i, k] * b[k, j];
-					r[i, j] = s;
+						r[i, j] += a.m[i, k] * b.m[k, j];
 				}
 			}
-			return r;
+			return new Matrix4x4 { m = r };
 		}
 
 		public static Matrix4x4 Scale(Vector3 v)
 		{
-			return new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
+			return new Matrix4x4 { m = new float[,] { { v.x, 0f, 0f, 0f }, { 0f, v.y, 0f, 0f }, { 0f, 0f, v.z, 0f }, { 0f, 0f, 0f, 1f } } };
 		}
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
 			Vector3 x = q * new Vector3(s.x, 0f, 0f), y = q * new Vector3(0f, s.y, 0f), z = q * new Vector3(0f, 0f, s.z);
-			return new Matrix4x4
-			{
-				m00 = x.x, m10 = x.y, m20 = x.z,
-				m01 = y.x, m11 = y.y, m21 = y.z,
-				m02 = z.x, m12 = z.y, m22 = z.z,
-				m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f
-			};
+			return new Matrix4x4 { m = new float[,] { { x.x, y.x, z.x, pos.x }, { x.y, y.y, z.y, pos.y }, { x.z, y.z, z.z, pos.z }, { 0f, 0f, 0f, 1f } } };
 		}
 
 		public Vector3 MultiplyPoint3x4(Vector3 p)
 		{
-			return new Vector3(m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
-		}
-
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return MultiplyPoint3x4(p) / (w != 0f ? w : 1f);
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
+			return new Vector3(m[0, 0] * p.x + m[0, 1] * p.y + m[0, 2] * p.z + m[0, 3], m[1, 0] * p.x + m[1, 1] * p.y + m[1, 2] * p.z + m[1, 3], m[2, 0] * p.x + m[2, 1] * p.y + m[2, 2] * p.z + m[2, 3]);
 		}
 	}
 }

@@ -1,13 +1,10 @@
 // Stand-in for UnityEngine.MonoBehaviour: script messages, coroutines and Invoke run by EngineHost.
-using System;
 using System.Collections;
 
 namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null)
@@ -38,11 +35,6 @@ namespace UnityEngine
 			if (c != null)
 				c.m_MethodName = methodName;
 			return c;
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
 		}
 
 		public void StopCoroutine(IEnumerator routine)

@@ -10,23 +10,18 @@ namespace UnityEngine
 
 		[NonSerialized] internal string m_Name;
 		[NonSerialized] internal bool m_Destroyed;
-		[NonSerialized] int m_InstanceID = ++s_NextID;
+		[NonSerialized] readonly int m_InstanceID = ++s_NextID;
 
 		public string name
 		{
 			get { return this is Component c ? (c.m_GameObject != null ? c.m_GameObject.m_Name : null) : m_Name; }
 			set
 			{
-				if (this is Component c) { if (c.m_GameObject != null) c.m_GameObject.m_Name = value; }
-				else m_Name = value;
+				if (!(this is Component c))
+					m_Name = value;
+				else if (c.m_GameObject != null)
+					c.m_GameObject.m_Name = value;
 			}
-		}
-
-		public HideFlags hideFlags { get; set; }
-
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
 		}
 
 		static bool IsNull(Object o)
@@ -82,11 +77,6 @@ namespace UnityEngine
 			return o;
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Clone(original, null);
-		}
-
 		public static void Destroy(Object obj)
 		{
 			Destroy(obj, 0f);
@@ -115,11 +105,6 @@ namespace UnityEngine
 				EngineHost.DestroyNow(obj);
 		}
 
-		public static void DestroyObject(Object obj)
-		{
-			Destroy(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -134,22 +119,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			List<Object> list = new List<Object>(EngineHost.FindObjects(type));
-			return list.ToArray();
-		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> list = new List<T>();
-			foreach (Object o in EngineHost.FindObjects(typeof(T)))
-				list.Add((T)o);
 			return list.ToArray();
 		}
 	}

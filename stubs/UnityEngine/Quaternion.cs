@@ -84,18 +84,12 @@ namespace UnityEngine
 				}
 				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
 			}
-			set { this = Euler(value); }
 		}
 
 		static float Wrap(float a)
 		{
 			a %= 360f;
 			return a < 0f ? a + 360f : a;
-		}
-
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
 		}
 
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
@@ -131,60 +125,6 @@ namespace UnityEngine
 				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
 			}
 			return q;
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float cos = Dot(a, b);
-			if (cos < 0f)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				cos = -cos;
-			}
-			float ka = 1f - t, kb = t;
-			if (cos < 0.9995f)
-			{
-				float angle = (float)Math.Acos(cos), sin = (float)Math.Sin(angle);
-				ka = (float)Math.Sin((1f - t) * angle) / sin;
-				kb = (float)Math.Sin(t * angle) / sin;
-			}
-			return Normalize(new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb));
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(a, b) < 0f)
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
-		}
-
-		static Quaternion Normalize(Quaternion q)
-		{
-			float n = (float)Math.Sqrt(Dot(q, q));
-			return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
-		{
-			Vector3 axis = Vector3.Cross(from, to);
-			float angle = Vector3.Angle(from, to);
-			if (axis.sqrMagnitude < 1E-10f)
-				axis = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
-			return AngleAxis(angle, axis);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			return angle == 0f ? to : Slerp(from, to, Math.Min(1f, maxDegreesDelta / angle));
 		}
 
 		public override bool Equals(object other)

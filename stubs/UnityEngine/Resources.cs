@@ -73,39 +73,9 @@ namespace UnityEngine
 			return asset;
 		}
 
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> list = new List<Object>();
-			string dir = Path.Combine(EngineHost.ResourcesRoot, path);
-			if (Directory.Exists(dir))
-			{
-				foreach (string f in Directory.GetFiles(dir))
-				{
-					Object o = Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/'), systemTypeInstance);
-					if (o != null && !list.Contains(o))
-						list.Add(o);
-				}
-			}
-			return list.ToArray();
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			return new AsyncOperation { isDone = true };
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-			foreach (var pair in new List<KeyValuePair<string, Object>>(s_Cache))
-			{
-				if (pair.Value == (object)assetToUnload)
-					s_Cache.Remove(pair.Key);
-			}
 		}
 	}
 }

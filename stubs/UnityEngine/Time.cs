@@ -4,19 +4,13 @@ namespace UnityEngine
 	public sealed class Time
 	{
 		static float s_TimeScale = 1f;
-		internal static float s_LevelLoadTime;
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
-		public static float maximumDeltaTime { get; set; } = 0.333f;
 
 		public static float timeScale
 		{
@@ -28,7 +22,6 @@ namespace UnityEngine
 		{
 			frameCount++;
 			unscaledDeltaTime = step;
-			unscaledTime += step;
 			realtimeSinceStartup += step;
 			deltaTime = step * s_TimeScale;
 			time += deltaTime;
@@ -36,7 +29,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = s_LevelLoadTime = 0f;
+			time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			s_TimeScale = 1f;
 		}

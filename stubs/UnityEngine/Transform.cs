@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Vector3 localPosition = Vector3.zero;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
-		public bool hasChanged;
 
 		internal Transform()
 		{
@@ -134,29 +133,6 @@ namespace UnityEngine
 				c.parent = null;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : EngineHost.s_Roots.IndexOf(m_GameObject);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent == null)
-				return;
-			m_Parent.m_Children.Remove(this);
-			m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
 		public Vector3 position
 		{
 			get { return m_Parent != null ? m_Parent.TransformPoint(localPosition) : localPosition; }
@@ -186,10 +162,6 @@ namespace UnityEngine
 			get { return m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, localScale) : localScale; }
 		}
 
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-
 		public Vector3 TransformPoint(Vector3 p)
 		{
 			p = localPosition + localRotation * Vector3.Scale(localScale, p);
@@ -214,25 +186,6 @@ namespace UnityEngine
 			return InverseTransformPoint(new Vector3(x, y, z));
 		}
 
-		public Vector3 TransformDirection(Vector3 d)
-		{
-			return rotation * d;
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 d)
-		{
-			return Quaternion.Inverse(rotation) * d;
-		}
-
-		public Matrix4x4 localToWorldMatrix
-		{
-			get
-			{
-				Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, localScale);
-				return m_Parent != null ? m_Parent.localToWorldMatrix * m : m;
-			}
-		}
-
 		public Matrix4x4 worldToLocalMatrix
 		{
 			get
@@ -247,53 +200,19 @@ namespace UnityEngine
 
 		public void Translate(Vector3 translation)
 		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z));
-		}
-
-		public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-		{
-			Quaternion q = Quaternion.Euler(eulers);
-			if (relativeTo == Space.Self)
-				localRotation = localRotation * q;
-			else
-				rotation = q * rotation;
+			position += rotation * translation;
 		}
 
 		public void Rotate(float x, float y, float z)
 		{
-			Rotate(new Vector3(x, y, z));
-		}
-
-		public void Rotate(Vector3 axis, float angle)
-		{
-			localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+			localRotation = localRotation * Quaternion.Euler(x, y, z);
 		}
 
 		public void LookAt(Transform target)
 		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 d = worldPosition - position;
+			Vector3 d = target.position - position;
 			if (d.sqrMagnitude > 0f)
-				rotation = Quaternion.LookRotation(d, worldUp);
+				rotation = Quaternion.LookRotation(d, Vector3.up);
 		}
 	}
 }
