@@ -21,6 +21,7 @@ public class BattleInfo
 	public int UserExp;
 	public int CharacterExp;
 	List<KeyValuePair<uint, int>> serverRewards = new List<KeyValuePair<uint, int>>();
+	List<KeyValuePair<uint, int>> resultRewards = new List<KeyValuePair<uint, int>>();
 
 	public DataDungeon DataDungeon
 	{
@@ -54,6 +55,7 @@ public class BattleInfo
 		UserExp = 0;
 		CharacterExp = 0;
 		ClearServerRewards();
+		resultRewards.Clear();
 	}
 
 	/// <summary>
@@ -67,7 +69,7 @@ public class BattleInfo
 	}
 
 	/// <summary>
-	/// The rewards the clear reply gave, in its order (the shell game's chests).
+	/// The rewards the clear reply gave, in its order.
 	/// </summary>
 	public void ClearServerRewards()
 	{
@@ -79,14 +81,22 @@ public class BattleInfo
 		serverRewards.Add(new KeyValuePair<uint, int>(id, count));
 	}
 
+	/// <summary>
+	/// The shell game's chests, set when the battle is won.
+	/// </summary>
+	public void AddBattleResultReward(uint id, int count)
+	{
+		resultRewards.Add(new KeyValuePair<uint, int>(id, count));
+	}
+
 	public uint GetBattleResultRewardIDByIndex(int index)
 	{
-		return serverRewards[index].Key;
+		return resultRewards[index].Key;
 	}
 
 	public int GetBattleResultRewardCountByIndex(int index)
 	{
-		return serverRewards[index].Value;
+		return resultRewards[index].Value;
 	}
 
 	/// <summary>

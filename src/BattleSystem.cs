@@ -33,6 +33,14 @@ public class BattleSystem : MonoBehaviour
 		get { return battlePlayTime; }
 	}
 
+	/// <summary>
+	/// The player's actors that have fallen.
+	/// </summary>
+	public int DeadAllyCount
+	{
+		get { return allyActors.FindAll(a => !a.IsAlive).Count; }
+	}
+
 	void Awake()
 	{
 		Instance = this;

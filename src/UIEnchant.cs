@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -54,5 +55,33 @@ public class UIEnchant : UIManager
 			keyGroup.Add(charInfo.Key);
 		}
 		labelCount.text = keyGroup.Count.ToString();
+	}
+
+	void OnClickEnchant(GameObject go)
+	{
+		if (keyGroup.Count == 0)
+		{
+			MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", "MSG_ERROR_SELECT_MATERIAL", "CONFIRM");
+			return;
+		}
+		NetworkManager.Instance.Call(OnNetworkCallback_EnchantCharacter, "CharacterService.enchantCharacter", targetCharacterInfo.Key, string.Join(",", keyGroup));
+	}
+
+	void OnNetworkCallback_EnchantCharacter(Hashtable data)
+	{
+		int before = targetCharacterInfo.LvEnchant;
+		targetCharacterInfo.LvEnchant = (int)(long)data["enchantCount"];
+
+		//재료로 쓰인 캐릭터 제거.
+		foreach (uint key in keyGroup)
+		{
+			Root.Instance.UserInfo.RemoveCharInfoByKey(key);
+		}
+		keyGroup.Clear();
+		labelCount.text = "0";
+		uiTargetCharacterFrame.Setup(targetCharacterInfo.ID, targetCharacterInfo.Level, targetCharacterInfo.LvEnchant, targetCharacterInfo.ultimate, targetCharacterInfo);
+
+		Messenger<UIUnit.State>.Broadcast("OnChangeState", UIUnit.State.ENCHANT_RESULT);
+		StartCoroutine(uiUnit.uiResultPopup.SetResultPopup(0f, targetCharacterInfo.Key, UIResultPopup.EType.Enchant, targetCharacterInfo.LvEnchant > before));
 	}
 }

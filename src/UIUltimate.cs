@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -47,5 +48,27 @@ public class UIUltimate : UIManager
 		{
 			uiMaterialCharacterFrame.Reset();
 		}
+	}
+
+	void OnClickUltimate(GameObject go)
+	{
+		if (material == null)
+		{
+			MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", "MSG_ERROR_SELECT_MATERIAL", "CONFIRM");
+			return;
+		}
+		NetworkManager.Instance.Call(OnNetworkCallback_UltimateCharacter, "CharacterService.ultimateCharacter", targetCharacterInfo.Key, material.Key);
+	}
+
+	void OnNetworkCallback_UltimateCharacter(Hashtable data)
+	{
+		targetCharacterInfo.ultimate = (int)(long)data["ultimateCount"];
+		Root.Instance.UserInfo.RemoveCharInfoByKey((uint)(long)data["materialKey"]);
+
+		// The candidates are rebuilt while still in material selection, so the used material leaves the list.
+		Messenger<ECharacterListAlign>.Broadcast("OnRefreshInventoryList", SettingPrefs.Instance.CharacterListAlign, MessengerMode.DONT_REQUIRE_LISTENER);
+		RefreshCharacterFrames();
+
+		Messenger<UIUnit.State>.Broadcast("OnChangeState", UIUnit.State.ULTIMATE_RESULT);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -57,5 +58,27 @@ public class UIUnitSell : UIManager
 		}
 		labelCount.text = keyGroup.Count.ToString();
 		labelGold.text = gold.ToString();
+	}
+
+	void OnClickSell(GameObject go)
+	{
+		if (keyGroup.Count > 0)
+		{
+			NetworkManager.Instance.Call(OnNetworkCallback_SellCharacters, "CharacterService.sellCharacters", string.Join(",", keyGroup));
+		}
+	}
+
+	void OnNetworkCallback_SellCharacters(Hashtable data)
+	{
+		Root.Instance.UserInfo.SetGold((int)(long)data["gold"]);
+		foreach (uint key in keyGroup)
+		{
+			Root.Instance.UserInfo.RemoveCharInfoByKey(key);
+		}
+		keyGroup.Clear();
+		RefreshSellInfo();
+
+		Messenger.Broadcast("OnRefreshTopMenu", MessengerMode.DONT_REQUIRE_LISTENER);
+		Messenger<ECharacterListAlign>.Broadcast("OnRefreshInventoryList", SettingPrefs.Instance.CharacterListAlign, MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 }

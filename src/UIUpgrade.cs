@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -23,5 +24,19 @@ public class UIUpgrade : UIManager
 		{
 			uiResultCharacterFrame.Reset();
 		}
+	}
+
+	void OnClickUpgrade(GameObject go)
+	{
+		NetworkManager.Instance.Call(OnNetworkCallback_UpgradeCharacter, "CharacterService.upgradeCharacter", uiUnit.SelectedCharacterInfo.Key);
+	}
+
+	void OnNetworkCallback_UpgradeCharacter(Hashtable data)
+	{
+		CharInfo target = uiUnit.SelectedCharacterInfo;
+		target.ID = (uint)(long)data["characterID"];
+
+		Messenger<UIUnit.State>.Broadcast("OnChangeState", UIUnit.State.UPGRADE_RESULT);
+		StartCoroutine(uiUnit.uiResultPopup.SetResultPopup(0f, target.Key, UIResultPopup.EType.Upgrade));
 	}
 }

@@ -159,17 +159,17 @@ public class UIWindowManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An empty name gives the first window that has a T.
+	/// An empty name gives the window named after T without its "UI" (UIRaid: "Raid").
 	/// </summary>
 	public T GetUIWindowComponent<T>(string name = "") where T : Component
 	{
-		if (!string.IsNullOrEmpty(name))
+		if (string.IsNullOrEmpty(name))
 		{
-			UIWindow window = GetUIWindow(name);
-			return (window != null) ? window.GetComponent<T>() : null;
+			name = typeof(T).Name.Substring(2);
 		}
 
-		return GetComponentInChildren<T>(true);
+		UIWindow window = GetUIWindow(name);
+		return (window != null) ? window.GetComponent<T>() : null;
 	}
 
 	public bool IsShow(string name)

@@ -1,4 +1,4 @@
-// Stand-in for the game's servers: CharacterService (the user's characters, combining, equipment slots).
+// Stand-in for the game's servers: CharacterService (the user's characters, combining, equipment slots, enchanting, selling, upgrading, ultimates).
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -73,6 +73,56 @@ namespace GameServer
 			target["openEquipmentSlot"] = new string(slots);
 			account.RemoveCharacter(material);
 			return new JsonObject { ["gold"] = gold, ["openEquipmentSlot"] = (string)target["openEquipmentSlot"], ["materialKey"] = long.Parse((string)material["characterKey"]) };
+		}
+
+		/// <summary>(targetKey, "key,key,..."): the materials are used up; each enchants the target once, up to maxes.characterEnchantCountByGrade.</summary>
+		public static JsonObject enchantCharacter(Call call)
+		{
+			Account account = call.account;
+			JsonObject target = account.Character(call.S(0));
+			JsonObject[] materials = call.List(1).Select(account.Character).ToArray();
+			foreach (JsonObject material in materials)
+			{
+				account.RemoveCharacter(material);
+			}
+			long max = call.world.ExtraInfo("maxes", "characterEnchantCountByGrade", Grade(call, target).ToString());
+			long count = System.Math.Min(max, Account.Num(target["enchantCount"]) + materials.Length);
+			target["enchantCount"] = count.ToString();
+			return new JsonObject { ["enchantCount"] = count };
+		}
+
+		/// <summary>("key,key,..."): those characters are sold, each for prices.sellCharacter of its grade.</summary>
+		public static JsonObject sellCharacters(Call call)
+		{
+			Account account = call.account;
+			foreach (JsonObject character in call.List(0).Select(account.Character).ToArray())
+			{
+				account.RemoveCharacter(character);
+				account.Add("gold", call.world.ExtraInfo("prices", "sellCharacter", Grade(call, character).ToString()));
+			}
+			return new JsonObject { ["gold"] = account.Get("gold") };
+		}
+
+		/// <summary>(characterKey): the character takes its next form (DataActor UPGRADE_CHAR_ID), keeping its key.</summary>
+		public static JsonObject upgradeCharacter(Call call)
+		{
+			JsonObject target = call.account.Character(call.S(0));
+			uint id = Combined(call, target);
+			target["characterID"] = id.ToString();
+			call.account.book.Add(id);
+			return new JsonObject { ["characterID"] = id };
+		}
+
+		/// <summary>(targetKey, materialKey): the material character is used up and the target's ultimate count goes up one.</summary>
+		public static JsonObject ultimateCharacter(Call call)
+		{
+			Account account = call.account;
+			JsonObject target = account.Character(call.S(0));
+			JsonObject material = account.Character(call.S(1));
+			account.RemoveCharacter(material);
+			long count = Account.Num(target["ultimateCount"]) + 1;
+			target["ultimateCount"] = count.ToString();
+			return new JsonObject { ["ultimateCount"] = count, ["materialKey"] = long.Parse((string)material["characterKey"]) };
 		}
 	}
 }

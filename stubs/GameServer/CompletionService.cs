@@ -6,17 +6,12 @@ namespace GameServer
 {
 	public static class CompletionService
 	{
-		/// <summary>The user's completion rows, one for each DataCompletion row (made on first sight).</summary>
+		/// <summary>The user's completion rows (key, DataCompletion id, count, reward state), one for each DataCompletion row, made on first sight.</summary>
 		static JsonArray Rows(Account account)
 		{
 			foreach (var data in account.world.data.Rows("DataCompletion").Where(d => Account.Find(account.completions, "completionID", d["ID"]) == null))
 			{
-				account.completions.Add(new JsonObject
-				{
-					["completionKey"] = account.world.NextKey(), ["completionID"] = data.L("ID"), ["category"] = data.L("CATEGORY"), ["termType"] = data.L("TERM_TYPE"),
-					["type"] = data.L("TYPE"), ["count"] = 0L, ["maxCount"] = data.L("COUNT"), ["rewardState"] = 0L, ["rewardType"] = data.L("REWARD_TYPE"),
-					["rewardValue"] = data.S("REWARD_VALUE"), ["rewardUserExp"] = 0L, ["title"] = data.S("NAME"), ["desc"] = data.S("DESC")
-				});
+				account.completions.Add(new JsonObject { ["completionKey"] = account.world.NextKey(), ["completionID"] = data.L("ID"), ["count"] = 0L, ["rewardState"] = 0L });
 			}
 			return account.completions;
 		}
@@ -28,7 +23,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Counts "key,id,type,count,condition;..." (CompletionHelper's form). A completion that
-		/// reaches its count waits for its reward, which goes to the mailbox.
+		/// reaches its COUNT waits for its reward, which goes to the mailbox.
 		/// </summary>
 		public static JsonArray Count(Account account, string completions)
 		{
@@ -36,16 +31,17 @@ namespace GameServer
 			foreach (string[] entry in completions.Split(';').Select(e => e.Split(',')).Where(e => e.Length >= 4))
 			{
 				JsonObject row = Account.Find(Rows(account), "completionID", entry[1]);
+				var data = account.world.data.Row("DataCompletion", entry[1]);
 				if (row == null || Account.Num(row["rewardState"]) != 0)
 				{
 					continue;
 				}
-				long count = System.Math.Min(Account.Num(row["maxCount"]), Account.Num(row["count"]) + long.Parse(entry[3]));
+				long count = System.Math.Min(data.L("COUNT"), Account.Num(row["count"]) + long.Parse(entry[3]));
 				row["count"] = count;
-				if (count >= Account.Num(row["maxCount"]))
+				if (count >= data.L("COUNT"))
 				{
 					row["rewardState"] = 1L;
-					account.AddMail(1, Account.Num(row["rewardType"]), (string)row["rewardValue"], (string)row["title"], (string)row["desc"]);
+					account.AddMail(1, data.L("REWARD_TYPE"), data.S("REWARD_VALUE"), data.S("NAME"), data.S("DESC"));
 				}
 				result.Add(new JsonObject { ["completionKey"] = row["completionKey"].DeepClone(), ["completionID"] = row["completionID"].DeepClone(), ["count"] = count });
 			}

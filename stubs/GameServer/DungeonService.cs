@@ -144,7 +144,8 @@ namespace GameServer
 		/// (isRetry, characterKeys, gold, -, -, "dungeonIndex,rating", continues, seconds, power,
 		/// guerrillaShopID, exosAllyKey, followAllyKey, time, drops): the dungeon entered last is
 		/// cleared once: its drops, the gold won, CLEAR_EXP for the user and each character, the
-		/// best rating, and the next dungeon (the one it opens) as the last dungeon.
+		/// best rating, and the next dungeon (the one it opens) as the last dungeon. A retry answers
+		/// retryRandomCard 1: the client shuffles for a second pick.
 		/// </summary>
 		public static JsonObject clearDungeon(Call call)
 		{
@@ -186,7 +187,7 @@ namespace GameServer
 			reply["stamina"] = account.Get("stamina");
 			reply["userExp"] = account.Get("exp");
 			reply["rewardCharacterExp"] = exp;
-			reply["retryRandomCard"] = 0;
+			reply["retryRandomCard"] = call.N(0);
 			reply["dungeonRetry"] = call.account.DungeonRetry().DeepClone();
 			account.dungeonID = 0;
 			account.drops.Clear();

@@ -156,10 +156,10 @@ namespace GameServer
 			jewels[call.N(3)] = (string)jewel["equipItemID"];
 			equipment["jewels"] = string.Join(",", jewels);
 			call.account.equipItems.Remove(jewel);
-			return new JsonObject { ["equipItem"] = equipment.DeepClone(), ["jewelKey"] = call.N(1) };
+			return new JsonObject { ["jewelKey"] = call.N(1) };
 		}
 
-		/// <summary>(equipmentKey, socketIndex): the jewel in that socket goes back to the inventory under a new key.</summary>
+		/// <summary>(equipmentKey, socketIndex): the jewel in that socket goes back to the inventory under a new key, for prices.unEquipSocket gold.</summary>
 		public static JsonObject unEquipSocket(Call call)
 		{
 			JsonObject equipment = Equipment(call, call.S(0));
@@ -167,8 +167,8 @@ namespace GameServer
 			string jewelID = jewels[call.N(1)];
 			jewels[call.N(1)] = "0";
 			equipment["jewels"] = string.Join(",", jewels);
-			string jewelKey = jewelID == "0" ? "0" : call.account.AddItem(uint.Parse(jewelID), 1)[0].Split(',')[0];
-			return new JsonObject { ["equipItem"] = equipment.DeepClone(), ["jewelKey"] = long.Parse(jewelKey), ["gold"] = call.account.Get("gold") };
+			long gold = call.account.Add("gold", -call.world.ExtraInfo("prices", "unEquipSocket"));
+			return new JsonObject { ["jewelKey"] = jewelID == "0" ? 0 : call.account.AddEquipment(uint.Parse(jewelID)), ["gold"] = gold };
 		}
 	}
 }

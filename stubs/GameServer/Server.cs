@@ -127,9 +127,15 @@ namespace GameServer
 		/// <summary>
 		/// data/data_v&lt;N&gt;.bytes is the data file; dungeon/&lt;name&gt;.bytes holds the DataDungeon rows that
 		/// import that file, in the data file's form. A .txt beside a file is its lower-case hex MD5.
+		/// Filter/Filter_&lt;language&gt;.txt is the word filter (filter.txt beside the program, one word a
+		/// line; a second tab-separated column matches the whole name only).
 		/// </summary>
 		byte[] PatchFile(string path)
 		{
+			if (path.StartsWith("Filter/Filter_") && path.EndsWith(".txt"))
+			{
+				return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "filter.txt"));
+			}
 			string name = Path.GetFileNameWithoutExtension(path);
 			byte[] file = null;
 			if (path.StartsWith("data/") && name == "data_v" + data.version)

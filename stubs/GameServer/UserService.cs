@@ -116,6 +116,16 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>(userKey): another user's lobby: the record, characters, equipment and decks.</summary>
+		public static JsonObject visitUser(Call call)
+		{
+			Account other = call.world.Find((uint)call.N(0)) ?? throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+			return new JsonObject
+			{
+				["user"] = other.user.DeepClone(), ["characters"] = other.characters.DeepClone(), ["equipItems"] = other.equipItems.DeepClone(), ["decks"] = other.decks.DeepClone()
+			};
+		}
+
 		/// <summary>(searchType, nickname or user key): the user as an ally row.</summary>
 		public static JsonObject findUser(Call call)
 		{

@@ -128,12 +128,14 @@ namespace Player
 			{
 				for (Type t = mb.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
 				{
-					MethodInfo m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-					ParameterInfo[] p = m?.GetParameters();
-					if (p == null || p.Length != 1 || p[0].ParameterType == typeof(string))
-						continue;
-					Type type = p[0].ParameterType;
-					return type.IsEnum ? Enum.Parse(type, arg, true) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+					foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						ParameterInfo[] p = m.GetParameters();
+						if (m.Name != method || p.Length != 1 || p[0].ParameterType == typeof(string))
+							continue;
+						Type type = p[0].ParameterType;
+						return type.IsEnum ? Enum.Parse(type, arg, true) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+					}
 				}
 			}
 			return arg;

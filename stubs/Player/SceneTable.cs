@@ -20,7 +20,9 @@ namespace Player
 			{ "10.PlayRaid", new[] { "Scenes/10.PlayRaid/[Scene] PlayRaid" } },
 			{ "10.PlaySiege", new[] { "Scenes/10.PlaySiege/[Scene] PlaySiege" } },
 			{ "10.PlayTournament", new[] { "Scenes/10.PlayTournament/[Scene] PlayTournament" } },
+			{ "77.PlayUI", new[] { "Scenes/77.PlayUI/[UI] Play" } },
 			{ "77.CommonUI", new[] { "Scenes/77.CommonUI/[UI] Common", "Scenes/77.CommonUI/[UI] Tutorial" } },
+			{ "77.Scenario", new[] { "Scenes/77.Scenario/[UI] Scenario" } },
 		};
 
 		// Creates the scene's root objects from their views; a missing view is reported and skipped.

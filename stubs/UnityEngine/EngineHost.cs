@@ -467,6 +467,8 @@ namespace UnityEngine
 					foreach (Component c in t.m_GameObject.m_Components.ToArray())
 						DestroyComponent(c);
 					t.m_GameObject.m_Destroyed = true;
+					// One taken out of the tree by an OnDisable above goes with it all the same.
+					s_Roots.Remove(t.m_GameObject);
 				}
 				if (go.m_Transform.m_Parent != null)
 					go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
