@@ -40,6 +40,12 @@ public static class UIManagerHelper
 		}
 		panel.MoveRelative(total - moved);
 
+		// Ends as a drag does: a centring child (UICenterOnChild) settles on its cell.
+		if (panel.onDragFinished != null)
+		{
+			panel.onDragFinished();
+		}
+
 		if (onFinished != null)
 		{
 			onFinished();

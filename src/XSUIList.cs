@@ -39,7 +39,8 @@ public class XSUIList : MonoBehaviour
 			{
 				foreach (UIButtonMessage button in item.GetComponentsInChildren<UIButtonMessage>(true))
 				{
-					button.target = listener;
+					if (!button.doNotAutoRegister)
+						button.target = listener;
 				}
 			}
 		}

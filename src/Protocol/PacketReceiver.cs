@@ -16,7 +16,8 @@ namespace Protocol
 			int offset = 0;
 			while(size - offset >= PacketReadStream.HeaderSize)
 			{
-				int length = BitConverter.ToUInt16(buffer, offset);
+				// A length shorter than the header still moves past the header, so a broken stream can't stall.
+				int length = Math.Max((int)BitConverter.ToUInt16(buffer, offset), PacketReadStream.HeaderSize);
 				if(size - offset < length)
 				{
 					break;

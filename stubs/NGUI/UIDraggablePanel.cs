@@ -67,7 +67,8 @@ public class UIDraggablePanel : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		Init();
+		// A panel its owner set up (Init) before it woke keeps that origin.
+		if (mTrans == null) Init();
 	}
 
 	public virtual void Start()

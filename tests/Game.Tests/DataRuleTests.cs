@@ -98,6 +98,31 @@ ID STATE GRADE LEVEL
 	}
 
 	[Fact]
+	public void ProgressGoesToOpenMissionsOnly()
+	{
+		// Monday 03:00 is still Sunday with the weekly reset at 04:00.
+		Play("01.Logo");
+		ServerInfos(new DateTime(2015, 6, 15, 3, 0, 0), """{"times": {"completionWeeklyResetHour": 4}}""");
+		LoadData(@"#DataBalance
+ID LEVEL
+1100000 0,100
+
+#DataCompletion
+ID CATEGORY TYPE TERM_TYPE CONDITION COUNT LIMIT_USER_LEVEL START_TIME END_TIME
+1500001 1 3 0 0 3 1
+1500002 1 3 0 0 3 1
+1500003 1 3 1 800001 5 1 Monday Friday
+1500004 1 3 1 800001 5 1 Sunday Saturday
+1500005 1 3 0 800002 1 1
+1500006 1 3 0 0 1 9
+");
+		Root.Instance.UserInfo = new UserInfo(Json("""{"isCompleteTutorial": true}"""));
+		Root.Instance.UserInfo.SetCompletionByRows(Json("""{"completions": [{"completionID": 1500001, "completionKey": 11, "count": 1}, {"completionID": 1500002, "completionKey": 12, "count": 3}]}"""));
+
+		Assert.Equal("11,1500001,3,1,0;0,1500004,3,1,800001", CompletionHelper.checkCompletion(ECompletionType.ClearDungeon, "800001", 1));
+	}
+
+	[Fact]
 	public void StaminaComesBackOnePointAPeriod()
 	{
 		DateTime now = new DateTime(2015, 6, 15, 14, 0, 0);
