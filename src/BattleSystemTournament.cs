@@ -23,21 +23,25 @@ public class BattleSystemTournament : BattleSystem
 			AddActor(new CharInfo(0, DataActor.GetIDByEnumID(enumID)), true);
 	}
 
+	/// <summary>
+	/// A round whose offence party is empty is fought by the current deck.
+	/// </summary>
 	public void InitAllyActor()
 	{
 		TournamentInfo tournamentInfo = GameDataManager.Instance.GetTouramentInfo();
-		AddParty(tournamentInfo.offensePartyInfos[tournamentInfo.round], false);
+		TournamentInfo.PartyInfo partyInfo = tournamentInfo.offensePartyInfos[tournamentInfo.round];
+		AddParty((partyInfo.GetCharCount() > 0) ? partyInfo.charInfos : Root.Instance.UserInfo.GetCurrentDeckInfo().GetCharInfos(), false);
 	}
 
 	public void InitEnemyActor()
 	{
 		TournamentInfo tournamentInfo = GameDataManager.Instance.GetTouramentInfo();
-		AddParty(tournamentInfo.defensePartyInfos[tournamentInfo.round], true);
+		AddParty(tournamentInfo.defensePartyInfos[tournamentInfo.round].charInfos, true);
 	}
 
-	void AddParty(TournamentInfo.PartyInfo partyInfo, bool isEnemy)
+	void AddParty(CharInfo[] charInfos, bool isEnemy)
 	{
-		foreach (CharInfo charInfo in partyInfo.charInfos)
+		foreach (CharInfo charInfo in charInfos)
 		{
 			if (charInfo != null)
 				AddActor(charInfo, isEnemy);

@@ -23,11 +23,12 @@ public enum EContentsByLastDungeon
 	SaintWestNorthEasy,
 	SaintWestNorthNormal,
 	SaintWestNorthHard,
-	MultiRaidCyclopEasy,
-	MultiRaidCyclopNormal,
-	MultiRaidCyclopHard,
-	SingleRaidCyclopEasy,
-	SingleRaidCyclopNormal,
-	SingleRaidCyclopHard,
 	Max,
+	// The Cyclops raids are the first raids (UISelectRaid shows them by those keys).
+	MultiRaidCyclopEasy = MultiRaidEasy,
+	MultiRaidCyclopNormal = MultiRaidNormal,
+	MultiRaidCyclopHard = MultiRaidHard,
+	SingleRaidCyclopEasy = SingleRaidEasy,
+	SingleRaidCyclopNormal = SingleRaidNormal,
+	SingleRaidCyclopHard = SingleRaidHard,
 }

@@ -111,6 +111,10 @@ public class GFSDKManager : MonoBehaviour
 		{
 			Root.Instance.JaldaRexFBUID = GetFBUID ();
 			userInfo.loginType = GFUserInfo.LoginType.FBLogin;
+
+			// A bind made in the game reads the friends now; the intro reads them after its login.
+			if (Root.Instance.UserInfo != null)
+				FBInit ();
 		}
 		
 		Debug.Log ("G_GameId : " + userInfo.g_GameId + " JaldaRexAuthData : " + Root.Instance.JaldaRexAuthData + " JaldaRexFBUID : " +  Root.Instance.JaldaRexFBUID);

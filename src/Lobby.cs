@@ -24,6 +24,8 @@ public class Lobby : FSM<Lobby.State>
 	{
 		Messenger<uint>.AddListener("OnVisitUser", OnVisitUser);
 		Messenger<string, Texture2D>.AddListener("CompleteDownloadTexture", OnCompleteDownloadTexture);
+		Messenger<List<CharInfo>, bool>.AddListener("OnSummonNewCharacter", OnSummonNewCharacter);
+		Messenger<List<InvenItem>, bool>.AddListener("OnSummonNewItem", OnSummonNewItem);
 		StartFSM();
 	}
 
@@ -31,6 +33,8 @@ public class Lobby : FSM<Lobby.State>
 	{
 		Messenger<uint>.RemoveListener("OnVisitUser", OnVisitUser);
 		Messenger<string, Texture2D>.RemoveListener("CompleteDownloadTexture", OnCompleteDownloadTexture);
+		Messenger<List<CharInfo>, bool>.RemoveListener("OnSummonNewCharacter", OnSummonNewCharacter);
+		Messenger<List<InvenItem>, bool>.RemoveListener("OnSummonNewItem", OnSummonNewItem);
 		EndFSM();
 		EndVisit();
 	}
@@ -44,6 +48,19 @@ public class Lobby : FSM<Lobby.State>
 	void OnCompleteDownloadTexture(string url, Texture2D tex)
 	{
 		dicTex[url] = tex;
+	}
+
+	/// <summary>
+	/// A draw from the shop plays in the summon window, on top of the shop.
+	/// </summary>
+	void OnSummonNewCharacter(List<CharInfo> list, bool isFixedGacha)
+	{
+		UIWindowManager.Instance.OnShowUIWindow("SummonSequence").GetComponent<UISummonSequence>().Summon(list, isFixedGacha);
+	}
+
+	void OnSummonNewItem(List<InvenItem> list, bool isFixedGacha)
+	{
+		UIWindowManager.Instance.OnShowUIWindow("SummonSequence").GetComponent<UISummonSequence>().Summon(list, isFixedGacha);
 	}
 
 	IEnumerator OnState_LOBBY()

@@ -80,7 +80,7 @@ public class PlayWaveBattle : MonoBehaviour
 		battleSystem.IsPlayableBattle = true;
 	}
 
-	void OnFinishBattle(EBattleResultType battleResultType)
+	protected virtual void OnFinishBattle(EBattleResultType battleResultType)
 	{
 		battleSystem.IsPlayableBattle = false;
 		battleSystem.RestoreBattleTimeScale();

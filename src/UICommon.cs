@@ -45,6 +45,7 @@ public class UICommon : UIManager
         Messenger<uint, uint, string>.AddListener("OnAddChattingGachaCharacter", OnAddChattingGachaCharacter);
         Messenger<int>.AddListener("OnChangeChannel", OnChangeChannel);
         Messenger.AddListener("OnGetNextArenaRankUpdateDateTime", OnGetNextArenaRankUpdateDateTime);
+        Messenger<CharInfo, bool>.AddListener("OnShowCharacterDetailInfo", OnShowCharacterDetailInfo);
         Messenger.AddListener("OnHideCharacterDetailInfo", OnHideCharacterDetailInfo); 
         // 알림
         Messenger.AddListener("OnShowNoticeEmptyList", OnShowNoticeEmptyList);
@@ -92,6 +93,7 @@ public class UICommon : UIManager
         Messenger<string>.RemoveListener("OnAddChattingNotice", OnAddChattingNotice);
         Messenger<uint, uint, string>.RemoveListener("OnAddChattingGachaCharacter", OnAddChattingGachaCharacter);
         Messenger<int>.RemoveListener("OnChangeChannel", OnChangeChannel);
+        Messenger<CharInfo, bool>.RemoveListener("OnShowCharacterDetailInfo", OnShowCharacterDetailInfo);
         Messenger.RemoveListener("OnHideCharacterDetailInfo", OnHideCharacterDetailInfo);
 
         Messenger.RemoveListener("OnShowNoticeEmptyList", OnShowNoticeEmptyList);
@@ -350,6 +352,14 @@ public class UICommon : UIManager
     /// </summary>
     /// 
     #region Character Detail Info
+    void OnShowCharacterDetailInfo(CharInfo info, bool editable)
+    {
+        UICharacterDetailInfo detailCharacter = GetControlComponent<UICharacterDetailInfo>("CharacterDetailInfo", null);
+        detailCharacter.SetChar(info, editable);
+        detailCharacter.gameObject.SetActive(true);
+        detailCharacter.Refresh();
+    }
+
     void OnHideCharacterDetailInfo()
     {
         GetControlGameObject("CharacterDetailInfo", null).SetActive(false);

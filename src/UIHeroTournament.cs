@@ -1,8 +1,10 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
 /// The hero tournament window ("HeroTournament"): the player's rank, trophies and defense
-/// parties.
+/// parties, the targets the server offers and the parties edited in the character list
+/// (SelectEnterCharacter); a tapped target is challenged in 10.PlayTournament.
 /// </summary>
 public class UIHeroTournament : UIManager
 {
@@ -14,8 +16,22 @@ public class UIHeroTournament : UIManager
 	public UILabel labelRank;
 	public UILabel labelTrophy;
 	public UITournamentPartySlot[] defensePartySlots;
+	public GameObject[] targetSlots;
+	public UISelectEnterCharacter uiSelectEnterCharacter;
 
 	void OnEnable()
+	{
+		Messenger.AddListener("RefreshPartyInfo", RefreshInfo);
+		RefreshInfo();
+		NetworkManager.Instance.Call(OnNetworkCallback_GetHeroTournamentTargets, "HeroTournamentService.getHeroTournamentTargets");
+	}
+
+	void OnDisable()
+	{
+		Messenger.RemoveListener("RefreshPartyInfo", RefreshInfo);
+	}
+
+	void RefreshInfo()
 	{
 		TournamentInfo info = GameDataManager.Instance.GetTouramentInfo();
 		labelRank.text = (info.rank > 0) ? info.rank.ToString() : "-";
@@ -24,6 +40,56 @@ public class UIHeroTournament : UIManager
 		{
 			defensePartySlots[i].Show(info.defensePartyInfos[i]);
 		}
+	}
+
+	/// <summary>
+	/// One slot a target (labelNickName, labelRank); the slots left over hide.
+	/// </summary>
+	void OnNetworkCallback_GetHeroTournamentTargets(Hashtable result)
+	{
+		TournamentInfo info = GameDataManager.Instance.GetTouramentInfo();
+		info.rank = (int)(long)result["rank"];
+		info.accumTrophy = (int)(long)result["accumTrophy"];
+		info.targetInfos.Clear();
+
+		ArrayList targets = (ArrayList)result["targets"];
+		for (int i = 0; i < targetSlots.Length; ++i)
+		{
+			targetSlots[i].SetActive(i < targets.Count);
+			if (i >= targets.Count)
+				continue;
+
+			Hashtable row = (Hashtable)targets[i];
+			TournamentInfo.TargetInfo target = new TournamentInfo.TargetInfo();
+			target.userKey = (uint)(long)row["userKey"];
+			target.rank = (int)(long)row["rank"];
+			info.targetInfos.Add(target);
+
+			GetLabel("NickName", targetSlots[i]).text = (string)row["nickname"];
+			GetLabel("Rank", targetSlots[i]).text = target.rank.ToString();
+		}
+		RefreshInfo();
+	}
+
+	/// <summary>
+	/// Offense/Party0-2 and Defense/Party0-2: the character list fills that party.
+	/// </summary>
+	void OnClickParty(GameObject go)
+	{
+		UISelectEnterCharacter.PopupType type = (go.transform.parent.name == "Offense") ? UISelectEnterCharacter.PopupType.OffecseDeck : UISelectEnterCharacter.PopupType.DefenceDeck;
+		uiSelectEnterCharacter.gameObject.SetActive(true);
+		uiSelectEnterCharacter.Set(type, int.Parse(go.name.Substring(go.name.Length - 1)));
+	}
+
+	void OnClickClose(GameObject go)
+	{
+		uiSelectEnterCharacter.gameObject.SetActive(false);
+	}
+
+	void OnClickTarget(GameObject go)
+	{
+		GameDataManager.Instance.GetTouramentInfo().targetIndex = System.Array.IndexOf(targetSlots, go);
+		SceneManager.Instance.ChangeScene("10.PlayTournament", true);
 	}
 
 	void OnClickBack(GameObject go)

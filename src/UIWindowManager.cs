@@ -188,39 +188,52 @@ public class UIWindowManager : MonoBehaviour
 		if (window == null)
 			return null;
 
+		// A window already active comes to the top; otherwise its UIWindow tells OnEnableWindow.
+		if (isShow && window.gameObject.activeSelf)
+		{
+			OnEnableWindow(window);
+		}
+		window.gameObject.SetActive(isShow);
+		return window;
+	}
+
+	/// <summary>
+	/// A window shown, by name or by its own SetActive, goes on top of the others.
+	/// </summary>
+	public void OnEnableWindow(UIWindow window)
+	{
 		UIWindow top = GetTopWindow();
+		if (top == window)
+			return;
+
+		shownWindows.Remove(window);
+		if (top != null)
+		{
+			top.SendMessage("OnBottomPosition", SendMessageOptions.DontRequireReceiver);
+		}
+		shownWindows.Add(window);
+		window.SendMessage("OnTopPosition", SendMessageOptions.DontRequireReceiver);
+	}
+
+	public void OnDisableWindow(UIWindow window)
+	{
+		bool wasTop = shownWindows.Count > 0 && shownWindows[shownWindows.Count - 1] == window;
 		shownWindows.Remove(window);
 
-		if (isShow)
+		UIWindow newTop = GetTopWindow();
+		if (wasTop && newTop != null)
 		{
-			if (top != null && top != window)
-			{
-				top.SendMessage("OnBottomPosition", SendMessageOptions.DontRequireReceiver);
-			}
-			shownWindows.Add(window);
-			window.gameObject.SetActive(true);
-			window.SendMessage("OnTopPosition", SendMessageOptions.DontRequireReceiver);
+			newTop.SendMessage("OnTopPosition", SendMessageOptions.DontRequireReceiver);
 		}
-		else
-		{
-			window.gameObject.SetActive(false);
-
-			UIWindow newTop = GetTopWindow();
-			if (top == window && newTop != null)
-			{
-				newTop.SendMessage("OnTopPosition", SendMessageOptions.DontRequireReceiver);
-			}
-		}
-		return window;
 	}
 
 	public void OnHideAllWindow()
 	{
+		shownWindows.Clear();
 		foreach (Transform child in transform)
 		{
 			child.gameObject.SetActive(false);
 		}
-		shownWindows.Clear();
 	}
 
 	UIWindow FindUIWindow(string name)

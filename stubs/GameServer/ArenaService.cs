@@ -72,6 +72,23 @@ namespace GameServer
 			return Enemy(call, enemy, reply);
 		}
 
+		/// <summary>(enemyUserKey, 1 win / 2 lose, isAllyMatch): a win earns etc.victoryArenaPoint; a match against an ally counts for nothing.</summary>
+		public static JsonObject finishArena(Call call)
+		{
+			Account account = call.account;
+			if (call.N(2) == 0 && call.N(1) == 1)
+			{
+				account.arenaWin++;
+				account.consecutiveWin++;
+				account.arenaPoint += call.world.ExtraInfo("etc", "victoryArenaPoint");
+			}
+			else if (call.N(2) == 0)
+			{
+				account.consecutiveWin = 0;
+			}
+			return new JsonObject { ["totalMatchCount"] = account.arenaMatchCount };
+		}
+
 		/// <summary>Another opponent for prices.refreshArenaMatchUser gold.</summary>
 		public static JsonObject refreshMatchUser(Call call)
 		{

@@ -21,6 +21,8 @@ namespace GameServer
 		public static Func<uint, string, bool> CheckSession;
 		/// <summary>A user's nickname for invitations; null uses the name of the user's last message.</summary>
 		public static Func<uint, string> FindNickname;
+		/// <summary>The events (a JSON array) that every keep-alive answer carries; null sends none.</summary>
+		public static Func<string> Events;
 		/// <summary>The wheel of destiny counts that every keep-alive answer carries.</summary>
 		public static int WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount;
 
@@ -122,7 +124,7 @@ namespace GameServer
 					}
 					break;
 				case ChatPacketType.KeepAlive:
-					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount, string.Empty, string.Empty, false);
+					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount, Events?.Invoke() ?? string.Empty, string.Empty, false);
 					break;
 				case ChatPacketType.SendMessage:
 					string nickName, message;

@@ -177,10 +177,14 @@ namespace GameServer
 			account.cleared.TryGetValue(account.dungeonID, out stars);
 			account.cleared[account.dungeonID] = Math.Max(Math.Max(stars, 1), rating.Length == 2 ? int.Parse(rating[1]) : 1);
 			string next = call.data.Rows("DataDungeon").FirstOrDefault(d => d.S("OPEN_TRIGGER_DUNGEON_ID") == dungeon["ID"])?["ID"] ?? dungeon["ID"];
-			call.user["lastDungeonID"] = Math.Max(account.Get("lastDungeonID"), long.Parse(next));
+			// Only the dungeon the progress points at moves it on (not an event, daily or item dungeon).
+			if (account.Get("lastDungeonID") == dungeon.L("ID"))
+			{
+				call.user["lastDungeonID"] = long.Parse(next);
+			}
 			string allyPoint = call.N(10) != 0 ? "recieveAllyPointWithAlly" : call.N(11) != 0 ? "recieveAllyPointWithRecommendedAlly" : null;
 			reply["allyPoint"] = allyPoint == null ? 0 : account.Add("allyPoint", call.world.ExtraInfo("rewards", allyPoint));
-			reply["nextDungeonID"] = long.Parse(next);
+			reply["nextDungeonID"] = account.Get("lastDungeonID");
 			reply["gold"] = account.Add("gold", Math.Max(0, call.N(2)));
 			account.AddExp(exp);
 			reply["cash"] = account.Get("cash");

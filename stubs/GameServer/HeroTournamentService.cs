@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: HeroTournamentService (tournament ranks and trophies).
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -13,6 +14,20 @@ namespace GameServer
 				account.tournamentRank = world.accounts.Max(a => a.tournamentRank) + 1;
 			}
 			return account.tournamentRank;
+		}
+
+		/// <summary>The player's rank and trophies, and the three other users nearest his rank as targets.</summary>
+		public static JsonObject getHeroTournamentTargets(Call call)
+		{
+			// Users take ranks in the order they joined.
+			call.world.accounts.Where(a => a.user != null).ToList().ForEach(a => Rank(call.world, a));
+			int mine = Rank(call.world, call.account);
+			JsonArray targets = new JsonArray();
+			foreach (Account other in call.world.accounts.Where(a => a != call.account && a.user != null).OrderBy(a => Math.Abs(Rank(call.world, a) - mine)).Take(3).OrderBy(a => a.tournamentRank))
+			{
+				targets.Add(new JsonObject { ["userKey"] = other.key, ["rank"] = other.tournamentRank, ["nickname"] = (string)other.user["nickname"] });
+			}
+			return new JsonObject { ["rank"] = mine, ["accumTrophy"] = call.account.accumTrophy, ["targets"] = targets };
 		}
 
 		/// <summary>(targetUserKey, 1 win / 2 lose, seconds, time): a win earns a trophy and takes the target's rank when it is better.</summary>

@@ -39,6 +39,7 @@ namespace GameServer
 			server.BattlePort = server.battle.Port;
 			ChatSocketServer.CheckSession = BattleSocketServer.CheckSession = server.world.CheckSession;
 			ChatSocketServer.FindNickname = server.world.Nickname;
+			ChatSocketServer.Events = server.world.Events;
 			BattleSocketServer.GetCharacter = server.world.CharacterSlot;
 			server.HttpPort = settings.httpPort != 0 ? settings.httpPort : FreePort(address);
 			server.listener.Prefixes.Add("http://" + settings.host + ":" + server.HttpPort + "/");
@@ -128,10 +129,15 @@ namespace GameServer
 		/// data/data_v&lt;N&gt;.bytes is the data file; dungeon/&lt;name&gt;.bytes holds the DataDungeon rows that
 		/// import that file, in the data file's form. A .txt beside a file is its lower-case hex MD5.
 		/// Filter/Filter_&lt;language&gt;.txt is the word filter (filter.txt beside the program, one word a
-		/// line; a second tab-separated column matches the whole name only).
+		/// line; a second tab-separated column matches the whole name only). bundle/&lt;name&gt;.png is a
+		/// blank 1x1 image (the package banners and icons).
 		/// </summary>
 		byte[] PatchFile(string path)
 		{
+			if (path.StartsWith("bundle/") && path.EndsWith(".png"))
+			{
+				return Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
+			}
 			if (path.StartsWith("Filter/Filter_") && path.EndsWith(".txt"))
 			{
 				return File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "filter.txt"));

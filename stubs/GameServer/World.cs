@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using Protocol;
 
@@ -129,6 +131,23 @@ namespace GameServer
 			{
 				return (string)Find(userKey)?.user["nickname"];
 			}
+		}
+
+		/// <summary>For the chat keep-alive: an event dungeon for each battle area of the data with an EVENT_TYPE, running from yesterday for a week.</summary>
+		public string Events()
+		{
+			JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+			JsonArray events = new JsonArray();
+			foreach (Dictionary<string, string> area in data.Rows("DataBattleArea").Where(r => r.L("EVENT_TYPE") > 0))
+			{
+				JsonObject contents = new JsonObject
+				{
+					["battleAreaID"] = area.L("ID"), ["title"] = area.S("NAME"),
+					["startTime"] = DateTime.Now.AddDays(-1).ToString(Account.DateFormat), ["endTime"] = DateTime.Now.AddDays(7).ToString(Account.DateFormat)
+				};
+				events.Add(new JsonObject { ["eventKey"] = area.L("ID"), ["mainType"] = 2, ["subType"] = 0, ["storeType"] = "", ["language"] = "", ["contents"] = contents.ToJsonString(options) });
+			}
+			return events.ToJsonString(options);
 		}
 
 		/// <summary>For the battle socket: a character of a user as {ID, level, enchant count, ultimate count}.</summary>
