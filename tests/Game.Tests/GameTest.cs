@@ -2,9 +2,11 @@
 extern alias server;
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -13,9 +15,10 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-	public static readonly server::GameServer.Server Server = server::GameServer.Server.Start(new server::GameServer.Settings { httpPort = 0, chatPort = 0, battlePort = 0 });
+	public static readonly server::GameServer.Server Server = server::GameServer.Server.Start(new server::GameServer.Settings { httpPort = 0, chatPort = 0, battlePort = 0, coupons = { ["WELCOME00001"] = "2,100" } });
 	static readonly string Temp = Directory.CreateTempSubdirectory("game-tests-").FullName;
 	static readonly string Resources = CopyResources();
+	static int accounts;
 
 	// What the game and the commands printed during the test.
 	protected readonly StringWriter Log = new StringWriter();
@@ -29,6 +32,8 @@ public abstract class GameTest : IDisposable
 		EngineHost.ResourcesRoot = Resources;
 		EngineHost.PersistentDataPath = PersistentData;
 		Console.SetOut(Log);
+		// The device's sign-in starts as a guest not linked to Facebook.
+		com.jaldarex.gfexos2.Launcher.LogoutAccount(null);
 	}
 
 	public void Dispose()
@@ -59,6 +64,78 @@ public abstract class GameTest : IDisposable
 		Host.Start(scene);
 		return Run(commands);
 	}
+
+	// The lobby, its window manager, the lobby's main window and the common message box, as the commands name them.
+	protected const string Lobby = "[Scene] Lobby/", W = Lobby + "UIWindowManager/", M = W + "LobbyMain/", Box = "[UI] Common/MessageBox/";
+
+	// The game started as a player starts it: logo, intro (config, data patch, sign-in), a touch; an existing account lands in the lobby.
+	protected string Boot()
+	{
+		return Play("01.Logo", "frames 400", "click Intro/Window/TouchScreen", "frames 30");
+	}
+
+	// A new account made on this device as a player makes one (nation, nickname, the prologue skipped), standing in the lobby; returns its nickname.
+	protected string NewAccountInLobby()
+	{
+		string nickname = "Hero" + ++accounts;
+		Boot();
+		Run("click Openning/SelectCharacter/SaintWest", "frames 60", "click Openning/CharacterInfo/SelectCharacter", "frames 1");
+		Run("type Openning/CreateNickname/Input " + nickname, "click Openning/CreateNickname/Confirm", "frames 60");
+		Run("click [Scene] PrologueBattle/Prologue/Skip", "frames 600");
+		return nickname;
+	}
+
+	// The game closed and started again on the device with that folder name ("" = the test's own device).
+	protected void Restart(string device = "")
+	{
+		EngineHost.Reset();
+		EngineHost.PersistentDataPath = Path.Combine(PersistentData, device);
+	}
+
+	// Buys a shop item as a player does: the shop, its tab, Buy, YES, back to the lobby.
+	protected void Buy(string tab, string shopId)
+	{
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/" + tab, "frames 5",
+			"click " + W + "Shop/List/Grid/" + shopId + "/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/Back", "frames 5");
+	}
+
+	// Plays a dungeon of the first area as a player does: world map, dungeon, the first ally, the battle, the first chest, the result, back in the lobby.
+	protected void PlayDungeon(string id)
+	{
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
+			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10",
+			"click " + W + "SelectDungeonNew/DungeonList/Grid/" + id, "frames 2", "click " + W + "SelectDungeonNew/Enter", "frames 30",
+			"click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 360",
+			"click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100",
+			"click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30", "click [UI] Play/BattleResult/Confirm", "frames 30");
+	}
+
+	// Runs frames until the condition holds, for replies that come over a socket in real time.
+	protected void Until(Func<bool> condition)
+	{
+		for (Stopwatch watch = Stopwatch.StartNew(); !condition() && watch.Elapsed.TotalSeconds < 10; Thread.Sleep(10))
+			Run("frames 5");
+	}
+
+	protected static bool Shown(string path)
+	{
+		GameObject go = Host.Find(path);
+		return go != null && go.activeInHierarchy;
+	}
+
+	// The text of the label at the path, as the player reads it.
+	protected static string Text(string path)
+	{
+		return Host.Find(path).GetComponent<UILabel>().text;
+	}
+
+	// The names of the shown objects under the path (list rows are named by their key).
+	protected static string[] Rows(string path)
+	{
+		return Host.Find(path).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name).ToArray();
+	}
+
+	protected static UserInfo User => Root.Instance.UserInfo;
 
 	protected string Run(params string[] commands)
 	{

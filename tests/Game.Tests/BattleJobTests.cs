@@ -1,0 +1,128 @@
+// The way into battle and back: dungeon, chest game and result, sweep, raids, arena, and the missions the clears count for.
+using Xunit;
+
+public class BattleJobTests : GameTest
+{
+	[Fact]
+	public void ADungeonIsPickedOnTheMapPlayedWithAnAllyAndItsChestAndResultPaid()
+	{
+		NewAccountInLobby();
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5");
+		Assert.Equal("1-1 Western Plain", Text(W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active/labelName"));
+		Run("click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10");
+		Assert.Equal(new[] { "800001", "800002", "800003" }, Rows(W + "SelectDungeonNew/DungeonList/Grid"));
+		Assert.Equal("5", Text(W + "SelectDungeonNew/labelCostStamina"));
+		Run("click " + W + "SelectDungeonNew/DungeonList/Grid/800001", "frames 2", "click " + W + "SelectDungeonNew/Enter", "frames 30");
+		Assert.Equal(new[] { "Exos_0", "Exos_1" }, Rows(W + "SelectAlly/List/Grid"));
+		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 60");
+		Assert.Contains("scene 10.PlayWaveBattle", Run("scene"));
+		// Spending stamina schedules the local notification for its recharge.
+		Assert.Contains("[notification] scheduled #1", Log.ToString());
+
+		Run("frames 300", "click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100");
+		Assert.True(Shown("[UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect"));
+		Run("click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30");
+		Assert.Equal("+10", Text("[UI] Play/BattleResult/labelUserExp"));
+		Assert.Equal("+10", Text("[UI] Play/BattleResult/Deck/Slot0/labelExp"));
+		Run("click [UI] Play/BattleResult/Confirm", "frames 30");
+
+		Assert.Contains("scene 04.Lobby", Run("scene"));
+		Assert.True(Shown(W + "SelectWorld"));
+		Assert.Equal("45/50", Text(Lobby + "TopMenu/Stamina/labelStaminaValue"));
+		Assert.Equal("10/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
+		Assert.Equal("1 / 3", Text(M + "Quest/labelPG"));
+	}
+
+	[Fact]
+	public void AThreeStarDungeonIsSweptForATicketAndItsStamina()
+	{
+		NewAccountInLobby();
+		PlayDungeon("800001");
+		Run("click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10",
+			"click " + W + "SelectDungeonNew/DungeonList/Grid/800001", "frames 2", "click " + W + "SelectDungeonNew/GetOnce", "frames 10");
+		Assert.Equal("10", Text(W + "InstantDropInfo/labelExp"));
+		Assert.NotEmpty(Rows(W + "InstantDropInfo/Grid"));
+		Assert.Equal("4", Text(W + "SelectDungeonNew/Ticket/labelDungeonTicketCount"));
+		Assert.Equal(40, User.Stamina);
+		Run("click " + W + "InstantDropInfo/Confirm", "click " + W + "SelectDungeonNew/GetFive", "frames 5");
+		Assert.Equal("Cannot viplevel 3 1", Text(Box + "labelMessage"));
+	}
+
+	[Fact]
+	public void ASingleRaidIsEnteredFoughtAndItsChestsOpened()
+	{
+		string nickname = Raids();
+		Run("click " + W + "SelectRaid/State/SelectMode/SelectSingle", "frames 5", "click " + W + "SelectRaid/State/SelectLevel/Monsters/SpiderQueen/Checkbox", "frames 5",
+			"click " + W + "SelectRaid/State/SelectLevel/Levels/SpiderQueen/Easy", "frames 10");
+		Assert.Equal("Spider Queen", Text(W + "SelectRaid/SingleRaid/labelDungeonName"));
+		Run("click " + W + "SelectRaid/SingleRaid/Start", "frames 60");
+		Assert.Contains("scene 10.PlayRaid", Run("scene"));
+		Run("frames 300", "click [UI] Play/SelectRewardRaid/Reward1/Chest", "frames 100");
+		Assert.Equal(nickname, Text("[UI] Play/SelectRewardRaid/Reward1/labelNickName"));
+		Assert.Equal(new[] { "Open" }, Rows("[UI] Play/SelectRewardRaid/Reward1/State"));
+		Assert.NotEmpty(Rows("[UI] Play/SelectRewardRaid/Reward1/State/Open/ItemFrame"));
+		Run("frames 300");
+		Assert.Contains("scene 04.Lobby", Run("scene"));
+	}
+
+	[Fact]
+	public void AMultiRaidRoomSeatsThePlayerAndStartsThroughTheBattleServer()
+	{
+		string nickname = Raids();
+		Run("click " + W + "SelectRaid/State/SelectMode/SelectMulti", "frames 5", "click " + W + "SelectRaid/State/SelectLevel/Monsters/SpiderQueen/Checkbox", "frames 5",
+			"click " + W + "SelectRaid/State/SelectLevel/Levels/SpiderQueen/Easy");
+		Until(() => Shown(W + "SelectRaid/Raid/Party/Slot0/Info"));
+		Assert.Equal(nickname, Text(W + "SelectRaid/Raid/Party/Slot0/labelNickName"));
+		Run("click " + W + "SelectRaid/Raid/Start");
+		Until(() => Run("scene").Contains("scene 10.PlayRaid"));
+		Assert.Contains("scene 10.PlayRaid", Run("scene"));
+	}
+
+	[Fact]
+	public void TheArenaMatchesAnotherPlayerAndCountsTheMatch()
+	{
+		NewAccountInLobby();
+		Restart("challenger");
+		string nickname = NewAccountInLobby();
+		PlayDungeon("800001");
+		PlayDungeon("800002");
+		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
+		Assert.Equal("Arena total rate 0 0", Text(W + "Arena/labelWinLose"));
+		Run("click " + W + "Arena/Challenge", "frames 30");
+		Assert.Equal(nickname, Text(W + "Arena/ArenaWait/Ally/nick"));
+		Assert.NotEqual(nickname, Text(W + "Arena/ArenaWait/Enemy/nick"));
+		Run("click " + W + "Arena/ArenaWait/Challenge", "frames 60");
+		Assert.Contains("scene 10.PlayArena", Run("scene"));
+		Run("frames 600");
+		// The opponent is the best-ranked other player: the match may be lost, and then its advice page waits for a touch.
+		bool lost = Shown("[UI] Play/DefeatPopup");
+		if (lost)
+			Run("click [UI] Play/DefeatPopup/Confirm", "frames 60");
+
+		Assert.Contains("scene 04.Lobby", Run("scene"));
+		Assert.Equal(lost ? "Arena total rate 0 1" : "Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("4/5", Text(Lobby + "TopMenu/StaminaPVP/labelPvPStaminaValue"));
+	}
+
+	[Fact]
+	public void AClearCountsForTheDailyMissionShownAtTheNextLogin()
+	{
+		NewAccountInLobby();
+		PlayDungeon("800001");
+		Restart();
+		Boot();
+		Run("click " + Lobby + "BottomMenu/Mission", "frames 5", "click " + W + "Mission/Tab/TabAchievement", "frames 5");
+		Assert.Equal("Daily Explorer", Text(W + "Mission/List/Grid/1500001/labelTitle"));
+		Assert.Equal("<1/3>", Text(W + "Mission/List/Grid/1500001/labelSliderValue"));
+	}
+
+	// A new account that has cleared the first area opens the raid menu past its tutorial; returns its nickname.
+	string Raids()
+	{
+		string nickname = NewAccountInLobby();
+		foreach (string dungeon in new[] { "800001", "800002", "800003" })
+			PlayDungeon(dungeon);
+		Run("click " + M + "Raid", "frames 10", "click " + W + "SelectRaid/ScriptPortrait/NextScript", "click " + W + "SelectRaid/ScriptPortrait/NextScript");
+		return nickname;
+	}
+}

@@ -1,0 +1,162 @@
+// The lobby's windows, each run as a player runs it: overlay, shop, chat, mail, coupon, allies, nation skills, wheel, fan site and the small ones.
+using Xunit;
+
+public class LobbyJobTests : GameTest
+{
+	[Fact]
+	public void TheCommonOverlayOffersAPackageAndAsksBeforeBuying()
+	{
+		NewAccountInLobby();
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5");
+		Assert.Contains(Text("[UI] Common/PackagePopup/Info/labelTitle"), new[] { "Starter Package", "Ultimate Package" });
+		Run("click [UI] Common/PackagePopup/Back", "frames 2");
+		Assert.False(Shown("[UI] Common/PackagePopup"));
+
+		Run("click " + W + "Shop/Tab/TabItem", "frames 5", "click " + W + "Shop/List/Grid/1410014/Buy", "frames 2");
+		Assert.Equal("Buy Equipment Box for [ffd200]1000Gold[-]?", Text(Box + "labelMessage"));
+		Run("click " + Box + "twoButton1", "frames 10");
+		Assert.False(Shown("[UI] Common/MessageBox"));
+		Assert.Equal(10000, User.Gold);
+	}
+
+	[Fact]
+	public void TheShopSellsForGoldAndACashPurchaseEndsUnpaid()
+	{
+		NewAccountInLobby();
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabItem", "frames 5");
+		Assert.Equal("1000", Text(W + "Shop/List/Grid/1410014/Buy/labelCost"));
+		Run("click " + W + "Shop/List/Grid/1410014/Buy", "frames 2", "click " + Box + "twoButton2");
+		Assert.True(Shown("[UI] Common/ServerLoading"));
+		Run("frames 10");
+		Assert.False(Shown("[UI] Common/ServerLoading"));
+		Assert.Equal("9000", Text(Lobby + "TopMenu/labelGoldValue"));
+
+		// A guest is warned first; the account bound, the purchase reaches billing, which answers unpaid.
+		Run("click " + W + "Shop/Tab/TabCash", "frames 5", "click " + W + "Shop/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
+		Assert.Equal("Warning not buy xes as a guest", Text(Box + "labelMessage"));
+		Run("click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 30");
+		Assert.Contains("[billing] cash_60 not paid", Log.ToString());
+		Assert.Contains("PurchaseFinished  : {\"Result\":\"1\"}", Log.ToString());
+		Assert.Equal("100", Text(Lobby + "TopMenu/labelCashValue"));
+	}
+
+	[Fact]
+	public void ChatEchoesAMessageThroughTheChatServerWithBannedWordsMasked()
+	{
+		const string Chat = "[UI] Common/Chatting/State/ChannelChatting/";
+		string nickname = NewAccountInLobby();
+		Run("click " + Lobby + "TopMenu/Chat", "frames 30", "type " + Chat + "inputMessage hello operator");
+		Until(() => Shown(Chat + "List/Grid/1"));
+		Assert.Equal(nickname + " : ", Text(Chat + "List/Grid/1/labelID"));
+		Assert.Equal("hello ********", Text(Chat + "List/Grid/1/labelMessage"));
+
+		Run("type " + Chat + "inputChannel 2");
+		Until(() => Text(Chat + "labelChannel") == "Chat title 2");
+		Assert.Equal("Chat title 2", Text(Chat + "labelChannel"));
+	}
+
+	[Fact]
+	public void TheAttendanceRewardArrivesAsMailAndTakingItPaysTheGold()
+	{
+		NewAccountInLobby();
+		Run("click " + M + "AttendanceCheck", "frames 5");
+		Assert.Equal("1", Text(W + "AttendanceCheck/labelToDay"));
+		Assert.Equal(new[] { "ToDay" }, Rows(W + "AttendanceCheck/List/Grid/1/Stamp"));
+		Run("click " + W + "AttendanceCheck/Confirm", "frames 10");
+		Assert.Equal("Attendance confirm 1000 Gold", Text(Box + "labelMessage"));
+
+		Run("click " + Box + "oneButton", "click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
+		string mail = Assert.Single(Rows(W + "MailBox/List"));
+		Assert.Equal("1000", Text(W + "MailBox/List/" + mail + "/Items/Gold/labelValue"));
+		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
+		Assert.Empty(Rows(W + "MailBox/List"));
+		Assert.Equal("11000", Text(Lobby + "TopMenu/labelGoldValue"));
+	}
+
+	[Fact]
+	public void ACouponCountsOnceAndItsGemsWaitInTheMailbox()
+	{
+		NewAccountInLobby();
+		Run("click " + Lobby + "BottomMenu/Option", "frames 2");
+		foreach (string message in new[] { "Coupon auth success", "ERROR_GAME_COUPON_ALREADY" })
+		{
+			Run("click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 WELC", "type " + W + "Option/Coupon/Code/1 OME0",
+				"type " + W + "Option/Coupon/Code/2 0001", "frames 10");
+			Assert.Equal(message, Text(Box + "labelMessage"));
+			Run("click " + Box + "oneButton");
+		}
+		Run("click " + W + "Option/Back", "click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
+		Assert.Contains("labelDesc \"[ffd200]100 Cash[-] WELCOME00001\"", Run("dump " + W + "MailBox/List"));
+	}
+
+	[Fact]
+	public void AnAllyRequestFoundByNicknameReachesTheOtherPlayer()
+	{
+		string other = NewAccountInLobby();
+		Restart("requester");
+		string me = NewAccountInLobby();
+		Run("click " + M + "AllyPresent", "frames 5", "type " + W + "Ally/FindAlly/ID " + other, "click " + W + "Ally/FindAlly/FindID", "frames 5");
+		Assert.Equal(other, Text("[UI] Common/AllyRequest/labelAllyName"));
+		Run("click [UI] Common/AllyRequest/btnAddAllyConfirm", "frames 5");
+		Assert.Equal("Ally complete request", Text(Box + "labelMessage"));
+
+		Restart();
+		Boot();
+		Run("click " + M + "AllyPresent", "frames 5", "click " + W + "Ally/Request", "frames 5");
+		string row = Assert.Single(Rows(W + "Ally/List"));
+		Assert.Equal(me, Text(W + "Ally/List/" + row + "/labelAllyName"));
+	}
+
+	[Fact]
+	public void ANationSkillIsBoughtForCashAndStaysWithinTheUserLevel()
+	{
+		NewAccountInLobby();
+		Run("click " + M + "ViewNationSkill", "frames 5");
+		Assert.Equal(new[] { "Enable" }, Rows(W + "NationSkillInfo/SkillFrame0/SkillState"));
+		Run("click " + W + "NationSkillInfo/SkillFrame0", "frames 10");
+		Assert.Equal("Lv 1/1", Text(W + "NationSkillInfo/SkillFrame0/SkillState/Activated/labelActive"));
+		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));
+		Run("click " + W + "NationSkillInfo/SelectedSkill/LevelUp", "frames 10");
+		Assert.Equal("Nationskill max level", Text(Box + "labelMessage"));
+	}
+
+	[Fact]
+	public void TheWheelOfDestinyCountsTheHeroesSummoned()
+	{
+		NewAccountInLobby();
+		Buy("TabCharacter", "1410007");
+		Run("click " + M + "WheelOfDestiny", "frames 5", "click " + W + "WheelOfDestiny/Wheel", "frames 10");
+		Assert.Equal(1, Root.Instance.Destiny.buyCharacterCount);
+		Assert.InRange(Root.Instance.Destiny.rank, 1, Root.Instance.Destiny.totalUser);
+	}
+
+	[Fact]
+	public void TheFanSiteOpensTheServersPageInTheWebView()
+	{
+		NewAccountInLobby();
+		Run("click " + M + "FanSite", "frames 5");
+		Assert.Contains("[webview] WebView loads " + Server.Url("/fansite"), Log.ToString());
+		Run("click " + W + "FanSite/Back", "frames 2");
+		Assert.False(Shown(W + "FanSite"));
+	}
+
+	[Fact]
+	public void TheSmallWindowsShowWhatTheDataAndTheServerSay()
+	{
+		NewAccountInLobby();
+		Run("click " + M + "NormalShop", "frames 5");
+		Assert.Equal("Wandering Merchant", Text(W + "SpecialShop/labelTitle"));
+		Run("click " + W + "SpecialShop/Back", "click " + M + "LoginEvent", "frames 5");
+		Assert.Equal("Notexist event", Text(Box + "labelMessage"));
+		Run("click " + Box + "oneButton", "click " + M + "HeroTournament", "frames 10");
+		Assert.Equal("Enter tournament " + Server.world.ExtraInfo("maxes", "heroTournamentLimitUserLevel"), Text(Box + "labelMessage"));
+		Run("click " + Box + "oneButton", "click " + Lobby + "BottomMenu/btnGuild", "frames 5");
+		Assert.Equal(new[] { "None" }, Rows(W + "Guild/State"));
+		Run("click " + W + "Guild/Back", "click " + M + "HeroEvent", "frames 5");
+		Assert.Equal("Garff", Text(W + "EventPage/Portrait/labelCurrent"));
+		Run("click " + W + "EventPage/Back", "frames 5", "click " + M + "Quest/ShowServeQuest", "frames 5");
+		Assert.Equal("Scout the Camp", Text(M + "Quest/ServeQuest/List/Grid/1500041/labelTitle"));
+		Run("click " + M + "Quest/ServeQuest/List/Grid/1500041/Go/GoQuest", "frames 10");
+		Assert.Equal("Western Plain", Text(W + "SelectDungeonNew/labelBattleAreaName"));
+	}
+}
