@@ -166,9 +166,17 @@ public class NetworkManager : MonoBehaviour
 				errorCallback(error);
 			}
 		}
-		else if (callback != null)
+		else
 		{
-			callback((Hashtable)reply["result"]);
+			if (callback != null)
+			{
+				callback((Hashtable)reply["result"]);
+			}
+			// The completions sent as a payload come back beside the result.
+			if (reply.ContainsKey("checkCompletions"))
+			{
+				CompletionHelper.OnNetworkCallback_CheckCompletions((Hashtable)reply["checkCompletions"]);
+			}
 		}
 	}
 

@@ -51,7 +51,12 @@ namespace GameServer
 		/// <summary>(checkCompletions): counts them and answers the rows changed, with the user's exp and stamina.</summary>
 		public static JsonObject checkCompletions(Call call)
 		{
-			return new JsonObject { ["resultCompletions"] = Count(call.account, call.S(0)), ["userExp"] = call.account.Get("exp"), ["stamina"] = call.account.Get("stamina") };
+			return Check(call.account, call.S(0));
+		}
+
+		public static JsonObject Check(Account account, string completions)
+		{
+			return new JsonObject { ["resultCompletions"] = Count(account, completions), ["userExp"] = account.Get("exp"), ["stamina"] = account.Get("stamina") };
 		}
 	}
 }

@@ -197,11 +197,12 @@ namespace GameServer
 						}
 					}
 					reply["result"] = (JsonObject)handler.Invoke(null, new object[] { call });
-					// A payload rides on the call: the completions it names count once the call has done its work.
+					// A payload rides on the call: the completions it names count once the call has done its work,
+					// and the reply carries them back as checkCompletions would.
 					JsonNode completions = request["payload"]?["checkCompletions"];
 					if (completions != null && call.account?.user != null)
 					{
-						CompletionService.Count(call.account, completions is JsonArray list ? (string)list[0] : (string)completions);
+						reply["checkCompletions"] = CompletionService.Check(call.account, completions is JsonArray list ? (string)list[0] : (string)completions);
 					}
 				}
 				catch (Exception e)

@@ -105,12 +105,10 @@ public class BattleJobTests : GameTest
 	}
 
 	[Fact]
-	public void AClearCountsForTheDailyMissionShownAtTheNextLogin()
+	public void AClearCountsForTheDailyMission()
 	{
 		NewAccountInLobby();
 		PlayDungeon("800001");
-		Restart();
-		Boot();
 		Run("click " + Lobby + "BottomMenu/Mission", "frames 5", "click " + W + "Mission/Tab/TabAchievement", "frames 5");
 		Assert.Equal("Daily Explorer", Text(W + "Mission/List/Grid/1500001/labelTitle"));
 		Assert.Equal("<1/3>", Text(W + "Mission/List/Grid/1500001/labelSliderValue"));
