@@ -71,11 +71,7 @@ public class BattleSystem : MonoBehaviour
 		SpawnBattleGround(data.GetBATTLEGROUND_PREFAB_NAME());
 		yield return null;
 
-		foreach (CharInfo charInfo in Root.Instance.UserInfo.GetCurrentDeckInfo().GetCharInfos())
-		{
-			if (charInfo != null)
-				AddActor(charInfo, false);
-		}
+		AddParty(Root.Instance.UserInfo.GetCurrentDeckInfo().GetCharInfos(), false);
 
 		List<uint> monsterIDs = new List<uint>();
 		if (data.GetDROP_MONSTER_GROUP_ID() != null)
@@ -98,6 +94,18 @@ public class BattleSystem : MonoBehaviour
 			return;
 		}
 		(isEnemy ? enemyActors : allyActors).Add(new BattleActor(charInfo, isEnemy, gameObject));
+	}
+
+	/// <summary>
+	/// The characters of a party's slots; an empty slot (null) adds nothing.
+	/// </summary>
+	protected void AddParty(CharInfo[] charInfos, bool isEnemy)
+	{
+		foreach (CharInfo charInfo in charInfos)
+		{
+			if (charInfo != null)
+				AddActor(charInfo, isEnemy);
+		}
 	}
 
 	public void RemoveAllActors()

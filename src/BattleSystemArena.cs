@@ -8,16 +8,8 @@ public class BattleSystemArena : BattleSystem
 	{
 		RemoveAllActors();
 
-		foreach (CharInfo charInfo in Root.Instance.UserInfo.GetCurrentDeckInfo().GetCharInfos())
-		{
-			if (charInfo != null)
-				AddActor(charInfo, false);
-		}
-		foreach (CharInfo charInfo in GameDataManager.Instance.GetArenaInfo().enemyInfos)
-		{
-			if (charInfo != null)
-				AddActor(charInfo, true);
-		}
+		AddParty(Root.Instance.UserInfo.GetCurrentDeckInfo().GetCharInfos(), false);
+		AddParty(GameDataManager.Instance.GetArenaInfo().enemyInfos, true);
 
 		SetNationAndPartySkills();
 	}

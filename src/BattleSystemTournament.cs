@@ -39,15 +39,6 @@ public class BattleSystemTournament : BattleSystem
 		AddParty(tournamentInfo.defensePartyInfos[tournamentInfo.round].charInfos, true);
 	}
 
-	void AddParty(CharInfo[] charInfos, bool isEnemy)
-	{
-		foreach (CharInfo charInfo in charInfos)
-		{
-			if (charInfo != null)
-				AddActor(charInfo, isEnemy);
-		}
-	}
-
 	public void SpawnBattleGroundTournament()
 	{
 		SpawnBattleGround(battleGroundName);

@@ -23,6 +23,25 @@ public static class GameObjectHelper
 		return null;
 	}
 
+	/// <summary>
+	/// The T of the object Search finds; null when there is none or it has no T.
+	/// </summary>
+	public static T Search<T>(this Transform target, string name) where T : Component
+	{
+		Transform result = Search(target, name);
+		return (result != null) ? result.GetComponent<T>() : null;
+	}
+
+	/// <summary>
+	/// Shows or hides the object Search finds, if there is one.
+	/// </summary>
+	public static void SetActive(this Transform target, string name, bool active)
+	{
+		Transform result = Search(target, name);
+		if (result != null)
+			result.gameObject.SetActive(active);
+	}
+
 	public static void DestroyAllChild(GameObject parent)
 	{
 		foreach (Transform child in parent.transform)

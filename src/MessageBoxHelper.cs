@@ -44,6 +44,19 @@ public static class MessageBoxHelper
 		ShowMessageBox_TwoButton(title, text, btnText1, btnText2, callback, data);
 	}
 
+	/// <summary>
+	/// A server error: the name of its Protocol.ErrorCode is the text key; without a text for it
+	/// the server's own message is shown. The key is the data the callback gets.
+	/// </summary>
+	public static void ShowErrorCode(int errorCode, string message, MessageBox.buttonDelegate callback = null)
+	{
+		string key = ((Protocol.ErrorCode)errorCode).ToString();
+		if (Localization.Localize(key) == key)
+			ShowMessageBox_OneButton(Localization.Localize("ALERT"), message, Localization.Localize("CONFIRM"), callback, key);
+		else
+			ShowMessageBoxKey_OneButton("ALERT", key, "CONFIRM", callback, key);
+	}
+
 	static bool IsReady(string text)
 	{
 		if (Root.IsReady && Root.Instance.CommonUIManager != null)

@@ -181,13 +181,11 @@ public class NetworkManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The error code's name is the localisation key; without a text for it the server's own
-	/// message is shown. An expired session goes back to the title.
+	/// Logs the error and shows it; an expired session goes back to the title.
 	/// </summary>
 	private void ShowError(string method, Hashtable error)
 	{
 		int code = Convert.ToInt32(error["code"]);
-		string key = ((Protocol.ErrorCode)code).ToString();
 		Debug.LogError(string.Format("{0} : error {1} {2}", method, code, error["message"]));
 
 		MessageBox.buttonDelegate callback = null;
@@ -195,15 +193,7 @@ public class NetworkManager : MonoBehaviour
 		{
 			callback = OnMessageBox_GoTitle;
 		}
-
-		if (Localization.Localize(key) == key)
-		{
-			MessageBoxHelper.ShowMessageBox_OneButton(Localization.Localize("ALERT"), (string)error["message"], Localization.Localize("CONFIRM"), callback, key);
-		}
-		else
-		{
-			MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", key, "CONFIRM", callback, key);
-		}
+		MessageBoxHelper.ShowErrorCode(code, (string)error["message"], callback);
 	}
 
 	void OnMessageBox_Error(int index, string data)

@@ -119,7 +119,6 @@ public class SettingPrefs
 	public ECharacterListAlign CharacterListAlign
 	{
 		get { return (ECharacterListAlign)PlayerPrefs.GetInt("CHARACTER_LIST_ALIGN", 0); }
-		set { PlayerPrefs.SetInt("CHARACTER_LIST_ALIGN", (int)value); }
 	}
 
 	public int DEFEAT_POPUP_INDEX

@@ -15,7 +15,7 @@ public class UIBattleResult : UIManager
 
 	public void SetResultDeckItem(int index, CharInfo info, int addExp)
 	{
-		deckFrames[index].Setup(info.ID, info.Level, info.LvEnchant, info.ultimate, info, false);
+		UIManagerHelper.SetCharacterFrameLow(deckFrames[index].gameObject, info);
 		labelDeckExp[index].text = "+" + addExp;
 	}
 

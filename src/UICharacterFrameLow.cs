@@ -31,15 +31,15 @@ public class UICharacterFrameLow : MonoBehaviour
 
 		this.id = id;
 		this.showInfo = showInfo;
-		SetActive("FrameInfo", true);
+		transform.SetActive("FrameInfo", true);
 
-		UISprite icon = GetChild<UISprite>("imgIcon");
+		UISprite icon = transform.Search<UISprite>("imgIcon");
 		if (icon != null)
 		{
 			icon.spriteName = actor.GetICON_NAME();
 			icon.color = (isBookUI && !Root.Instance.UserInfo.IsExistCharacter(actor, true)) ? Color.gray : Color.white;
 		}
-		UISprite frame = GetChild<UISprite>("imgFrame");
+		UISprite frame = transform.Search<UISprite>("imgFrame");
 		if (frame != null)
 		{
 			frame.spriteName = GameHelper.GetGradeFrame((EGrade)actor.GetGRADE());
@@ -48,7 +48,7 @@ public class UICharacterFrameLow : MonoBehaviour
 		SetLabel("labelLevel", "Lv." + level);
 		SetLabel("labelEnchant", lvEnchant > 0 ? "+" + lvEnchant : null);
 		SetLabel("labelUltimate", ultimate > 0 ? ultimate.ToString() : null);
-		SetActive("imgLike", info != null && GameDataManager.Instance.IsLike(info.Key));
+		transform.SetActive("imgLike", info != null && GameDataManager.Instance.IsLike(info.Key));
 	}
 
 	/// <summary>
@@ -58,7 +58,7 @@ public class UICharacterFrameLow : MonoBehaviour
 	{
 		id = 0;
 		showInfo = false;
-		SetActive("FrameInfo", false);
+		transform.SetActive("FrameInfo", false);
 	}
 
 	void OnPress(bool isPressed)
@@ -78,26 +78,11 @@ public class UICharacterFrameLow : MonoBehaviour
 
 	void SetLabel(string name, string text)
 	{
-		UILabel label = GetChild<UILabel>(name);
+		UILabel label = transform.Search<UILabel>(name);
 		if (label != null)
 		{
 			label.gameObject.SetActive(text != null);
 			label.text = text;
 		}
-	}
-
-	void SetActive(string name, bool active)
-	{
-		Transform child = transform.Search(name);
-		if (child != null)
-		{
-			child.gameObject.SetActive(active);
-		}
-	}
-
-	T GetChild<T>(string name) where T : Component
-	{
-		Transform child = transform.Search(name);
-		return child != null ? child.GetComponent<T>() : null;
 	}
 }

@@ -39,7 +39,7 @@ public class UICharacterFrameMid : MonoBehaviour
 	public void SetCharacterID(int id)
 	{
 		Load((uint)id);
-		SetActive("FrameInfo", false);
+		transform.SetActive("FrameInfo", false);
 	}
 
 	public void SetPlayerCharacterID(int id, int level, int lvEnchant, int ultimate, bool like)
@@ -47,12 +47,12 @@ public class UICharacterFrameMid : MonoBehaviour
 		if (!Load((uint)id))
 			return;
 
-		SetActive("FrameInfo", true);
+		transform.SetActive("FrameInfo", true);
 		SetLabel("labelName", DataActor.GetByID((uint)id).GetNAME());
 		SetLabel("labelLevel", "Lv." + level);
 		SetLabel("labelEnchant", lvEnchant > 0 ? "+" + lvEnchant : null);
 		SetLabel("labelUltimate", ultimate > 0 ? ultimate.ToString() : null);
-		SetActive("imgLike", like);
+		transform.SetActive("imgLike", like);
 	}
 
 	public void SetPlayerCharacterKey(int id, int key, int level, int lvEnchant, int ultimate)
@@ -66,7 +66,7 @@ public class UICharacterFrameMid : MonoBehaviour
 	public void Reset()
 	{
 		RemoveModel();
-		SetActive("FrameInfo", false);
+		transform.SetActive("FrameInfo", false);
 	}
 
 	/// <summary>
@@ -169,15 +169,6 @@ public class UICharacterFrameMid : MonoBehaviour
 		{
 			child.gameObject.SetActive(text != null);
 			child.GetComponent<UILabel>().text = text;
-		}
-	}
-
-	void SetActive(string name, bool active)
-	{
-		Transform child = transform.Search(name);
-		if (child != null)
-		{
-			child.gameObject.SetActive(active);
 		}
 	}
 }

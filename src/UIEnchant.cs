@@ -22,7 +22,7 @@ public class UIEnchant : UIManager
 		keyGroup.Clear();
 		Messenger<CharInfo>.AddListener("OnSelectedInventoryCharacter", OnSelectedInventoryCharacter);
 		Messenger<ECharacterListAlign>.Broadcast("OnRefreshInventoryList", SettingPrefs.Instance.CharacterListAlign, MessengerMode.DONT_REQUIRE_LISTENER);
-		uiTargetCharacterFrame.Setup(targetCharacterInfo.ID, targetCharacterInfo.Level, targetCharacterInfo.LvEnchant, targetCharacterInfo.ultimate, targetCharacterInfo);
+		UIManagerHelper.SetCharacterFrameLow(uiTargetCharacterFrame.gameObject, targetCharacterInfo);
 		labelCount.text = "0";
 	}
 
@@ -79,7 +79,7 @@ public class UIEnchant : UIManager
 		}
 		keyGroup.Clear();
 		labelCount.text = "0";
-		uiTargetCharacterFrame.Setup(targetCharacterInfo.ID, targetCharacterInfo.Level, targetCharacterInfo.LvEnchant, targetCharacterInfo.ultimate, targetCharacterInfo);
+		UIManagerHelper.SetCharacterFrameLow(uiTargetCharacterFrame.gameObject, targetCharacterInfo);
 
 		Messenger<UIUnit.State>.Broadcast("OnChangeState", UIUnit.State.ENCHANT_RESULT);
 		StartCoroutine(uiUnit.uiResultPopup.SetResultPopup(0f, targetCharacterInfo.Key, UIResultPopup.EType.Enchant, targetCharacterInfo.LvEnchant > before));

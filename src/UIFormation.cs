@@ -55,15 +55,7 @@ public class UIFormation : UIManager
 		DeckInfo deck = Root.Instance.UserInfo.GetCurrentDeckInfo();
 		for (int i = 0; i < deckFrames.Length; i++)
 		{
-			CharInfo charInfo = deck.GetCharInfo(i);
-			if (charInfo != null)
-			{
-				deckFrames[i].Setup(charInfo.ID, charInfo.Level, charInfo.LvEnchant, charInfo.ultimate, charInfo);
-			}
-			else
-			{
-				deckFrames[i].Reset();
-			}
+			UIManagerHelper.SetCharacterFrameLow(deckFrames[i].gameObject, deck.GetCharInfo(i));
 		}
 	}
 

@@ -37,15 +37,15 @@ public class UIInstantDropInfo : UIManager
 			gold += drop.gold;
 			foreach (CharInfo charInfo in drop.listCharInfos)
 			{
-				AddReward("Character").GetComponent<UICharacterFrameLow>().Setup(charInfo.ID, charInfo.Level, charInfo.LvEnchant, charInfo.ultimate, charInfo, true);
+				UIManagerHelper.SetCharacterFrameLow(AddReward("Character"), charInfo, true);
 			}
 			foreach (EquipItem item in drop.listEquipItems)
 			{
-				AddReward("Item").GetComponent<UIItemFrame>().Setup(item.id, item.bundleCount, UIItemFrame.EStateCurrent.Normal, true);
+				UIManagerHelper.SetItemFrame(AddReward("Item"), item.id, item.bundleCount, true);
 			}
 			foreach (MaterialItem item in drop.listMaterialItems)
 			{
-				AddReward("Item").GetComponent<UIItemFrame>().Setup(item.id, item.bundleCount, UIItemFrame.EStateCurrent.Normal, true);
+				UIManagerHelper.SetItemFrame(AddReward("Item"), item.id, item.bundleCount, true);
 			}
 		}
 		listReward.OnReposition();

@@ -17,15 +17,15 @@ public class UIItemDetailInfo : MonoBehaviour
 			stats += Localization.instance.Get(((EAppliableStat)data.GetAPPLY_STAT(i)).ToString()) + "\n";
 		}
 		Show(data.GetNAME(), stats, GameHelper.GetSellItemPrice(data.GetID(), EGoodsType.Gold));
-		GetChild<UIItemFrame>("ItemFrame").Setup(data, 0, UIItemFrame.EStateCurrent.Normal, false);
-		SetActive("Enchant", false);
+		transform.Search<UIItemFrame>("ItemFrame").Setup(data, 0, UIItemFrame.EStateCurrent.Normal, false);
+		transform.SetActive("Enchant", false);
 	}
 
 	public void Setup(DataMaterial data, bool showEnchant = false)
 	{
 		Show(data.GetNAME(), string.Empty, GameHelper.GetSellItemPrice(data.GetID(), EGoodsType.Gold));
-		GetChild<UIItemFrame>("ItemFrame").Setup(data, 0, UIItemFrame.EStateCurrent.Normal, false);
-		SetActive("Enchant", false);
+		transform.Search<UIItemFrame>("ItemFrame").Setup(data, 0, UIItemFrame.EStateCurrent.Normal, false);
+		transform.SetActive("Enchant", false);
 	}
 
 	/// <summary>
@@ -40,12 +40,12 @@ public class UIItemDetailInfo : MonoBehaviour
 		}
 
 		Setup(item.data);
-		GetChild<UIItemFrame>("ItemFrame").Setup(item, UIItemFrame.EStateCurrent.Normal, false);
-		SetActive("Enchant", showEnchant);
+		transform.Search<UIItemFrame>("ItemFrame").Setup(item, UIItemFrame.EStateCurrent.Normal, false);
+		transform.SetActive("Enchant", showEnchant);
 		if (showEnchant)
 		{
-			GetChild<UISlider>("sliderExp").sliderValue = item.currentExpRatio;
-			GetChild<UILabel>("labelExp").text = EquipItem.s_expRatioString(item.data.GetLEVEL(), item.EnchantExp);
+			transform.Search<UISlider>("sliderExp").sliderValue = item.currentExpRatio;
+			transform.Search<UILabel>("labelExp").text = EquipItem.s_expRatioString(item.data.GetLEVEL(), item.EnchantExp);
 		}
 	}
 
@@ -72,36 +72,21 @@ public class UIItemDetailInfo : MonoBehaviour
 				Show(DataGacha.GetByID((uint)id).GetDESC(), string.Empty, 0);
 				break;
 		}
-		GetChild<UIItemFrame>("ItemFrame").Reset(UIItemFrame.EStateCurrent.Empty);
-		SetActive("Enchant", false);
+		transform.Search<UIItemFrame>("ItemFrame").Reset(UIItemFrame.EStateCurrent.Empty);
+		transform.SetActive("Enchant", false);
 	}
 
 	public void Reset()
 	{
 		Show(string.Empty, string.Empty, 0);
-		GetChild<UIItemFrame>("ItemFrame").Reset(UIItemFrame.EStateCurrent.Empty);
-		SetActive("Enchant", false);
+		transform.Search<UIItemFrame>("ItemFrame").Reset(UIItemFrame.EStateCurrent.Empty);
+		transform.SetActive("Enchant", false);
 	}
 
 	void Show(string name, string stats, int price)
 	{
-		GetChild<UILabel>("labelName").text = name;
-		GetChild<UILabel>("labelStat").text = stats;
-		GetChild<UILabel>("labelPrice").text = price > 0 ? price.ToString() : string.Empty;
-	}
-
-	void SetActive(string name, bool active)
-	{
-		Transform child = transform.Search(name);
-		if (child != null)
-		{
-			child.gameObject.SetActive(active);
-		}
-	}
-
-	T GetChild<T>(string name) where T : Component
-	{
-		Transform child = transform.Search(name);
-		return child != null ? child.GetComponent<T>() : null;
+		transform.Search<UILabel>("labelName").text = name;
+		transform.Search<UILabel>("labelStat").text = stats;
+		transform.Search<UILabel>("labelPrice").text = price > 0 ? price.ToString() : string.Empty;
 	}
 }

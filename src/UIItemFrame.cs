@@ -75,7 +75,7 @@ public class UIItemFrame : MonoBehaviour
 		this.showInfo = showInfo;
 		SetState(state);
 
-		SetActive("imgIcon", true);
+		transform.SetActive("imgIcon", true);
 		SetSprite("imgIcon", icon);
 		SetSprite("imgFrame", GameHelper.GetGradeFrame((EGrade)grade));
 		SetLabel("labelCount", count > 0 ? count.ToString() : null);
@@ -90,14 +90,14 @@ public class UIItemFrame : MonoBehaviour
 		id = 0;
 		showInfo = false;
 		SetState(state);
-		SetActive("imgIcon", false);
+		transform.SetActive("imgIcon", false);
 		SetLabel("labelCount", null);
 		SetLabel("labelEnchant", null);
 	}
 
 	public void Lock(bool isLock)
 	{
-		SetActive("Lock", isLock);
+		transform.SetActive("Lock", isLock);
 	}
 
 	void OnPress(bool isPressed)
@@ -117,7 +117,7 @@ public class UIItemFrame : MonoBehaviour
 
 	void SetState(EStateCurrent state)
 	{
-		XSUIState uiState = GetChild<XSUIState>("SlotState");
+		XSUIState uiState = transform.Search<XSUIState>("SlotState");
 		if (uiState != null)
 		{
 			uiState.SetActive(state.ToString());
@@ -126,7 +126,7 @@ public class UIItemFrame : MonoBehaviour
 
 	void SetLabel(string name, string text)
 	{
-		UILabel label = GetChild<UILabel>(name);
+		UILabel label = transform.Search<UILabel>(name);
 		if (label != null)
 		{
 			label.gameObject.SetActive(text != null);
@@ -136,25 +136,10 @@ public class UIItemFrame : MonoBehaviour
 
 	void SetSprite(string name, string spriteName)
 	{
-		UISprite sprite = GetChild<UISprite>(name);
+		UISprite sprite = transform.Search<UISprite>(name);
 		if (sprite != null)
 		{
 			sprite.spriteName = spriteName;
 		}
-	}
-
-	void SetActive(string name, bool active)
-	{
-		Transform child = transform.Search(name);
-		if (child != null)
-		{
-			child.gameObject.SetActive(active);
-		}
-	}
-
-	T GetChild<T>(string name) where T : Component
-	{
-		Transform child = transform.Search(name);
-		return child != null ? child.GetComponent<T>() : null;
 	}
 }

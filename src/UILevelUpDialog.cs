@@ -17,8 +17,8 @@ public class UILevelUpDialog : MonoBehaviour
 	public void Set(ELevelUp type, int prevLevel, int currentLevel)
 	{
 		GameObject page = state.SetActive(type.ToString());
-		page.transform.Search("labelPrevLevel").GetComponent<UILabel>().text = prevLevel.ToString();
-		page.transform.Search("labelCurrentLevel").GetComponent<UILabel>().text = currentLevel.ToString();
+		page.transform.Search<UILabel>("labelPrevLevel").text = prevLevel.ToString();
+		page.transform.Search<UILabel>("labelCurrentLevel").text = currentLevel.ToString();
 	}
 
 	void OnClick()

@@ -270,16 +270,7 @@ public class UIRaid : UIManager
 	void OnError(int errorCode, string errorMessage)
 	{
 		Root.Instance.CommonUIManager.HideServerLoading();
-
-		string errorCodeKey = ((Protocol.ErrorCode)errorCode).ToString();
-		if (Localization.Localize(errorCodeKey) == errorCodeKey)
-		{
-			MessageBoxHelper.ShowMessageBox_OneButton(Localization.Localize("ALERT"), errorMessage, Localization.Localize("CONFIRM"));
-		}
-		else
-		{
-			MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", errorCodeKey, "CONFIRM");
-		}
+		MessageBoxHelper.ShowErrorCode(errorCode, errorMessage);
 		gameObject.SetActive(false);
 	}
 

@@ -19,16 +19,16 @@ public class UISkillFrame : MonoBehaviour
 	{
 		this.id = id;
 		DataSkill skill = DataSkill.GetByID(id);
-		Transform icon = transform.Search("imgIcon");
+		UISprite icon = transform.Search<UISprite>("imgIcon");
 		if (skill != null && icon != null)
 		{
-			icon.GetComponent<UISprite>().spriteName = skill.GetICON();
+			icon.spriteName = skill.GetICON();
 		}
 
-		Transform stateObject = transform.Search("FrameState");
+		XSUIState stateObject = transform.Search<XSUIState>("FrameState");
 		if (stateObject != null)
 		{
-			stateObject.GetComponent<XSUIState>().SetActive(state.ToString());
+			stateObject.SetActive(state.ToString());
 		}
 
 		level = GetLevel(info);

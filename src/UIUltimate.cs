@@ -39,15 +39,8 @@ public class UIUltimate : UIManager
 
 	void RefreshCharacterFrames()
 	{
-		uiTargetCharacterFrame.Setup(targetCharacterInfo.ID, targetCharacterInfo.Level, targetCharacterInfo.LvEnchant, targetCharacterInfo.ultimate, targetCharacterInfo);
-		if (material != null)
-		{
-			uiMaterialCharacterFrame.Setup(material.ID, material.Level, material.LvEnchant, material.ultimate, material);
-		}
-		else
-		{
-			uiMaterialCharacterFrame.Reset();
-		}
+		UIManagerHelper.SetCharacterFrameLow(uiTargetCharacterFrame.gameObject, targetCharacterInfo);
+		UIManagerHelper.SetCharacterFrameLow(uiMaterialCharacterFrame.gameObject, material);
 	}
 
 	void OnClickUltimate(GameObject go)

@@ -13,7 +13,7 @@ namespace GameServer
 	/// this same address), and every member's requests go to the party: play, relayed P2P
 	/// packets, reward picks and the master's finish. No battle rules.
 	/// </summary>
-	public class BattleSocketServer : IDisposable
+	public class BattleSocketServer
 	{
 		/// <summary>Checks an EnterChannel's account and session keys; null accepts any.</summary>
 		public static Func<uint, string, bool> CheckSession;
@@ -39,21 +39,16 @@ namespace GameServer
 		readonly IPAddress address;
 		readonly List<Channel> channels = new List<Channel>();
 		int lastChannelID;
-		TcpListener listener;
+		readonly TcpListener listener;
 
-		public int Port { get; private set; }
+		public int Port { get; }
 
-		BattleSocketServer(IPAddress address)
+		/// <summary>Starts listening on a background thread.</summary>
+		public BattleSocketServer(IPAddress address, int port)
 		{
 			this.address = address;
-		}
-
-		public static BattleSocketServer Start(IPAddress address, int port)
-		{
-			BattleSocketServer server = new BattleSocketServer(address);
-			server.listener = SocketConnection.Listen(address, port, server.Handle, server.Remove);
-			server.Port = ((IPEndPoint)server.listener.LocalEndpoint).Port;
-			return server;
+			listener = SocketConnection.Listen(address, port, Handle, Remove);
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		}
 
 		public void Stop()
@@ -63,11 +58,6 @@ namespace GameServer
 			{
 				channels.SelectMany(c => c.members).Where(m => m.connection != null).ToList().ForEach(m => m.connection.Close());
 			}
-		}
-
-		public void Dispose()
-		{
-			Stop();
 		}
 
 		/// <summary>A member: key, nickname, game DB server, online, then five deck slots of key, ID, level, enchant and ultimate.</summary>

@@ -13,7 +13,7 @@ namespace GameServer
 	/// entered them, messages go to everyone in the sender's channel, invitations and refusals to
 	/// the named user.
 	/// </summary>
-	public class ChatSocketServer : IDisposable
+	public class ChatSocketServer
 	{
 		const int MaxChannelCount = 1000;
 
@@ -28,21 +28,16 @@ namespace GameServer
 
 		readonly IPAddress address;
 		readonly List<SocketConnection> connections = new List<SocketConnection>();
-		TcpListener listener;
+		readonly TcpListener listener;
 
-		public int Port { get; private set; }
+		public int Port { get; }
 
-		ChatSocketServer(IPAddress address)
+		/// <summary>Starts listening on a background thread.</summary>
+		public ChatSocketServer(IPAddress address, int port)
 		{
 			this.address = address;
-		}
-
-		public static ChatSocketServer Start(IPAddress address, int port)
-		{
-			ChatSocketServer server = new ChatSocketServer(address);
-			server.listener = SocketConnection.Listen(address, port, server.Handle, server.Remove);
-			server.Port = ((IPEndPoint)server.listener.LocalEndpoint).Port;
-			return server;
+			listener = SocketConnection.Listen(address, port, Handle, Remove);
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		}
 
 		public void Stop()
@@ -52,11 +47,6 @@ namespace GameServer
 			{
 				connections.ForEach(c => c.Close());
 			}
-		}
-
-		public void Dispose()
-		{
-			Stop();
 		}
 
 		void Remove(SocketConnection connection)
@@ -69,7 +59,7 @@ namespace GameServer
 
 		static string Date(DateTime time)
 		{
-			return time.ToString("yyyy-MM-dd HH:mm:ss");
+			return time.ToString(Account.DateFormat);
 		}
 
 		string Nickname(SocketConnection connection)

@@ -15,8 +15,8 @@ namespace GameServer
 		public readonly GameData data;
 		public readonly World world;
 		public int HttpPort { get; private set; }
-		public int ChatPort { get; private set; }
-		public int BattlePort { get; private set; }
+		public int ChatPort { get { return chat.Port; } }
+		public int BattlePort { get { return battle.Port; } }
 		readonly HttpListener listener = new HttpListener();
 		ChatSocketServer chat;
 		BattleSocketServer battle;
@@ -33,10 +33,8 @@ namespace GameServer
 		{
 			Server server = new Server(settings);
 			IPAddress address = IPAddress.Parse(settings.host);
-			server.chat = ChatSocketServer.Start(address, settings.chatPort != 0 ? settings.chatPort : FreePort(address));
-			server.battle = BattleSocketServer.Start(address, settings.battlePort != 0 ? settings.battlePort : FreePort(address));
-			server.ChatPort = server.chat.Port;
-			server.BattlePort = server.battle.Port;
+			server.chat = new ChatSocketServer(address, settings.chatPort != 0 ? settings.chatPort : FreePort(address));
+			server.battle = new BattleSocketServer(address, settings.battlePort != 0 ? settings.battlePort : FreePort(address));
 			ChatSocketServer.CheckSession = BattleSocketServer.CheckSession = server.world.CheckSession;
 			ChatSocketServer.FindNickname = server.world.Nickname;
 			ChatSocketServer.Events = server.world.Events;

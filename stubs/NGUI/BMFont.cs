@@ -26,7 +26,6 @@ public class BMFont
 
 		bool wide = (c >= 0x1100 && c <= 0x115F) || (c >= 0x2E80 && c <= 0xD7A3) || (c >= 0xF900 && c <= 0xFAFF) || (c >= 0xFF00 && c <= 0xFF60);
 		glyph = new BMGlyph();
-		glyph.index = index;
 		glyph.advance = wide ? charSize : charSize / 2;
 		mGlyphs[index] = glyph;
 		return glyph;
@@ -36,6 +35,5 @@ public class BMFont
 [System.Serializable]
 public class BMGlyph
 {
-	public int index;
 	public int advance;
 }

@@ -7,9 +7,6 @@ public class UICenterOnChild : MonoBehaviour
 	public SpringPanel.OnFinished onFinished;
 
 	UIDraggablePanel mDrag;
-	GameObject mCenteredObject;
-
-	public GameObject centeredObject { get { return mCenteredObject; } }
 
 	void OnEnable()
 	{
@@ -65,12 +62,7 @@ public class UICenterOnChild : MonoBehaviour
 			}
 		}
 
-		if (closest == null)
-		{
-			mCenteredObject = null;
-			return;
-		}
-		mCenteredObject = closest.gameObject;
+		if (closest == null) return;
 
 		Vector3 offset = panelTrans.InverseTransformPoint(closest.position) - panelTrans.InverseTransformPoint(center);
 		if (mDrag.scale.x == 0f) offset.x = 0f;

@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class UICheckbox : MonoBehaviour
 {
-	public UISprite checkSprite;
 	public bool startsChecked = true;
 	/// <summary>
 	/// Checkboxes under the same root form a radio group: checking one unchecks the others.
@@ -44,7 +43,6 @@ public class UICheckbox : MonoBehaviour
 		if (mStarted) return;
 		mStarted = true;
 		mChecked = startsChecked;
-		if (checkSprite != null) checkSprite.alpha = mChecked ? 1f : 0f;
 	}
 
 	void OnClick()
@@ -62,7 +60,6 @@ public class UICheckbox : MonoBehaviour
 		{
 			mChecked = state;
 			startsChecked = state;
-			if (checkSprite != null) checkSprite.alpha = state ? 1f : 0f;
 			return;
 		}
 		if (mChecked == state) return;
@@ -76,7 +73,6 @@ public class UICheckbox : MonoBehaviour
 		}
 
 		mChecked = state;
-		if (checkSprite != null) checkSprite.alpha = state ? 1f : 0f;
 
 		GameObject receiver = (eventReceiver != null) ? eventReceiver : gameObject;
 		if (!string.IsNullOrEmpty(functionName)) receiver.SendMessage(functionName, this, SendMessageOptions.DontRequireReceiver);

@@ -9,11 +9,6 @@ public class UIDraggablePanel : MonoBehaviour
 	public Vector3 scale = Vector3.one;
 	public bool disableDragIfFits = false;
 	public float momentumAmount = 35f;
-	/// <summary>
-	/// Where ResetPosition puts the view: (0,0) is the top-left of the content, (1,1) the
-	/// bottom-right.
-	/// </summary>
-	public Vector2 relativePositionOnReset = Vector2.zero;
 	public UIScrollBar horizontalScrollBar;
 	public UIScrollBar verticalScrollBar;
 	public OnDragFinished onDragFinished;
@@ -174,10 +169,13 @@ public class UIDraggablePanel : MonoBehaviour
 		if (updateScrollbars) UpdateScrollbars(false);
 	}
 
+	/// <summary>
+	/// Shows the top-left of the content.
+	/// </summary>
 	public void ResetPosition()
 	{
 		mCalculatedBounds = false;
-		SetDragAmount(relativePositionOnReset.x, relativePositionOnReset.y, true);
+		SetDragAmount(0f, 0f, true);
 	}
 
 	/// <summary>

@@ -6,8 +6,6 @@ public class UIDrawCall
 	public enum Clipping
 	{
 		None,
-		HardClip,
-		AlphaClip,
 		SoftClip,
 	}
 

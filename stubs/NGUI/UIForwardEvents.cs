@@ -1,5 +1,5 @@
-// Stands in for NGUI's UIForwardEvents, with this game's ForwardMessage: passes this object's events
-// on to target, each wrapped with its argument.
+// Stands in for NGUI's UIForwardEvents, with this game's ForwardMessage: the wrapper of a forwarded
+// event and its argument.
 using UnityEngine;
 
 public class UIForwardEvents : MonoBehaviour
@@ -10,17 +10,5 @@ public class UIForwardEvents : MonoBehaviour
 		/// The event's argument, e.g. the drag delta.
 		/// </summary>
 		public object action;
-	}
-
-	public GameObject target;
-	public bool onDrag;
-
-	void OnDrag(Vector2 delta)
-	{
-		if (!onDrag || target == null) return;
-
-		ForwardMessage msg = new ForwardMessage();
-		msg.action = delta;
-		target.SendMessage("OnDrag", msg, SendMessageOptions.DontRequireReceiver);
 	}
 }

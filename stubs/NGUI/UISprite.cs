@@ -22,5 +22,4 @@ public class UISlicedSprite : UISprite
 
 public class UIFilledSprite : UISprite
 {
-	public float fillAmount = 1f;
 }

@@ -4,28 +4,10 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method
-	{
-		Linear,
-		EaseIn,
-		EaseOut,
-		EaseInOut,
-	}
-
-	public enum Style
-	{
-		Once,
-		Loop,
-		PingPong,
-	}
-
 	public delegate void OnFinished(UITweener tween);
 
-	public Method method = Method.Linear;
-	public Style style = Style.Once;
 	public float duration = 1f;
 	public float delay = 0f;
-	public int tweenGroup = 0;
 	public bool ignoreTimeScale = true;
 	public GameObject eventReceiver;
 	/// <summary>
@@ -60,8 +42,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public AnimationOrTween.Direction direction { get { return amountPerDelta < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; } }
-
 	protected virtual void OnEnable()
 	{
 		mRealTime = Time.realtimeSinceStartup;
@@ -92,26 +72,7 @@ public abstract class UITweener : MonoBehaviour
 
 		mFactor += amountPerDelta * delta;
 
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f)
-			{
-				mFactor = 1f - (mFactor - Mathf.Floor(mFactor));
-				mAmountPerDelta = -mAmountPerDelta;
-			}
-			else if (mFactor < 0f)
-			{
-				mFactor = -mFactor;
-				mFactor -= Mathf.Floor(mFactor);
-				mAmountPerDelta = -mAmountPerDelta;
-			}
-		}
-
-		if (style == Style.Once && (mFactor > 1f || mFactor < 0f))
+		if (mFactor > 1f || mFactor < 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
@@ -127,17 +88,11 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Applies the tween at factor (0 to 1) through the easing method.
+	/// Applies the tween at factor (0 to 1), linearly.
 	/// </summary>
 	public void Sample(float factor, bool isFinished)
 	{
-		float val = Mathf.Clamp01(factor);
-
-		if (method == Method.EaseIn) val = 1f - Mathf.Sin(0.5f * Mathf.PI * (1f - val));
-		else if (method == Method.EaseOut) val = Mathf.Sin(0.5f * Mathf.PI * val);
-		else if (method == Method.EaseInOut) val = val - Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
-
-		OnUpdate(val, isFinished);
+		OnUpdate(Mathf.Clamp01(factor), isFinished);
 	}
 
 	/// <summary>
@@ -160,13 +115,6 @@ public abstract class UITweener : MonoBehaviour
 		Sample(mFactor, false);
 	}
 
-	public void Toggle()
-	{
-		if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-		else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		enabled = true;
-	}
-
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
 	/// <summary>
@@ -181,7 +129,6 @@ public abstract class UITweener : MonoBehaviour
 		comp.duration = duration;
 		comp.mFactor = 0f;
 		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
 		comp.eventReceiver = null;
 		comp.callWhenFinished = null;
 		comp.onFinished = null;

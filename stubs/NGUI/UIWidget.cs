@@ -1,23 +1,9 @@
-// Stands in for NGUI's UIWidget: the base of every drawn element (colour, pivot, size in local units).
+// Stands in for NGUI's UIWidget: the base of every drawn element (colour, size in local units).
 using UnityEngine;
 
 public abstract class UIWidget : MonoBehaviour
 {
-	public enum Pivot
-	{
-		TopLeft,
-		Top,
-		TopRight,
-		Left,
-		Center,
-		Right,
-		BottomLeft,
-		Bottom,
-		BottomRight,
-	}
-
 	[SerializeField] protected Color mColor = Color.white;
-	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected Material mMat;
 
 	Transform mTrans;
@@ -25,8 +11,6 @@ public abstract class UIWidget : MonoBehaviour
 	public Color color { get { return mColor; } set { mColor = value; } }
 
 	public float alpha { get { return mColor.a; } set { mColor.a = value; } }
-
-	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 
 	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
 
@@ -41,17 +25,10 @@ public abstract class UIWidget : MonoBehaviour
 	public virtual Material material { get { return mMat; } set { mMat = value; } }
 
 	/// <summary>
-	/// Where the widget's top-left corner lies from its pivot, in relativeSize units: (0,0) for a
-	/// top-left pivot, (-1,1) for a bottom-right one.
+	/// Where the widget's top-left corner lies from its pivot, in relativeSize units; every widget
+	/// here has its pivot in the centre.
 	/// </summary>
-	public Vector2 pivotOffset
-	{
-		get
-		{
-			int p = (int)mPivot;
-			return new Vector2(-(p % 3) * 0.5f, (p / 3) * 0.5f);
-		}
-	}
+	public Vector2 pivotOffset { get { return new Vector2(-0.5f, 0.5f); } }
 
 	/// <summary>
 	/// Snaps position and scale to whole pixels.

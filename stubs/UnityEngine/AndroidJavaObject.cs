@@ -20,23 +20,6 @@ namespace UnityEngine
 		internal Type m_Class;
 		internal object m_Object;
 
-		public AndroidJavaObject(string className, params object[] args)
-		{
-			m_Class = FindClass(className);
-			try
-			{
-				m_Object = Activator.CreateInstance(m_Class, Unwrap(args ?? new object[0]));
-			}
-			catch (MissingMethodException)
-			{
-				throw new AndroidJavaException("java.lang.NoSuchMethodError: <init> of " + className);
-			}
-			catch (TargetInvocationException e)
-			{
-				throw new AndroidJavaException(e.InnerException.ToString());
-			}
-		}
-
 		internal AndroidJavaObject(Type type, object obj)
 		{
 			m_Class = type;
@@ -121,41 +104,18 @@ namespace UnityEngine
 			return (T)Convert.ChangeType(value, typeof(T));
 		}
 
-		MemberInfo Member(string fieldName, bool isStatic)
-		{
-			BindingFlags flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-			MemberInfo m = (MemberInfo)m_Class.GetField(fieldName, flags) ?? m_Class.GetProperty(fieldName, flags);
-			if (m == null)
-				throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName + " in " + m_Class.Name);
-			return m;
-		}
-
-		object GetValue(string fieldName, bool isStatic)
-		{
-			MemberInfo m = Member(fieldName, isStatic);
-			object target = isStatic ? null : m_Object;
-			return m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target);
-		}
-
-		void SetValue(string fieldName, bool isStatic, object value)
-		{
-			MemberInfo m = Member(fieldName, isStatic);
-			object target = isStatic ? null : m_Object;
-			value = value is AndroidJavaObject o ? o.m_Object : value;
-			if (m is FieldInfo f)
-				f.SetValue(target, value);
-			else
-				((PropertyInfo)m).SetValue(target, value);
-		}
-
 		public void Call(string methodName, params object[] args) { Invoke(methodName, false, args); }
 		public T Call<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, false, args)); }
 		public void CallStatic(string methodName, params object[] args) { Invoke(methodName, true, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(Invoke(methodName, true, args)); }
-		public T Get<T>(string fieldName) { return Result<T>(GetValue(fieldName, false)); }
-		public void Set<T>(string fieldName, T val) { SetValue(fieldName, false, val); }
-		public T GetStatic<T>(string fieldName) { return Result<T>(GetValue(fieldName, true)); }
-		public void SetStatic<T>(string fieldName, T val) { SetValue(fieldName, true, val); }
+
+		public T GetStatic<T>(string fieldName)
+		{
+			FieldInfo f = m_Class.GetField(fieldName, BindingFlags.Public | BindingFlags.Static);
+			if (f == null)
+				throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName + " in " + m_Class.Name);
+			return Result<T>(f.GetValue(null));
+		}
 
 		public void Dispose()
 		{

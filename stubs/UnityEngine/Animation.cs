@@ -70,12 +70,6 @@ namespace UnityEngine
 		public bool playAutomatically = true;
 		public WrapMode wrapMode;
 
-		public AnimationClip clip
-		{
-			get { return m_Animation; }
-			set { m_Animation = value; }
-		}
-
 		Dictionary<string, AnimationState> States
 		{
 			get
@@ -98,19 +92,6 @@ namespace UnityEngine
 		public AnimationState this[string name]
 		{
 			get { return States.TryGetValue(name, out AnimationState s) ? s : null; }
-		}
-
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in States.Values)
-				{
-					if (s.running)
-						return true;
-				}
-				return false;
-			}
 		}
 
 		public void AddClip(AnimationClip clip, string newName)

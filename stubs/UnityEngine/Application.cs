@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal static string s_LoadedLevelName = "";
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 
@@ -25,20 +24,8 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get { return s_LoadedLevelName; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string version { get { return "1.0.0"; } }
 		public static string bundleIdentifier { get { return "com.example.game"; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-
-		public static void LoadLevel(string name)
-		{
-			EngineHost.QueueLoad(name, false, null);
-		}
-
-		public static void LoadLevelAdditive(string name)
-		{
-			EngineHost.QueueLoad(name, true, null);
-		}
 
 		public static AsyncOperation LoadLevelAsync(string name)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, AsyncOperation.
+// Stand-in for Unity's yield instructions: Coroutine, WaitForSeconds, WaitForEndOfFrame, AsyncOperation.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -31,10 +31,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
 	{
 	}
 

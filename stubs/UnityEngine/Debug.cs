@@ -14,11 +14,9 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("[log]", message); }
-		public static void Log(object message, Object context) { Write("[log]", message); }
 		public static void LogWarning(object message) { Write("[warn]", message); }
 		public static void LogWarning(object message, Object context) { Write("[warn]", message); }
 		public static void LogError(object message) { Write("[error]", message); }
-		public static void LogError(object message, Object context) { Write("[error]", message); }
 		public static void LogException(Exception exception) { Write("[exception]", exception); }
 		public static void LogException(Exception exception, Object context) { Write("[exception]", exception); }
 	}

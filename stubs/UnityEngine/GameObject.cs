@@ -32,12 +32,6 @@ namespace UnityEngine
 				EngineHost.s_Roots.Add(this);
 		}
 
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		public Transform transform
 		{
 			get { return m_Transform; }
@@ -66,23 +60,12 @@ namespace UnityEngine
 			}
 		}
 
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value)
 				return;
 			m_ActiveSelf = value;
 			EngineHost.Refresh(this);
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
 		}
 
 		public Component AddComponent(Type componentType)
@@ -209,33 +192,12 @@ namespace UnityEngine
 			return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				Component c = t.m_GameObject.GetComponent(type);
-				if (c != null)
-					return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
 		internal static T[] Cast<T>(Component[] list)
 		{
 			T[] result = new T[list.Length];
 			for (int i = 0; i < list.Length; i++)
 				result[i] = (T)(object)list[i];
 			return result;
-		}
-
-		public void SendMessage(string methodName)
-		{
-			SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 		}
 
 		public void SendMessage(string methodName, object value)
@@ -252,34 +214,6 @@ namespace UnityEngine
 		{
 			if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool found = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				found |= t.m_GameObject.Deliver(methodName, value);
-			if (!found && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool found = false;
-			foreach (Transform t in m_Transform.GetComponentsInChildren<Transform>(false))
-				found |= t.m_GameObject.Deliver(methodName, parameter);
-			if (!found && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
 		}
 
 		// Calls the method on every MonoBehaviour of this object (also disabled ones), as Unity does.
@@ -304,39 +238,24 @@ namespace UnityEngine
 			return found;
 		}
 
+		// The first active object of that name.
 		public static GameObject Find(string name)
 		{
 			if (string.IsNullOrEmpty(name))
 				return null;
-			bool rooted = name.StartsWith("/");
-			string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
 			foreach (GameObject root in EngineHost.s_Roots.ToArray())
 			{
-				foreach (Transform t in rooted ? new[] { root.m_Transform } : root.m_Transform.GetComponentsInChildren<Transform>(false))
+				foreach (Transform t in root.m_Transform.GetComponentsInChildren<Transform>(false))
 				{
-					if (t.m_GameObject.m_Name != parts[0] || t.m_GameObject.m_Destroyed)
-						continue;
-					Transform found = parts.Length > 1 ? t.Find(parts[1]) : t;
-					if (found != null && found.m_GameObject.activeInHierarchy)
-						return found.m_GameObject;
+					if (t.m_GameObject.m_Name == name && !t.m_GameObject.m_Destroyed)
+						return t.m_GameObject;
 				}
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (Transform t in EngineHost.FindObjects(typeof(Transform)))
-			{
-				if (t.m_GameObject.tag == tag)
-					return t.m_GameObject;
 			}
 			return null;
 		}
 
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 	}
 }

@@ -47,11 +47,6 @@ namespace UnityEngine
 			EngineHost.StopCoroutines(this, c => c.m_MethodName == methodName);
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			EngineHost.StopCoroutines(this, c => c == routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			EngineHost.StopCoroutines(this, c => true);
@@ -67,29 +62,9 @@ namespace UnityEngine
 			EngineHost.AddInvoke(this, methodName, time, repeatRate);
 		}
 
-		public void CancelInvoke()
-		{
-			EngineHost.CancelInvoke(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			EngineHost.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineHost.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

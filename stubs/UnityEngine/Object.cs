@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Object: names, Instantiate, Destroy and Unity's null rule for destroyed objects.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -94,17 +93,6 @@ namespace UnityEngine
 			EngineHost.QueueDestroy(obj, Time.time + t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			DestroyImmediate(obj, false);
-		}
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-		{
-			if (!IsNull(obj))
-				EngineHost.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -117,12 +105,6 @@ namespace UnityEngine
 			foreach (Object o in EngineHost.FindObjects(type))
 				return o;
 			return null;
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			List<Object> list = new List<Object>(EngineHost.FindObjects(type));
-			return list.ToArray();
 		}
 	}
 }

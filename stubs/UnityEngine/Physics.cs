@@ -7,7 +7,6 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 	}
 }

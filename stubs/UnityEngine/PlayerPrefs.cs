@@ -58,21 +58,10 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
 		public static void SetString(string key, string value) { Set(key, "s:" + value); }
 
-		public static bool HasKey(string key)
-		{
-			return Prefs.ContainsKey(key);
-		}
-
 		public static void DeleteKey(string key)
 		{
 			if (Prefs.Remove(key))
 				Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Prefs.Clear();
-			Save();
 		}
 
 		public static void Save()

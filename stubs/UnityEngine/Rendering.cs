@@ -48,37 +48,16 @@ namespace UnityEngine
 	public class Renderer : Behaviour
 	{
 		public Material sharedMaterial;
-
-		// Like Unity, the first use of material gives this renderer its own copy.
-		public Material material
-		{
-			get
-			{
-				if (sharedMaterial != null && !sharedMaterial.m_Instance)
-					sharedMaterial = new Material(sharedMaterial) { m_Instance = true, name = sharedMaterial.name + " (Instance)" };
-				return sharedMaterial;
-			}
-			set { sharedMaterial = value; }
-		}
 	}
 
 	public class Material : Object
 	{
-		internal bool m_Instance;
-
 		public Shader shader;
 		public Texture mainTexture;
 
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-		}
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			mainTexture = source.mainTexture;
-			name = source.name;
 		}
 
 		Material()

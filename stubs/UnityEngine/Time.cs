@@ -10,7 +10,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 
 		public static float timeScale
 		{

@@ -24,11 +24,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform p)
-		{
-			SetParent(p, true);
-		}
-
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_Parent)
@@ -127,12 +122,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_Children.ToArray())
-				c.parent = null;
-		}
-
 		public Vector3 position
 		{
 			get { return m_Parent != null ? m_Parent.TransformPoint(localPosition) : localPosition; }
@@ -143,12 +132,6 @@ namespace UnityEngine
 		{
 			get { return m_Parent != null ? m_Parent.rotation * localRotation : localRotation; }
 			set { localRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 localEulerAngles
@@ -181,11 +164,6 @@ namespace UnityEngine
 			return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
 		}
 
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
 		public Matrix4x4 worldToLocalMatrix
 		{
 			get
@@ -196,11 +174,6 @@ namespace UnityEngine
 					* Matrix4x4.TRS(-localPosition, Quaternion.identity, Vector3.one);
 				return m_Parent != null ? m * m_Parent.worldToLocalMatrix : m;
 			}
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += rotation * translation;
 		}
 
 		public void Rotate(float x, float y, float z)

@@ -1,4 +1,7 @@
-// The way into battle and back: dungeon, chest game and result, sweep, raids, arena, and the missions the clears count for.
+// The way into battle and back: dungeon, chest game and result, sweep, raids, arena, the missions the clears count for, treasure island,
+// the daily temple, event dungeons and the hero tournament.
+using System;
+using System.Linq;
 using Xunit;
 
 public class BattleJobTests : GameTest
@@ -112,6 +115,75 @@ public class BattleJobTests : GameTest
 		Run("click " + Lobby + "BottomMenu/Mission", "frames 5", "click " + W + "Mission/Tab/TabAchievement", "frames 5");
 		Assert.Equal("Daily Explorer", Text(W + "Mission/List/Grid/1500001/labelTitle"));
 		Assert.Equal("<1/3>", Text(W + "Mission/List/Grid/1500001/labelSliderValue"));
+	}
+
+	[Fact]
+	public void TreasureIslandAndTodaysTempleOpenTheirDungeonInTheDungeonList()
+	{
+		NewAccountInLobby();
+		foreach (string dungeon in new[] { "800001", "800002", "800003" })
+			PlayDungeon(dungeon);
+		LeaveDungeons();
+		Run("click " + M + "TreasureIsland", "frames 5");
+		Assert.Equal("Treasure Cave", Text(W + "TreasureIsland/labelName"));
+		Assert.Equal("0", Text(W + "TreasureIsland/labelEnterCount"));
+		Run("click " + W + "TreasureIsland/Enter", "frames 5");
+		Assert.Equal("Treasure Cave", Text(W + "SelectDungeonNew/labelBattleAreaName"));
+		Assert.Equal(new[] { "Selected" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/840001/State"));
+
+		// One temple a weekday: Sunday's Fire Temple 1 is 830001, Monday's Water Temple 1 830011 ...
+		string temple = (830001 + 10 * (int)DateTime.Now.DayOfWeek).ToString();
+		Run("click " + W + "SelectDungeonNew/Back", "frames 3", "click " + W + "TreasureIsland/Back", "click " + M + "DailyDungeon", "frames 5");
+		Assert.Equal(new[] { temple }, Rows(W + "DailyDungeon/List"));
+		Run("click " + W + "DailyDungeon/List/" + temple + "/Enter", "frames 5");
+		Assert.Equal(new[] { "Selected" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/" + temple + "/State"));
+	}
+
+	[Fact]
+	public void AnEventDungeonListedByTheChatServerIsPlayedAndCountsAnEntry()
+	{
+		const string Events = W + "DungeonEvent/View/Lobby/List/Grid/", Detail = W + "DungeonEvent/View/Detail/";
+		NewAccountInLobby();
+		Until(() => Shown(M + "Quest/DungeonEvent"));
+		Run("click " + M + "Quest/DungeonEvent", "frames 5");
+		Assert.Equal(new[] { "530001", "530002" }, Rows(Events));
+		Assert.Equal("King's Trial", Text(Events + "530001/labelTitle"));
+		Assert.Equal("3/3", Text(Events + "530001/labelRemainCount"));
+		Run("click " + Events + "530001", "frames 5");
+		Assert.Equal("King's Trial I", Text(Detail + "Dungeon/List/Grid/820001/labelTitle"));
+		Run("click " + Detail + "Enter", "frames 30");
+		Fight();
+		Assert.Equal("2/3", Text(Events + "530001/labelRemainCount"));
+	}
+
+	[Fact]
+	public void AHeroTournamentChallengeWonTakesTheTargetsRank()
+	{
+		string target = NewAccountInLobby();
+		Restart("challenger");
+		NewAccountInLobby();
+		// Level 2 opens the tournament: ten clears.
+		PlayDungeon("800001");
+		for (int i = 0; i < 9; i++)
+			Fight();
+		LeaveDungeons();
+		Run("click " + M + "HeroTournament", "frames 10");
+		string slot = W + "HeroTournament/Targets/" + Rows(W + "HeroTournament/Targets").Single(t => Text(W + "HeroTournament/Targets/" + t + "/labelNickName") == target);
+		string mine = Text(W + "HeroTournament/labelRank"), theirs = Text(slot + "/labelRank");
+		Assert.Equal("0", Text(W + "HeroTournament/labelTrophy"));
+
+		Run("click " + slot, "frames 600");
+		Assert.Equal(new[] { "Win" }, Rows("[UI] Play/TournamentResult/State"));
+		Assert.Equal(mine + " > " + theirs, Text("[UI] Play/TournamentResult/labelRank"));
+		Run("click [UI] Play/TournamentResult/Confirm", "frames 200");
+		Assert.Equal(theirs, Text(W + "HeroTournament/labelRank"));
+		Assert.Equal("1", Text(W + "HeroTournament/labelTrophy"));
+	}
+
+	// Closes the dungeon windows that the lobby reopens after a battle.
+	void LeaveDungeons()
+	{
+		Run("click " + W + "SelectAlly/Back", "click " + W + "SelectDungeonNew/Back", "frames 3", "click " + W + "SelectBattleArea/Back", "frames 3", "click " + W + "SelectWorld/Back", "frames 3");
 	}
 
 	// A new account that has cleared the first area opens the raid menu past its tutorial; returns its nickname.

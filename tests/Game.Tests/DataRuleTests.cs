@@ -87,6 +87,7 @@ ID STATE GRADE LEVEL
 	[Fact]
 	public void CharacterSortFallsBackToIdThenKey()
 	{
+		Play("01.Logo");
 		LoadData(Tables);
 		List<CharInfo> list = new[] { (5u, 100002u, 0), (3u, 100001u, 20), (4u, 100003u, 20), (1u, 100002u, 80), (2u, 100001u, 20) }
 			.Select(c => new CharInfo(c.Item1, c.Item2) { Exp = c.Item3 }).ToList();

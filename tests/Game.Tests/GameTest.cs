@@ -104,8 +104,14 @@ public abstract class GameTest : IDisposable
 	{
 		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
 			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10",
-			"click " + W + "SelectDungeonNew/DungeonList/Grid/" + id, "frames 2", "click " + W + "SelectDungeonNew/Enter", "frames 30",
-			"click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 360",
+			"click " + W + "SelectDungeonNew/DungeonList/Grid/" + id, "frames 2", "click " + W + "SelectDungeonNew/Enter", "frames 30");
+		Fight();
+	}
+
+	// From the ally pick of a dungeon: the first ally, the battle, the first chest, the result, back in the lobby.
+	protected void Fight()
+	{
+		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 360",
 			"click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100",
 			"click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30", "click [UI] Play/BattleResult/Confirm", "frames 30");
 	}

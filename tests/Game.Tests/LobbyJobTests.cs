@@ -1,4 +1,6 @@
-// The lobby's windows, each run as a player runs it: overlay, shop, chat, mail, coupon, allies, nation skills, wheel, fan site and the small ones.
+// The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
+// Facebook friends and MyCard, character details, help and guides, and the small ones.
+using System.Linq;
 using Xunit;
 
 public class LobbyJobTests : GameTest
@@ -158,5 +160,89 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("Scout the Camp", Text(M + "Quest/ServeQuest/List/Grid/1500041/labelTitle"));
 		Run("click " + M + "Quest/ServeQuest/List/Grid/1500041/Go/GoQuest", "frames 10");
 		Assert.Equal("Western Plain", Text(W + "SelectDungeonNew/labelBattleAreaName"));
+	}
+
+	[Fact]
+	public void AHeroDrawnInTheShopIsSummonedOnScreenAndTheNextDrawNotified()
+	{
+		NewAccountInLobby();
+		ELANManager.scheduled.Clear();
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabCharacter", "frames 5",
+			"click " + W + "Shop/List/Grid/1410007/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
+		CharInfo hero = User.characterListRef.Last();
+		Assert.Equal(new[] { hero.Key.ToString() }, Rows(W + "SummonSequence/CharacterPosition"));
+		Assert.NotEmpty(Text(W + "SummonSequence/CharacterPosition/" + hero.Key + "/Resize/Eff_NameTagUI/labelCharactername"));
+		// The advanced hero draw's notification (LocalPush's id 4) waits for its rebuy time.
+		Assert.Contains(ELANManager.scheduled, n => n.ID == 4 && n.time > System.DateTime.Now);
+		Run("click " + W + "SummonSequence/Confirm", "frames 2");
+		Assert.False(Shown(W + "SummonSequence"));
+		Assert.True(Shown(W + "Shop"));
+	}
+
+	[Fact]
+	public void ALongPressOnADeckHeroOpensItsDetails()
+	{
+		NewAccountInLobby();
+		Run("send " + Lobby + "MainMenu/List/Grid/Deck0/CharacterFrame1 OnLongTap", "frames 3");
+		Assert.Equal("Garff", Text("[UI] Common/CharacterDetailInfo/labelName"));
+		Assert.Equal("Lv.1/30", Text("[UI] Common/CharacterDetailInfo/labelLevel"));
+		Assert.True(Shown("[UI] Common/CharacterDetailInfo/Edit"));
+		Run("click [UI] Common/CharacterDetailInfo/Back", "frames 2");
+		Assert.False(Shown("[UI] Common/CharacterDetailInfo"));
+	}
+
+	[Fact]
+	public void HelpShowsItsScriptAndTheGuideMarksItsStepUntilNextStep()
+	{
+		NewAccountInLobby();
+		Run("click " + M + "AllyPresent", "frames 5", "click " + W + "Ally/Help", "frames 3");
+		Assert.Equal("Allies fight beside you and send ally points.", Text(W + "UIScriptPortrait/labelScript"));
+		Assert.Equal(0f, UnityEngine.Time.timeScale);
+		Run("click " + W + "UIScriptPortrait/NextScript", "frames 3", "click " + W + "Ally/Back", "frames 3");
+		Assert.False(Shown(W + "UIScriptPortrait"));
+		Assert.Equal(1f, UnityEngine.Time.timeScale);
+
+		// The first guide, equipping, marks the deck leader in the unit screen; NextStep ends it and starts the next.
+		string leader = W + "Unit/List/Grid/" + User.GetCurrentDeckInfo().GetCharInfo(0).Key + "/Effect";
+		Assert.Equal(new[] { "EquipEquipment" }, Rows(Lobby + "GuideState/State"));
+		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
+		Assert.True(Shown(leader));
+		Run("click " + Lobby + "GuideState/NextStep", "frames 3");
+		Assert.Equal(new[] { "EquipEnchant" }, Rows(Lobby + "GuideState/State"));
+		Assert.False(Shown(leader));
+	}
+
+	[Fact]
+	public void AVisitShowsTheOtherPlayersLobbyUntilTheWayBack()
+	{
+		string other = NewAccountInLobby();
+		Restart("visitor");
+		string me = NewAccountInLobby();
+		Run("click " + M + "AllyPresent", "frames 5", "type " + W + "Ally/FindAlly/ID " + other, "click " + W + "Ally/FindAlly/FindID", "frames 5",
+			"click [UI] Common/AllyRequest/btnVisitUser", "frames 10");
+		Assert.Equal(other, Text(M + "UserInfo/labelUserNickName"));
+		Assert.False(Shown(M + "Quest/ShowServeQuest"));
+		Run("click " + M + "BackVisitUser", "frames 10");
+		Assert.Equal(me, Text(M + "UserInfo/labelUserNickName"));
+		Assert.True(Shown(M + "Quest/ShowServeQuest"));
+	}
+
+	[Fact]
+	public void MyCardBindsAGuestToFacebookWhoseFriendsAreListedThenItsBillingEndsUnpaid()
+	{
+		NewAccountInLobby();
+		Run("click " + Lobby + "TopMenu/MyCard", "frames 2");
+		Assert.Equal("Warning not buy xes as a guest", Text(Box + "labelMessage"));
+		Run("click " + Box + "twoButton2", "frames 5");
+		// The lobby offers the friends once it shows again, here after a battle.
+		PlayDungeon("800001");
+		Run("click " + M + "FaceBookSendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabUnInstalled", "frames 5");
+		Assert.Equal("Facebook uninstall(3)", Text(W + "FaceBookFriend/Tab/TabUnInstalled/labelTab"));
+		Assert.Equal(new[] { "Alice", "Bob", "Carol" }, Rows(W + "FaceBookFriend/List/Grid").Select(f => Text(W + "FaceBookFriend/List/Grid/" + f + "/labelFriendName")).Order());
+
+		Run("click " + W + "FaceBookFriend/Back", "frames 3", "click " + Lobby + "TopMenu/MyCard", "frames 10");
+		Assert.Contains("[billing] MyCard 0 not paid", Log.ToString());
+		Assert.Equal(0, User.MyCardCoin);
+		Assert.False(Shown("[UI] Common/MessageBox"));
 	}
 }

@@ -162,16 +162,6 @@ public static class Messenger<T, U, V>
 
 public static class Messenger<T, U, V, W>
 {
-	public static void AddListener(string eventType, Callback<T, U, V, W> handler)
-	{
-		MessengerInternal.AddListener(eventType, handler);
-	}
-
-	public static void RemoveListener(string eventType, Callback<T, U, V, W> handler)
-	{
-		MessengerInternal.RemoveListener(eventType, handler);
-	}
-
 	public static void Broadcast(string eventType, T arg1, U arg2, V arg3, W arg4, MessengerMode mode = MessengerMode.REQUIRE_LISTENER)
 	{
 		Callback<T, U, V, W> callback = MessengerInternal.GetListener<Callback<T, U, V, W>>(eventType, mode);

@@ -1,5 +1,4 @@
-// Stand-in for the publisher SDK's Java class com.jaldarex.gfexos2.Launcher: guest sign-in, a Facebook link with a small fixed friend list, MyCard billing that stays unpaid, analytics kept in a list.
-using System.Collections.Generic;
+// Stand-in for the publisher SDK's Java class com.jaldarex.gfexos2.Launcher: guest sign-in, a Facebook link with a small fixed friend list, MyCard billing that stays unpaid, analytics printed.
 using UnityEngine;
 using com.unity3d.player;
 
@@ -15,8 +14,6 @@ namespace com.jaldarex.gfexos2
 
 		// Set by Binding: the guest account is linked to Facebook until logout.
 		static bool bound;
-
-		public static readonly List<string> events = new List<string>();
 
 		public static void Login(UnityPlayerActivity activity)
 		{
@@ -98,7 +95,6 @@ namespace com.jaldarex.gfexos2
 
 		static void Record(string entry)
 		{
-			events.Add(entry);
 			Debug.Log("[sdk] event " + entry);
 		}
 	}

@@ -1,13 +1,10 @@
-// Stand-in for the clipboard plug-in: keeps the copied text.
+// Stand-in for the clipboard plug-in: the copied text is printed.
 using UnityEngine;
 
 public static class UniPasteBoard
 {
-	public static string clipBoardString = string.Empty;
-
 	public static void SetClipBoardString(string text)
 	{
-		clipBoardString = text;
 		Debug.Log("[clipboard] " + text);
 	}
 }

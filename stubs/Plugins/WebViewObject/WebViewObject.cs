@@ -9,21 +9,9 @@ public class WebViewObject : MonoBehaviour
 	public int left, top, right, bottom;
 	public string userAgent;
 
-	Action<string> callback;
-
 	public void Init(Action<string> cb, bool transparent, string ua, Action<string> err, Action<string> ld, bool enableWKWebView)
 	{
-		callback = cb;
 		userAgent = ua;
-	}
-
-	// The page's messages arrive here, as the native view sends them.
-	public void CallFromJS(string message)
-	{
-		if (callback != null)
-		{
-			callback(message);
-		}
 	}
 
 	public void LoadURL(string url)
