@@ -11,6 +11,10 @@ public class EquipItem : InvenItem
 	public uint characterKey;
 	public int SlotNo;
 	public int EnchantExp;
+	/// <summary>
+	/// The jewels in its three sockets; null for an empty one.
+	/// </summary>
+	public JewelItem[] jewels = new JewelItem[3];
 
 	public EquipItem()
 	{
@@ -32,7 +36,8 @@ public class EquipItem : InvenItem
 	}
 
 	/// <summary>
-	/// One row of ItemService.getMyItems' equipItems; every value is a string.
+	/// One row of ItemService.getMyItems' equipItems; every value is a string ("jewels": the jewel id
+	/// in each socket, 0 for none).
 	/// </summary>
 	public EquipItem(Hashtable row)
 		: this(uint.Parse(row["equipItemKey"].ToString()), uint.Parse(row["equipItemID"].ToString()), row["count"] == null ? 1 : int.Parse(row["count"].ToString()))
@@ -40,6 +45,12 @@ public class EquipItem : InvenItem
 		characterKey = uint.Parse(row["characterKey"].ToString());
 		SlotNo = int.Parse(row["slotNo"].ToString());
 		EnchantExp = int.Parse(row["enchantExp"].ToString());
+		string[] jewelIDs = row["jewels"].ToString().Split(',');
+		for (int i = 0; i < jewelIDs.Length; i++)
+		{
+			if (jewelIDs[i] != "0")
+				jewels[i] = new JewelItem(uint.Parse(jewelIDs[i]), this, i);
+		}
 	}
 
 	public DataEquipment data

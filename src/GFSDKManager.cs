@@ -116,6 +116,7 @@ public class GFSDKManager : MonoBehaviour
 			if (Root.Instance.UserInfo != null)
 				FBInit ();
 		}
+		Messenger.Broadcast("OnRefreshLoginType", MessengerMode.DONT_REQUIRE_LISTENER);
 		
 		Debug.Log ("G_GameId : " + userInfo.g_GameId + " JaldaRexAuthData : " + Root.Instance.JaldaRexAuthData + " JaldaRexFBUID : " +  Root.Instance.JaldaRexFBUID);
 	}

@@ -142,5 +142,6 @@ public class Lobby : FSM<Lobby.State>
 		UIWindowManager.Instance.OnHideAllWindow();
 		UIWindowManager.Instance.OnShowUIWindow("LobbyMain");
 		Messenger.Broadcast("OnRefreshTopMenu", MessengerMode.DONT_REQUIRE_LISTENER);
+		Messenger.Broadcast("OnBuildLobbyDeckList", MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 }

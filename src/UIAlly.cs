@@ -21,6 +21,7 @@ public class UIAlly : UIManager
 
 	private Tab currentTab = Tab.My;
 	private Tab reservedTab = Tab.My;
+	private AllyInfo acceptedAlly;
 
 	void OnEnable()
 	{
@@ -94,6 +95,24 @@ public class UIAlly : UIManager
 		UIAllyRequest allyRequest = Root.Instance.CommonUIManager.GetControlGameObject("AllyRequest", null).GetComponent<UIAllyRequest>();
 		allyRequest.AllyInfo = ally;
 		allyRequest.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// A request is accepted by asking him back; the server makes both allies at once.
+	/// </summary>
+	void OnClickAccept(GameObject go)
+	{
+		acceptedAlly = Root.Instance.UserInfo.GetAlly(uint.Parse(NGUITools.FindInParents<UIAllyItem>(go).name));
+		NetworkManager.Instance.Call(OnNetworkCallback_ApplyAlly, "AllyService.applyAlly", acceptedAlly.Key);
+	}
+
+	void OnNetworkCallback_ApplyAlly(Hashtable result)
+	{
+		acceptedAlly.State = EAllyStateType.Allied;
+		AllyInfo.newLableCount = Root.Instance.UserInfo.GetRequestAllyList(EAllyStateType.WaittingForAccept).Count;
+		Messenger.Broadcast("RefreshButtonMenuNotice", MessengerMode.DONT_REQUIRE_LISTENER);
+		MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", "MSG_ALLY_APPLIED", "CONFIRM", null);
+		SetAllyTab(currentTab);
 	}
 
 	void OnClickBack(GameObject go)

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The item part of the character window, one page at a time (uiState: "Normal" the equipment and
-/// inventory, "Enchant" the equipment enchant); uiItemExpBarState shows the buttons ("Func") or
-/// the enchant exp ("Exp") under the item.
+/// inventory, "Enchant" the equipment enchant, "Jewel" its jewel sockets); uiItemExpBarState shows
+/// the buttons ("Func") or the enchant exp ("Exp") under the item.
 /// </summary>
 public class UIItem : MonoBehaviour
 {
@@ -11,6 +11,7 @@ public class UIItem : MonoBehaviour
 	{
 		Normal,
 		Enchant,
+		Jewel,
 	}
 
 	public XSUIState uiState;
@@ -30,7 +31,7 @@ public class UIItem : MonoBehaviour
 	public void ChangeState(State state)
 	{
 		uiState.SetActive(state.ToString());
-		uiItemExpBarState.SetActive(state == State.Normal ? "Func" : "Exp");
+		uiItemExpBarState.SetActive(state == State.Enchant ? "Exp" : "Func");
 	}
 
 	void OnClickEnchantBack(GameObject go)

@@ -125,7 +125,7 @@ public class UIItemEquip : MonoBehaviour
 
 	private void OnRefreshInvenItem(InvenItem info)
 	{
-		if (info is EquipItem)
+		if (info is EquipItem && info.isEquipment)
 		{
 			CharInfo charInfo = this.uiCharDetailInfo.GetCharInfo();
 			// The item data type minus one is used as the slot number. If the picked item's

@@ -39,6 +39,14 @@ public class UIItemNormal : UIManager
 		}
 	}
 
+	void OnClickBtnJewel(GameObject go)
+	{
+		if (uiItemEquip.uiCharDetailInfo.SelectedEquipItem != null)
+		{
+			uiItem.ChangeState(UIItem.State.Jewel);
+		}
+	}
+
 	void OnClickEquipUpgrade(GameObject go)
 	{
 		if (uiItemEquip.uiCharDetailInfo.SelectedEquipItem != null)

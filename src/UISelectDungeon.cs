@@ -32,6 +32,14 @@ public class UISelectDungeon : UIManager
 		return true;
 	}
 
+	/// <summary>
+	/// Back from the battle, the page shows the dungeon just played again.
+	/// </summary>
+	void OnRestoreWindow(UIWindowManager.saveUIWindow w)
+	{
+		SetDungeon(GameDataManager.Instance.GetBattleInfo().ID);
+	}
+
 	protected void SpawnBackground(uint dungeonID)
 	{
 		spriteBackground.spriteName = GameHelper.GetDungeonSpriteNameByBattlePrefab(DataDungeon.GetByID(dungeonID).GetBATTLEGROUND_PREFAB_NAME());

@@ -226,13 +226,13 @@ public class UserInfo
 	public int Stamina
 	{
 		get { Recharge(ref stamina, ref staminaUpdatedTime, MaxStamina, "staminaRecharge"); return stamina; }
-		set { Recharge(ref stamina, ref staminaUpdatedTime, MaxStamina, "staminaRecharge"); stamina = value; }
+		set { Recharge(ref stamina, ref staminaUpdatedTime, MaxStamina, "staminaRecharge"); stamina = value; Messenger.Broadcast("OnRefreshStaminaUI", MessengerMode.DONT_REQUIRE_LISTENER); }
 	}
 
 	public int PStamina
 	{
 		get { Recharge(ref pStamina, ref pStaminaUpdatedTime, MaxPStamina, "pstaminaRecharge"); return pStamina; }
-		set { Recharge(ref pStamina, ref pStaminaUpdatedTime, MaxPStamina, "pstaminaRecharge"); pStamina = value; }
+		set { Recharge(ref pStamina, ref pStaminaUpdatedTime, MaxPStamina, "pstaminaRecharge"); pStamina = value; Messenger.Broadcast("OnRefreshPStaminaUI", MessengerMode.DONT_REQUIRE_LISTENER); }
 	}
 
 	public DateTime StaminaUpdatedTime { get { return staminaUpdatedTime; } }
@@ -447,8 +447,17 @@ public class UserInfo
 		equipItems.Clear();
 		foreach (Hashtable row in rows)
 		{
-			equipItems.Add(new EquipItem(row));
+			EquipItem item = new EquipItem(row);
+			equipItems.Add(item.GetTYPE() < (uint)EEquipItemType.Ruby ? item : new JewelItem(item.key, item.id, item.bundleCount));
 		}
+	}
+
+	/// <summary>
+	/// A jewel (an equipment row of a jewel type) is kept as a JewelItem.
+	/// </summary>
+	static EquipItem NewEquipItem(uint key, uint id, int count)
+	{
+		return DataEquipment.GetByID(id).GetTYPE() < (uint)EEquipItemType.Ruby ? new EquipItem(key, id, count) : new JewelItem(key, id, count);
 	}
 
 	/// <summary>
@@ -476,7 +485,7 @@ public class UserInfo
 		if (equipItems.Exists(e => e.key == key))
 			return null;
 
-		EquipItem item = new EquipItem(key, id, count);
+		EquipItem item = NewEquipItem(key, id, count);
 		equipItems.Add(item);
 		++InvenItem.newCount;
 		return item;
@@ -538,7 +547,7 @@ public class UserInfo
 		}
 		else if (item == null)
 		{
-			equipItems.Add(new EquipItem(key, id, count));
+			equipItems.Add(NewEquipItem(key, id, count));
 		}
 		else
 		{

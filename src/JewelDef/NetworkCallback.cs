@@ -14,7 +14,7 @@ namespace JewelDef
 			EquipItem jewel = Root.Instance.UserInfo.GetEquipItem(jewelKey, 0);
 			if (jewel != null)
 			{
-				ui.currentJewel = new JewelItem(jewel.id, ui.currentEquipment, ui.jewelSocketIndex);
+				ui.currentEquipment.jewels[ui.jewelSocketIndex] = ui.currentJewel = new JewelItem(jewel.id, ui.currentEquipment, ui.jewelSocketIndex);
 				Root.Instance.UserInfo.UpsertEquipItem(jewelKey, jewel.id, 0);
 			}
 			ui.Refresh();
@@ -27,6 +27,7 @@ namespace JewelDef
 		{
 			Root.Instance.UserInfo.AddNewEquipItem(Convert.ToUInt32(result["jewelKey"]), ui.currentJewel.id, 1);
 			Root.Instance.UserInfo.SetGold(Convert.ToInt32(result["gold"]));
+			ui.currentEquipment.jewels[ui.currentJewel.socket] = null;
 			ui.currentJewel = null;
 			ui.Refresh();
 		}

@@ -17,7 +17,8 @@ namespace GameServer
 		/// <summary>
 		/// (buyExtra, partyUserKeys, characterKeys, seconds, time): the raid entered last is won
 		/// once. Each party member gets a chest; the player gets one more when buyExtra is 1, for
-		/// prices.raidPremiumItem cash. CLEAR_EXP goes to the user and each character.
+		/// prices.raidPremiumItem cash. CLEAR_EXP goes to each character, COST_STAMINA to the user (as
+		/// the reward screen shows it).
 		/// </summary>
 		public static JsonObject finishRaid(Call call)
 		{
@@ -43,7 +44,7 @@ namespace GameServer
 				DungeonService.Grant(member, chest == "0,0" ? new string[0] : new[] { "0," + chest });
 				party.Add(new JsonObject { ["userKey"] = member.key.ToString(), ["rewardItemIDs"] = chest });
 			}
-			reply["addStamina"] = account.AddExp(dungeon.L("CLEAR_EXP"));
+			reply["addStamina"] = account.AddExp(dungeon.L("COST_STAMINA"));
 			reply["userExp"] = account.Get("exp");
 			reply["cash"] = account.Get("cash");
 			reply["gold"] = account.Get("gold");

@@ -8,7 +8,7 @@ namespace GameServer
 {
 	public static class UserService
 	{
-		/// <summary>The user's record as UserInfo reads it, with its arena match count.</summary>
+		/// <summary>The user's record as UserInfo reads it, with its arena match count and the normal special shop, refreshed now.</summary>
 		public static JsonObject loginUser(Call call)
 		{
 			if (call.user == null)
@@ -20,6 +20,7 @@ namespace GameServer
 			call.account.DungeonRetry();
 			JsonObject reply = (JsonObject)call.user.DeepClone();
 			reply["totalMatchCount"] = call.account.arenaMatchCount;
+			reply["specialShops"] = new JsonObject { ["0"] = new JsonObject { ["shopID"] = call.data.Rows("DataSpecialShop").First(r => r.L("TYPE") == 0).L("ID"), ["lastUpdateTime"] = DateTime.Now.ToString("yyyyMMddHHmm") } };
 			return reply;
 		}
 

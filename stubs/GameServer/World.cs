@@ -83,10 +83,10 @@ namespace GameServer
 			return Account.Num(node);
 		}
 
-		/// <summary>One summon from a table: a first form of a nation's character (DataActor), or any DataEquipment / DataMaterial row.</summary>
+		/// <summary>One summon from a table: a first form of a nation's character (DataActor), or any DataEquipment / DataMaterial row; rows without a GACHA_GRADE (the jewels) are never drawn.</summary>
 		public string Summon(string table)
 		{
-			List<Dictionary<string, string>> rows = data.Rows(table).Where(r => table != "DataActor" || r["ID"] == r.S("ROOT_CHARACTER") && r.L("NATION") > 0).ToList();
+			List<Dictionary<string, string>> rows = data.Rows(table).Where(r => r.L("GACHA_GRADE") > 0 && (table != "DataActor" || r["ID"] == r.S("ROOT_CHARACTER") && r.L("NATION") > 0)).ToList();
 			return rows[random.Next(rows.Count)]["ID"];
 		}
 

@@ -180,6 +180,19 @@ public class BattleJobTests : GameTest
 		Assert.Equal("1", Text(W + "HeroTournament/labelTrophy"));
 	}
 
+	[Fact]
+	public void TheBossNoticeOfAComingAreaLeadsIntoTheSpecialDungeon()
+	{
+		NewAccountInLobby();
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
+			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/3/MapNotice/Boss/SkyBoss01", "frames 5");
+		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
+		Run("click " + W + "SelectSpecialDungeon/Enter", "frames 30");
+		Fight();
+		Assert.Equal("20/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
+		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
+	}
+
 	// Closes the dungeon windows that the lobby reopens after a battle.
 	void LeaveDungeons()
 	{

@@ -13,7 +13,7 @@ public class BootJobTests : GameTest
 		Assert.Equal("Rera", Text("Openning/CharacterInfo/labelCharacterName"));
 		Run("click Openning/CharacterInfo/SelectCharacter", "frames 1");
 		// The word filter fetched from the server and a nickname already taken keep the player on the nickname screen.
-		foreach ((string nickname, string message) in new[] { ("xadminx", "Nickname filter not permission"), (taken, "ERROR_GAME_NICKNAME_ALREADY") })
+		foreach ((string nickname, string message) in new[] { ("xadminx", "Nickname filter not permission"), (taken, "Nickname already taken") })
 		{
 			Run("type Openning/CreateNickname/Input " + nickname, "click Openning/CreateNickname/Confirm", "frames 60");
 			Assert.Equal(message, Text(Box + "labelMessage"));

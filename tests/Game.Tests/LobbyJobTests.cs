@@ -80,7 +80,7 @@ public class LobbyJobTests : GameTest
 	{
 		NewAccountInLobby();
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2");
-		foreach (string message in new[] { "Coupon auth success", "ERROR_GAME_COUPON_ALREADY" })
+		foreach (string message in new[] { "Coupon auth success", "Coupon already used" })
 		{
 			Run("click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 WELC", "type " + W + "Option/Coupon/Code/1 OME0",
 				"type " + W + "Option/Coupon/Code/2 0001", "frames 10");
@@ -92,7 +92,7 @@ public class LobbyJobTests : GameTest
 	}
 
 	[Fact]
-	public void AnAllyRequestFoundByNicknameReachesTheOtherPlayer()
+	public void AnAllyRequestFoundByNicknameReachesTheOtherPlayerWhoAcceptsIt()
 	{
 		string other = NewAccountInLobby();
 		Restart("requester");
@@ -107,6 +107,10 @@ public class LobbyJobTests : GameTest
 		Run("click " + M + "AllyPresent", "frames 5", "click " + W + "Ally/Request", "frames 5");
 		string row = Assert.Single(Rows(W + "Ally/List"));
 		Assert.Equal(me, Text(W + "Ally/List/" + row + "/labelAllyName"));
+		Run("click " + W + "Ally/List/" + row + "/State/Request/Accept", "frames 5");
+		Assert.Equal("Ally applied", Text(Box + "labelMessage"));
+		Run("click " + Box + "oneButton", "click " + W + "Ally/My", "frames 5");
+		Assert.Equal(new[] { row }, Rows(W + "Ally/List"));
 	}
 
 	[Fact]
@@ -225,6 +229,33 @@ public class LobbyJobTests : GameTest
 		Run("click " + M + "BackVisitUser", "frames 10");
 		Assert.Equal(me, Text(M + "UserInfo/labelUserNickName"));
 		Assert.True(Shown(M + "Quest/ShowServeQuest"));
+	}
+
+	[Fact]
+	public void AJewelFromACouponGoesIntoTheWornItemAndComesOutForGold()
+	{
+		const string Item = W + "CharacterDetailInfo/Edit/Item/State/";
+		Server.settings.coupons["JEWELS000001"] = "14,2700005";
+		NewAccountInLobby();
+		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 JEWE",
+			"type " + W + "Option/Coupon/Code/1 LS00", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
+			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Gacha", "frames 10");
+		Run("click " + W + "MailBox/List/" + Assert.Single(Rows(W + "MailBox/List")) + "/Get", "frames 10", "click " + W + "MailBox/Back");
+		Buy("TabItem", "1410012");
+		Run("click " + Lobby + "BottomMenu/Inventory", "frames 5", "click " + Item + "Normal/Inventory/List/Grid/0", "frames 2",
+			"click " + Item + "Normal/Equip/btnEquip", "frames 5", "click " + Item + "Normal/Equip/btnJewel", "frames 2");
+
+		// Of the three jewels only the one that pairs with the worn item's type is offered.
+		string jewel = Assert.Single(Rows(Item + "Jewel/List"));
+		Run("click " + Item + "Jewel/List/" + jewel, "click " + Box + "twoButton2", "frames 10");
+		Assert.Empty(Rows(Item + "Jewel/List"));
+		Assert.True(Shown(Item + "Jewel/Socket0/imgIcon"));
+		Run("click " + Item + "Jewel/Socket0");
+		Assert.EndsWith(" out for 500 gold?", Text(Box + "labelMessage"));
+		Run("click " + Box + "twoButton2", "frames 10");
+		Assert.False(Shown(Item + "Jewel/Socket0/imgIcon"));
+		Assert.Single(Rows(Item + "Jewel/List"));
+		Assert.Equal(500, User.Gold);
 	}
 
 	[Fact]
