@@ -95,8 +95,8 @@ public abstract class GameTest : IDisposable
 	// Buys a shop item as a player does: the shop, its tab, Buy, YES, back to the lobby.
 	protected void Buy(string tab, string shopId)
 	{
-		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/" + tab, "frames 5",
-			"click " + W + "Shop/List/Grid/" + shopId + "/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/Back", "frames 5");
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/Tab" + tab, "frames 5",
+			"click " + W + "Shop/State/" + tab + "/List/Grid/" + shopId + "/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/Back", "frames 5");
 	}
 
 	// Plays a dungeon of the first area as a player does: world map, dungeon, the first ally, the battle, the first chest, the result, back in the lobby.

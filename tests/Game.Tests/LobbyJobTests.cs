@@ -14,7 +14,7 @@ public class LobbyJobTests : GameTest
 		Run("click [UI] Common/PackagePopup/Back", "frames 2");
 		Assert.False(Shown("[UI] Common/PackagePopup"));
 
-		Run("click " + W + "Shop/Tab/TabItem", "frames 5", "click " + W + "Shop/List/Grid/1410014/Buy", "frames 2");
+		Run("click " + W + "Shop/Tab/TabItem", "frames 5", "click " + W + "Shop/State/Item/List/Grid/1410014/Buy", "frames 2");
 		Assert.Equal("Buy Equipment Box for [ffd200]1000Gold[-]?", Text(Box + "labelMessage"));
 		Run("click " + Box + "twoButton1", "frames 10");
 		Assert.False(Shown("[UI] Common/MessageBox"));
@@ -26,17 +26,17 @@ public class LobbyJobTests : GameTest
 	{
 		NewAccountInLobby();
 		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabItem", "frames 5");
-		Assert.Equal("1000", Text(W + "Shop/List/Grid/1410014/Buy/labelCost"));
-		Run("click " + W + "Shop/List/Grid/1410014/Buy", "frames 2", "click " + Box + "twoButton2");
+		Assert.Equal("1000", Text(W + "Shop/State/Item/List/Grid/1410014/Buy/labelCost"));
+		Run("click " + W + "Shop/State/Item/List/Grid/1410014/Buy", "frames 2", "click " + Box + "twoButton2");
 		Assert.True(Shown("[UI] Common/ServerLoading"));
 		Run("frames 10");
 		Assert.False(Shown("[UI] Common/ServerLoading"));
 		Assert.Equal("9000", Text(Lobby + "TopMenu/labelGoldValue"));
 
 		// A guest is warned first; the account bound, the purchase reaches billing, which answers unpaid.
-		Run("click " + W + "Shop/Tab/TabCash", "frames 5", "click " + W + "Shop/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
+		Run("click " + W + "Shop/Tab/TabCash", "frames 5", "click " + W + "Shop/State/Cash/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
 		Assert.Equal("Warning not buy xes as a guest", Text(Box + "labelMessage"));
-		Run("click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 30");
+		Run("click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/State/Cash/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 30");
 		Assert.Contains("[billing] cash_60 not paid", Log.ToString());
 		Assert.Contains("PurchaseFinished  : {\"Result\":\"1\"}", Log.ToString());
 		Assert.Equal("100", Text(Lobby + "TopMenu/labelCashValue"));
@@ -130,7 +130,7 @@ public class LobbyJobTests : GameTest
 	public void TheWheelOfDestinyCountsTheHeroesSummoned()
 	{
 		NewAccountInLobby();
-		Buy("TabCharacter", "1410007");
+		Buy("Character", "1410007");
 		Run("click " + M + "WheelOfDestiny", "frames 5", "click " + W + "WheelOfDestiny/Wheel", "frames 10");
 		Assert.Equal(1, Root.Instance.Destiny.buyCharacterCount);
 		Assert.InRange(Root.Instance.Destiny.rank, 1, Root.Instance.Destiny.totalUser);
@@ -172,7 +172,7 @@ public class LobbyJobTests : GameTest
 		NewAccountInLobby();
 		ELANManager.scheduled.Clear();
 		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabCharacter", "frames 5",
-			"click " + W + "Shop/List/Grid/1410007/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
+			"click " + W + "Shop/State/Character/List/Grid/1410007/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
 		CharInfo hero = User.characterListRef.Last();
 		Assert.Equal(new[] { hero.Key.ToString() }, Rows(W + "SummonSequence/CharacterPosition"));
 		Assert.NotEmpty(Text(W + "SummonSequence/CharacterPosition/" + hero.Key + "/Resize/Eff_NameTagUI/labelCharactername"));
@@ -241,7 +241,7 @@ public class LobbyJobTests : GameTest
 			"type " + W + "Option/Coupon/Code/1 LS00", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
 			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Gacha", "frames 10");
 		Run("click " + W + "MailBox/List/" + Assert.Single(Rows(W + "MailBox/List")) + "/Get", "frames 10", "click " + W + "MailBox/Back");
-		Buy("TabItem", "1410012");
+		Buy("Item", "1410012");
 		Run("click " + Lobby + "BottomMenu/Inventory", "frames 5", "click " + Item + "Normal/Inventory/List/Grid/0", "frames 2",
 			"click " + Item + "Normal/Equip/btnEquip", "frames 5", "click " + Item + "Normal/Equip/btnJewel", "frames 2");
 

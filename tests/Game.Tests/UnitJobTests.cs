@@ -10,8 +10,8 @@ public class UnitJobTests : GameTest
 	public void TheUnitScreenSellsAHeroAndFeedsAnotherToEnchantThenUpgradesTheHero()
 	{
 		NewAccountInLobby();
-		Buy("TabCharacter", "1410007");
-		Buy("TabCharacter", "1410007");
+		Buy("Character", "1410007");
+		Buy("Character", "1410007");
 		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
 		string[] bought = Rows(Unit + "List/Grid").Skip(3).ToArray();
 		Assert.Equal(2, bought.Length);
@@ -38,7 +38,7 @@ public class UnitJobTests : GameTest
 	public void AnItemIsWornAndEnchantedWithOthersThenOneIsSold()
 	{
 		NewAccountInLobby();
-		Buy("TabItem", "1410012");
+		Buy("Item", "1410012");
 		Run("click " + Lobby + "BottomMenu/Inventory", "frames 5");
 		Assert.Equal(10, Rows(Item + "Normal/Inventory/List/Grid").Length);
 		Run("click " + Item + "Normal/Inventory/List/Grid/0", "frames 2");
