@@ -4,7 +4,6 @@ public class DataShop : DataTable<DataShop>
 {
 	public static Dictionary<uint, DataShop> GetDicDataShop() { return dic; }
 
-	public uint GetSTATE() { return U("STATE"); }
 	public uint GetCATEGORY() { return U("CATEGORY"); }
 	public string GetNAME() { return S("NAME"); }
 	public string GetDESC() { return S("DESC"); }

@@ -158,27 +158,12 @@ public class EquipItem : InvenItem
 		get { return true; }
 	}
 
-	public override int priceOfSale
-	{
-		get { return GameHelper.GetSellItemPrice(id, EGoodsType.Gold); }
-	}
-
 	/// <summary>
 	/// Gold for each material put into one enchant, by the equipment's level.
 	/// </summary>
 	public override int priceOfEnchant
 	{
 		get { return GameHelper.GameExtraInfoFromArrayList<int>("prices", "enchantEquipment", data.GetLEVEL()); }
-	}
-
-	public override int priceOfUpgrade
-	{
-		get { return GameHelper.GetPriceOfUpgradeMaterial(id); }
-	}
-
-	public override bool equalTo(InvenItem other)
-	{
-		return other is EquipItem && other.key == key;
 	}
 
 	void OnNetworkCallback_Equip(Hashtable result)

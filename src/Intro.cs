@@ -604,7 +604,7 @@ public class Intro : FSM<Intro.State>
 
 	/// <summary>
 	/// The SDK login is started only on devices and only when no login type is stored yet. The loop
-	/// then waits for any non-None login type, which in the editor must already be set.
+	/// then waits for any login type other than NotLogin, which in the editor must already be set.
 	/// </summary>
 	private IEnumerator OnState_AUTH()
 	{

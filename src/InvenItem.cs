@@ -19,16 +19,20 @@ public abstract class InvenItem
 	public abstract string GetNAME();
 
 	public abstract UIItemInventory.Tab inventoryTab { get; }
-	public abstract int priceOfSale { get; }
+	public virtual int priceOfSale { get { return 0; } }
 	public abstract int priceOfEnchant { get; }
-	public abstract int priceOfUpgrade { get; }
+	public virtual int priceOfUpgrade { get { return 0; } }
 
 	public virtual bool isConsumable { get { return false; } }
 	public virtual bool isMaterial { get { return false; } }
 	public virtual bool isEquipment { get { return false; } }
 	public virtual bool isJewel { get { return false; } }
 
-	public abstract bool equalTo(InvenItem other);
+	public virtual bool equalTo(InvenItem other)
+	{
+		return other == this;
+	}
+
 	public abstract void Uprade();
 	public abstract void Sell();
 	public abstract void Sell(int count);

@@ -8,10 +8,4 @@ public class ItemInfo
 	/// One value per APPLY_STAT of the data, in the same order.
 	/// </summary>
 	public float[] StatValues;
-
-	public ItemInfo(DataEquipment data, float[] statValues)
-	{
-		this.data = data;
-		StatValues = statValues;
-	}
 }

@@ -248,7 +248,7 @@ public class UIItemEquip : MonoBehaviour
 	private void RefreshDetailInfo()
 	{
 		this.uiItem.uiItemExpBarState.SetActive("Func");
-		// Any type outside Weapon..Glove, including None, hides every worn-item button.
+		// Any type outside Weapon..Accessory, including None, hides every worn-item button.
 		if (this.selectedEquipType <= EEquipItemType.None || this.selectedEquipType > EEquipItemType.Accessory)
 		{
 			this.equipedInfo.selectState.SetActive("SelectOff");

@@ -302,7 +302,7 @@ public class UIUnit : FSM<UIUnit.State>
 						// The material must share the target's scenario. Pets (ROLE 4) always qualify,
 						// while other characters need a grade above A (hyper rare) plus both max level and
 						// max enchant.
-						if((actor.GetGRADE() > (uint)EGrade.A && item.IsMaxLevel && item.IsMaxEnchant) || actor.GetROLE() == 4)
+						if((actor.GetGRADE() > (uint)EGrade.A && item.IsMaxLevel && item.IsMaxEnchant) || actor.GetROLE() == ROLE.PET)
 						{
 							listCharInfo.Add(item);
 						}

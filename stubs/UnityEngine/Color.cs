@@ -29,19 +29,6 @@ namespace UnityEngine
 			return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 		}
 
-		public static bool operator ==(Color x, Color y) { return new Vector4(x.r, x.g, x.b, x.a) == new Vector4(y.r, y.g, y.b, y.a); }
-		public static bool operator !=(Color x, Color y) { return !(x == y); }
-
-		public override bool Equals(object other)
-		{
-			return other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
-		}
-
-		public override int GetHashCode()
-		{
-			return new Vector4(r, g, b, a).GetHashCode();
-		}
-
 		public override string ToString()
 		{
 			return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);

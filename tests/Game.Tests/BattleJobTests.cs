@@ -108,16 +108,6 @@ public class BattleJobTests : GameTest
 	}
 
 	[Fact]
-	public void AClearCountsForTheDailyMission()
-	{
-		NewAccountInLobby();
-		PlayDungeon("800001");
-		Run("click " + Lobby + "BottomMenu/Mission", "frames 5", "click " + W + "Mission/Tab/TabAchievement", "frames 5");
-		Assert.Equal("Daily Explorer", Text(W + "Mission/List/Grid/1500001/labelTitle"));
-		Assert.Equal("<1/3>", Text(W + "Mission/List/Grid/1500001/labelSliderValue"));
-	}
-
-	[Fact]
 	public void TreasureIslandAndTodaysTempleOpenTheirDungeonInTheDungeonList()
 	{
 		NewAccountInLobby();

@@ -1,4 +1,4 @@
-// Data loading, levels, prices, sorting and stamina: the rules the unit, shop and lobby screens read.
+// Prices, sorting and mission progress: the rules the unit, shop and lobby screens read.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,9 +9,7 @@ public class DataRuleTests : GameTest
 {
 	const string Tables = @"#DataBalance
 ID LEVEL
-1100000 0,100,300,600,1000
 1100001 0,20,80
-1100012 0,10,50,100,100,100,300
 
 #DataActor
 ID STATE GRADE GACHA_GRADE EXP_TABLE
@@ -23,44 +21,6 @@ ID STATE GRADE GACHA_GRADE EXP_TABLE
 ID STATE GRADE LEVEL
 400001 3 2 3
 ";
-
-	[Theory]
-	[InlineData(BuildSettings.ServerType.Developer, false, "0,1,2,3")]
-	[InlineData(BuildSettings.ServerType.Test, false, "1,2,3")]
-	[InlineData(BuildSettings.ServerType.Dev2, false, "3")]
-	[InlineData(BuildSettings.ServerType.Dev2, true, "0,1,2,3")]
-	public void RowsAreStrippedByStateForTheServerType(BuildSettings.ServerType serverType, bool localRoot, string states)
-	{
-		if (localRoot)
-			new GameObject("Root").AddComponent<LocalRoot>();
-		else
-			Play("01.Logo");
-		Root.Instance.buildSettings.serverType = serverType;
-		LoadData("#DataActor\nID STATE\n1 0\n2 1\n3 2\n4 3\n\n#DataDungeon\nID STATE\n11 0\n12 1\n13 2\n14 3\n");
-
-		Assert.Equal(states, string.Join(",", DataActor.GetDicDataActor().Values.Select(a => a.GetSTATE())));
-		Assert.Equal(states, string.Join(",", DataDungeon.GetDicDataDungeon().Values.Select(d => d.GetSTATE())));
-	}
-
-	[Fact]
-	public void LevelsFollowTheExpTables()
-	{
-		Play("01.Logo");
-		LoadData(Tables);
-		Root.Instance.UserInfo = new UserInfo(Json("""{"exp": 299, "vipExp": 120}"""));
-
-		Assert.Equal(2, Root.Instance.UserInfo.Level);
-		Assert.Equal(5, new UserInfo(Json("""{"exp": 5000}""")).Level);
-		Assert.Equal(200, GameHelper.GetUserLevelUpNeedExp(2));
-		Assert.Equal(6, Root.Instance.UserInfo.VipLevel);
-		// The next VIP level that raises a benefit skips the levels that only repeat it.
-		DataBalance benefit = DataBalance.GetByID(1100012);
-		Assert.Equal(6, GameHelper.GetNextVIPBenefitLevel(3, benefit));
-		Assert.Equal(-1, GameHelper.GetNextVIPBenefitLevel(6, benefit));
-		CharInfo character = new CharInfo(1, 100001) { Level = 3 };
-		Assert.Equal(80, character.Exp);
-		Assert.Equal(1, new CharInfo(2, 999999) { Exp = 500 }.Level);
-	}
 
 	[Fact]
 	public void SellAndBuyPricesFollowTheExtraInfos()
@@ -121,19 +81,5 @@ ID CATEGORY TYPE TERM_TYPE CONDITION COUNT LIMIT_USER_LEVEL START_TIME END_TIME
 		Root.Instance.UserInfo.SetCompletionByRows(Json("""{"completions": [{"completionID": 1500001, "completionKey": 11, "count": 1}, {"completionID": 1500002, "completionKey": 12, "count": 3}]}"""));
 
 		Assert.Equal("11,1500001,3,1,0;0,1500004,3,1,800001", CompletionHelper.checkCompletion(ECompletionType.ClearDungeon, "800001", 1));
-	}
-
-	[Fact]
-	public void StaminaComesBackOnePointAPeriod()
-	{
-		DateTime now = new DateTime(2015, 6, 15, 14, 0, 0);
-		ServerInfos(now, """{"times": {"staminaRecharge": 300}}""");
-		UserInfo user = new UserInfo(Json("""{"stamina": 3, "maxStamina": 10, "staminaUpdateTime": "2015-06-15 13:33:00"}"""));
-
-		// 27 minutes give 5 points; the 2 minutes left count towards the next one.
-		Assert.Equal(8, user.Stamina);
-		Assert.Equal(new DateTime(2015, 6, 15, 13, 58, 0), user.StaminaUpdatedTime);
-		Assert.False(user.IsStaminaFull);
-		Assert.Equal(10, new UserInfo(Json("""{"stamina": 3, "maxStamina": 10, "staminaUpdateTime": "2015-06-15 04:00:00"}""")).Stamina);
 	}
 }

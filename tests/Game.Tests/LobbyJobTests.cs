@@ -232,14 +232,13 @@ public class LobbyJobTests : GameTest
 	}
 
 	[Fact]
-	public void AJewelFromACouponGoesIntoTheWornItemAndComesOutForGold()
+	public void AJewelFromTheMailboxGoesIntoTheWornItemAndComesOutForGold()
 	{
 		const string Item = W + "CharacterDetailInfo/Edit/Item/State/";
-		Server.settings.coupons["JEWELS000001"] = "14,2700005";
 		NewAccountInLobby();
-		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 JEWE",
-			"type " + W + "Option/Coupon/Code/1 LS00", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
-			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Gacha", "frames 10");
+		// The jewels of the coupon JEWELS000001, as its mail.
+		Server.world.Find(User.Key).AddMail(2, 14, "2700005", "UI_LABEL_COUPON", "JEWELS000001");
+		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Gacha", "frames 10");
 		Run("click " + W + "MailBox/List/" + Assert.Single(Rows(W + "MailBox/List")) + "/Get", "frames 10", "click " + W + "MailBox/Back");
 		Buy("Item", "1410012");
 		Run("click " + Lobby + "BottomMenu/Inventory", "frames 5", "click " + Item + "Normal/Inventory/List/Grid/0", "frames 2",

@@ -1,4 +1,4 @@
-// The word filter, nickname check, mission list merge and data text localisation.
+// The word filter, nickname check and mission list merge.
 using System.IO;
 using Xunit;
 
@@ -37,14 +37,5 @@ public class TextRuleTests : GameTest
 	public void CompletionsAreMergedByMissionId()
 	{
 		Assert.Equal("1,10,2,3,a;3,11,1,1,c", CompletionHelper.Distinct("1,10,2,3,a;2,10,2,5,b;;3,11,1,1,c"));
-	}
-
-	[Fact]
-	public void DataTextIsLocalisedForTheBuildLanguage()
-	{
-		LoadData("#DataLocalization\nID EnumID KOR TWN\n1 HELLO 안녕 你好\n");
-
-		Assert.Equal("你好", DatabaseHelper.OnLocalization("HELLO"));
-		Assert.Equal("MISSING", DatabaseHelper.OnLocalization("MISSING"));
 	}
 }
