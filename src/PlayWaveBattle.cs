@@ -50,6 +50,7 @@ public class PlayWaveBattle : MonoBehaviour
 		battleSystem.ForceChangeStateAll("Ready");
 		battleSystem.gameObject.SetActive(false);
 
+		yield return StartCoroutine(PlayBossScript(true));
 		Messenger.Broadcast("OnLoadedSceneObject", MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 
@@ -99,7 +100,29 @@ public class PlayWaveBattle : MonoBehaviour
 		battleInfo.resultRatingPoint = Mathf.Max(1, 3 - battleSystem.DeadAllyCount);
 		SetRewards();
 
+		StartCoroutine(ShowRewardShellGame());
+	}
+
+	IEnumerator ShowRewardShellGame()
+	{
+		yield return StartCoroutine(PlayBossScript(false));
 		UIWindowManager.Instance.OnShowUIWindow("RewardShellGame", true);
+	}
+
+	/// <summary>
+	/// The boss dialogue of the dungeon, before the fight or after a win, in the scenario scene that
+	/// the story replay uses; waits until it has been read.
+	/// </summary>
+	IEnumerator PlayBossScript(bool isStartScript)
+	{
+		uint scriptID = GameHelper.GetShowBossEventScriptID(battleInfo.ID, isStartScript);
+		if (scriptID == 0)
+			yield break;
+
+		ScenarioRoot.scenarioEnumID = new List<string> { DataLocalization.GetEnumIDByID(scriptID) };
+		yield return StartCoroutine(SceneManager.Instance.LoadScenario());
+		while (FindObjectOfType(typeof(ScenarioRoot)) != null)
+			yield return null;
 	}
 
 	/// <summary>

@@ -67,6 +67,8 @@ public abstract class GameTest : IDisposable
 
 	// The lobby, its window manager, the lobby's main window and the common message box, as the commands name them.
 	protected const string Lobby = "[Scene] Lobby/", W = Lobby + "UIWindowManager/", M = W + "LobbyMain/", Box = "[UI] Common/MessageBox/";
+	// The dialogue window of the scenario scene (77.Scenario); a click shows its next line.
+	protected const string Talk = "[UI] Scenario/Script";
 
 	// The game started as a player starts it: logo, intro (config, data patch, sign-in), a touch; an existing account lands in the lobby.
 	protected string Boot()
@@ -111,8 +113,15 @@ public abstract class GameTest : IDisposable
 	// From the ally pick of a dungeon: the first ally, the battle, the first chest, the result, back in the lobby.
 	protected void Fight()
 	{
-		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 360",
-			"click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100",
+		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter");
+		// A boss dungeon's dialogue, before the fight and after the win, is read to its end.
+		for (int i = 0; i < 36; i++)
+		{
+			Run("frames 10");
+			while (Shown(Talk))
+				Run("click " + Talk);
+		}
+		Run("click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100",
 			"click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30", "click [UI] Play/BattleResult/Confirm", "frames 30");
 	}
 
