@@ -157,6 +157,7 @@ public class UIMainMenu : UIManager
 		if (resultText.Equals("ok"))
 		{
 			Root.Instance.UserInfo.DeckIndex = deckIdx;
+			Messenger.Broadcast("OnRefreshArenaDeckList", MessengerMode.DONT_REQUIRE_LISTENER);
 		}
 	}
 

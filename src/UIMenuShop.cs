@@ -89,7 +89,7 @@ public class UIMenuShop : UIManager
 		}
 		
 		MessageBoxHelper.ShowMessageBoxKey_TwoButton(	"ALERT", 
-														"MSG_QUESTION_BUY_CHARACTERSLOT", 
+														string.Format(Localization.instance.Get("MSG_QUESTION_BUY_CHARACTERSLOT"), nPrice, NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("etc", "addCharacterSlotCount")), 
 														"NO", 
 		                                                "YES", 
 		                                                OnMessageBoxCallback_BuyCharacterInventory);
@@ -218,6 +218,7 @@ public class UIMenuShop : UIManager
 
 		//event
 		Messenger.Broadcast("OnBuildLobbyDeckList", MessengerMode.DONT_REQUIRE_LISTENER);
+		Messenger.Broadcast("OnRefreshArenaDeckList", MessengerMode.DONT_REQUIRE_LISTENER);
 
 		//alert
 		MessageBoxHelper.ShowMessageBoxKey_OneButton("CONFIRM", Localization.instance.Get("MSG_BUY_DECK"), "CONFIRM");

@@ -1111,7 +1111,8 @@ public class UIShopItem : MonoBehaviour
                 buff = quantity.ToString();
             }
         }
-        else if (data.GetCATEGORY() == (uint)EShopCategory.Character || data.GetCATEGORY() == (uint)EShopCategory.EquipItem)
+        else if (data.GetCATEGORY() == (uint)EShopCategory.Character || data.GetCATEGORY() == (uint)EShopCategory.EquipItem
+            || data.GetCATEGORY() == (uint)EShopCategory.Stamina || data.GetCATEGORY() == (uint)EShopCategory.PStamina)
         {
             int temp = 0;
             if (int.TryParse(data.GetCOST(), out temp))
@@ -1119,8 +1120,8 @@ public class UIShopItem : MonoBehaviour
                 int temp2 = 0;
                 if (int.TryParse(data.GetVALUE(), out temp2))
                 {
-                    // For character and equipment entries, the shown cost is the unit COST times
-                    // VALUE. Example: a cost of 100 and a value of 10 gives 1000.
+                    // For character, equipment and stamina entries, the shown cost is the unit COST
+                    // times VALUE. Example: a cost of 100 and a value of 10 gives 1000.
                     buff = (temp * temp2).ToString();
                 }
             }

@@ -172,10 +172,13 @@ public class UIWindowManager : MonoBehaviour
 		return (window != null) ? window.GetComponent<T>() : null;
 	}
 
+	/// <summary>
+	/// A window of this scene, or else any shown object of that name (a popup of [UI] Common, a scene root).
+	/// </summary>
 	public bool IsShow(string name)
 	{
 		UIWindow window = FindUIWindow(name);
-		return window != null && window.gameObject.activeInHierarchy;
+		return window != null ? window.gameObject.activeInHierarchy : GameObject.Find(name) != null;
 	}
 
 	/// <summary>

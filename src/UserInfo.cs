@@ -255,12 +255,14 @@ public class UserInfo
 	/// </summary>
 	public void RechargeStamina(int value)
 	{
+		Cash -= NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("prices", "rechargeStamina");
 		stamina = value;
 		staminaUpdatedTime = TimeHelper.GetServerCurrentTime();
 	}
 
 	public void RechargePStamina(int value)
 	{
+		Cash -= NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("prices", "rechargeStamina");
 		pStamina = value;
 		pStaminaUpdatedTime = TimeHelper.GetServerCurrentTime();
 	}
@@ -376,11 +378,12 @@ public class UserInfo
 	}
 
 	/// <summary>
-	/// count is the slots the purchase adds.
+	/// count is the slots the purchase adds, for prices.buyCharacterInventoryCount cash.
 	/// </summary>
 	public void BuyCharacterInventory(int count)
 	{
 		MaxCharacterInventoryCount += count;
+		Cash -= NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("prices", "buyCharacterInventoryCount");
 	}
 	#endregion
 
@@ -422,9 +425,14 @@ public class UserInfo
 		return index >= 0 && index < deckList.Count ? deckList[index] : null;
 	}
 
+	/// <summary>
+	/// One more (empty) deck, for prices.buyDeckCount cash.
+	/// </summary>
 	public void BuyDeck(uint deckKey)
 	{
 		deckList.Add(new DeckInfo(deckKey));
+		MaxDeckCount++;
+		Cash -= NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("prices", "buyDeckCount");
 	}
 
 	public DeckInfo GetDeckIncludeCharacter(CharInfo charInfo)

@@ -6,32 +6,39 @@ using Xunit;
 public class LobbyJobTests : GameTest
 {
 	[Fact]
-	public void TheCommonOverlayOffersAPackageAndAsksBeforeBuying()
+	public void TheShopOffersOnePackageAndSellsForGoldAndStaminaForWhatItChargesThenACashPurchaseEndsUnpaid()
 	{
 		NewAccountInLobby();
-		Run("click " + Lobby + "BottomMenu/Shop", "frames 5");
-		Assert.Contains(Text("[UI] Common/PackagePopup/Info/labelTitle"), new[] { "Starter Package", "Ultimate Package" });
-		Run("click [UI] Common/PackagePopup/Back", "frames 2");
+		// The offer shown on entering (the Starter) is never replaced by the shop's second offer.
+		for (int i = 0; i < 4; i++)
+		{
+			Run("click " + Lobby + "BottomMenu/Shop", "frames 5");
+			Assert.Equal("Starter Package", Text("[UI] Common/PackagePopup/Info/labelTitle"));
+			Run("click [UI] Common/PackagePopup/Back", "frames 2", "click " + W + "Shop/Back", "frames 5");
+		}
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click [UI] Common/PackagePopup/Back", "frames 2");
 		Assert.False(Shown("[UI] Common/PackagePopup"));
+		Run("click " + W + "Shop/VIPBenefit", "frames 2");
+		Assert.Equal("VIP 1 daily resets: event dungeons 1, single raids 1", Text(W + "Shop/VIPBenefitInfo/labelVIPDesc"));
 
-		Run("click " + W + "Shop/Tab/TabItem", "frames 5", "click " + W + "Shop/State/Item/List/Grid/1410014/Buy", "frames 2");
+		Run("click " + W + "Shop/VIPBenefit", "click " + W + "Shop/Tab/TabItem", "frames 5");
+		Assert.Equal("1000", Text(W + "Shop/State/Item/List/Grid/1410014/Buy/labelCost"));
+		Run("click " + W + "Shop/State/Item/List/Grid/1410014/Buy", "frames 2");
 		Assert.Equal("Buy Equipment Box for [ffd200]1000Gold[-]?", Text(Box + "labelMessage"));
 		Run("click " + Box + "twoButton1", "frames 10");
 		Assert.False(Shown("[UI] Common/MessageBox"));
 		Assert.Equal(10000, User.Gold);
-	}
-
-	[Fact]
-	public void TheShopSellsForGoldAndACashPurchaseEndsUnpaid()
-	{
-		NewAccountInLobby();
-		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabItem", "frames 5");
-		Assert.Equal("1000", Text(W + "Shop/State/Item/List/Grid/1410014/Buy/labelCost"));
 		Run("click " + W + "Shop/State/Item/List/Grid/1410014/Buy", "frames 2", "click " + Box + "twoButton2");
 		Assert.True(Shown("[UI] Common/ServerLoading"));
 		Run("frames 10");
 		Assert.False(Shown("[UI] Common/ServerLoading"));
 		Assert.Equal("9000", Text(Lobby + "TopMenu/labelGoldValue"));
+
+		// Stamina is asked for and charged at COST x VALUE.
+		Run("click " + Box + "oneButton", "click " + W + "Shop/Tab/TabVipRecharge", "frames 5", "click " + W + "Shop/State/VipRecharge/List/Grid/1410020/Buy", "frames 2");
+		Assert.Equal("Buy [ffd200]Stamina[-] for [ffd200]10Cash[-]?", Text(Box + "labelMessage"));
+		Run("click " + Box + "twoButton2", "frames 10", "click " + Box + "oneButton");
+		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));
 
 		// A guest is warned first; the account bound, the purchase reaches billing, which answers unpaid.
 		Run("click " + W + "Shop/Tab/TabCash", "frames 5", "click " + W + "Shop/State/Cash/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
@@ -39,7 +46,38 @@ public class LobbyJobTests : GameTest
 		Run("click " + Box + "twoButton2", "frames 10", "click " + W + "Shop/State/Cash/List/Grid/1410024/Buy", "frames 2", "click " + Box + "twoButton2", "frames 30");
 		Assert.Contains("[billing] cash_60 not paid", Log.ToString());
 		Assert.Contains("PurchaseFinished  : {\"Result\":\"1\"}", Log.ToString());
-		Assert.Equal("100", Text(Lobby + "TopMenu/labelCashValue"));
+		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));
+	}
+
+	[Fact]
+	public void TheMenuShopSellsSlotsForTheCashShownAndADeckThatTheLobbyAndTheOpenArenaList()
+	{
+		NewAccountInLobby();
+		// 100 more cash from a coupon's mail; two dungeons open the arena.
+		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 WELC",
+			"type " + W + "Option/Coupon/Code/1 OME0", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
+			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
+		string mail = Rows(W + "MailBox/List").Single(row => Shown(W + "MailBox/List/" + row + "/Items/Cash"));
+		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10", "click " + W + "MailBox/Back", "frames 2");
+		PlayDungeon("800001");
+		PlayDungeon("800002");
+		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
+
+		Run("click " + Lobby + "BottomMenu/btnMenuShop", "frames 2", "click " + Lobby + "MenuShop/BuyCharacterSlot", "frames 2");
+		Assert.Equal("Question buy characterslot 10 5", Text(Box + "labelMessage"));
+		Run("click " + Box + "twoButton2", "frames 10");
+		Assert.Equal("Buy characterslot 5 30 35", Text(Box + "labelMessage"));
+		Assert.Equal("190", Text(Lobby + "TopMenu/labelCashValue"));
+
+		Run("click " + Box + "oneButton", "click " + Lobby + "MenuShop/BuyDeckPreset", "frames 2", "click " + Box + "twoButton2", "frames 10", "click " + Box + "oneButton");
+		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));
+		Assert.Equal(new[] { "Deck0", "Deck1" }, Rows(Lobby + "MainMenu/List/Grid"));
+		Assert.Equal(new[] { "Deck0", "Deck1" }, Rows(W + "Arena/Formation/DeckList/Grid"));
+		Assert.Equal("Formation value 1 2", Text(W + "Arena/Formation/labelFormationCount"));
+
+		Run("click " + Lobby + "MenuShop/Back", "frames 2");
+		Assert.False(Shown(Lobby + "MenuShop"));
+		Assert.Contains("btnMain (on)", Run("dump " + Lobby + "BottomMenu"));
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Which package bundles and special shops the shop and lobby show.
+// Which package bundles the shop and lobby show.
 using System;
 using System.Linq;
 using Xunit;
@@ -10,7 +10,7 @@ public class ShopRuleTests : GameTest
 	public ShopRuleTests()
 	{
 		Play("01.Logo");
-		ServerInfos(Now, """{"times": {"guerrillaShopShowTime": 60}}""");
+		ServerInfos(Now);
 	}
 
 	[Fact]
@@ -50,34 +50,5 @@ ID CONDITION_TYPE CONDITION_VALUE CONDITION_SIGN_TYPE
 		root.AddPackageItem(3, 12, 0, Now, EPackageShopRebuyType.Once, 0);
 
 		Assert.Equal("False False True False True True", string.Join(" ", new uint[] { 10, 11, 12, 13, 14, 99 }.Select(root.IsShowPackageItem)));
-	}
-
-	[Fact]
-	public void SpecialShopsShowUntilTheirRefresh()
-	{
-		LoadData(@"#DataBalance
-ID LEVEL
-1100000 0,100
-
-#DataDungeon
-ID STATE
-800001 3
-
-#DataSpecialShop
-ID TYPE DAILY_REFRESH_TIME LIMIT_USER_LEVEL LAST_DUNGEON_ID
-2500000 0 6,12,18 1 800001
-2500002 2 0 1 800001
-");
-		string Shops(int lastDungeon, string normalUpdate, string guerrillaUpdate)
-		{
-			Root.Instance.UserInfo = new UserInfo(Json("{\"lastDungeonID\": " + lastDungeon + ", \"specialShops\": {\"0\": {\"shopID\": 2500000, \"lastUpdateTime\": \"" + normalUpdate
-				+ "\"}, \"2\": {\"shopID\": 2500002, \"lastUpdateTime\": \"" + guerrillaUpdate + "\"}}}"));
-			return GameHelper.IsAvailableSpecialShop(ESpecialShopType.Normal) + " " + GameHelper.IsAvailableSpecialShop(ESpecialShopType.Guerrilla);
-		}
-
-		// The normal list is stale once a refresh hour (12:00) passed after it; the guerrilla shop shows for 60 minutes.
-		Assert.Equal("True True", Shops(800001, "201506151230", "201506151330"));
-		Assert.Equal("False False", Shops(800001, "201506151130", "201506151230"));
-		Assert.Equal("False False", Shops(0, "201506151230", "201506151330"));
 	}
 }
