@@ -53,8 +53,8 @@ public class BuildSettings
 	public string buildUser = string.Empty;
 	public string buildDate = string.Empty;
 	public string releaseFileName = string.Empty;
-	// The config XML with the server list; the server types without an address of their own in
-	// Root.LoadBuildSettings start from it.
+	// The config XML with the server list; when given, every server type starts from it, and
+	// Root.LoadBuildSettings uses its fixed addresses only without it.
 	public string configUrl = string.Empty;
 	// Where the chat filter files Filter_<language>.txt are.
 	public string filterUrl = string.Empty;

@@ -328,7 +328,8 @@ public class Intro : FSM<Intro.State>
 	/// <summary>
 	/// Chooses a server and then gates on maintenance. With several servers, a stored ServerID is
 	/// reused without asking the player; otherwise the picker is shown. A single server is taken
-	/// directly. An empty list logs an error and stops here, leaving the machine in MAINTENANCE.
+	/// directly. An empty list from a config that was read logs an error and stops here, leaving the
+	/// machine in MAINTENANCE; an unreadable config goes on to the update-failure box.
 	/// </summary>
 	private IEnumerator OnState_MAINTENANCE()
 	{
@@ -410,7 +411,7 @@ public class Intro : FSM<Intro.State>
 			configInfos.ip = configInfos.servers[0].ip;
 			ConfigInfos.Server.name = configInfos.servers[0].signature;
 		}
-		else
+		else if (configInfos.maintenance != -1)
 		{
 			Debug.LogError("what is server ip?");
 			yield break;
@@ -884,6 +885,7 @@ public class Intro : FSM<Intro.State>
 	public static void OnNetworkCallback_GetGameExtraInfos(Hashtable result)
 	{
 		NetworkManager.Instance.ServerProperty.SettingGameExtraInfos(result);
+		GFSDKManager.Instance.startGCM();
 		string keySignature = DeviceHelper.GetKeySignature();
 		string soSignature = DeviceHelper.GetSoSignature();
 		string aPKSignature = DeviceHelper.GetAPKSignature();

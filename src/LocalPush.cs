@@ -179,7 +179,7 @@ public class LocalPush : MonoBehaviour
 	/// <summary>
 	/// The first point needs whatever is left of the current cycle, then every missing point after
 	/// it needs a full cycle. Example: recharge 300 s, 120 s since the last update gives 180; max
-	/// 50 and stamina 47 add 3*300, for 1080 s in total.
+	/// 50 and stamina 47 add 2*300 for the two points after the first, for 780 s in total.
 	/// </summary>
 	public void RechargedStaminaPushOn()	//스테미너
 	{
@@ -189,7 +189,7 @@ public class LocalPush : MonoBehaviour
 		
 		int NowSec = RechargeTime - (int)CurTime.TotalSeconds;
 		int TotalSec = NowSec;
-		TotalSec += (Root.Instance.UserInfo.MaxStamina - Root.Instance.UserInfo.Stamina) * RechargeTime;
+		TotalSec += (Root.Instance.UserInfo.MaxStamina - Root.Instance.UserInfo.Stamina - 1) * RechargeTime;
 
 		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE09");
 		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG09");
@@ -217,7 +217,7 @@ public class LocalPush : MonoBehaviour
 
 		int NowSec = RechargeTime - (int)CurTime.TotalSeconds;
 		int TotalSec = NowSec;
-		TotalSec += (Root.Instance.UserInfo.MaxPStamina - Root.Instance.UserInfo.PStamina) * RechargeTime;
+		TotalSec += (Root.Instance.UserInfo.MaxPStamina - Root.Instance.UserInfo.PStamina - 1) * RechargeTime;
 
 		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE10");
 		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG010");

@@ -114,7 +114,7 @@ public class NetworkManager : MonoBehaviour
 
 		byte[] postData = Encoding.UTF8.GetBytes(MiniJSON.jsonEncode(request));
 
-		if (showProgress)
+		if (showProgress && Root.Instance.CommonUIManager != null)
 		{
 			Root.Instance.CommonUIManager.ShowServerLoding();
 		}
@@ -128,7 +128,7 @@ public class NetworkManager : MonoBehaviour
 			yield return www;
 		}
 
-		if (showProgress)
+		if (showProgress && Root.Instance.CommonUIManager != null)
 		{
 			Root.Instance.CommonUIManager.HideServerLoading();
 		}

@@ -371,6 +371,9 @@ public class Root : MonoBehaviour
 			CreateLogCamera();
 		}
 
+		// The configUrl setting, when given, points every server type at it; the addresses below
+		// are used only without it.
+		if (string.IsNullOrEmpty(buildSettings.configUrl))
 		switch (buildSettings.serverType)
 		{
 			case BuildSettings.ServerType.Dev_GF:		NetworkManager.Instance.ServerProperty.ApiServerUrl = "http://203.0.113.10:780/download/assetbundle/config.xml";			break;

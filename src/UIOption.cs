@@ -287,6 +287,8 @@ public class UIOption : UIManager
         savedPushAlram = !checkbox.isChecked;
         
         SettingPrefs.Instance.PushAlarm = savedPushAlram;
+
+        GFSDKManager.Instance.updateGCM();
     }
    
     void OnCheckLocalPush(UICheckbox checkbox)

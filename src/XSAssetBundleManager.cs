@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The asset bundles of the build. The patch reads the bundle list "bundles.txt" from the patch
-/// address: one bundle a line, "name<TAB>type<TAB>asset,asset,...".
+/// address: one bundle a line, "name<TAB>type<TAB>asset,asset,...", then downloads each bundle
+/// "<name>.unity3d" beside it.
 /// </summary>
 public class XSAssetBundleManager : MonoBehaviour
 {
@@ -30,6 +31,7 @@ public class XSAssetBundleManager : MonoBehaviour
 	Dictionary<string, AsyncOperation> loadLevels = new Dictionary<string, AsyncOperation>();
 	WWW download;
 	int downloadedCount;
+	int bundleCount = 1;
 
 	public bool isCompletePatch { get; private set; }
 	public XSAssetBundle.Patch.State currentPatchState { get; private set; }
@@ -41,12 +43,12 @@ public class XSAssetBundleManager : MonoBehaviour
 
 	public float totalProgressOfDownloadBundles
 	{
-		get { return (downloadedCount + progressOfDownloadBundles) / 2f; }
+		get { return (downloadedCount + progressOfDownloadBundles) / bundleCount; }
 	}
 
 	public string progressCountOfDownloadBundles
 	{
-		get { return string.Format("{0}/1", downloadedCount); }
+		get { return string.Format("{0}/{1}", downloadedCount, bundleCount); }
 	}
 
 	public void StartPatch(string url)
@@ -60,19 +62,17 @@ public class XSAssetBundleManager : MonoBehaviour
 		currentPatchState = XSAssetBundle.Patch.State.PrepareDownload;
 		downloadedCount = 0;
 		string path = url + "/bundles.txt";
-		download = new WWW(path);
-		currentPatchState = XSAssetBundle.Patch.State.DownLoading;
-		yield return download;
+		WWW list = new WWW(path);
+		yield return list;
 
-		if (download.error != null)
+		if (list.error != null)
 		{
-			Debug.LogError("XSAssetBundleManager " + path + " : " + download.error);
-			currentPatchState = XSAssetBundle.Patch.State.FailToPatch;
-			Messenger<string>.Broadcast("OnFailedDownload", path, MessengerMode.DONT_REQUIRE_LISTENER);
+			Fail(path, list.error);
 			yield break;
 		}
 
-		foreach (string line in download.text.Split('\n'))
+		List<string> names = new List<string>();
+		foreach (string line in list.text.Split('\n'))
 		{
 			string[] cells = line.Trim().Split('\t');
 			if (cells.Length < 3)
@@ -83,9 +83,32 @@ public class XSAssetBundleManager : MonoBehaviour
 			bundle.type = (XSAssetBundle.Type)Enum.Parse(typeof(XSAssetBundle.Type), cells[1]);
 			bundle.assets.UnionWith(cells[2].Split(','));
 			bundles[bundle.name] = bundle;
+			names.Add(bundle.name);
 		}
-		downloadedCount = 1;
+
+		bundleCount = Math.Max(names.Count, 1);
+		currentPatchState = XSAssetBundle.Patch.State.DownLoading;
+		foreach (string name in names)
+		{
+			path = url + "/" + name + ".unity3d";
+			download = new WWW(path);
+			yield return download;
+			if (download.error != null)
+			{
+				Fail(path, download.error);
+				yield break;
+			}
+			downloadedCount++;
+		}
+		download = null;
 		isCompletePatch = true;
+	}
+
+	void Fail(string path, string error)
+	{
+		Debug.LogError("XSAssetBundleManager " + path + " : " + error);
+		currentPatchState = XSAssetBundle.Patch.State.FailToPatch;
+		Messenger<string>.Broadcast("OnFailedDownload", path, MessengerMode.DONT_REQUIRE_LISTENER);
 	}
 
 	public XSAssetBundle GetAssetBundleRef(string bundleName, XSAssetBundle.Type type)
@@ -121,6 +144,17 @@ public class XSAssetBundleManager : MonoBehaviour
 		AsyncOperation operation = isAdditive ? Application.LoadLevelAdditiveAsync(sceneName) : Application.LoadLevelAsync(sceneName);
 		loadLevels[sceneName] = operation;
 		yield return operation;
+
+		// The common UI from the bundles stays through every scene change, as
+		// SceneManager.LoadCommonUI keeps it on builds without bundles.
+		if (sceneName == "77.CommonUI" && Root.Instance.CommonUIManager != null)
+		{
+			DontDestroyOnLoad(Root.Instance.CommonUIManager.gameObject);
+			if (Root.Instance.tutorialUIManager != null)
+			{
+				DontDestroyOnLoad(Root.Instance.tutorialUIManager.gameObject);
+			}
+		}
 	}
 
 	public bool isCompletedLoadLevel(string sceneName)

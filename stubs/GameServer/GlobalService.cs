@@ -7,11 +7,11 @@ namespace GameServer
 {
 	public static class GlobalService
 	{
-		/// <summary>Where the client finds everything else: the patch folders and the socket servers, all on this server.</summary>
+		/// <summary>Where the client finds everything else: the patch folders and the socket servers, all on this server; an admin device is marked isAdmin.</summary>
 		public static JsonObject getEnvironmentInfos(Call call)
 		{
 			Server server = call.server;
-			return new JsonObject
+			JsonObject infos = new JsonObject
 			{
 				["isStoreSubmission"] = false, ["patchType"] = "none", ["clientDataVersion"] = call.data.version,
 				["patchGameDataUrl"] = server.Url("/patch/data"), ["patchDungeonUrl"] = server.Url("/patch/dungeon"),
@@ -22,6 +22,11 @@ namespace GameServer
 				["battleManagerServerIP"] = server.settings.host, ["battleManagerServerPort"] = server.BattlePort,
 				["serverTime"] = Account.Now()
 			};
+			if (server.settings.admins.Contains(call.S(0)))
+			{
+				infos["isAdmin"] = true;
+			}
+			return infos;
 		}
 
 		public static JsonObject getGameExtraInfos(Call call)

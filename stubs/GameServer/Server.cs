@@ -11,6 +11,7 @@ namespace GameServer
 {
 	public class Server : IDisposable
 	{
+		const string Bundles = "XSAudio_BGM\tAudio\tbgm_intro\nXSTexture_Effect\tTexture\teff_intro\n";
 		public readonly Settings settings;
 		public readonly GameData data;
 		public readonly World world;
@@ -95,7 +96,8 @@ namespace GameServer
 			if (path == "/config.xml")
 			{
 				type = "text/xml";
-				body = Encoding.UTF8.GetBytes("<config><maintenance>0</maintenance><time>00:00~00:00</time><server_list><branch code=\"1\"><server id=\"1\"><server_maintenance>0</server_maintenance><ip>" + Url("/api") + "</ip><suffix></suffix></server></branch></server_list></config>");
+				string list = string.Concat(settings.servers.Select(s => "<server id=\"" + s.id + "\"><server_maintenance>" + s.maintenance + "</server_maintenance><ip>" + Url("/api") + "</ip><suffix>" + s.suffix + "</suffix></server>"));
+				body = Encoding.UTF8.GetBytes("<config><maintenance>" + settings.maintenance + "</maintenance><time>" + settings.time + "</time><server_list><branch code=\"1\">" + list + "</branch></server_list></config>");
 			}
 			else if (path == "/api" && context.Request.HttpMethod == "POST")
 			{
@@ -128,10 +130,19 @@ namespace GameServer
 		/// import that file, in the data file's form. A .txt beside a file is its lower-case hex MD5.
 		/// Filter/Filter_&lt;language&gt;.txt is the word filter (filter.txt beside the program, one word a
 		/// line; a second tab-separated column matches the whole name only). bundle/&lt;name&gt;.png is a
-		/// blank 1x1 image (the package banners and icons).
+		/// blank 1x1 image (the package banners and icons). bundle/bundles.txt lists the asset bundles that
+		/// the client's views name (name, type, assets); bundle/&lt;name&gt;.unity3d is each one, blank.
 		/// </summary>
 		byte[] PatchFile(string path)
 		{
+			if (path == "bundle/bundles.txt")
+			{
+				return Encoding.UTF8.GetBytes(Bundles);
+			}
+			if (path.StartsWith("bundle/") && path.EndsWith(".unity3d") && Bundles.Contains(Path.GetFileNameWithoutExtension(path) + "\t"))
+			{
+				return new byte[0];
+			}
 			if (path.StartsWith("bundle/") && path.EndsWith(".png"))
 			{
 				return Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");

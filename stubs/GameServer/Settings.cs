@@ -15,6 +15,20 @@ namespace GameServer
 		public string data = Path.Combine(AppContext.BaseDirectory, "Resources", "GenerateData", "data.txt");
 		/// <summary>Coupon code (12 characters) -> its reward, "goodsType,value".</summary>
 		public Dictionary<string, string> coupons = new Dictionary<string, string>();
+		/// <summary>The config XML: maintenance (0 open, another value shows the notice with time) and the server list.</summary>
+		public int maintenance;
+		public string time = "00:00~00:00";
+		public List<ConfigServer> servers = new List<ConfigServer> { new ConfigServer { id = 1 } };
+		/// <summary>Channel user ids (device ids) of admin devices: the environment marks them isAdmin, their new users get userType 100.</summary>
+		public List<string> admins = new List<string>();
+
+		/// <summary>A game server of the config's list (its id names its nation); every one is this server's API.</summary>
+		public class ConfigServer
+		{
+			public int id;
+			public int maintenance;
+			public string suffix = string.Empty;
+		}
 
 		/// <summary>
 		/// Reads settings.json from the program's folder, then applies --http-port, --chat-port,

@@ -41,7 +41,7 @@ namespace GameServer
 			string now = Account.Now();
 			account.user = new JsonObject
 			{
-				["userKey"] = account.key, ["nickname"] = nickname, ["exp"] = 0L, ["userType"] = 0L, ["gameDBServerID"] = 1L, ["countryCode"] = "tw",
+				["userKey"] = account.key, ["nickname"] = nickname, ["exp"] = 0L, ["userType"] = call.server.settings.admins.Contains(account.channelUserID) ? 100L : 0L, ["gameDBServerID"] = 1L, ["countryCode"] = "tw",
 				["cash"] = 100L, ["gold"] = 10000L, ["allyPoint"] = 0L, ["skullRing"] = 0L, ["trophy"] = 0L, ["silver"] = 0L, ["gem"] = 0L, ["eventMaterial"] = 0L, ["myCardCoin"] = 0L,
 				["vipExp"] = 0L, ["stamina"] = 50L, ["maxStamina"] = 50L, ["staminaUpdateTime"] = now, ["pstamina"] = 5L, ["maxPStamina"] = 5L, ["pstaminaUpdateTime"] = now,
 				["characterInventoryCount"] = 30L, ["itemInventoryCount"] = 50L, ["selectedDeckKey"] = 0L, ["maxDeckCount"] = 1L, ["maxAllyCount"] = 20L, ["lastDungeonID"] = 800001L,

@@ -38,11 +38,15 @@ public class UICheckbox : MonoBehaviour
 		if (!mStarted) mChecked = startsChecked;
 	}
 
+	/// <summary>
+	/// A radio button that starts checked unchecks the others of its group.
+	/// </summary>
 	void Start()
 	{
 		if (mStarted) return;
 		mStarted = true;
 		mChecked = startsChecked;
+		if (mChecked) UncheckGroup();
 	}
 
 	void OnClick()
@@ -64,17 +68,20 @@ public class UICheckbox : MonoBehaviour
 		}
 		if (mChecked == state) return;
 
-		if (radioButtonRoot != null && state)
-		{
-			foreach (UICheckbox cb in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
-			{
-				if (cb != this && cb.mChecked && cb.radioButtonRoot == radioButtonRoot) cb.Set(false);
-			}
-		}
+		if (state) UncheckGroup();
 
 		mChecked = state;
 
 		GameObject receiver = (eventReceiver != null) ? eventReceiver : gameObject;
 		if (!string.IsNullOrEmpty(functionName)) receiver.SendMessage(functionName, this, SendMessageOptions.DontRequireReceiver);
+	}
+
+	void UncheckGroup()
+	{
+		if (radioButtonRoot == null) return;
+		foreach (UICheckbox cb in radioButtonRoot.GetComponentsInChildren<UICheckbox>(true))
+		{
+			if (cb != this && cb.mChecked && cb.radioButtonRoot == radioButtonRoot) cb.Set(false);
+		}
 	}
 }
