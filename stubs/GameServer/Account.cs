@@ -40,6 +40,9 @@ namespace GameServer
 		public SortedDictionary<uint, int> cleared = new SortedDictionary<uint, int>();
 		public HashSet<string> coupons = new HashSet<string>();
 		public HashSet<uint> recommended = new HashSet<uint>();
+		/// <summary>UserService.addDeviceInfo: the device's push registration id and whether it takes server pushes.</summary>
+		public string pushID;
+		public bool push;
 		public DateTime attendanceDate;
 		public int attendanceCount;
 		/// <summary>The day (from times.dungeonRetryDailyResetHour) that dungeonRetry counts.</summary>

@@ -162,8 +162,11 @@ namespace GameServer
 			return new JsonObject { ["result"] = call.N(0) };
 		}
 
+		/// <summary>(deviceID, storeType, registrationID, push 1 or 0)</summary>
 		public static JsonObject addDeviceInfo(Call call)
 		{
+			call.account.pushID = call.S(2);
+			call.account.push = call.N(3) == 1;
 			return new JsonObject { ["result"] = "ok" };
 		}
 	}
