@@ -11,6 +11,7 @@ namespace GameServer
 {
 	public class Server : IDisposable
 	{
+		/// <summary>bundle/bundles.txt: the asset bundles that the views' XSAudioBundleData and XSPSBundleData name.</summary>
 		const string Bundles = "XSAudio_BGM\tAudio\tbgm_intro\nXSTexture_Effect\tTexture\teff_intro\n";
 		public readonly Settings settings;
 		public readonly GameData data;
