@@ -100,16 +100,35 @@ public class BattleInfo
 	}
 
 	/// <summary>
-	/// What the monsters dropped: the drops the server drew on entering, "dropInfoID,itemID,count".
+	/// Adds the gold of the dungeon's waves, all beaten: the RANDOM_VALUE of its drop rows of TYPE 11.
+	/// </summary>
+	public void AddWaveClearGold()
+	{
+		foreach (DataDropInfo row in DataDropInfo.GetDicDataDropInfo().Values.Where(r => r.GetTYPE() == 11 && r.GetDUNGEON_ID().GetID() == ID))
+			WaveClearGold += int.Parse(row.GetRANDOM_VALUE());
+	}
+
+	/// <summary>
+	/// Whether a drop the server drew on entering came from a monster row (TYPE 0 or 1); the
+	/// others are the reward rows' draws, the shell game's first chest.
+	/// </summary>
+	public static bool IsMonsterDrop(string dropInfo)
+	{
+		return DataDropInfo.GetByID(uint.Parse(dropInfo.Split(',')[0])).GetTYPE() <= 1;
+	}
+
+	/// <summary>
+	/// What the monsters dropped: the monster rows' drops the server drew on entering,
+	/// "dropInfoID,itemID,count".
 	/// </summary>
 	string[] GetMonsterReward(int index)
 	{
-		return GameDataManager.Instance.dropInfos[index].Split(',');
+		return GameDataManager.Instance.dropInfos.Where(IsMonsterDrop).ElementAt(index).Split(',');
 	}
 
 	public int GetBattleMonsterRewardCount()
 	{
-		return GameDataManager.Instance.dropInfos.Count;
+		return GameDataManager.Instance.dropInfos.Count(IsMonsterDrop);
 	}
 
 	public uint GetBattleMonsterRewardIDByIndex(int index)

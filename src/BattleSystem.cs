@@ -53,10 +53,10 @@ public class BattleSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The dungeon's battleground, the current deck against the dungeon's monsters and boss, then
-	/// the nation and party skills.
+	/// The dungeon's battleground, the current deck and the summoned ally's leader against the
+	/// dungeon's monsters and boss, then the nation and party skills.
 	/// </summary>
-	public IEnumerator CreateBattleSystem(uint dungeonID)
+	public IEnumerator CreateBattleSystem(uint dungeonID, AllyInfo allyInfo = null)
 	{
 		DataDungeon data = DataDungeon.GetByID(dungeonID);
 		if (data == null)
@@ -72,6 +72,11 @@ public class BattleSystem : MonoBehaviour
 		yield return null;
 
 		AddParty(Root.Instance.UserInfo.GetCurrentDeckInfo().GetCharInfos(), false);
+		if (allyInfo != null && allyInfo.GetMainCharInfo() != null)
+		{
+			AddActor(allyInfo.GetMainCharInfo(), false);
+			allyInfo.IsSummonAlly = true;
+		}
 
 		List<uint> monsterIDs = new List<uint>();
 		if (data.GetDROP_MONSTER_GROUP_ID() != null)

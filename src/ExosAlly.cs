@@ -33,6 +33,7 @@ public class ExosAlly : AllyInfo
 		AllyInfoType = AllyType.EXOS;
 		deck.GetCharInfos()[0] = new CharInfo(0, characterID);
 		Nickname = deck.GetCharInfo(0).Name;
+		LoginTime = TimeHelper.GetServerCurrentTime();
 		GameDataManager.Instance.exosAllyPlayTimes.TryGetValue(characterID, out LastWithPlayTime);
 	}
 

@@ -55,7 +55,7 @@ public class PlayWaveBattle : MonoBehaviour
 
 	protected virtual IEnumerator CreateBattleSystem()
 	{
-		return battleSystem.CreateBattleSystem(battleInfo.ID);
+		return battleSystem.CreateBattleSystem(battleInfo.ID, battleInfo.AllyInfo);
 	}
 
 	void CompletedLoadingUI()
@@ -103,12 +103,13 @@ public class PlayWaveBattle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The chests of the reward game: what the server drew on entering, then what the dungeon's
-	/// reward rows could have given instead, then the clear gold, three in all.
+	/// The waves' gold, then the chests of the reward game: what the server drew from the reward
+	/// rows on entering, then what those rows could have given instead, then the clear gold, three in all.
 	/// </summary>
 	void SetRewards()
 	{
-		List<string> rewards = GameDataManager.Instance.dropInfos.Select(d => d.Substring(d.IndexOf(',') + 1)).ToList();
+		battleInfo.AddWaveClearGold();
+		List<string> rewards = GameDataManager.Instance.dropInfos.Where(d => !BattleInfo.IsMonsterDrop(d)).Select(d => d.Substring(d.IndexOf(',') + 1)).ToList();
 		foreach (DataDropInfo row in DataDropInfo.GetDicDataDropInfo().Values.Where(r => r.GetTYPE() == 8 && r.GetDUNGEON_ID().GetID() == battleInfo.ID))
 		{
 			foreach (string[] value in row.GetRANDOM_VALUE().Split(';').Select(v => v.Split(',')))
@@ -127,6 +128,7 @@ public class PlayWaveBattle : MonoBehaviour
 	/// </summary>
 	IEnumerator OnDefeat()
 	{
+		SettingPrefs.Instance.DEFEAT_POPUP_INDEX = UIDefeatPopup.GetIndex(Root.Instance.UserInfo.GetCurrentDeckInfo());
 		UIWindow popup = UIWindowManager.Instance.OnShowUIWindow("DefeatPopup", true);
 		while (popup.gameObject.activeSelf)
 			yield return null;

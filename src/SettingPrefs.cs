@@ -124,6 +124,7 @@ public class SettingPrefs
 	public int DEFEAT_POPUP_INDEX
 	{
 		get { return PlayerPrefs.GetInt("DEFEAT_POPUP_INDEX", 0); }
+		set { PlayerPrefs.SetInt("DEFEAT_POPUP_INDEX", value); }
 	}
 
 	public bool EQUIP_EQUIPMENT_GUIDE

@@ -14,6 +14,23 @@ public class UIDefeatPopup : MonoBehaviour
 		state.SetActive(index.ToString());
 	}
 
+	/// <summary>
+	/// The page that fits a defeat with the deck: 0 (more heroes from the shop) while a slot is
+	/// empty, 2 (upgrade) when a hero can be upgraded, 1 (enchant) while a hero can be enchanted,
+	/// otherwise 3 (nation skills).
+	/// </summary>
+	public static int GetIndex(DeckInfo deck)
+	{
+		CharInfo[] charInfos = deck.GetCharInfos();
+		if (deck.GetCharInfoCount() < charInfos.Length)
+			return 0;
+		if (System.Array.Exists(charInfos, NavigateHelper.UpgradeIsPossibleCharacter))
+			return 2;
+		if (System.Array.Exists(charInfos, c => !c.IsMaxEnchant))
+			return 1;
+		return 3;
+	}
+
 	void OnConfirm(GameObject go)
 	{
 		gameObject.SetActive(false);

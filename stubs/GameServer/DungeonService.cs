@@ -22,12 +22,13 @@ namespace GameServer
 		/// <summary>
 		/// Draws one entry by RANDOM_RATIO from each DataDropInfo row of the dungeon: a reward
 		/// ("EnumID,count") or a monster group, whose first monster with a DROP_CHAR_ID drops that
-		/// character. Wave monster rows (TYPE 9) drop nothing. Gives "dropInfoID,itemID,count".
+		/// character. Wave monster rows (TYPE 9) and wave gold rows (TYPE 11) drop nothing. Gives
+		/// "dropInfoID,itemID,count".
 		/// </summary>
 		public static List<string> Draw(World world, string dungeonID)
 		{
 			List<string> drops = new List<string>();
-			foreach (var row in world.data.Rows("DataDropInfo").Where(r => r.S("DUNGEON_ID") == dungeonID && r.L("TYPE") != 9))
+			foreach (var row in world.data.Rows("DataDropInfo").Where(r => r.S("DUNGEON_ID") == dungeonID && r.L("TYPE") != 9 && r.L("TYPE") != 11))
 			{
 				string[] values = row.List("RANDOM_VALUE", ';');
 				int[] ratios = row.List("RANDOM_RATIO", ';').Select(int.Parse).ToArray();
@@ -53,6 +54,25 @@ namespace GameServer
 				}
 			}
 			return drops;
+		}
+
+		/// <summary>The gold of the dungeon's waves: the sum of its TYPE 11 rows' RANDOM_VALUE.</summary>
+		static long WaveGold(Call call, string dungeonID)
+		{
+			return call.data.Rows("DataDropInfo").Where(r => r.S("DUNGEON_ID") == dungeonID && r.L("TYPE") == 11).Sum(r => r.L("RANDOM_VALUE"));
+		}
+
+		/// <summary>
+		/// The chest a paid retry opens, the shell game's second (PlayWaveBattle.SetRewards): the
+		/// rewards drawn from the reward rows, then the values of the dungeon's TYPE 8 rows, each
+		/// once, as "itemID,count"; null when there is none and the chest holds the clear gold.
+		/// </summary>
+		static string RetryChest(Call call, Account account, string dungeonID)
+		{
+			var rows = call.data.Rows("DataDropInfo").Where(r => r.S("DUNGEON_ID") == dungeonID).ToList();
+			var drawn = account.drops.Where(d => rows.Any(r => r["ID"] == d.Split(',')[0] && r.L("TYPE") > 1)).Select(d => d.Substring(d.IndexOf(',') + 1));
+			var values = rows.Where(r => r.L("TYPE") == 8).SelectMany(r => r.List("RANDOM_VALUE", ';')).Select(v => v.Split(',')).Select(v => (call.data.Row("DataMaterial", v[0]) ?? call.data.Row("DataEquipment", v[0]) ?? call.data.Row("DataActor", v[0]))["ID"] + "," + v[1]);
+			return drawn.Concat(values).Distinct().Skip(1).FirstOrDefault();
 		}
 
 		/// <summary>Gives the drops: characters as "key,id,1", items as "key,id,count".</summary>
@@ -144,19 +164,29 @@ namespace GameServer
 		/// (isRetry, characterKeys, gold, -, -, "dungeonIndex,rating", continues, seconds, power,
 		/// guerrillaShopID, exosAllyKey, followAllyKey, time, drops): the dungeon entered last is
 		/// cleared once: its drops, the gold won, CLEAR_EXP for the user and each character, the
-		/// best rating, and the next dungeon (the one it opens) as the last dungeon. A retry answers
-		/// retryRandomCard 1: the client shuffles for a second pick.
+		/// best rating, and the next campaign dungeon as the last dungeon. A paid retry also gives the
+		/// second chest and answers retryRandomCard 1: the client shuffles for that second pick.
 		/// </summary>
 		public static JsonObject clearDungeon(Call call)
 		{
 			Account account = call.account;
 			Dictionary<string, string> dungeon = Dungeon(call, account.dungeonID);
 			long exp = dungeon.L("CLEAR_EXP");
+			JsonObject reply = Grant(account, account.drops);
+			long gold = Math.Max(0, call.N(2));
 			if (call.N(0) == 1)
 			{
 				account.Add("cash", -call.world.ExtraInfo("prices", "retryRandomCard"));
+				string chest = RetryChest(call, account, dungeon["ID"]);
+				if (chest == null)
+				{
+					gold *= 2;
+				}
+				else
+				{
+					account.Grant((long)EGoodsType.Item, chest, reply);
+				}
 			}
-			JsonObject reply = Grant(account, account.drops);
 			foreach (var pair in CharacterExp(account, call.S(1), exp))
 			{
 				reply[pair.Key] = pair.Value.DeepClone();
@@ -176,16 +206,16 @@ namespace GameServer
 			int stars;
 			account.cleared.TryGetValue(account.dungeonID, out stars);
 			account.cleared[account.dungeonID] = Math.Max(Math.Max(stars, 1), rating.Length == 2 ? int.Parse(rating[1]) : 1);
-			string next = call.data.Rows("DataDungeon").FirstOrDefault(d => d.S("OPEN_TRIGGER_DUNGEON_ID") == dungeon["ID"])?["ID"] ?? dungeon["ID"];
+			long next = call.data.Rows("DataDungeon").Select(d => d.L("ID")).Where(d => d > dungeon.L("ID") && d <= 809999).DefaultIfEmpty(dungeon.L("ID")).Min();
 			// Only the dungeon the progress points at moves it on (not an event, daily or item dungeon).
 			if (account.Get("lastDungeonID") == dungeon.L("ID"))
 			{
-				call.user["lastDungeonID"] = long.Parse(next);
+				call.user["lastDungeonID"] = next;
 			}
 			string allyPoint = call.N(10) != 0 ? "recieveAllyPointWithAlly" : call.N(11) != 0 ? "recieveAllyPointWithRecommendedAlly" : null;
 			reply["allyPoint"] = allyPoint == null ? 0 : account.Add("allyPoint", call.world.ExtraInfo("rewards", allyPoint));
 			reply["nextDungeonID"] = account.Get("lastDungeonID");
-			reply["gold"] = account.Add("gold", Math.Max(0, call.N(2)));
+			reply["gold"] = account.Add("gold", gold);
 			account.AddExp(exp);
 			reply["cash"] = account.Get("cash");
 			reply["stamina"] = account.Get("stamina");
@@ -200,7 +230,7 @@ namespace GameServer
 
 		/// <summary>
 		/// (dungeonID, repeat): a cleared dungeon is run that many times without playing, for a
-		/// dungeon ticket and its COST_STAMINA each: fresh drops and CLEAR_EXP every time.
+		/// dungeon ticket and its COST_STAMINA each: fresh drops, its waves' gold and CLEAR_EXP every time.
 		/// </summary>
 		public static JsonObject instantClearDungeon(Call call)
 		{
@@ -213,11 +243,13 @@ namespace GameServer
 			}
 			account.Add("dungeonTicketCount", -repeat);
 			account.Add("stamina", -dungeon.L("COST_STAMINA") * repeat);
+			long gold = WaveGold(call, dungeon["ID"]);
 			JsonArray runs = new JsonArray();
 			for (int i = 0; i < repeat; i++)
 			{
 				JsonObject run = Grant(account, Draw(call.world, dungeon["ID"]));
-				run["rewardGold"] = 0;
+				run["rewardGold"] = gold;
+				account.Add("gold", gold);
 				runs.Add(run);
 				account.AddExp(dungeon.L("CLEAR_EXP"));
 			}
