@@ -14,17 +14,31 @@ public class BattleJobTests : GameTest
 		Assert.Equal("1-1 Western Plain", Text(W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active/labelName"));
 		Run("click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10");
 		Assert.Equal(new[] { "800001", "800002", "800003" }, Rows(W + "SelectDungeonNew/DungeonList/Grid"));
+		// The progress's dungeon is open, new and selected; the next ones wait locked.
+		Assert.Equal(new[] { "New" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/800001/Normal"));
+		Assert.Equal(new[] { "Selected" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/800001/State"));
+		Assert.Equal(new[] { "Lock" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/800002/DungeonState"));
 		Assert.Equal("5", Text(W + "SelectDungeonNew/labelCostStamina"));
-		Run("click " + W + "SelectDungeonNew/DungeonList/Grid/800001", "frames 2", "click " + W + "SelectDungeonNew/Enter", "frames 30");
+		Run("click " + W + "SelectDungeonNew/Enter", "frames 30");
 		Assert.Equal(new[] { "Exos_0", "Exos_1" }, Rows(W + "SelectAlly/List/Grid"));
+		Assert.DoesNotContain("Day", Text(W + "SelectAlly/List/Grid/Exos_0/labelLastDate"));
 		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 60");
 		Assert.Contains("scene 10.PlayWaveBattle", Run("scene"));
 		// Spending stamina schedules the local notification for its recharge.
 		Assert.Contains("[notification] scheduled #1", Log.ToString());
 
+		// The first chest, then a paid retry's second: the clear grants both, the waves' gold and the summoned ally's points.
+		const string Shells = "[UI] Play/RewardShellGame/Shells/";
 		Run("frames 300", "click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100");
 		Assert.True(Shown("[UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect"));
-		Run("click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30");
+		Run("click [UI] Play/RewardShellGame/State/2.Result1/btnRetry", "frames 2", "click " + Box + "twoButton2", "frames 200",
+			"click [UI] Play/RewardShellGame/Trigger/4.Select2/ChestCollision2", "frames 100");
+		uint[] picked = { uint.Parse(Rows(Shells + "Shell1/Type/Item").Single()), uint.Parse(Rows(Shells + "Shell2/Type/Item").Single()) };
+		Run("click [UI] Play/RewardShellGame/State/5.Result2/btnConfirmResult", "frames 30");
+		Assert.All(picked, id => Assert.True(User.GetMaterialItemByID(id) != null || User.GetDontEquipedItemList().Any(i => i.id == id)));
+		Assert.Equal(95, User.Cash);
+		Assert.Equal(10100, User.Gold);
+		Assert.Equal(10, User.AllyPoint);
 		Assert.Equal("+10", Text("[UI] Play/BattleResult/labelUserExp"));
 		Assert.Equal("+10", Text("[UI] Play/BattleResult/Deck/Slot0/labelExp"));
 		Run("click [UI] Play/BattleResult/Confirm", "frames 30");
@@ -44,11 +58,41 @@ public class BattleJobTests : GameTest
 		Run("click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10",
 			"click " + W + "SelectDungeonNew/DungeonList/Grid/800001", "frames 2", "click " + W + "SelectDungeonNew/GetOnce", "frames 10");
 		Assert.Equal("10", Text(W + "InstantDropInfo/labelExp"));
+		Assert.Equal("100", Text(W + "InstantDropInfo/labelGold"));
+		Assert.Equal(10200, User.Gold);
 		Assert.NotEmpty(Rows(W + "InstantDropInfo/Grid"));
 		Assert.Equal("4", Text(W + "SelectDungeonNew/Ticket/labelDungeonTicketCount"));
 		Assert.Equal(40, User.Stamina);
 		Run("click " + W + "InstantDropInfo/Confirm", "click " + W + "SelectDungeonNew/GetFive", "frames 5");
 		Assert.Equal("Cannot viplevel 3 1", Text(Box + "labelMessage"));
+	}
+
+	[Fact]
+	public void TheDefeatAdvicePageFitsTheDeck()
+	{
+		Play("01.Logo");
+		LoadData(@"#DataBalance
+ID EnumID LEVEL
+1100001 CHARACTER_EXP 0,20
+
+#DataActor
+ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
+100001 A_01 3 2 2 1100001 100002
+100002 A_02 3 3 2 1100001
+");
+		ServerInfos(DateTime.Now, "{\"maxes\": {\"characterEnchantCountByGrade\": [0, 0, 1, 1]}}");
+		DeckInfo deck = new DeckInfo(0);
+		CharInfo[] slots = deck.GetCharInfos();
+		slots[0] = new CharInfo(1, 100002);
+		Assert.Equal(0, UIDefeatPopup.GetIndex(deck));
+		for (int i = 0; i < slots.Length; i++)
+			slots[i] = new CharInfo((uint)i + 1, 100002);
+		Assert.Equal(1, UIDefeatPopup.GetIndex(deck));
+		foreach (CharInfo slot in slots)
+			slot.LvEnchant = 1;
+		Assert.Equal(3, UIDefeatPopup.GetIndex(deck));
+		slots[0] = new CharInfo(1, 100001) { Exp = 20, LvEnchant = 1 };
+		Assert.Equal(2, UIDefeatPopup.GetIndex(deck));
 	}
 
 	[Fact]
@@ -89,7 +133,9 @@ public class BattleJobTests : GameTest
 		string nickname = NewAccountInLobby();
 		PlayDungeon("800001");
 		PlayDungeon("800002");
-		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
+		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript");
+		Assert.Equal("Fight other players for trophies.", Text(W + "Arena/ScriptPortrait/labelScript"));
+		Run("click " + W + "Arena/ScriptPortrait/NextScript");
 		Assert.Equal("Arena total rate 0 0", Text(W + "Arena/labelWinLose"));
 		Run("click " + W + "Arena/Challenge", "frames 30");
 		Assert.Equal(nickname, Text(W + "Arena/ArenaWait/Ally/nick"));
@@ -151,6 +197,7 @@ public class BattleJobTests : GameTest
 		Assert.Equal("3/3", Text(Events + "530001/labelRemainCount"));
 		Run("click " + Events + "530001", "frames 5");
 		Assert.Equal("King's Trial I", Text(Detail + "Dungeon/List/Grid/820001/labelTitle"));
+		Assert.Equal(new[] { "200004", "200009" }, Rows(Detail + "Monster/List/Grid"));
 		Run("click " + Detail + "Enter", "frames 30");
 		Fight();
 		Assert.Equal("2/3", Text(Events + "530001/labelRemainCount"));
