@@ -21,7 +21,9 @@ public class BattleJobTests : GameTest
 		Assert.Equal("5", Text(W + "SelectDungeonNew/labelCostStamina"));
 		Run("click " + W + "SelectDungeonNew/Enter", "frames 30");
 		Assert.Equal(new[] { "Exos_0", "Exos_1" }, Rows(W + "SelectAlly/List/Grid"));
+		// A built-in ally has just logged in and has no user to visit.
 		Assert.DoesNotContain("Day", Text(W + "SelectAlly/List/Grid/Exos_0/labelLastDate"));
+		Assert.Contains("[player] inactive", Run("click " + W + "SelectAlly/List/Grid/Exos_0/spritePoint/VisitUser"));
 		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter", "frames 60");
 		Assert.Contains("scene 10.PlayWaveBattle", Run("scene"));
 		// Spending stamina schedules the local notification for its recharge.
