@@ -184,12 +184,12 @@ public class EquipItem : InvenItem
 	void OnNetworkCallback_Equip(Hashtable result)
 	{
 		// The server answers with the item that left the slot (0 when the slot was empty).
+		characterKey = uint.Parse(result["characterKey"].ToString());
 		EquipItem before = Root.Instance.UserInfo.GetEquipItem(uint.Parse(result["unEquipItemKey"].ToString()), characterKey);
 		if (before != null)
 		{
 			before.characterKey = 0;
 		}
-		characterKey = uint.Parse(result["characterKey"].ToString());
 		SlotNo = int.Parse(result["slotNo"].ToString());
 
 		Messenger.Broadcast("OnRefreshAllItemSlot", MessengerMode.DONT_REQUIRE_LISTENER);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -82,7 +83,7 @@ public class UIItemInventory : UIManager
 	List<InvenItem> GetItems(Tab tab)
 	{
 		List<InvenItem> list = new List<InvenItem>();
-		foreach (InvenItem item in Root.Instance.UserInfo.GetDontEquipedItemList())
+		foreach (InvenItem item in Root.Instance.UserInfo.GetDontEquipedItemList().Concat(Root.Instance.UserInfo.GetJewelItemList()))
 		{
 			if (item.inventoryTab == tab)
 			{

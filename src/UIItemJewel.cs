@@ -47,10 +47,9 @@ public class UIItemJewel : MonoBehaviour
 				socketFrame[i].Reset(UIItemFrame.EStateCurrent.Empty);
 		}
 		jewelList.ClearItems();
-		foreach (InvenItem item in Root.Instance.UserInfo.GetDontEquipedItemList())
+		foreach (JewelItem jewel in Root.Instance.UserInfo.GetJewelItemList())
 		{
-			JewelItem jewel = item as JewelItem;
-			if (jewel != null && jewel.socketPair == (EEquipItemType)currentEquipment.GetTYPE())
+			if (jewel.socketPair == (EEquipItemType)currentEquipment.GetTYPE())
 				jewel.SetUI(jewelList.AddItem(jewel.key.ToString()).GetComponentInChildren<UIItemFrame>(true));
 		}
 		jewelList.OnReposition();

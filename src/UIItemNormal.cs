@@ -8,17 +8,55 @@ public class UIItemNormal : UIManager
 {
 	public UIItem uiItem;
 	public UIItemEquip uiItemEquip;
+	public GameObject btnCraft;
+	public GameObject btnUse;
 
 	MaterialItem materialToSell;
 
 	void OnEnable()
 	{
 		Messenger<MaterialItem>.AddListener("OnShowMaterialSell", OnShowMaterialSell);
+		Messenger<InvenItem>.AddListener("OnRefreshInvenItem", OnRefreshInvenItem);
 	}
 
 	void OnDisable()
 	{
 		Messenger<MaterialItem>.RemoveListener("OnShowMaterialSell", OnShowMaterialSell);
+		Messenger<InvenItem>.RemoveListener("OnRefreshInvenItem", OnRefreshInvenItem);
+	}
+
+	/// <summary>
+	/// A material row offers its craft (of itself when it is made from the one below it, else of
+	/// the one it makes); a character potion is used on the character shown.
+	/// </summary>
+	void OnRefreshInvenItem(InvenItem item)
+	{
+		MaterialItem material = item as MaterialItem;
+		btnCraft.SetActive(material != null && (MaterialItem.isCraftable(material.data) || material.data.GetUPGRADE_ITEM_ID() != null));
+		btnUse.SetActive(material != null && material.isConsumable && material.inventoryTab == UIItemInventory.Tab.Consume);
+	}
+
+	void OnClickCraft(GameObject go)
+	{
+		DataMaterial data = DataMaterial.GetByID(uiItemEquip.uiInven.selectedItem.id);
+		if (MaterialItem.isCraftable(data))
+		{
+			Messenger<DataMaterial, UIMaterialCraft.CallbackFinishCraft>.Broadcast("OnShowMaterialCraft", data, OnFinishCraft, MessengerMode.DONT_REQUIRE_LISTENER);
+		}
+		else
+		{
+			Messenger<uint, UIMaterialCraft.CallbackFinishCraft>.Broadcast("OnShowAllCraft", data.GetUPGRADE_ITEM_ID().GetID(), OnFinishCraft, MessengerMode.DONT_REQUIRE_LISTENER);
+		}
+	}
+
+	void OnFinishCraft()
+	{
+		Messenger.Broadcast("OnBuildInventoryAll", MessengerMode.DONT_REQUIRE_LISTENER);
+	}
+
+	void OnClickUse(GameObject go)
+	{
+		uiItemEquip.uiInven.selectedItem.Consume(uiItemEquip.uiCharDetailInfo.GetCharInfo().Key);
 	}
 
 	/// <summary>

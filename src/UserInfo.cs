@@ -578,9 +578,17 @@ public class UserInfo
 		return materialItems.Where(m => m.GetTYPE() == (uint)type).Cast<InvenItem>().ToList();
 	}
 
+	/// <summary>
+	/// The equipment that no character wears; jewels are not equipment (GetJewelItemList).
+	/// </summary>
 	public IEnumerable<InvenItem> GetDontEquipedItemList()
 	{
-		return equipItems.Where(e => e.characterKey == 0).Cast<InvenItem>();
+		return equipItems.Where(e => e.characterKey == 0 && !e.isJewel).Cast<InvenItem>();
+	}
+
+	public IEnumerable<JewelItem> GetJewelItemList()
+	{
+		return equipItems.OfType<JewelItem>();
 	}
 
 	public int GetDungeonTicketCount()

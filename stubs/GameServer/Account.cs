@@ -268,7 +268,7 @@ namespace GameServer
 			{
 				// A summon reward draws one character, piece of equipment or material of the data.
 				string table = goodsType == (long)EGoodsType.CharacterGacha ? "DataActor" : goodsType == (long)EGoodsType.MaterialGacha ? "DataMaterial" : "DataEquipment";
-				Grant((long)EGoodsType.Item, world.Summon(table), reply);
+				Grant((long)EGoodsType.Item, world.Summon(table, id.ToString()), reply);
 			}
 			else if (id / 100000 == 1)
 			{

@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: CharacterService (the user's characters, combining, equipment slots, enchanting, selling, upgrading, ultimates).
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -47,14 +48,20 @@ namespace GameServer
 			return Reply(account.AddCharacter(Combined(call, target)), "gold", gold);
 		}
 
-		/// <summary>(characterKey, characterID): the combine is made again on that character, for prices.reCombineCharacterByGrade cash.</summary>
+		/// <summary>
+		/// (characterKey, characterID): the combine that made this character is made again, for
+		/// prices.reCombineCharacterByGrade[grade - 1] cash: it gives way to another hero form of its
+		/// grade (a nation's character of DataActor).
+		/// </summary>
 		public static JsonObject reCombineCharacter(Call call)
 		{
 			Account account = call.account;
 			JsonObject target = account.Character(call.S(0));
-			long cash = account.Add("cash", -call.world.ExtraInfo("prices", "reCombineCharacterByGrade", Grade(call, target).ToString()));
+			long grade = Grade(call, target);
+			long cash = account.Add("cash", -call.world.ExtraInfo("prices", "reCombineCharacterByGrade", Math.Max(0, grade - 1).ToString()));
+			string[] forms = call.data.Rows("DataActor").Where(r => r.L("GRADE") == grade && r.L("NATION") > 0 && r["ID"] != (string)target["characterID"]).Select(r => r["ID"]).ToArray();
 			account.RemoveCharacter(target);
-			return Reply(account.AddCharacter(Combined(call, target)), "cash", cash);
+			return Reply(account.AddCharacter(uint.Parse(forms.Length > 0 ? forms[call.world.random.Next(forms.Length)] : (string)target["characterID"])), "cash", cash);
 		}
 
 		/// <summary>(targetKey, materialKey): opens the target's first closed equipment slot, using up the material character, for prices.openEquipmentSlotByGrade gold.</summary>

@@ -45,8 +45,13 @@ namespace GameServer
 		{
 			var material = call.data.Row("DataMaterial", call.S(0));
 			long price = material.S("TYPE") == "0" ? call.world.ExtraInfo("prices", "upgradeMaterial", "equipment", material.S("LEVEL"), material.S("GRADE")) : call.world.ExtraInfo("prices", "upgradeMaterial", "skill", material.S("GRADE"));
+			long need = call.world.ExtraInfo("etc", "materialUpgradeNeedCount");
+			if (material.S("UPGRADE_ITEM_ID").Length == 0 || MaterialCount(call, call.S(0)) < need)
+			{
+				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+			}
 			long gold = call.account.Add("gold", -price);
-			call.account.AddItem((uint)call.N(0), -call.world.ExtraInfo("etc", "materialUpgradeNeedCount"));
+			call.account.AddItem((uint)call.N(0), -need);
 			string[] upgrade = call.account.AddItem((uint)material.L("UPGRADE_ITEM_ID"), 1)[0].Split(',');
 			return new JsonObject
 			{
@@ -97,11 +102,15 @@ namespace GameServer
 			string level = call.data.Row("DataEquipment", (string)equipment["equipItemID"]).S("LEVEL");
 			long exp = Account.Num(equipment["enchantExp"]);
 			JsonArray used = new JsonArray();
-			long count = 0;
-			foreach (string[] item in call.S(1).Split(';', StringSplitOptions.RemoveEmptyEntries).Select(i => i.Split(',')))
+			string[][] items = call.S(1).Split(';', StringSplitOptions.RemoveEmptyEntries).Select(i => i.Split(',')).ToArray();
+			if (items.Any(i => (call.data.Row("DataMaterial", i[0]) != null ? MaterialCount(call, i[0]) : account.equipItems.Count(e => e != equipment && (string)e["equipItemID"] == i[0] && (string)e["characterKey"] == "0")) < long.Parse(i[1])))
+			{
+				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
+			}
+			long gold = account.Add("gold", -call.world.ExtraInfo("prices", "enchantEquipment", level) * items.Sum(i => long.Parse(i[1])));
+			foreach (string[] item in items)
 			{
 				long n = long.Parse(item[1]);
-				count += n;
 				var material = call.data.Row("DataMaterial", item[0]);
 				if (material != null)
 				{
@@ -118,7 +127,6 @@ namespace GameServer
 					used.Add(new JsonObject { ["itemKey"] = piece["equipItemKey"].DeepClone(), ["itemID"] = item[0], ["count"] = 0 });
 				}
 			}
-			long gold = account.Add("gold", -call.world.ExtraInfo("prices", "enchantEquipment", level) * count);
 			equipment["enchantExp"] = exp.ToString();
 			return new JsonObject { ["materials"] = used, ["enchantExp"] = exp, ["gold"] = gold, ["successType"] = 0 };
 		}
@@ -165,9 +173,9 @@ namespace GameServer
 			JsonObject equipment = Equipment(call, call.S(0));
 			string[] jewels = ((string)equipment["jewels"]).Split(',');
 			string jewelID = jewels[call.N(1)];
+			long gold = call.account.Add("gold", -call.world.ExtraInfo("prices", "unEquipSocket"));
 			jewels[call.N(1)] = "0";
 			equipment["jewels"] = string.Join(",", jewels);
-			long gold = call.account.Add("gold", -call.world.ExtraInfo("prices", "unEquipSocket"));
 			return new JsonObject { ["jewelKey"] = jewelID == "0" ? 0 : call.account.AddEquipment(uint.Parse(jewelID)), ["gold"] = gold };
 		}
 	}

@@ -54,7 +54,7 @@ namespace GameServer
 			Dictionary<string, string> shop = Shop(call);
 			reply["costType"] = shop.L("COST_TYPE");
 			reply["resultGoods"] = Pay(call, shop, shop.L("VALUE"));
-			return Enumerable.Range(0, (int)shop.L("VALUE")).Select(i => call.world.Summon(table)).ToList();
+			return Enumerable.Range(0, (int)shop.L("VALUE")).Select(i => call.world.Summon(table, shop.S("BONUS"))).ToList();
 		}
 
 		/// <summary>(shopID, tutorial): VALUE characters.</summary>

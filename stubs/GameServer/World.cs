@@ -83,10 +83,17 @@ namespace GameServer
 			return Account.Num(node);
 		}
 
-		/// <summary>One summon from a table: a first form of a nation's character (DataActor), or any DataEquipment / DataMaterial row; rows without a GACHA_GRADE (the jewels) are never drawn.</summary>
-		public string Summon(string table)
+		/// <summary>
+		/// One summon from a table: a nation's character (DataActor) of a grade from the lowest to the
+		/// highest that the DataGacha row (ID or EnumID) names in its DESC ("Grade B to A"), a first
+		/// form without one; or any DataEquipment / DataMaterial row. Rows without a GACHA_GRADE (the
+		/// jewels) are never drawn.
+		/// </summary>
+		public string Summon(string table, string gacha = "")
 		{
-			List<Dictionary<string, string>> rows = data.Rows(table).Where(r => r.L("GACHA_GRADE") > 0 && (table != "DataActor" || r["ID"] == r.S("ROOT_CHARACTER") && r.L("NATION") > 0)).ToList();
+			string[] names = Enum.GetNames(typeof(EGrade));
+			long[] grades = data.Row("DataGacha", gacha).S("DESC").Split(' ').Where(names.Contains).Select(n => (long)Array.IndexOf(names, n)).ToArray();
+			List<Dictionary<string, string>> rows = data.Rows(table).Where(r => r.L("GACHA_GRADE") > 0 && (table != "DataActor" || r.L("NATION") > 0 && (grades.Length > 0 ? r.L("GRADE") >= grades.Min() && r.L("GRADE") <= grades.Max() : r["ID"] == r.S("ROOT_CHARACTER")))).ToList();
 			return rows[random.Next(rows.Count)]["ID"];
 		}
 
