@@ -84,7 +84,7 @@ public class UICharacterFrameMid : MonoBehaviour
 
 	public void SetFaceAnimation(EFaceAnimation anim)
 	{
-		UIFaceAnimation face = GetComponentInChildren<UIFaceAnimation>(true);
+		UIFaceAnimation face = model != null ? model.GetComponentInChildren<UIFaceAnimation>(true) : null;
 		if (face != null)
 		{
 			face.Play(anim);
@@ -93,7 +93,7 @@ public class UICharacterFrameMid : MonoBehaviour
 
 	public void SetEmoticon(EEmoticon emoticon)
 	{
-		UIEmoticon emotion = GetComponentInChildren<UIEmoticon>(true);
+		UIEmoticon emotion = model != null ? model.GetComponentInChildren<UIEmoticon>(true) : null;
 		if (emotion != null)
 		{
 			emotion.SetEmotion(emoticon);

@@ -104,6 +104,7 @@ public class UnitJobTests : GameTest
 		CharInfo remerged = User.characterListRef.Last();
 		Assert.Null(User.GetCharInfoByKey(merged.Key));
 		Assert.Equal(EGrade.A, remerged.GetGrade());
+		Assert.True(Shown(Unit + "ResultPopup/CharacterFrameMid/Model/" + remerged.CharacterData.GetPREFAB_NAME() + "/Emoticon/imgEmotion"));
 		Assert.NotEqual(merged.ID, remerged.ID);
 		Assert.Equal(100 - Server.world.ExtraInfo("prices", "reCombineCharacterByGrade", "2"), User.Cash);
 		Assert.Equal(User.Cash, Account(nickname).Get("cash"));
