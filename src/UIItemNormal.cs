@@ -17,12 +17,14 @@ public class UIItemNormal : UIManager
 	{
 		Messenger<MaterialItem>.AddListener("OnShowMaterialSell", OnShowMaterialSell);
 		Messenger<InvenItem>.AddListener("OnRefreshInvenItem", OnRefreshInvenItem);
+		Messenger<MaterialItem>.AddListener("OnCompleteConsume", OnCompleteConsume);
 	}
 
 	void OnDisable()
 	{
 		Messenger<MaterialItem>.RemoveListener("OnShowMaterialSell", OnShowMaterialSell);
 		Messenger<InvenItem>.RemoveListener("OnRefreshInvenItem", OnRefreshInvenItem);
+		Messenger<MaterialItem>.RemoveListener("OnCompleteConsume", OnCompleteConsume);
 	}
 
 	/// <summary>
@@ -57,6 +59,14 @@ public class UIItemNormal : UIManager
 	void OnClickUse(GameObject go)
 	{
 		uiItemEquip.uiInven.selectedItem.Consume(uiItemEquip.uiCharDetailInfo.GetCharInfo().Key);
+	}
+
+	/// <summary>
+	/// The character that took a potion shows its new level.
+	/// </summary>
+	void OnCompleteConsume(MaterialItem item)
+	{
+		uiItemEquip.uiCharDetailInfo.Refresh();
 	}
 
 	/// <summary>

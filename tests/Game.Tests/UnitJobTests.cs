@@ -142,11 +142,17 @@ public class UnitJobTests : GameTest
 		Assert.Equal(1, User.GetMaterialItemByID(2200002).bundleCount);
 		Assert.Equal(10000 - int.Parse(Text(W + "MaterialCraft/labelGold")), User.Gold);
 		Run("click " + W + "MaterialCraft/Close", "frames 2");
+		// The Great Forge Stone, made from the one below it, opens its own craft.
+		Run("click " + Item + "Normal/Inventory/List/Grid/0", "frames 2", "click " + Item + "Normal/Equip/btnCraft", "frames 3");
+		Assert.True(Shown(W + "MaterialCraft"));
+		Run("click " + W + "MaterialCraft/Close", "frames 2");
 
 		CharInfo hero = Host.Find(W + "CharacterDetailInfo").GetComponent<UICharacterDetailInfo>().GetCharInfo();
 		Run("click " + Item + "Normal/Inventory/TabConsume", "frames 2", "click " + Item + "Normal/Inventory/List/Grid/0", "frames 2", "click " + Item + "Normal/Equip/btnUse", "frames 5");
 		Assert.Null(User.GetMaterialItemByID(2200006));
 		Assert.True(hero.Exp > 0);
+		Assert.Equal("Lv." + hero.Level + "/30", Text(W + "CharacterDetailInfo/labelLevel"));
+		Assert.NotEqual(1, hero.Level);
 	}
 
 	// The server's record of the account: a test's own shortcut to goods a player would collect over days.
