@@ -25,6 +25,7 @@ namespace GameServer
 		public static JsonObject updateDeckSlot(Call call)
 		{
 			Deck(call)["slots"] = call.S(1);
+			call.user["selectedDeckKey"] = call.N(0);
 			return new JsonObject { ["result"] = "ok" };
 		}
 
