@@ -65,6 +65,8 @@ public class UIAlly : UIManager
 			item.uiState.SetActive(tab.ToString());
 			item.labelAllyName.text = ally.Nickname;
 			item.labelLastDate.text = TimeHelper.GetDiffTimeFromCurrentTimeAndGetString(ally.LoginTime) + " " + Localization.instance.Get("BEFORE");
+			item.labelArenaTitle.text = Localization.instance.Get("ARENA_" + ((EArenaTitle)ally.arenaTitle).ToString());
+			item.spriteArenaTitle.spriteName = "Rank_" + ally.arenaTitle.ToString("D2");
 
 			CharInfo leader = ally.GetDeck().GetCharInfo(0);
 			if (leader != null)
@@ -95,6 +97,17 @@ public class UIAlly : UIManager
 		UIAllyRequest allyRequest = Root.Instance.CommonUIManager.GetControlGameObject("AllyRequest", null).GetComponent<UIAllyRequest>();
 		allyRequest.AllyInfo = ally;
 		allyRequest.gameObject.SetActive(true);
+	}
+
+	/// <summary>
+	/// Ally points go to an ally with a message, written in the common message popup.
+	/// </summary>
+	void OnClickSendAllyPoint(GameObject go)
+	{
+		UIMessage message = Root.Instance.CommonUIManager.GetControlGameObject("Message", null).GetComponent<UIMessage>();
+		message.allyInfo = Root.Instance.UserInfo.GetAlly(uint.Parse(NGUITools.FindInParents<UIAllyItem>(go).name));
+		message.popupType = UIMessage.PopupType.send;
+		message.gameObject.SetActive(true);
 	}
 
 	/// <summary>

@@ -63,6 +63,7 @@ public class UIMailBox : UIManager
 		{
 			GameObject item = listMail.AddItem(info.mailKey.ToString(), gameObject);
 			item.GetComponent<UIMailBoxItem>().RefreshMailItem(tab, info);
+			item.transform.FindChild("Read").gameObject.SetActive(info.subType == 0);
 		}
 	}
 
@@ -101,6 +102,19 @@ public class UIMailBox : UIManager
 		}
 
 		NetworkManager.Instance.Call(OnNetworkCallback_ConfirmMail, "MailService.confirmMail", (int)info.mailKey);
+	}
+
+	/// <summary>
+	/// A message opens in the common message popup, where a message from an ally is answered.
+	/// </summary>
+	void OnClickRead(GameObject go)
+	{
+		MailInfo info = mails.Find(m => m.mailKey.ToString() == NGUITools.FindInParents<UIMailBoxItem>(go).name);
+		UIMessage message = Root.Instance.CommonUIManager.GetControlGameObject("Message", null).GetComponent<UIMessage>();
+		message.mailInfo = info;
+		message.allyInfo = Root.Instance.UserInfo.GetAllyByNickName(info.sendUserNick);
+		message.popupType = UIMessage.PopupType.recv;
+		message.gameObject.SetActive(true);
 	}
 
 	void OnNetworkCallback_ConfirmMail(Hashtable result)

@@ -111,6 +111,25 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("Ally applied", Text(Box + "labelMessage"));
 		Run("click " + Box + "oneButton", "click " + W + "Ally/My", "frames 5");
 		Assert.Equal(new[] { row }, Rows(W + "Ally/List"));
+		Assert.Equal("Novice", Text(W + "Ally/List/" + row + "/labelArenaTitle"));
+
+		// Ally points go with a message: the hint alone is refused, a written one arrives as mail, read and answered there.
+		const string Message = "[UI] Common/Message/";
+		Run("click " + W + "Ally/List/" + row + "/State/My/btnSendAllyPoint", "frames 2", "click " + Message + "btnConfirm", "frames 2");
+		Assert.Equal("TO. " + me, Text(Message + "labelTitle"));
+		Assert.Equal("Message notify", Text(Box + "labelMessage"));
+		Run("click " + Box + "oneButton", "type " + Message + "imgTypeSquare thanks", "click " + Message + "btnConfirm", "frames 10");
+		Assert.Equal("Send mail succeeded", Text(Box + "labelMessage"));
+		Assert.False(Shown(Message));
+
+		Restart("requester");
+		Boot();
+		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10");
+		Run("click " + W + "MailBox/List/" + Assert.Single(Rows(W + "MailBox/List")) + "/Read", "frames 2");
+		Assert.Equal("FROM. " + other, Text(Message + "labelTitle"));
+		Assert.Equal("thanks", Text(Message + "imgTypeSquare/labelChattingMsg"));
+		Run("click " + Message + "btnConfirm", "frames 2");
+		Assert.Equal("TO. " + other, Text(Message + "labelTitle"));
 	}
 
 	[Fact]
