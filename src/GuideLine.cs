@@ -1,11 +1,36 @@
 using UnityEngine;
 
 /// <summary>
-/// The steps of one guide: the object each step points at, in order.
+/// The steps of one guide: the object each step points at, in order. While the guide runs, a click
+/// on a step's object also goes to the GuideState, which moves the guide on.
 /// </summary>
 public class GuideLine : MonoBehaviour
 {
 	public GameObject[] StepTarget;
+
+	void OnEnable()
+	{
+		GuideState guideState = NGUITools.FindInParents<GuideState>(gameObject);
+		foreach (GameObject target in StepTarget)
+		{
+			UIButtonMessage message = target.AddComponent<UIButtonMessage>();
+			message.doNotAutoRegister = true;
+			message.target = guideState.gameObject;
+			message.functionName = "OnClickNextStep";
+		}
+	}
+
+	void OnDisable()
+	{
+		foreach (GameObject target in StepTarget)
+		{
+			foreach (UIButtonMessage message in target.GetComponents<UIButtonMessage>())
+			{
+				if (message.functionName == "OnClickNextStep")
+					Destroy(message);
+			}
+		}
+	}
 
 	public GameObject GetTarget(int step)
 	{

@@ -60,6 +60,9 @@ namespace Player
 				case "send":
 					Send(rest);
 					break;
+				case "drag":
+					Drag(rest);
+					break;
 				case "type":
 					TypeText(rest);
 					break;
@@ -72,7 +75,7 @@ namespace Player
 						Console.WriteLine("  " + root.name + (root.activeSelf ? "" : " !inactive"));
 					break;
 				default:
-					Console.WriteLine("[player] unknown command '" + words[0] + "' (frames N, click PATH, send PATH METHOD [ARG], type PATH TEXT, dump [PATH], scene, quit)");
+					Console.WriteLine("[player] unknown command '" + words[0] + "' (frames N, click PATH, drag PATH DX DY, send PATH METHOD [ARG], type PATH TEXT, dump [PATH], scene, quit)");
 					break;
 			}
 		}
@@ -100,6 +103,14 @@ namespace Player
 			else if (!go.activeInHierarchy)
 				Console.WriteLine("[player] inactive: " + path);
 			return go;
+		}
+
+		// PATH DX DY: a touch dragged over that object by (DX, DY) pixels, as NGUI's camera sends it.
+		static void Drag(string rest)
+		{
+			string[] words = rest.Split(' ');
+			string path = string.Join(" ", words, 0, words.Length - 2);
+			Target(path)?.SendMessage("OnDrag", new Vector2(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture)), SendMessageOptions.DontRequireReceiver);
 		}
 
 		// PATH METHOD [ARG]: the path is the longest prefix of words that names an object.

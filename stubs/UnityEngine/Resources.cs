@@ -38,7 +38,7 @@ namespace UnityEngine
 		static bool IsArt(Type type)
 		{
 			return typeof(Texture).IsAssignableFrom(type) || typeof(AudioClip).IsAssignableFrom(type) || typeof(Material).IsAssignableFrom(type)
-				|| typeof(Font).IsAssignableFrom(type) || typeof(Shader).IsAssignableFrom(type);
+				|| typeof(Font).IsAssignableFrom(type) || typeof(Shader).IsAssignableFrom(type) || typeof(AnimationClip).IsAssignableFrom(type);
 		}
 
 		static Object LoadFile(string path)

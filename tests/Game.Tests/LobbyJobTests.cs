@@ -1,6 +1,7 @@
 // The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
 // Facebook friends and MyCard, character details, help and guides, and the small ones.
 using System.Linq;
+using Player;
 using Xunit;
 
 public class LobbyJobTests : GameTest
@@ -212,6 +213,11 @@ public class LobbyJobTests : GameTest
 		Assert.True(Shown("[UI] Common/CharacterDetailInfo/Edit"));
 		Run("click [UI] Common/CharacterDetailInfo/Back", "frames 2");
 		Assert.False(Shown("[UI] Common/CharacterDetailInfo"));
+
+		// A drag over the lobby pans its camera against the finger and zooms it.
+		Run("drag " + Lobby + "Drag -20 50", "frames 1");
+		Assert.Equal(2f, Host.Find(Lobby + "LobbyCamera").transform.position.x, 3);
+		Assert.Equal(55f, Host.Find(Lobby + "LobbyCamera/Camera Front").GetComponent<UnityEngine.Camera>().fieldOfView, 3);
 	}
 
 	[Fact]
@@ -225,14 +231,19 @@ public class LobbyJobTests : GameTest
 		Assert.False(Shown(W + "UIScriptPortrait"));
 		Assert.Equal(1f, UnityEngine.Time.timeScale);
 
-		// The first guide, equipping, marks the deck leader in the unit screen; NextStep ends it and starts the next.
-		string leader = W + "Unit/List/Grid/" + User.GetCurrentDeckInfo().GetCharInfo(0).Key + "/Effect";
+		// The first guide, equipping, leads from the unit button through the leader and his equipment to Equip, marking each step; Equip ends it.
+		const string Formation = W + "Unit/State/Formation/", Equip = W + "CharacterDetailInfo/Edit/Item/State/Normal/";
+		Buy("Item", "1410012");
 		Assert.Equal(new[] { "EquipEquipment" }, Rows(Lobby + "GuideState/State"));
-		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
-		Assert.True(Shown(leader));
-		Run("click " + Lobby + "GuideState/NextStep", "frames 3");
+		Assert.True(Shown(Lobby + "BottomMenu/Unit/Effect"));
+		Run("click " + Lobby + "GuideState/NextStep", "click " + Lobby + "BottomMenu/Inventory", "frames 3", "click " + W + "CharacterDetailInfo/Back", "frames 3");
+		Assert.True(Shown(Lobby + "BottomMenu/Unit/Effect"));
+		Run("click " + Lobby + "BottomMenu/Unit", "frames 3", "click " + Formation + "DeckSlot0", "frames 3");
+		Assert.True(Shown(Formation + "Item/Effect"));
+		Run("click " + Formation + "Item", "frames 3", "click " + Equip + "Inventory/List/Grid/0", "frames 2");
+		Assert.True(Shown(Equip + "Equip/btnEquip/Effect"));
+		Run("click " + Equip + "Equip/btnEquip", "frames 5");
 		Assert.Equal(new[] { "EquipEnchant" }, Rows(Lobby + "GuideState/State"));
-		Assert.False(Shown(leader));
 	}
 
 	[Fact]
