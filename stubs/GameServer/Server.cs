@@ -114,6 +114,10 @@ namespace GameServer
 			{
 				body = PatchFile(path.Substring("/patch/".Length));
 			}
+			else if (path.StartsWith("/facebook/"))
+			{
+				body = Facebook(path.Substring("/facebook/".Length).Split('/'));
+			}
 			context.Response.StatusCode = body == null ? 404 : 200;
 			context.Response.ContentType = type;
 			if (body != null)
@@ -121,6 +125,22 @@ namespace GameServer
 				context.Response.OutputStream.Write(body, 0, body.Length);
 			}
 			context.Response.Close();
+		}
+
+		/// <summary>
+		/// The Facebook stand-in: &lt;id&gt;/friends are the other accounts linked to Facebook here ("id&lt;TAB&gt;name" a
+		/// line, the name their nickname); &lt;id&gt;/picture is a blank 1x1 face.
+		/// </summary>
+		byte[] Facebook(string[] path)
+		{
+			if (path.Length == 2 && path[1] == "friends")
+			{
+				lock (world)
+				{
+					return Encoding.UTF8.GetBytes(string.Concat(world.accounts.Where(a => a.user != null && a.facebookID.Length > 0 && a.facebookID != path[0]).Select(a => a.facebookID + "\t" + (string)a.user["nickname"] + "\n")));
+				}
+			}
+			return path.Length == 2 && path[1] == "picture" ? PatchFile("bundle/" + path[0] + ".png") : null;
 		}
 
 		/// <summary>

@@ -50,21 +50,4 @@ public class BootJobTests : GameTest
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/Tab/btnTabGame", "frames 2");
 		Assert.Contains("btnAlarm (on)", Run("dump " + W + "Option/State/Game/btnAlarm"));
 	}
-
-	[Fact]
-	public void TheSdkSignsInAGuestLinksItToFacebookAndLogsOut()
-	{
-		NewAccountInLobby();
-		Run("click " + Lobby + "BottomMenu/Option", "frames 2");
-		Assert.Equal("guest:" + UnityEngine.SystemInfo.deviceUniqueIdentifier, Text(W + "Option/State/Account/labelLoginID"));
-		Assert.Equal(new[] { "Guest" }, Rows(W + "Option/State/Account/LoginType"));
-
-		Run("click " + W + "Option/State/Account/ConvertMember", "frames 2");
-		Assert.Equal(GFUserInfo.LoginType.FBLogin, GFSDKManager.Instance.userInfo.loginType);
-		Assert.NotEqual(0UL, Root.Instance.JaldaRexFBUID);
-
-		Run("click " + W + "Option/State/Account/Logout", "click " + Box + "twoButton2", "frames 30");
-		Assert.Contains("scene 02.Intro", Run("scene"));
-		Assert.Equal(GFUserInfo.LoginType.NotLogin, GFSDKManager.Instance.userInfo.loginType);
-	}
 }

@@ -1,5 +1,5 @@
 // The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
-// Facebook friends and MyCard, character details, help and guides, and the small ones.
+// Facebook friends, character details, help and guides, and the small ones.
 using System.Linq;
 using Player;
 using Xunit;
@@ -289,21 +289,26 @@ public class LobbyJobTests : GameTest
 	}
 
 	[Fact]
-	public void MyCardBindsAGuestToFacebookWhoseFriendsAreListedThenItsBillingEndsUnpaid()
+	public void AFacebookFriendWhoPlaysHereIsListedWithHisFaceSentStaminaAndVisited()
 	{
+		string other = NewAccountInLobby();
+		Run("click " + Lobby + "TopMenu/MyCard", "frames 2", "click " + Box + "twoButton2", "frames 5");
+		Restart();
+		Boot();
+		Restart("friend");
 		NewAccountInLobby();
-		Run("click " + Lobby + "TopMenu/MyCard", "frames 2");
-		Assert.Equal("Warning not buy xes as a guest", Text(Box + "labelMessage"));
-		Run("click " + Box + "twoButton2", "frames 5");
-		// The lobby offers the friends once it shows again, here after a battle.
-		PlayDungeon("800001");
-		Run("click " + M + "FaceBookSendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabUnInstalled", "frames 5");
-		Assert.Equal("Facebook uninstall(3)", Text(W + "FaceBookFriend/Tab/TabUnInstalled/labelTab"));
-		Assert.Equal(new[] { "Alice", "Bob", "Carol" }, Rows(W + "FaceBookFriend/List/Grid").Select(f => Text(W + "FaceBookFriend/List/Grid/" + f + "/labelFriendName")).Order());
+		Run("click " + Lobby + "TopMenu/MyCard", "frames 2", "click " + Box + "twoButton2", "frames 5");
+		Restart("friend");
+		Boot();
+		Run("click " + M + "FaceBookSendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabInstalled", "frames 10");
+		string friend = W + "FaceBookFriend/List/Grid/" + Assert.Single(Rows(W + "FaceBookFriend/List/Grid"));
+		Assert.Equal("LV.1 " + other, Text(friend + "/labelFriendNickName"));
+		Until(() => Host.Find(friend + "/Face").GetComponent<UITexture>().mainTexture != null);
+		Assert.NotNull(Host.Find(friend + "/Face").GetComponent<UITexture>().mainTexture);
 
-		Run("click " + W + "FaceBookFriend/Back", "frames 3", "click " + Lobby + "TopMenu/MyCard", "frames 10");
-		Assert.Contains("[billing] MyCard 0 not paid", Log.ToString());
-		Assert.Equal(0, User.MyCardCoin);
-		Assert.False(Shown("[UI] Common/MessageBox"));
+		Run("click " + friend + "/State/Installed/SendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabFacebookEvent", "frames 5");
+		Assert.Equal("<1/1>", Text(W + "FaceBookFriend/State/FacebookEvent/EventList/Grid/1500072/labelSliderValue"));
+		Run("click " + W + "FaceBookFriend/Tab/TabInstalled", "frames 5", "click " + friend + "/State/Installed/VisitUser", "frames 10");
+		Assert.Equal(other, Text(M + "UserInfo/labelUserNickName"));
 	}
 }

@@ -18,7 +18,7 @@ namespace com.jaldarex.gfexos2
 		public string Appid() { return Launcher.AppID; }
 		public string Uid() { return uid; }
 		public string Name() { return name; }
-		public string Picture() { return string.Empty; }
+		public string Picture() { return Launcher.Graph(uid, "picture"); }
 		public bool Installed() { return installed; }
 	}
 

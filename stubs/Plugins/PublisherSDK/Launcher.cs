@@ -1,4 +1,8 @@
-// Stand-in for the publisher SDK's Java class com.jaldarex.gfexos2.Launcher: guest sign-in, a Facebook link with a small fixed friend list, MyCard billing that stays unpaid, analytics printed.
+// Stand-in for the publisher SDK's Java class com.jaldarex.gfexos2.Launcher: guest sign-in, a Facebook link kept on the device with the device's own Facebook id, friends from the server stand-in's Facebook stand-in, MyCard billing that stays unpaid, analytics printed.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
 using UnityEngine;
 using com.unity3d.player;
 
@@ -10,10 +14,30 @@ namespace com.jaldarex.gfexos2
 		// The object GFSDKManager sits on; the game hands the same name to the push service.
 		const string Receiver = "MyCardBilling";
 		public const string AppID = "1";
-		const string FacebookID = "100000000000001";
 
-		// Set by Binding: the guest account is linked to Facebook until logout.
-		static bool bound;
+		// Made by Binding: the device's guest account is linked to Facebook until logout.
+		static string BoundFile
+		{
+			get { return Path.Combine(EngineHost.PersistentDataPath, "facebook"); }
+		}
+
+		static bool bound
+		{
+			get { return File.Exists(BoundFile); }
+		}
+
+		// The device's own Facebook id, made from its id.
+		static string FacebookID
+		{
+			get { return "100000" + (Convert.ToUInt64(SystemInfo.deviceUniqueIdentifier.Substring(0, 10), 16) % 1000000000).ToString("D9"); }
+		}
+
+		// The server stand-in (the game's config address) also stands in for Facebook: /facebook/<id>/friends and /facebook/<id>/picture.
+		internal static string Graph(string id, string what)
+		{
+			string configUrl = (Resources.Load("BuildSettings") as TextAsset).text.Split('\n').Select(l => l.Split('=')).Where(kv => kv.Length > 1 && kv[0].Trim() == "configUrl").Last()[1].Trim();
+			return new Uri(new Uri(configUrl), "/facebook/" + id + "/" + what).ToString();
+		}
 
 		public static void Login(UnityPlayerActivity activity)
 		{
@@ -22,13 +46,13 @@ namespace com.jaldarex.gfexos2
 
 		public static void LogoutAccount(UnityPlayerActivity activity)
 		{
-			bound = false;
+			File.Delete(BoundFile);
 			Debug.Log("[sdk] logged out");
 		}
 
 		public static void Binding(UnityPlayerActivity activity)
 		{
-			bound = true;
+			File.WriteAllText(BoundFile, FacebookID);
 			Login(activity);
 		}
 
@@ -63,8 +87,15 @@ namespace com.jaldarex.gfexos2
 			AppFriendList list = new AppFriendList();
 			if (bound)
 			{
-				list.add(new AppFriend("100000000000002", "Alice", true));
-				list.add(new AppFriend("100000000000003", "Bob", true));
+				// "id<TAB>name" a line: the players linked to Facebook on this server; one friend who does not play.
+				using (HttpClient http = new HttpClient())
+				{
+					foreach (string line in http.GetStringAsync(Graph(FacebookID, "friends")).Result.Split('\n').Where(l => l.Length > 0))
+					{
+						string[] friend = line.Split('\t');
+						list.add(new AppFriend(friend[0], friend[1], true));
+					}
+				}
 				list.add(new AppFriend("100000000000004", "Carol", false));
 			}
 			return list;
