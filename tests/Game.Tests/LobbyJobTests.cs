@@ -1,5 +1,6 @@
 // The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
 // Facebook friends, character details, help and guides, and the small ones.
+extern alias server;
 using System.Linq;
 using Player;
 using Xunit;
@@ -218,6 +219,17 @@ public class LobbyJobTests : GameTest
 		Run("drag " + Lobby + "Drag -20 50", "frames 1");
 		Assert.Equal(2f, Host.Find(Lobby + "LobbyCamera").transform.position.x, 3);
 		Assert.Equal(55f, Host.Find(Lobby + "LobbyCamera/Camera Front").GetComponent<UnityEngine.Camera>().fieldOfView, 3);
+
+		// With a second deck, the deck chosen in the lobby is the one the next start shows.
+		server::GameServer.Account account = Server.world.Find(User.Key);
+		account.AddDeck("0,0,0,0,0");
+		account.user["maxDeckCount"] = 2L;
+		Restart();
+		Boot();
+		Run("click " + Lobby + "MainMenu/FormationNext", "frames 15");
+		Restart();
+		Boot();
+		Assert.Equal(1, User.DeckIndex);
 	}
 
 	[Fact]
