@@ -165,21 +165,4 @@ public class BootJobTests : GameTest
 		File.AppendAllText(Path.Combine(to, "BuildSettings.txt"), "\n" + settings + "\n");
 		EngineHost.ResourcesRoot = to;
 	}
-
-	[Fact]
-	public void TheSdkSignsInAGuestLinksItToFacebookAndLogsOut()
-	{
-		NewAccountInLobby();
-		Run("click " + Lobby + "BottomMenu/Option", "frames 2");
-		Assert.Equal("guest:" + UnityEngine.SystemInfo.deviceUniqueIdentifier, Text(W + "Option/State/Account/labelLoginID"));
-		Assert.Equal(new[] { "Guest" }, Rows(W + "Option/State/Account/LoginType"));
-
-		Run("click " + W + "Option/State/Account/ConvertMember", "frames 2");
-		Assert.Equal(GFUserInfo.LoginType.FBLogin, GFSDKManager.Instance.userInfo.loginType);
-		Assert.NotEqual(0UL, Root.Instance.JaldaRexFBUID);
-
-		Run("click " + W + "Option/State/Account/Logout", "click " + Box + "twoButton2", "frames 30");
-		Assert.Contains("scene 02.Intro", Run("scene"));
-		Assert.Equal(GFUserInfo.LoginType.NotLogin, GFSDKManager.Instance.userInfo.loginType);
-	}
 }

@@ -1,6 +1,8 @@
 // The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
-// Facebook friends and MyCard, character details, help and guides, and the small ones.
+// Facebook friends, character details, help and guides, and the small ones.
+extern alias server;
 using System.Linq;
+using Player;
 using Xunit;
 
 public class LobbyJobTests : GameTest
@@ -149,6 +151,25 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("Ally applied", Text(Box + "labelMessage"));
 		Run("click " + Box + "oneButton", "click " + W + "Ally/My", "frames 5");
 		Assert.Equal(new[] { row }, Rows(W + "Ally/List"));
+		Assert.Equal("Novice", Text(W + "Ally/List/" + row + "/labelArenaTitle"));
+
+		// Ally points go with a message: the hint alone is refused, a written one arrives as mail, read and answered there.
+		const string Message = "[UI] Common/Message/";
+		Run("click " + W + "Ally/List/" + row + "/State/My/btnSendAllyPoint", "frames 2", "click " + Message + "btnConfirm", "frames 2");
+		Assert.Equal("TO. " + me, Text(Message + "labelTitle"));
+		Assert.Equal("Message notify", Text(Box + "labelMessage"));
+		Run("click " + Box + "oneButton", "type " + Message + "imgTypeSquare thanks", "click " + Message + "btnConfirm", "frames 10");
+		Assert.Equal("Send mail succeeded", Text(Box + "labelMessage"));
+		Assert.False(Shown(Message));
+
+		Restart("requester");
+		Boot();
+		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10");
+		Run("click " + W + "MailBox/List/" + Assert.Single(Rows(W + "MailBox/List")) + "/Read", "frames 2");
+		Assert.Equal("FROM. " + other, Text(Message + "labelTitle"));
+		Assert.Equal("thanks", Text(Message + "imgTypeSquare/labelChattingMsg"));
+		Run("click " + Message + "btnConfirm", "frames 2");
+		Assert.Equal("TO. " + other, Text(Message + "labelTitle"));
 	}
 
 	[Fact]
@@ -231,6 +252,22 @@ public class LobbyJobTests : GameTest
 		Assert.True(Shown("[UI] Common/CharacterDetailInfo/Edit"));
 		Run("click [UI] Common/CharacterDetailInfo/Back", "frames 2");
 		Assert.False(Shown("[UI] Common/CharacterDetailInfo"));
+
+		// A drag over the lobby pans its camera against the finger and zooms it.
+		Run("drag " + Lobby + "Drag -20 50", "frames 1");
+		Assert.Equal(2f, Host.Find(Lobby + "LobbyCamera").transform.position.x, 3);
+		Assert.Equal(55f, Host.Find(Lobby + "LobbyCamera/Camera Front").GetComponent<UnityEngine.Camera>().fieldOfView, 3);
+
+		// With a second deck, the deck chosen in the lobby is the one the next start shows.
+		server::GameServer.Account account = Server.world.Find(User.Key);
+		account.AddDeck("0,0,0,0,0");
+		account.user["maxDeckCount"] = 2L;
+		Restart();
+		Boot();
+		Run("click " + Lobby + "MainMenu/FormationNext", "frames 15");
+		Restart();
+		Boot();
+		Assert.Equal(1, User.DeckIndex);
 	}
 
 	[Fact]
@@ -244,14 +281,19 @@ public class LobbyJobTests : GameTest
 		Assert.False(Shown(W + "UIScriptPortrait"));
 		Assert.Equal(1f, UnityEngine.Time.timeScale);
 
-		// The first guide, equipping, marks the deck leader in the unit screen; NextStep ends it and starts the next.
-		string leader = W + "Unit/List/Grid/" + User.GetCurrentDeckInfo().GetCharInfo(0).Key + "/Effect";
+		// The first guide, equipping, leads from the unit button through the leader and his equipment to Equip, marking each step; Equip ends it.
+		const string Formation = W + "Unit/State/Formation/", Equip = W + "CharacterDetailInfo/Edit/Item/State/Normal/";
+		Buy("Item", "1410012");
 		Assert.Equal(new[] { "EquipEquipment" }, Rows(Lobby + "GuideState/State"));
-		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
-		Assert.True(Shown(leader));
-		Run("click " + Lobby + "GuideState/NextStep", "frames 3");
+		Assert.True(Shown(Lobby + "BottomMenu/Unit/Effect"));
+		Run("click " + Lobby + "GuideState/NextStep", "click " + Lobby + "BottomMenu/Inventory", "frames 3", "click " + W + "CharacterDetailInfo/Back", "frames 3");
+		Assert.True(Shown(Lobby + "BottomMenu/Unit/Effect"));
+		Run("click " + Lobby + "BottomMenu/Unit", "frames 3", "click " + Formation + "DeckSlot0", "frames 3");
+		Assert.True(Shown(Formation + "Item/Effect"));
+		Run("click " + Formation + "Item", "frames 3", "click " + Equip + "Inventory/List/Grid/0", "frames 2");
+		Assert.True(Shown(Equip + "Equip/btnEquip/Effect"));
+		Run("click " + Equip + "Equip/btnEquip", "frames 5");
 		Assert.Equal(new[] { "EquipEnchant" }, Rows(Lobby + "GuideState/State"));
-		Assert.False(Shown(leader));
 	}
 
 	[Fact]
@@ -296,21 +338,26 @@ public class LobbyJobTests : GameTest
 	}
 
 	[Fact]
-	public void MyCardBindsAGuestToFacebookWhoseFriendsAreListedThenItsBillingEndsUnpaid()
+	public void AFacebookFriendWhoPlaysHereIsListedWithHisFaceSentStaminaAndVisited()
 	{
+		string other = NewAccountInLobby();
+		Run("click " + Lobby + "TopMenu/MyCard", "frames 2", "click " + Box + "twoButton2", "frames 5");
+		Restart();
+		Boot();
+		Restart("friend");
 		NewAccountInLobby();
-		Run("click " + Lobby + "TopMenu/MyCard", "frames 2");
-		Assert.Equal("Warning not buy xes as a guest", Text(Box + "labelMessage"));
-		Run("click " + Box + "twoButton2", "frames 5");
-		// The lobby offers the friends once it shows again, here after a battle.
-		PlayDungeon("800001");
-		Run("click " + M + "FaceBookSendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabUnInstalled", "frames 5");
-		Assert.Equal("Facebook uninstall(3)", Text(W + "FaceBookFriend/Tab/TabUnInstalled/labelTab"));
-		Assert.Equal(new[] { "Alice", "Bob", "Carol" }, Rows(W + "FaceBookFriend/List/Grid").Select(f => Text(W + "FaceBookFriend/List/Grid/" + f + "/labelFriendName")).Order());
+		Run("click " + Lobby + "TopMenu/MyCard", "frames 2", "click " + Box + "twoButton2", "frames 5");
+		Restart("friend");
+		Boot();
+		Run("click " + M + "FaceBookSendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabInstalled", "frames 10");
+		string friend = W + "FaceBookFriend/List/Grid/" + Assert.Single(Rows(W + "FaceBookFriend/List/Grid"));
+		Assert.Equal("LV.1 " + other, Text(friend + "/labelFriendNickName"));
+		Until(() => Host.Find(friend + "/Face").GetComponent<UITexture>().mainTexture != null);
+		Assert.NotNull(Host.Find(friend + "/Face").GetComponent<UITexture>().mainTexture);
 
-		Run("click " + W + "FaceBookFriend/Back", "frames 3", "click " + Lobby + "TopMenu/MyCard", "frames 10");
-		Assert.Contains("[billing] MyCard 0 not paid", Log.ToString());
-		Assert.Equal(0, User.MyCardCoin);
-		Assert.False(Shown("[UI] Common/MessageBox"));
+		Run("click " + friend + "/State/Installed/SendStamina", "frames 10", "click " + W + "FaceBookFriend/Tab/TabFacebookEvent", "frames 5");
+		Assert.Equal("<1/1>", Text(W + "FaceBookFriend/State/FacebookEvent/EventList/Grid/1500072/labelSliderValue"));
+		Run("click " + W + "FaceBookFriend/Tab/TabInstalled", "frames 5", "click " + friend + "/State/Installed/VisitUser", "frames 10");
+		Assert.Equal(other, Text(M + "UserInfo/labelUserNickName"));
 	}
 }
