@@ -13,8 +13,11 @@ public class UnitJobTests : GameTest
 	public void TheUnitScreenSellsAHeroAndFeedsAnotherToEnchantThenUpgradesTheHero()
 	{
 		NewAccountInLobby();
-		Buy("Character", "1410007");
-		Buy("Character", "1410007");
+		// Two grade-B heroes, as a summon gives them.
+		Server.world.Find(User.Key).AddCharacter(100001);
+		Server.world.Find(User.Key).AddCharacter(100009);
+		Restart();
+		Boot();
 		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
 		string[] bought = Rows(Unit + "List/Grid").Skip(3).ToArray();
 		Assert.Equal(2, bought.Length);
