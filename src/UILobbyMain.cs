@@ -880,6 +880,7 @@ public class UILobbyMain : UIManager
 		btnHeroEvent.SetActive((null != Root.Instance.UserInfo && Root.Instance.UserInfo.haveHeroEvent));
 		if(btnHeroEvent.activeSelf)
 		{
+			UIHeroEvent.ShowDescription();
 			DataHeroEvent data = DataHeroEvent.GetByID((uint)Root.Instance.UserInfo.heroEventID);
 			if(null != data)
 			{

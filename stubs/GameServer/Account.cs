@@ -42,6 +42,8 @@ namespace GameServer
 		public HashSet<uint> recommended = new HashSet<uint>();
 		public DateTime attendanceDate;
 		public int attendanceCount;
+		/// <summary>The day of the comeback sheet (DataAttendance 1610001) that a returning user reached; 0 = not returning.</summary>
+		public int returnCount;
 		/// <summary>The day (from times.dungeonRetryDailyResetHour) that dungeonRetry counts.</summary>
 		public DateTime retryDay;
 		/// <summary>The dungeon entered last and the drops drawn for it ("dropInfoID,itemID,count").</summary>

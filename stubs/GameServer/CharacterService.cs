@@ -44,6 +44,7 @@ namespace GameServer
 			long gold = account.Add("gold", -call.world.ExtraInfo("prices", "combineCharacterByGrade", Grade(call, target).ToString()));
 			account.RemoveCharacter(target);
 			account.RemoveCharacter(material);
+			ChatSocketServer.Announce(Protocol.ChatMessageType.CombineCharacter, account.key, Combined(call, target));
 			return Reply(account.AddCharacter(Combined(call, target)), "gold", gold);
 		}
 
@@ -110,6 +111,7 @@ namespace GameServer
 			uint id = Combined(call, target);
 			target["characterID"] = id.ToString();
 			call.account.book.Add(id);
+			ChatSocketServer.Announce(Protocol.ChatMessageType.UpgradeCharacter, call.account.key, id);
 			return new JsonObject { ["characterID"] = id };
 		}
 

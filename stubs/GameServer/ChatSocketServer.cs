@@ -23,8 +23,10 @@ namespace GameServer
 		public static Func<uint, string> FindNickname;
 		/// <summary>The events (a JSON array) that every keep-alive answer carries; null sends none.</summary>
 		public static Func<string> Events;
-		/// <summary>The wheel of destiny counts that every keep-alive answer carries.</summary>
-		public static int WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount;
+		/// <summary>The wheel of destiny counts that every keep-alive answer carries: the heroes summoned on the server, and by each user.</summary>
+		public static int WheelOfDestinyTotalCount;
+		public static readonly Dictionary<uint, int> WheelOfDestinyCurrentCount = new Dictionary<uint, int>();
+		static readonly List<ChatSocketServer> servers = new List<ChatSocketServer>();
 
 		readonly IPAddress address;
 		readonly List<SocketConnection> connections = new List<SocketConnection>();
@@ -38,11 +40,43 @@ namespace GameServer
 			this.address = address;
 			listener = SocketConnection.Listen(address, port, Handle, Remove);
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			lock (servers)
+			{
+				servers.Add(this);
+			}
+		}
+
+		/// <summary>
+		/// A summon, combine or upgrade of a user (ChatMessageType GachaCharacter, CombineCharacter, UpgradeCharacter or GachaItem) with
+		/// the character or equipment id it made, as a line to everyone in chat; a summoned hero turns the wheel of destiny.
+		/// </summary>
+		public static void Announce(ChatMessageType type, uint userKey, uint id)
+		{
+			lock (servers)
+			{
+				if (type == ChatMessageType.GachaCharacter)
+				{
+					WheelOfDestinyTotalCount++;
+					WheelOfDestinyCurrentCount[userKey] = WheelOfDestinyCurrentCount.GetValueOrDefault(userKey) + 1;
+				}
+				string nickName = FindNickname?.Invoke(userKey) ?? string.Empty;
+				foreach (ChatSocketServer server in servers)
+				{
+					lock (server)
+					{
+						server.connections.ForEach(c => c.Send(ChatPacketType.SendMessage, (int)type, userKey, nickName, id.ToString()));
+					}
+				}
+			}
 		}
 
 		public void Stop()
 		{
 			listener.Stop();
+			lock (servers)
+			{
+				servers.Remove(this);
+			}
 			lock (this)
 			{
 				connections.ForEach(c => c.Close());
@@ -114,7 +148,7 @@ namespace GameServer
 					}
 					break;
 				case ChatPacketType.KeepAlive:
-					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount, Events?.Invoke() ?? string.Empty, string.Empty, false);
+					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount.GetValueOrDefault(connection.UserKey), Events?.Invoke() ?? string.Empty, string.Empty, false);
 					break;
 				case ChatPacketType.SendMessage:
 					string nickName, message;

@@ -23,7 +23,8 @@ namespace GameServer
 
 		/// <summary>
 		/// Counts "key,id,type,count,condition;..." (CompletionHelper's form). A completion that
-		/// reaches its COUNT waits for its reward, which goes to the mailbox.
+		/// reaches its COUNT waits for its reward (1), which goes to the mailbox; taking that mail
+		/// receives it (2).
 		/// </summary>
 		public static JsonArray Count(Account account, string completions)
 		{
@@ -41,7 +42,7 @@ namespace GameServer
 				if (count >= data.L("COUNT"))
 				{
 					row["rewardState"] = 1L;
-					account.AddMail(1, data.L("REWARD_TYPE"), data.S("REWARD_VALUE"), data.S("NAME"), data.S("DESC"));
+					account.AddMail(1, data.L("REWARD_TYPE"), data.S("REWARD_VALUE"), data.S("NAME"), data.S("DESC"))["completionID"] = data.L("ID");
 				}
 				result.Add(new JsonObject { ["completionKey"] = row["completionKey"].DeepClone(), ["completionID"] = row["completionID"].DeepClone(), ["count"] = count });
 			}

@@ -23,7 +23,7 @@ namespace GameServer
 			return new JsonObject { ["mails"] = call.account.mails.DeepClone() };
 		}
 
-		/// <summary>(mailKey): takes the mail and what it holds, once.</summary>
+		/// <summary>(mailKey): takes the mail and what it holds, once; a mission's reward mail marks its reward received.</summary>
 		public static JsonObject confirmMail(Call call)
 		{
 			JsonObject mail = call.account.mails.Select(m => (JsonObject)m).FirstOrDefault(m => Account.Num(m["mailKey"]) == call.N(0));
@@ -32,6 +32,11 @@ namespace GameServer
 				throw new ApiError(ErrorCode.ERROR_GAME_MAIL_ALREADY);
 			}
 			call.account.mails.Remove(mail);
+			JsonObject completion = mail["completionID"] == null ? null : Account.Find(call.account.completions, "completionID", Account.Num(mail["completionID"]));
+			if (completion != null)
+			{
+				completion["rewardState"] = 2L;
+			}
 			JsonObject reply = new JsonObject { ["mailKey"] = call.N(0), ["goodsType"] = 0, ["goods"] = 0, ["rewardCharacterInfos"] = new JsonArray(), ["rewardItemInfos"] = new JsonArray() };
 			if (Account.Num(mail["subType"]) != 0)
 			{

@@ -63,6 +63,7 @@ namespace GameServer
 			JsonObject reply = new JsonObject();
 			List<JsonObject> added = Summon(call, "DataActor", reply).Select(id => call.account.AddCharacter(uint.Parse(id))).ToList();
 			call.account.gachaCount += added.Count;
+			added.ForEach(c => ChatSocketServer.Announce(ChatMessageType.GachaCharacter, call.account.key, uint.Parse((string)c["characterID"])));
 			reply["characterKeys"] = string.Join(",", added.Select(c => (string)c["characterKey"]));
 			reply["characterIDs"] = string.Join(",", added.Select(c => (string)c["characterID"]));
 			return reply;

@@ -90,15 +90,26 @@ namespace GameServer
 
 		/// <summary>
 		/// Counts the first call of a day (a new month starts the sheet again) and mails that day's
-		/// DataAttendance reward (row 1600000 + month; past the sheet, rewards.attendanceOverSheet gold).
+		/// DataAttendance reward (row 1600000 + month; past the sheet, rewards.attendanceOverSheet gold),
+		/// the hero event's reward of that day (DataHeroEvent, one a day of the event) and, for a user
+		/// back after a week or more away, that day's comeback reward (row 1610001, one a day).
 		/// </summary>
 		public static JsonObject attendance(Call call)
 		{
 			Account account = call.account;
 			DateTime today = DateTime.Today;
 			bool isUpdate = account.attendanceDate != today;
+			var comeback = call.data.Row("DataAttendance", 1610001);
+			var heroEvents = call.data.Rows("DataHeroEvent");
 			if (isUpdate)
 			{
+				bool isBack = account.attendanceDate != default && (today - account.attendanceDate).TotalDays >= 7;
+				account.returnCount = isBack ? 1 : account.returnCount > 0 && account.returnCount < comeback.List("REWARD_TYPE").Length ? account.returnCount + 1 : 0;
+				if (account.returnCount > 0)
+				{
+					int back = account.returnCount - 1;
+					account.AddMail(6, long.Parse(comeback.List("REWARD_TYPE")[back]), comeback.List("REWARD_VALUE", ';')[back], comeback.List("NAME")[back], string.Empty);
+				}
 				account.attendanceCount = account.attendanceDate.Month == today.Month && account.attendanceDate.Year == today.Year ? account.attendanceCount + 1 : 1;
 				account.attendanceDate = today;
 				var sheet = call.data.Row("DataAttendance", 1600000 + today.Month);
@@ -107,13 +118,19 @@ namespace GameServer
 				int day = account.attendanceCount - 1;
 				account.AddMail(6, onSheet ? long.Parse(types[day]) : (long)EGoodsType.Gold, onSheet ? sheet.List("REWARD_VALUE", ';')[day] : call.world.ExtraInfo("rewards", "attendanceOverSheet").ToString(),
 					onSheet ? sheet.List("NAME")[day] : "MSG_GOLD", string.Empty);
+				string[] heroRewards = heroEvents.Count > 0 ? heroEvents[0].List("REWARD_TYPE") : new string[0];
+				if (day < heroRewards.Length)
+				{
+					// DataHeroEvent.REWARD_TYPE: 1 a character, 2 equipment, 3 material.
+					long goodsType = new[] { 0L, (long)EGoodsType.Character, (long)EGoodsType.Equipment, (long)EGoodsType.Material }[int.Parse(heroRewards[day])];
+					account.AddMail(6, goodsType, heroEvents[0].List("REWARD_VALUE", ';')[day], "HERO_EVENT_REWARD", string.Empty);
+				}
 			}
-			var heroEvents = call.data.Rows("DataHeroEvent");
 			return new JsonObject
 			{
 				["isUpdate"] = isUpdate ? 1 : 0, ["attendanceCount"] = account.attendanceCount,
 				["heroEventID"] = heroEvents.Count > 0 ? heroEvents[0].L("ID") : 0, ["nextHeroEventID"] = heroEvents.Count > 1 ? heroEvents[1].L("ID") : 0,
-				["heroEventCount"] = heroEvents.Count > 0 ? account.attendanceCount : 0, ["returnCount"] = 0
+				["heroEventCount"] = heroEvents.Count > 0 ? account.attendanceCount : 0, ["returnCount"] = account.returnCount
 			};
 		}
 

@@ -133,7 +133,10 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>For the chat keep-alive: an event dungeon for each battle area of the data with an EVENT_TYPE, running from yesterday for a week.</summary>
+		/// <summary>
+		/// For the chat keep-alive: an event dungeon for each battle area of the data with an EVENT_TYPE, running from yesterday for a week,
+		/// and the login event's days (the attendance rows of DataCompletion's events), running as their rows say; a notice names the event dungeons open.
+		/// </summary>
 		public string Events()
 		{
 			JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
@@ -146,6 +149,16 @@ namespace GameServer
 					["startTime"] = DateTime.Now.AddDays(-1).ToString(Account.DateFormat), ["endTime"] = DateTime.Now.AddDays(7).ToString(Account.DateFormat)
 				};
 				events.Add(new JsonObject { ["eventKey"] = area.L("ID"), ["mainType"] = 2, ["subType"] = 0, ["storeType"] = "", ["language"] = "", ["contents"] = contents.ToJsonString(options) });
+			}
+			foreach (Dictionary<string, string> day in data.Rows("DataCompletion").Where(r => r.L("CATEGORY") == 2 && r.L("TYPE") == 39))
+			{
+				JsonObject contents = new JsonObject { ["startTime"] = day.S("START_TIME"), ["endTime"] = day.S("END_TIME") };
+				events.Add(new JsonObject { ["eventKey"] = day.L("ID"), ["mainType"] = 1, ["subType"] = 0, ["storeType"] = "", ["language"] = "", ["contents"] = contents.ToJsonString(options) });
+			}
+			string[] running = data.Rows("DataBattleArea").Where(r => r.L("EVENT_TYPE") > 0).Select(r => r.S("NAME")).ToArray();
+			if (running.Length > 0)
+			{
+				events.Add(new JsonObject { ["eventKey"] = 0, ["mainType"] = 0, ["subType"] = 0, ["storeType"] = "", ["language"] = "", ["contents"] = "Now on: " + string.Join(", ", running) });
 			}
 			return events.ToJsonString(options);
 		}
