@@ -896,6 +896,14 @@ public class CompletionHelper
 			Send( level );
 		}
 		
+		// The tutorial ends with its last mission.
+		List<CompletionInfo> tutorial = Root.Instance.UserInfo.GetCompletionByCategory( (int)ECompletionCategory.Tutorial );
+		if( !Root.Instance.UserInfo.isCompleteTutorial && tutorial.Count > 0 && tutorial.TrueForAll( c => c.rewardState != (int)EMissionState.NotCompleted ) )
+		{
+			Root.Instance.UserInfo.isCompleteTutorial = true;
+			Messenger.Broadcast( "OnCompleteTutorial", MessengerMode.DONT_REQUIRE_LISTENER );
+		}
+		
 		Messenger.Broadcast( "RefreshInfo", MessengerMode.DONT_REQUIRE_LISTENER );
 		Messenger.Broadcast("OnUpdateCompletion", MessengerMode.DONT_REQUIRE_LISTENER );
 		Messenger.Broadcast("RefreshServeQuest", MessengerMode.DONT_REQUIRE_LISTENER );

@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: CompletionService (missions and events counted from DataCompletion).
+using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -22,9 +23,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Counts "key,id,type,count,condition;..." (CompletionHelper's form). A completion that
-		/// reaches its COUNT waits for its reward (1), which goes to the mailbox; taking that mail
-		/// receives it (2).
+		/// Counts "key,id,type,count,condition;..." (CompletionHelper's form); attendance (type 39) once a day. A completion that
+		/// reaches its COUNT waits for its reward (1), which goes to the mailbox (if it has one); taking
+		/// that mail receives it (2).
 		/// </summary>
 		public static JsonArray Count(Account account, string completions)
 		{
@@ -33,18 +34,30 @@ namespace GameServer
 			{
 				JsonObject row = Account.Find(Rows(account), "completionID", entry[1]);
 				var data = account.world.data.Row("DataCompletion", entry[1]);
-				if (row == null || Account.Num(row["rewardState"]) != 0)
+				if (row == null || Account.Num(row["rewardState"]) != 0 || data.L("TYPE") == 39 && (string)row["countDay"] == DateTime.Today.ToString("yyyyMMdd"))
 				{
 					continue;
+				}
+				if (data.L("TYPE") == 39)
+				{
+					row["countDay"] = DateTime.Today.ToString("yyyyMMdd");
 				}
 				long count = System.Math.Min(data.L("COUNT"), Account.Num(row["count"]) + long.Parse(entry[3]));
 				row["count"] = count;
 				if (count >= data.L("COUNT"))
 				{
 					row["rewardState"] = 1L;
-					account.AddMail(1, data.L("REWARD_TYPE"), data.S("REWARD_VALUE"), data.S("NAME"), data.S("DESC"))["completionID"] = data.L("ID");
+					if (data.L("REWARD_TYPE") != 0)
+					{
+						account.AddMail(1, data.L("REWARD_TYPE"), data.S("REWARD_VALUE"), data.S("NAME"), data.S("DESC"))["completionID"] = data.L("ID");
+					}
 				}
 				result.Add(new JsonObject { ["completionKey"] = row["completionKey"].DeepClone(), ["completionID"] = row["completionID"].DeepClone(), ["count"] = count });
+			}
+			// The tutorial (CATEGORY 0) ends with its last mission.
+			if (account.world.data.Rows("DataCompletion").Where(d => d.L("CATEGORY") == 0).All(d => Account.Num(Account.Find(account.completions, "completionID", d["ID"])["rewardState"]) != 0))
+			{
+				account.user["isCompleteTutorial"] = true;
 			}
 			return result;
 		}

@@ -57,11 +57,11 @@ namespace GameServer
 			return Enumerable.Range(0, (int)shop.L("VALUE")).Select(i => call.world.Summon(table)).ToList();
 		}
 
-		/// <summary>(shopID, tutorial): VALUE characters.</summary>
+		/// <summary>(shopID, tutorial complete): VALUE characters; in the tutorial, the nation's first hero (DataNation ACTOR_ID).</summary>
 		public static JsonObject buyCharacter(Call call)
 		{
 			JsonObject reply = new JsonObject();
-			List<JsonObject> added = Summon(call, "DataActor", reply).Select(id => call.account.AddCharacter(uint.Parse(id))).ToList();
+			List<JsonObject> added = Summon(call, "DataActor", reply).Select(id => call.account.AddCharacter(uint.Parse(call.N(1) != 0 ? id : call.data.Row("DataNation", ((ENation)call.account.Get("selectedNation")).ToString().ToUpper()).List("ACTOR_ID")[0]))).ToList();
 			call.account.gachaCount += added.Count;
 			added.ForEach(c => ChatSocketServer.Announce(ChatMessageType.GachaCharacter, call.account.key, uint.Parse((string)c["characterID"])));
 			reply["characterKeys"] = string.Join(",", added.Select(c => (string)c["characterKey"]));

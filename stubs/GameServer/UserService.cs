@@ -26,7 +26,7 @@ namespace GameServer
 
 		/// <summary>
 		/// (nickname, nation, profile, language, deviceModel, signatures...): a nickname is taken
-		/// once; the user starts with the nation's characters (DataNation ACTOR_ID) in one deck.
+		/// once; the user starts with the nation's characters (DataNation ACTOR_ID) in one deck, in the tutorial.
 		/// </summary>
 		public static JsonObject createUser(Call call)
 		{
@@ -45,7 +45,7 @@ namespace GameServer
 				["cash"] = 100L, ["gold"] = 10000L, ["allyPoint"] = 0L, ["skullRing"] = 0L, ["trophy"] = 0L, ["silver"] = 0L, ["gem"] = 0L, ["eventMaterial"] = 0L, ["myCardCoin"] = 0L,
 				["vipExp"] = 0L, ["stamina"] = 50L, ["maxStamina"] = 50L, ["staminaUpdateTime"] = now, ["pstamina"] = 5L, ["maxPStamina"] = 5L, ["pstaminaUpdateTime"] = now,
 				["characterInventoryCount"] = 30L, ["itemInventoryCount"] = 50L, ["selectedDeckKey"] = 0L, ["maxDeckCount"] = 1L, ["maxAllyCount"] = 20L, ["lastDungeonID"] = 800001L,
-				["isCompleteTutorial"] = true, ["isCompletedBootCamp"] = false, ["selectedNation"] = (long)nation, ["nations"] = 1L << nation,
+				["isCompleteTutorial"] = false, ["isCompletedBootCamp"] = false, ["selectedNation"] = (long)nation, ["nations"] = 1L << nation,
 				["arenaTitle"] = 0L, ["guildKey"] = 0L, ["guildAlert"] = 0L, ["recommendation"] = 0L, ["nationSkillUserLevel"] = 0L,
 				["nationSkillLevels"] = string.Join(",", nationRow.List("SKILL_ID").Select(s => "0")), ["dungeonTicketCount"] = 5L,
 				["dungeonRatings"] = string.Join(",", call.data.Rows("DataDungeon").Where(d => d.L("ID") / 10000 == 80).Select(d => "0")),

@@ -74,14 +74,23 @@ public abstract class GameTest : IDisposable
 		return Play("01.Logo", "frames 400", "click Intro/Window/TouchScreen", "frames 30");
 	}
 
-	// A new account made on this device as a player makes one (nation, nickname, the prologue skipped), standing in the lobby; returns its nickname.
-	protected string NewAccountInLobby()
+	// A new account made on this device as a player makes one (nation, nickname, the prologue skipped), standing in the lobby in its tutorial; returns its nickname.
+	protected string NewAccountInTutorial()
 	{
 		string nickname = "Hero" + ++accounts;
 		Boot();
 		Run("click Openning/SelectCharacter/SaintWest", "frames 60", "click Openning/CharacterInfo/SelectCharacter", "frames 1");
 		Run("type Openning/CreateNickname/Input " + nickname, "click Openning/CreateNickname/Confirm", "frames 60");
 		Run("click [Scene] PrologueBattle/Prologue/Skip", "frames 600");
+		return nickname;
+	}
+
+	// A new account with its tutorial done as a player does it: the free first hero summoned in the shop (no question asked); returns its nickname.
+	protected string NewAccountInLobby()
+	{
+		string nickname = NewAccountInTutorial();
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabCharacter", "frames 5", "click " + W + "Shop/State/Character/List/Grid/1420001/Buy", "frames 10",
+			"click " + W + "SummonSequence/Confirm", "frames 2", "click " + W + "Shop/Back", "frames 5");
 		return nickname;
 	}
 

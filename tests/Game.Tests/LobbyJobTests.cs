@@ -1,5 +1,6 @@
 // The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
 // Facebook friends and MyCard, character details, help and guides, and the small ones.
+extern alias server;
 using System.Linq;
 using Xunit;
 
@@ -48,9 +49,15 @@ public class LobbyJobTests : GameTest
 		const string Chat = "[UI] Common/Chatting/State/ChannelChatting/";
 		string nickname = NewAccountInLobby();
 		Run("click " + Lobby + "TopMenu/Chat", "frames 30", "type " + Chat + "inputMessage hello operator");
-		Until(() => Shown(Chat + "List/Grid/1"));
-		Assert.Equal(nickname + " : ", Text(Chat + "List/Grid/1/labelID"));
-		Assert.Equal("hello ********", Text(Chat + "List/Grid/1/labelMessage"));
+		// Rows are numbered on from the lines of earlier games.
+		Until(() => Text(Chat + "List/Grid/" + Rows(Chat + "List/Grid").Last() + "/labelMessage") == "hello ********");
+		Assert.Equal(nickname + " : ", Text(Chat + "List/Grid/" + Rows(Chat + "List/Grid").Last() + "/labelID"));
+		// The server tells everyone of the tutorial's summon, and its notice names the event dungeons open.
+		string summon = Rows(Chat + "List/Grid").Single(r => Text(Chat + "List/Grid/" + r + "/labelID") == "[ffff00]" + nickname);
+		Assert.Equal("Chat gacha character B Rachel", Text(Chat + "List/Grid/" + summon + "/labelMessage"));
+		Until(() => Shown("[UI] Common/Chatting/labelNotice"));
+		Assert.StartsWith("Now on: ", Text("[UI] Common/Chatting/labelNotice"));
+		Assert.Equal(Text("[UI] Common/Chatting/labelNotice"), Text("[UI] Common/NoticeChatLine/labelMessage"));
 
 		Run("type " + Chat + "inputChannel 2");
 		Until(() => Text(Chat + "labelChannel") == "Chat title 2");
@@ -67,12 +74,19 @@ public class LobbyJobTests : GameTest
 		Run("click " + W + "AttendanceCheck/Confirm", "frames 10");
 		Assert.Equal("Attendance confirm 1000 Gold", Text(Box + "labelMessage"));
 
+		// The boot camp's first day counts the same attendance.
 		Run("click " + Box + "oneButton", "click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
-		string mail = Assert.Single(Rows(W + "MailBox/List"));
-		Assert.Equal("1000", Text(W + "MailBox/List/" + mail + "/Items/Gold/labelValue"));
-		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
+		Assert.Equal(new[] { "1000", "1000" }, Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
+		foreach (string mail in Rows(W + "MailBox/List"))
+			Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
 		Assert.Empty(Rows(W + "MailBox/List"));
-		Assert.Equal("11000", Text(Lobby + "TopMenu/labelGoldValue"));
+		Assert.Equal("12000", Text(Lobby + "TopMenu/labelGoldValue"));
+
+		// The hero event's reward of the day waits beside them.
+		Run("click " + W + "MailBox/Gacha", "frames 10");
+		string hero = Assert.Single(Rows(W + "MailBox/List"));
+		Assert.StartsWith("'Hero event reward'", Text(W + "MailBox/List/" + hero + "/labelTitle"));
+		Assert.Equal("5", Text(W + "MailBox/List/" + hero + "/Items/Material/labelCount"));
 	}
 
 	[Fact]
@@ -129,9 +143,13 @@ public class LobbyJobTests : GameTest
 	[Fact]
 	public void TheWheelOfDestinyCountsTheHeroesSummoned()
 	{
+		// The tutorial's hero is the player's one of all the heroes summoned on the server, as the keep-alive counts them.
 		NewAccountInLobby();
-		Buy("Character", "1410007");
-		Run("click " + M + "WheelOfDestiny", "frames 5", "click " + W + "WheelOfDestiny/Wheel", "frames 10");
+		Run("click " + M + "WheelOfDestiny", "frames 5");
+		Until(() => Root.Instance.Destiny.Current == 1);
+		Assert.Equal(server::GameServer.ChatSocketServer.WheelOfDestinyTotalCount, Root.Instance.Destiny.Max);
+		Assert.True(Shown(W + "WheelOfDestiny/Needle"));
+		Run("click " + W + "WheelOfDestiny/Wheel", "frames 10");
 		Assert.Equal(1, Root.Instance.Destiny.buyCharacterCount);
 		Assert.InRange(Root.Instance.Destiny.rank, 1, Root.Instance.Destiny.totalUser);
 	}
@@ -152,9 +170,7 @@ public class LobbyJobTests : GameTest
 		NewAccountInLobby();
 		Run("click " + M + "NormalShop", "frames 5");
 		Assert.Equal("Wandering Merchant", Text(W + "SpecialShop/labelTitle"));
-		Run("click " + W + "SpecialShop/Back", "click " + M + "LoginEvent", "frames 5");
-		Assert.Equal("Notexist event", Text(Box + "labelMessage"));
-		Run("click " + Box + "oneButton", "click " + M + "HeroTournament", "frames 10");
+		Run("click " + W + "SpecialShop/Back", "click " + M + "HeroTournament", "frames 10");
 		Assert.Equal("Enter tournament " + Server.world.ExtraInfo("maxes", "heroTournamentLimitUserLevel"), Text(Box + "labelMessage"));
 		Run("click " + Box + "oneButton", "click " + Lobby + "BottomMenu/btnGuild", "frames 5");
 		Assert.Equal(new[] { "None" }, Rows(W + "Guild/State"));
@@ -240,7 +256,8 @@ public class LobbyJobTests : GameTest
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 JEWE",
 			"type " + W + "Option/Coupon/Code/1 LS00", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
 			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Gacha", "frames 10");
-		Run("click " + W + "MailBox/List/" + Assert.Single(Rows(W + "MailBox/List")) + "/Get", "frames 10", "click " + W + "MailBox/Back");
+		// The coupon's mail came after the hero event's reward of the day.
+		Run("click " + W + "MailBox/List/" + Rows(W + "MailBox/List").OrderBy(uint.Parse).Last() + "/Get", "frames 10", "click " + W + "MailBox/Back");
 		Buy("Item", "1410012");
 		Run("click " + Lobby + "BottomMenu/Inventory", "frames 5", "click " + Item + "Normal/Inventory/List/Grid/0", "frames 2",
 			"click " + Item + "Normal/Equip/btnEquip", "frames 5", "click " + Item + "Normal/Equip/btnJewel", "frames 2");

@@ -13,7 +13,8 @@ public class UnitJobTests : GameTest
 		Buy("Character", "1410007");
 		Buy("Character", "1410007");
 		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
-		string[] bought = Rows(Unit + "List/Grid").Skip(3).ToArray();
+		// After the nation's three heroes and the tutorial's.
+		string[] bought = Rows(Unit + "List/Grid").Skip(4).ToArray();
 		Assert.Equal(2, bought.Length);
 
 		Run("click " + Unit + "State/Formation/Sell", "frames 2", "click " + Unit + "List/Grid/" + bought[0], "frames 2");
