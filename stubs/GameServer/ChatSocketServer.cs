@@ -1,9 +1,11 @@
 // Stand-in for the game's chat sockets: the chat manager and the chat server on one port, in the packet form of src/Protocol.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Protocol;
 
 namespace GameServer
@@ -25,7 +27,7 @@ namespace GameServer
 		public static Func<string> Events;
 		/// <summary>The wheel of destiny counts that every keep-alive answer carries: the heroes summoned on the server, and by each user.</summary>
 		public static int WheelOfDestinyTotalCount;
-		public static readonly Dictionary<uint, int> WheelOfDestinyCurrentCount = new Dictionary<uint, int>();
+		public static readonly ConcurrentDictionary<uint, int> WheelOfDestinyCurrentCount = new ConcurrentDictionary<uint, int>();
 		static readonly List<ChatSocketServer> servers = new List<ChatSocketServer>();
 
 		readonly IPAddress address;
@@ -52,22 +54,26 @@ namespace GameServer
 		/// </summary>
 		public static void Announce(ChatMessageType type, uint userKey, uint id)
 		{
-			lock (servers)
+			if (type == ChatMessageType.GachaCharacter)
 			{
-				if (type == ChatMessageType.GachaCharacter)
+				Interlocked.Increment(ref WheelOfDestinyTotalCount);
+				WheelOfDestinyCurrentCount.AddOrUpdate(userKey, 1, (key, count) => count + 1);
+			}
+			string nickName = FindNickname?.Invoke(userKey) ?? string.Empty;
+			// Sent apart from the caller, which may hold the world that a chat packet waits for.
+			ThreadPool.QueueUserWorkItem(state =>
+			{
+				lock (servers)
 				{
-					WheelOfDestinyTotalCount++;
-					WheelOfDestinyCurrentCount[userKey] = WheelOfDestinyCurrentCount.GetValueOrDefault(userKey) + 1;
-				}
-				string nickName = FindNickname?.Invoke(userKey) ?? string.Empty;
-				foreach (ChatSocketServer server in servers)
-				{
-					lock (server)
+					foreach (ChatSocketServer server in servers)
 					{
-						server.connections.ForEach(c => c.Send(ChatPacketType.SendMessage, (int)type, userKey, nickName, id.ToString()));
+						lock (server)
+						{
+							server.connections.ForEach(c => c.Send(ChatPacketType.SendMessage, (int)type, userKey, nickName, id.ToString()));
+						}
 					}
 				}
-			}
+			});
 		}
 
 		public void Stop()

@@ -1,5 +1,5 @@
-// The lobby's missions and events, each run as a player runs it: the tutorial, the achievement menu's missions, the hero and login
-// events, the boot camp and the comeback.
+// The lobby's missions and events, each run as a player runs it: the tutorial, the achievement menu's missions, the serve quest, the
+// hero and login events, the boot camp and the comeback.
 using System;
 using System.Linq;
 using Player;
@@ -51,6 +51,18 @@ public class MissionJobTests : GameTest
 		Run("click " + W + "Mission/Back", "click " + W + "MenuAchievement/Back", "frames 2");
 		Assert.False(Shown(W + "MenuAchievement"));
 		Assert.Contains("btnMain (on)", Run("dump " + Lobby + "BottomMenu/btnMain"));
+	}
+
+	[Fact]
+	public void TheServeQuestCountsTheClearOfItsDungeonAndPaysByMail()
+	{
+		NewAccountInLobby();
+		PlayDungeon("800001");
+		PlayDungeon("800002");
+		// Its one quest done, the serve quests are closed.
+		Assert.False(Shown(M + "Quest/ShowServeQuest"));
+		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
+		Assert.Contains("800", Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
 	}
 
 	[Fact]
