@@ -73,7 +73,9 @@ namespace GameServer
 		public static JsonObject buyItem(Call call)
 		{
 			JsonObject reply = new JsonObject();
-			reply["items"] = string.Join(";", Summon(call, "DataEquipment", reply).SelectMany(id => call.account.AddItem(uint.Parse(id), 1)));
+			List<string> ids = Summon(call, "DataEquipment", reply);
+			ids.ForEach(id => ChatSocketServer.Announce(ChatMessageType.GachaItem, call.account.key, uint.Parse(id)));
+			reply["items"] = string.Join(";", ids.SelectMany(id => call.account.AddItem(uint.Parse(id), 1)));
 			return reply;
 		}
 
