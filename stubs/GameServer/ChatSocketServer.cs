@@ -1,9 +1,11 @@
 // Stand-in for the game's chat sockets: the chat manager and the chat server on one port, in the packet form of src/Protocol.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using Protocol;
 
 namespace GameServer
@@ -23,8 +25,10 @@ namespace GameServer
 		public static Func<uint, string> FindNickname;
 		/// <summary>The events (a JSON array) that every keep-alive answer carries; null sends none.</summary>
 		public static Func<string> Events;
-		/// <summary>The wheel of destiny counts that every keep-alive answer carries.</summary>
-		public static int WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount;
+		/// <summary>The wheel of destiny counts that every keep-alive answer carries: the heroes summoned on the server, and by each user.</summary>
+		public static int WheelOfDestinyTotalCount;
+		public static readonly ConcurrentDictionary<uint, int> WheelOfDestinyCurrentCount = new ConcurrentDictionary<uint, int>();
+		static readonly List<ChatSocketServer> servers = new List<ChatSocketServer>();
 
 		readonly IPAddress address;
 		readonly List<SocketConnection> connections = new List<SocketConnection>();
@@ -38,11 +42,47 @@ namespace GameServer
 			this.address = address;
 			listener = SocketConnection.Listen(address, port, Handle, Remove);
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			lock (servers)
+			{
+				servers.Add(this);
+			}
+		}
+
+		/// <summary>
+		/// A summon, combine or upgrade of a user (ChatMessageType GachaCharacter, CombineCharacter, UpgradeCharacter or GachaItem) with
+		/// the character or equipment id it made, as a line to everyone in chat; a summoned hero turns the wheel of destiny.
+		/// </summary>
+		public static void Announce(ChatMessageType type, uint userKey, uint id)
+		{
+			if (type == ChatMessageType.GachaCharacter)
+			{
+				Interlocked.Increment(ref WheelOfDestinyTotalCount);
+				WheelOfDestinyCurrentCount.AddOrUpdate(userKey, 1, (key, count) => count + 1);
+			}
+			string nickName = FindNickname?.Invoke(userKey) ?? string.Empty;
+			// Sent apart from the caller, which may hold the world that a chat packet waits for.
+			ThreadPool.QueueUserWorkItem(state =>
+			{
+				lock (servers)
+				{
+					foreach (ChatSocketServer server in servers)
+					{
+						lock (server)
+						{
+							server.connections.ForEach(c => c.Send(ChatPacketType.SendMessage, (int)type, userKey, nickName, id.ToString()));
+						}
+					}
+				}
+			});
 		}
 
 		public void Stop()
 		{
 			listener.Stop();
+			lock (servers)
+			{
+				servers.Remove(this);
+			}
 			lock (this)
 			{
 				connections.ForEach(c => c.Close());
@@ -114,7 +154,7 @@ namespace GameServer
 					}
 					break;
 				case ChatPacketType.KeepAlive:
-					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount, Events?.Invoke() ?? string.Empty, string.Empty, false);
+					connection.Send(ChatPacketType.KeepAlive, WheelOfDestinyTotalCount, WheelOfDestinyCurrentCount.GetValueOrDefault(connection.UserKey), Events?.Invoke() ?? string.Empty, string.Empty, false);
 					break;
 				case ChatPacketType.SendMessage:
 					string nickName, message;
