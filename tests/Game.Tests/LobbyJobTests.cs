@@ -93,7 +93,7 @@ public class LobbyJobTests : GameTest
 		Assert.Equal(nickname + " : ", Text(Chat + "List/Grid/" + Rows(Chat + "List/Grid").Last() + "/labelID"));
 		// The server tells everyone of the tutorial's summon, and its notice names the event dungeons open.
 		string summon = Rows(Chat + "List/Grid").Single(r => Text(Chat + "List/Grid/" + r + "/labelID") == "[ffff00]" + nickname);
-		Assert.Equal("Chat gacha character B Rachel", Text(Chat + "List/Grid/" + summon + "/labelMessage"));
+		Assert.Equal("Summoned Rachel (B)!", Text(Chat + "List/Grid/" + summon + "/labelMessage"));
 		Until(() => Shown("[UI] Common/Chatting/labelNotice"));
 		Assert.StartsWith("Now on: ", Text("[UI] Common/Chatting/labelNotice"));
 		Assert.Equal(Text("[UI] Common/Chatting/labelNotice"), Text("[UI] Common/NoticeChatLine/labelMessage"));

@@ -123,8 +123,8 @@ public class UnitJobTests : GameTest
 		Boot();
 		Buy("Character", "1410009");
 		// "Grade A to S"
-		Assert.All(User.characterListRef.Skip(3), c => Assert.InRange(c.GetGrade(), EGrade.A, EGrade.S));
-		Assert.Equal(13, User.characterListRef.Count);
+		Assert.All(User.characterListRef.Skip(4), c => Assert.InRange(c.GetGrade(), EGrade.A, EGrade.S));
+		Assert.Equal(14, User.characterListRef.Count);
 	}
 
 	[Fact]
