@@ -275,9 +275,10 @@ public class UISelectDungeonNew : UIManager
                     isLock = true;
                 }
 
-                // A dungeon with an open trigger moves the default to the trigger id when it is
-                // higher, and sets the selected index to this row whether or not it is locked.
-                defaultSelectID = (defaultSelectID <= dungeonData.GetOPEN_TRIGGER_DUNGEON_ID().GetID()) ? dungeonData.GetOPEN_TRIGGER_DUNGEON_ID().GetID() : defaultSelectID;
+                // A dungeon with an open trigger moves the default to itself while the default is
+                // not above the trigger id, and sets the selected index to this row whether or not
+                // it is locked.
+                defaultSelectID = (defaultSelectID <= dungeonData.GetOPEN_TRIGGER_DUNGEON_ID().GetID()) ? dungeonData.GetID() : defaultSelectID;
                 selectedDungeonIdx = i;
             }
             else
@@ -1007,6 +1008,7 @@ public class UISelectDungeonNew : UIManager
         uiDropInfo.gameObject.SetActive(true);
 
         Messenger.Broadcast("RefreshInfo", MessengerMode.DONT_REQUIRE_LISTENER);
+        Messenger.Broadcast("OnRefreshTopMenu", MessengerMode.DONT_REQUIRE_LISTENER);
         Messenger.Broadcast("OnBuildInventoryAll", MessengerMode.DONT_REQUIRE_LISTENER);
         Messenger.Broadcast("RefreshMaterialCraft", MessengerMode.DONT_REQUIRE_LISTENER);
         UIMaterialCraft.callbackFinishCraft();

@@ -62,6 +62,7 @@ public class BattleJobTests : GameTest
 		Assert.Equal("10", Text(W + "InstantDropInfo/labelExp"));
 		Assert.Equal("100", Text(W + "InstantDropInfo/labelGold"));
 		Assert.Equal(10200, User.Gold);
+		Assert.Equal("10200", Text(Lobby + "TopMenu/labelGoldValue"));
 		Assert.NotEmpty(Rows(W + "InstantDropInfo/Grid"));
 		Assert.Equal("4", Text(W + "SelectDungeonNew/Ticket/labelDungeonTicketCount"));
 		Assert.Equal(40, User.Stamina);
@@ -161,6 +162,10 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 		NewAccountInLobby();
 		foreach (string dungeon in new[] { "800001", "800002", "800003" })
 			PlayDungeon(dungeon);
+		Run("click " + W + "SelectAlly/Back", "click " + W + "SelectDungeonNew/Back", "frames 3", "click " + W + "SelectBattleArea/Region/SAINTWEST/ItemArea/1/BtnState/Active", "frames 5");
+		Assert.Equal(new[] { "Selected" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/840001/State"));
+		Assert.Equal("4", Text(W + "SelectDungeonNew/labelCostStamina"));
+		Assert.Equal(new[] { "Normal" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/840002/DungeonState"));
 		LeaveDungeons();
 		Run("click " + M + "TreasureIsland", "frames 5");
 		Assert.Equal("Treasure Cave", Text(W + "TreasureIsland/labelName"));
