@@ -253,10 +253,15 @@ public class LobbyJobTests : GameTest
 		Run("click [UI] Common/CharacterDetailInfo/Back", "frames 2");
 		Assert.False(Shown("[UI] Common/CharacterDetailInfo"));
 
-		// A drag over the lobby pans its camera against the finger and zooms it.
+		// The square's actor has played its lobby sequence (Idle, then ShowJump once), and the controller put itself away.
+		Assert.Equal(UnityEngine.WrapMode.Loop, Host.Find(Lobby + "Square/Actor/Human_Baraka01").GetComponent<UnityEngine.Animation>()["Idle"].wrapMode);
+		Assert.False(Host.Find(Lobby + "Square/ActorAction").activeSelf);
+
+		// A drag over the lobby pans its camera against the finger and zooms it; the square's actor turns to the camera.
 		Run("drag " + Lobby + "Drag -20 50", "frames 1");
 		Assert.Equal(2f, Host.Find(Lobby + "LobbyCamera").transform.position.x, 3);
 		Assert.Equal(55f, Host.Find(Lobby + "LobbyCamera/Camera Front").GetComponent<UnityEngine.Camera>().fieldOfView, 3);
+		Assert.Equal(90f, Host.Find(Lobby + "Square/Actor").transform.localEulerAngles.y, 1);
 
 		// With a second deck, the deck chosen in the lobby is the one the next start shows.
 		server::GameServer.Account account = Server.world.Find(User.Key);
