@@ -44,6 +44,10 @@ public class ScenarioJobTests : GameTest
 		Assert.Equal("Welcome to the Royal Academy.", Text(Talk + "/labelScript"));
 		Run("click " + Talk, "click " + Talk, "frames 2");
 		Assert.Equal("Well fought!", Text(Talk + "/labelScript"));
+		// Then the prologue's three other battles, two lines each.
+		for (int i = 0; i < 6; i++)
+			Run("click " + Talk, "click " + Talk, "frames 2");
+		Assert.Equal("You are ready for Saint West.", Text(Talk + "/labelScript"));
 		Run("click " + Talk, "click " + Talk, "frames 2");
 		Assert.False(Shown(Talk));
 
