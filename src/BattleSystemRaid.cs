@@ -1,13 +1,20 @@
 /// <summary>
 /// The raid's battle: the deck against the raid monster. Plain: the other members of a multi raid
-/// do not fight here; a kill reported by the battle server ends the monster (OnKillRaidMonster).
+/// do not fight here; a kill reported by the battle server ends the monster (OnKillRaidMonster)
+/// and the battle, as a win, unless it is over already.
 /// </summary>
 public class BattleSystemRaid : BattleSystem
 {
 	public void OnKillRaidMonster()
 	{
+		if (isFinished)
+			return;
+
 		foreach (BattleActor actor in enemyActors)
 			Hit(actor, actor.hp);
+
+		isFinished = true;
+		OnFinishBattle(EBattleResultType.Win);
 	}
 
 	/// <summary>

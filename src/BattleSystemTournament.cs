@@ -2,9 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// The hero tournament's rounds: the offence party of the round against the target's party.
-/// Plain: the client holds no party of the target, so a round is fought against the player's own
-/// defence party of that round.
+/// The hero tournament's rounds: the offence party of the round against the target's defence
+/// party of that round, as the server sent it with the targets.
 /// </summary>
 public class BattleSystemTournament : BattleSystem
 {
@@ -36,7 +35,7 @@ public class BattleSystemTournament : BattleSystem
 	public void InitEnemyActor()
 	{
 		TournamentInfo tournamentInfo = GameDataManager.Instance.GetTouramentInfo();
-		AddParty(tournamentInfo.defensePartyInfos[tournamentInfo.round].charInfos, true);
+		AddParty(tournamentInfo.GetCurrentTargetTournamentInfo().partyInfos[tournamentInfo.round].charInfos, true);
 	}
 
 	public void SpawnBattleGroundTournament()

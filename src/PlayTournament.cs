@@ -310,6 +310,8 @@ public class PlayTournament : MonoBehaviour
 		touramentInfo.endPlayTime = DateTime.ParseExact((string)result["endPlayTime"], "yyyy-MM-dd HH:mm:ss", null);
 		touramentInfo.accumTrophy = (int)(long)result["accumTrophy"];
 		touramentInfo.lastAccumTrophyUpdateTime = DateTime.ParseExact((string)result["lastAccumTrophyUpdateTime"], "yyyy-MM-dd HH:mm:ss", null);
+		Root.Instance.UserInfo.SetTrophy((int)(long)result["trophy"]);
+		Messenger.Broadcast("OnRefreshTopMenu", MessengerMode.DONT_REQUIRE_LISTENER);
 
 		bool isChanged = false;
 		// Without "error" a win updates the rank; with it the target rank changed, so retries are

@@ -46,12 +46,13 @@ public class TournamentInfo
 	}
 
 	/// <summary>
-	/// A user the player challenges.
+	/// A user the player challenges, with his defence parties.
 	/// </summary>
 	public class TargetInfo
 	{
 		public uint userKey;
 		public int rank;
+		public PartyInfo[] partyInfos = { new PartyInfo(0), new PartyInfo(1), new PartyInfo(2) };
 	}
 
 	public PartyInfo[] defensePartyInfos = { new PartyInfo(0), new PartyInfo(1), new PartyInfo(2) };

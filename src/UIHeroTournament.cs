@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The hero tournament window ("HeroTournament"): the player's rank, trophies and defense
 /// parties, the targets the server offers and the parties edited in the character list
-/// (SelectEnterCharacter); a tapped target is challenged in 10.PlayTournament.
+/// (SelectEnterCharacter), whose defence parties are kept by the server for the players who
+/// challenge him; a tapped target is challenged in 10.PlayTournament.
 /// </summary>
 public class UIHeroTournament : UIManager
 {
@@ -22,6 +23,7 @@ public class UIHeroTournament : UIManager
 	void OnEnable()
 	{
 		Messenger.AddListener("RefreshPartyInfo", RefreshInfo);
+		Messenger.AddListener("OnChangedDeckInfo", OnChangedDeckInfo);
 		RefreshInfo();
 		NetworkManager.Instance.Call(OnNetworkCallback_GetHeroTournamentTargets, "HeroTournamentService.getHeroTournamentTargets");
 	}
@@ -29,6 +31,22 @@ public class UIHeroTournament : UIManager
 	void OnDisable()
 	{
 		Messenger.RemoveListener("RefreshPartyInfo", RefreshInfo);
+		Messenger.RemoveListener("OnChangedDeckInfo", OnChangedDeckInfo);
+	}
+
+	/// <summary>
+	/// The defence parties go to the server as "keys;keys;keys".
+	/// </summary>
+	void OnChangedDeckInfo()
+	{
+		string[] parties = System.Array.ConvertAll(GameDataManager.Instance.GetTouramentInfo().defensePartyInfos,
+			p => string.Join(",", System.Array.ConvertAll(System.Array.FindAll(p.charInfos, c => c != null), c => c.Key.ToString())));
+		NetworkManager.Instance.Call(OnNetworkCallback_UpdateDefenseParties, "HeroTournamentService.updateDefenseParties", string.Join(";", parties));
+	}
+
+	void OnNetworkCallback_UpdateDefenseParties(Hashtable result)
+	{
+		RefreshInfo();
 	}
 
 	void RefreshInfo()
@@ -43,7 +61,8 @@ public class UIHeroTournament : UIManager
 	}
 
 	/// <summary>
-	/// One slot a target (labelNickName, labelRank); the slots left over hide.
+	/// One slot a target (labelNickName, labelRank) with his three defence parties; the slots left
+	/// over hide.
 	/// </summary>
 	void OnNetworkCallback_GetHeroTournamentTargets(Hashtable result)
 	{
@@ -63,6 +82,16 @@ public class UIHeroTournament : UIManager
 			TournamentInfo.TargetInfo target = new TournamentInfo.TargetInfo();
 			target.userKey = (uint)(long)row["userKey"];
 			target.rank = (int)(long)row["rank"];
+			ArrayList parties = (ArrayList)row["parties"];
+			for (int p = 0; p < target.partyInfos.Length && p < parties.Count; ++p)
+			{
+				foreach (Hashtable character in (ArrayList)parties[p])
+				{
+					CharInfo charInfo = new CharInfo(uint.Parse((string)character["characterKey"]), uint.Parse((string)character["characterID"]));
+					GameHelper.SetCharInfoByHashtable(charInfo, character);
+					target.partyInfos[p].AddCharInfo(charInfo);
+				}
+			}
 			info.targetInfos.Add(target);
 
 			GetLabel("NickName", targetSlots[i]).text = (string)row["nickname"];

@@ -37,7 +37,7 @@ namespace GameServer
 			List<Account> ranking = Ranking(call.world);
 			return new JsonObject
 			{
-				["myRank"] = ranking.IndexOf(call.account) + 1, ["allUserCount"] = ranking.Count, ["matchUserKey"] = Match(call),
+				["myRank"] = call.account.arenaMatchCount > 0 ? ranking.IndexOf(call.account) + 1 : 0, ["allUserCount"] = ranking.Count, ["matchUserKey"] = Match(call),
 				["myRankInfo"] = call.account.arenaMatchCount > 0 ? ArenaRow(call.account) : null
 			};
 		}
@@ -54,14 +54,17 @@ namespace GameServer
 			return reply;
 		}
 
-		/// <summary>(matchUserKey, isAllyMatch): a match counts; one that is not against an ally costs prices.enterArenaPStamina.</summary>
+		/// <summary>(matchUserKey, isAllyMatch): a match that is not against an ally counts and costs prices.enterArenaPStamina.</summary>
 		public static JsonObject enterArena(Call call)
 		{
 			Account account = call.account;
 			bool ally = call.N(1) == 1;
 			JsonObject reply = new JsonObject { ["isAllyMatch"] = ally ? 1 : 0 };
 			reply["restPStamina"] = ally ? account.Get("pstamina") : account.Add("pstamina", -call.world.ExtraInfo("prices", "enterArenaPStamina"));
-			account.arenaMatchCount++;
+			if (!ally)
+			{
+				account.arenaMatchCount++;
+			}
 			Account enemy = call.world.Find((uint)call.N(0));
 			if (enemy == null)
 			{

@@ -10,8 +10,8 @@ namespace GameServer
 {
 	/// <summary>
 	/// A party opens or joins a channel, its master starts the battle (the answer points back at
-	/// this same address), and every member's requests go to the party: play, relayed P2P
-	/// packets, reward picks and the master's finish. No battle rules.
+	/// this same address), and every member's requests go to the party: play once every member is
+	/// ready, relayed P2P packets, reward picks and the first finish. No battle rules.
 	/// </summary>
 	public class BattleSocketServer
 	{
@@ -32,8 +32,10 @@ namespace GameServer
 		class Channel
 		{
 			public int id, dungeonID, battleType;
-			public bool started;
+			public bool started, finished;
 			public List<Member> members = new List<Member>();
+			/// <summary>The members whose PlayBattle came; the party plays once all of them are ready.</summary>
+			public HashSet<uint> ready = new HashSet<uint>();
 		}
 
 		readonly IPAddress address;
@@ -170,8 +172,13 @@ namespace GameServer
 					Send(channel.members, BattlePacketType.StartBattle, WithParty(channel.members, channel.id, address.ToString(), Port));
 					break;
 				case BattlePacketType.StopBattle:
+					Send(channel.members, BattlePacketType.StopBattle);
+					break;
 				case BattlePacketType.PlayBattle:
-					Send(channel.members, (BattlePacketType)stream.Type);
+					if (channel.ready.Add(self.userKey) && channel.members.All(m => channel.ready.Contains(m.userKey)))
+					{
+						Send(channel.members, BattlePacketType.PlayBattle);
+					}
 					break;
 				case BattlePacketType.PlayBattleP2PPacket:
 					// Relayed as it came, with the sender's user key in front of the fields.
@@ -197,7 +204,11 @@ namespace GameServer
 				case BattlePacketType.FinishBattle:
 					int battleResult;
 					stream.Read(out battleResult);
-					Send(channel.members, BattlePacketType.FinishBattle, battleResult);
+					if (!channel.finished)
+					{
+						channel.finished = true;
+						Send(channel.members, BattlePacketType.FinishBattle, battleResult);
+					}
 					break;
 				case BattlePacketType.SendMessage:
 					string message;

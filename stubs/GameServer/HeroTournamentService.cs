@@ -1,5 +1,6 @@
 // Stand-in for the game's servers: HeroTournamentService (tournament ranks and trophies).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 
@@ -7,6 +8,24 @@ namespace GameServer
 {
 	public static class HeroTournamentService
 	{
+		/// <summary>Each user's three defence parties as updateDefenseParties set them, character keys.</summary>
+		static readonly Dictionary<Account, string[]> defenseParties = new Dictionary<Account, string[]>();
+
+		/// <summary>A target's three defence parties, rows of characters; a party never set is his deck's.</summary>
+		static JsonArray Parties(Account account)
+		{
+			string deck = (string)Account.Find(account.decks, "deckKey", account.Get("selectedDeckKey"))?["slots"] ?? string.Empty;
+			string[] parties;
+			defenseParties.TryGetValue(account, out parties);
+			JsonArray rows = new JsonArray();
+			for (int i = 0; i < 3; i++)
+			{
+				string keys = parties != null && i < parties.Length && parties[i].Length > 0 ? parties[i] : deck;
+				rows.Add(new JsonArray(keys.Split(',').Select(k => Account.Find(account.characters, "characterKey", k)).Where(c => c != null).Select(c => c.DeepClone()).ToArray()));
+			}
+			return rows;
+		}
+
 		static int Rank(World world, Account account)
 		{
 			if (account.tournamentRank == 0)
@@ -16,7 +35,7 @@ namespace GameServer
 			return account.tournamentRank;
 		}
 
-		/// <summary>The player's rank and trophies, and the three other users nearest his rank as targets.</summary>
+		/// <summary>The player's rank and trophies, and the three other users nearest his rank as targets, with their defence parties.</summary>
 		public static JsonObject getHeroTournamentTargets(Call call)
 		{
 			// Users take ranks in the order they joined.
@@ -25,9 +44,16 @@ namespace GameServer
 			JsonArray targets = new JsonArray();
 			foreach (Account other in call.world.accounts.Where(a => a != call.account && a.user != null).OrderBy(a => Math.Abs(Rank(call.world, a) - mine)).Take(3).OrderBy(a => a.tournamentRank))
 			{
-				targets.Add(new JsonObject { ["userKey"] = other.key, ["rank"] = other.tournamentRank, ["nickname"] = (string)other.user["nickname"] });
+				targets.Add(new JsonObject { ["userKey"] = other.key, ["rank"] = other.tournamentRank, ["nickname"] = (string)other.user["nickname"], ["parties"] = Parties(other) });
 			}
 			return new JsonObject { ["rank"] = mine, ["accumTrophy"] = call.account.accumTrophy, ["targets"] = targets };
+		}
+
+		/// <summary>("keys;keys;keys"): the player's three defence parties, character keys comma-separated.</summary>
+		public static JsonObject updateDefenseParties(Call call)
+		{
+			defenseParties[call.account] = call.S(0).Split(';');
+			return new JsonObject();
 		}
 
 		/// <summary>(targetUserKey, 1 win / 2 lose, seconds, time): a win earns a trophy and takes the target's rank when it is better.</summary>
@@ -50,7 +76,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["endPlayTime"] = Account.Now(), ["accumTrophy"] = account.accumTrophy, ["lastAccumTrophyUpdateTime"] = Account.Now(),
-				["targetRank"] = account.tournamentRank, ["rank"] = target?.tournamentRank ?? theirs
+				["targetRank"] = account.tournamentRank, ["rank"] = target?.tournamentRank ?? theirs, ["trophy"] = account.Get("trophy")
 			};
 		}
 

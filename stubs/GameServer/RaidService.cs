@@ -1,4 +1,5 @@
 // Stand-in for the game's servers: RaidService (finishing or leaving the raid entered with DungeonService.enterDungeon).
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Protocol;
@@ -7,17 +8,18 @@ namespace GameServer
 {
 	public static class RaidService
 	{
-		/// <summary>One chest: a draw from the raid's drop rows, "id,count" (nothing: "0,0").</summary>
-		static string Chest(World world, uint dungeonID)
+		/// <summary>One chest: the first of the drops drawn from the raid's drop rows, "id,count" (nothing: "0,0").</summary>
+		static string Chest(List<string> drops)
 		{
-			string drop = DungeonService.Draw(world, dungeonID.ToString()).FirstOrDefault();
+			string drop = drops.FirstOrDefault();
 			return drop == null ? "0,0" : drop.Substring(drop.IndexOf(',') + 1);
 		}
 
 		/// <summary>
 		/// (buyExtra, partyUserKeys, characterKeys, seconds, time): the raid entered last is won
-		/// once. Each party member gets a chest; the player gets one more when buyExtra is 1, for
-		/// prices.raidPremiumItem cash. CLEAR_EXP goes to each character, COST_STAMINA to the user (as
+		/// once. The player gets the chest drawn when he entered, and one more when buyExtra is 1,
+		/// for prices.raidPremiumItem cash; each other member's chest, drawn when he entered, is
+		/// shown and given by his own call. CLEAR_EXP goes to each character, COST_STAMINA to the user (as
 		/// the reward screen shows it).
 		/// </summary>
 		public static JsonObject finishRaid(Call call)
@@ -28,8 +30,8 @@ namespace GameServer
 			{
 				throw new ApiError(ErrorCode.ERROR_UNKNOWN);
 			}
-			string mine = Chest(call.world, account.dungeonID);
-			string extra = Chest(call.world, account.dungeonID);
+			string mine = Chest(account.drops);
+			string extra = Chest(DungeonService.Draw(call.world, account.dungeonID.ToString()));
 			bool buyExtra = call.N(0) == 1;
 			if (buyExtra)
 			{
@@ -40,8 +42,7 @@ namespace GameServer
 			JsonArray party = new JsonArray();
 			foreach (Account member in call.S(1).Split(',').Select(k => call.world.Find(uint.TryParse(k, out uint key) ? key : 0)).Where(m => m != null && m != account))
 			{
-				string chest = Chest(call.world, account.dungeonID);
-				DungeonService.Grant(member, chest == "0,0" ? new string[0] : new[] { "0," + chest });
+				string chest = Chest(member.drops);
 				party.Add(new JsonObject { ["userKey"] = member.key.ToString(), ["rewardItemIDs"] = chest });
 			}
 			reply["addStamina"] = account.AddExp(dungeon.L("COST_STAMINA"));

@@ -84,26 +84,46 @@ public class BattleJobTests : GameTest
 	[Fact]
 	public void TheArenaMatchesAnotherPlayerAndCountsTheMatch()
 	{
-		NewAccountInLobby();
+		string ally = NewAccountInLobby();
 		Restart("challenger");
 		string nickname = NewAccountInLobby();
 		PlayDungeon("800001");
 		PlayDungeon("800002");
+		Run("click " + M + "AllyPresent", "frames 5", "type " + W + "Ally/FindAlly/ID " + ally, "click " + W + "Ally/FindAlly/FindID", "frames 5", "click [UI] Common/AllyRequest/btnAddAllyConfirm", "frames 5");
+		Restart();
+		Boot();
+		Run("click " + M + "AllyPresent", "frames 5", "click " + W + "Ally/Request", "frames 5");
+		Run("click " + W + "Ally/List/" + Rows(W + "Ally/List").Single() + "/State/Request/Accept", "frames 5");
+		Restart("challenger");
+		Boot();
 		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
 		Assert.Equal("Arena total rate 0 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("-", Text(W + "Arena/labelRank"));
 		Run("click " + W + "Arena/Challenge", "frames 30");
 		Assert.Equal(nickname, Text(W + "Arena/ArenaWait/Ally/nick"));
+		Assert.Equal("-", Text(W + "Arena/ArenaWait/Ally/rank"));
 		Assert.NotEqual(nickname, Text(W + "Arena/ArenaWait/Enemy/nick"));
+		// The opponent can be refreshed again once the new one has faded in.
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
+			Run("click " + W + "Arena/ArenaWait/RefreshMatchUser", "frames 2", "click " + Box + "twoButton2", "frames 60");
+		}
+		Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
 		Run("click " + W + "Arena/ArenaWait/Challenge", "frames 60");
 		Assert.Contains("scene 10.PlayArena", Run("scene"));
+		// An opponent with five matches or fewer fights in his characters' first form at level 1: two clears win.
 		Run("frames 600");
-		// The opponent is the best-ranked other player: the match may be lost, and then its advice page waits for a touch.
-		bool lost = Shown("[UI] Play/DefeatPopup");
-		if (lost)
-			Run("click [UI] Play/DefeatPopup/Confirm", "frames 60");
-
 		Assert.Contains("scene 04.Lobby", Run("scene"));
-		Assert.Equal(lost ? "Arena total rate 0 1" : "Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("4/5", Text(Lobby + "TopMenu/StaminaPVP/labelPvPStaminaValue"));
+
+		// A friendly match against the ally's deck costs nothing and counts for nothing.
+		Run("click " + W + "Arena/AllyBattle", "frames 10");
+		Run("click " + W + "Arena/ArenaSelectAlly/List/Grid/" + Rows(W + "Arena/ArenaSelectAlly/List/Grid").Single() + "/Select/SelectAlly", "click " + W + "Arena/ArenaSelectAlly/Enter", "frames 60");
+		Assert.Contains("scene 10.PlayArena", Run("scene"));
+		Run("frames 600");
+		Assert.Equal("Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
 		Assert.Equal("4/5", Text(Lobby + "TopMenu/StaminaPVP/labelPvPStaminaValue"));
 	}
 
