@@ -181,14 +181,14 @@ public class BattleJobTests : GameTest
 	{
 		string target = NewAccountInLobby();
 		Restart("challenger");
-		NewAccountInLobby();
-		// Level 2 opens the tournament: ten clears.
+		string challenger = NewAccountInLobby();
+		// Level 2 opens the tournament: ten clears; ten more make the characters stronger.
 		PlayDungeon("800001");
-		for (int i = 0; i < 9; i++)
+		for (int i = 0; i < 19; i++)
 			Fight();
 		LeaveDungeons();
 		Run("click " + M + "HeroTournament", "frames 10");
-		string slot = W + "HeroTournament/Targets/" + Rows(W + "HeroTournament/Targets").Single(t => Text(W + "HeroTournament/Targets/" + t + "/labelNickName") == target);
+		string slot = Target(target);
 		string mine = Text(W + "HeroTournament/labelRank"), theirs = Text(slot + "/labelRank");
 		Assert.Equal("0", Text(W + "HeroTournament/labelTrophy"));
 
@@ -198,6 +198,24 @@ public class BattleJobTests : GameTest
 		Run("click [UI] Play/TournamentResult/Confirm", "frames 200");
 		Assert.Equal(theirs, Text(W + "HeroTournament/labelRank"));
 		Assert.Equal("1", Text(W + "HeroTournament/labelTrophy"));
+		Assert.Equal("1", Text(Lobby + "TopMenu/labelTrophyValue"));
+
+		// A challenger weaker than his target loses to the target's parties.
+		Restart("weak");
+		NewAccountInLobby();
+		PlayDungeon("800001");
+		for (int i = 0; i < 9; i++)
+			Fight();
+		LeaveDungeons();
+		Run("click " + M + "HeroTournament", "frames 10");
+		Run("click " + Target(challenger), "frames 1800");
+		Assert.Equal(new[] { "Lose" }, Rows("[UI] Play/TournamentResult/State"));
+	}
+
+	// The target slot of the hero tournament window that shows that nickname.
+	string Target(string nickname)
+	{
+		return W + "HeroTournament/Targets/" + Rows(W + "HeroTournament/Targets").Single(t => Text(W + "HeroTournament/Targets/" + t + "/labelNickName") == nickname);
 	}
 
 	[Fact]
