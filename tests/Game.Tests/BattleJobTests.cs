@@ -1,7 +1,13 @@
 // The way into battle and back: dungeon, chest game and result, sweep, raids, arena, the missions the clears count for, treasure island,
 // the daily temple, event dungeons and the hero tournament.
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using Player;
+using UnityEngine;
 using Xunit;
 
 public class BattleJobTests : GameTest
@@ -69,16 +75,42 @@ public class BattleJobTests : GameTest
 	}
 
 	[Fact]
-	public void AMultiRaidRoomSeatsThePlayerAndStartsThroughTheBattleServer()
+	public void AMultiRaidRoomOfTwoPlayersStartsOnceAndEndsWithOneChestEach()
 	{
+		const string Room = W + "SelectRaid/Raid/", Reward = "[UI] Play/SelectRewardRaid";
+		Restart("member");
+		string member = Raids();
+		Restart();
 		string nickname = Raids();
-		Run("click " + W + "SelectRaid/State/SelectMode/SelectMulti", "frames 5", "click " + W + "SelectRaid/State/SelectLevel/Monsters/SpiderQueen/Checkbox", "frames 5",
-			"click " + W + "SelectRaid/State/SelectLevel/Levels/SpiderQueen/Easy");
-		Until(() => Shown(W + "SelectRaid/Raid/Party/Slot0/Info"));
-		Assert.Equal(nickname, Text(W + "SelectRaid/Raid/Party/Slot0/labelNickName"));
-		Run("click " + W + "SelectRaid/Raid/Start");
-		Until(() => Run("scene").Contains("scene 10.PlayRaid"));
-		Assert.Contains("scene 10.PlayRaid", Run("scene"));
+		using (OtherPlayer other = new OtherPlayer(Path.Combine(PersistentData, "member")))
+		{
+			other.Run("frames 400", "click Intro/Window/TouchScreen", "frames 60");
+			Run("click " + W + "SelectRaid/State/SelectMode/SelectMulti", "frames 5", "click " + W + "SelectRaid/State/SelectLevel/Monsters/SpiderQueen/Checkbox", "frames 5",
+				"click " + W + "SelectRaid/State/SelectLevel/Levels/SpiderQueen/Easy");
+			Until(() => Shown(Room + "Party/Slot0/Info"));
+			Assert.Equal(nickname, Text(Room + "Party/Slot0/labelNickName"));
+			Run("click " + Room + "Invite", "frames 5", "click " + Room + "InvitePopup/SearchUser", "frames 2", "type " + Room + "InvitePopup/SearchPopup/Input " + member,
+				"click " + Room + "InvitePopup/SearchPopup/Search", "frames 5", "click " + Box + "oneButton");
+			Until(() => other.Run("frames 5", "dump [UI] Common/RaidInvite").StartsWith("RaidInvite"));
+			other.Run("click [UI] Common/RaidInvite", "frames 5", "click " + Box + "twoButton2");
+			Until(() => Text(Room + "Party/Slot1/labelNickName") == member && Shown(Room + "Party/Slot1/Info"));
+			Run("click " + Room + "Start");
+
+			// The member plays at a third of the pace: the master's kill ends his battle, and both pick from the chests.
+			Until(() => other.Run("frames 2", "dump " + Reward + "/labelTimeValue").Contains("Raid limittime") && Shown(Reward));
+			Until(() => other.Run("frames 30", "scene").Contains("scene 04.Lobby") && Run("scene").Contains("scene 04.Lobby"));
+			foreach (string output in new[] { Log.ToString(), other.Output })
+			{
+				Assert.Single(output.Split('\n'), line => line == "[error] OnStartBattle()");
+				Assert.DoesNotContain("PlayRaid::OnDisconnect", output);
+			}
+			Assert.False(Shown("[UI] Common/MessageBox"));
+		}
+
+		// One chest each: the Great Forge Stone or the Steel Sword of the raid's drop row.
+		Restart();
+		Boot();
+		Assert.Equal(1, User.GetDontEquipedItemList().Count(i => i.id == 400002) + (User.GetMaterialItemByID(2200002)?.bundleCount ?? 0));
 	}
 
 	[Fact]
@@ -235,6 +267,49 @@ public class BattleJobTests : GameTest
 	void LeaveDungeons()
 	{
 		Run("click " + W + "SelectAlly/Back", "click " + W + "SelectDungeonNew/Back", "frames 3", "click " + W + "SelectBattleArea/Back", "frames 3", "click " + W + "SelectWorld/Back", "frames 3");
+	}
+
+	// A second player on a device of his own: the Player program in a process of its own, fed typed commands.
+	sealed class OtherPlayer : IDisposable
+	{
+		readonly Process process;
+		readonly StringBuilder output = new StringBuilder();
+		int marks;
+
+		public OtherPlayer(string data)
+		{
+			process = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { typeof(Host).Assembly.Location, "--resources", EngineHost.ResourcesRoot, "--data", data }, RedirectStandardInput = true, RedirectStandardOutput = true });
+			process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+			process.BeginOutputReadLine();
+		}
+
+		public string Output
+		{
+			get { lock (output) return output.ToString(); }
+		}
+
+		// Runs the commands; returns what they printed once the Player has got through them.
+		public string Run(params string[] commands)
+		{
+			string mark = "[player] not found: mark" + ++marks;
+			int from = Output.Length;
+			foreach (string command in commands.Append("dump mark" + marks))
+				process.StandardInput.WriteLine(command);
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 30; Thread.Sleep(5))
+			{
+				string text = Output.Substring(from);
+				if (text.Contains(mark))
+					return text.Substring(0, text.IndexOf(mark));
+			}
+			throw new TimeoutException(string.Join(", ", commands));
+		}
+
+		public void Dispose()
+		{
+			process.StandardInput.WriteLine("quit");
+			if (!process.WaitForExit(10000))
+				process.Kill();
+		}
 	}
 
 	// A new account that has cleared the first area opens the raid menu past its tutorial; returns its nickname.
