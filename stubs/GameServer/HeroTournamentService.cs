@@ -11,7 +11,7 @@ namespace GameServer
 		/// <summary>Each user's three defence parties as updateDefenseParties set them, character keys.</summary>
 		static readonly Dictionary<Account, string[]> defenseParties = new Dictionary<Account, string[]>();
 
-		/// <summary>A target's three defence parties, rows of characters; a party never set is his deck's.</summary>
+		/// <summary>A target's three defence parties, rows of characters; a user who never set them defends with his deck.</summary>
 		static JsonArray Parties(Account account)
 		{
 			string deck = (string)Account.Find(account.decks, "deckKey", account.Get("selectedDeckKey"))?["slots"] ?? string.Empty;
@@ -20,7 +20,7 @@ namespace GameServer
 			JsonArray rows = new JsonArray();
 			for (int i = 0; i < 3; i++)
 			{
-				string keys = parties != null && i < parties.Length && parties[i].Length > 0 ? parties[i] : deck;
+				string keys = parties == null ? deck : i < parties.Length ? parties[i] : string.Empty;
 				rows.Add(new JsonArray(keys.Split(',').Select(k => Account.Find(account.characters, "characterKey", k)).Where(c => c != null).Select(c => c.DeepClone()).ToArray()));
 			}
 			return rows;

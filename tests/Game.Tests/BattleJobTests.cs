@@ -234,7 +234,8 @@ public class BattleJobTests : GameTest
 
 		// A challenger weaker than his target loses to the target's parties.
 		Restart("weak");
-		NewAccountInLobby();
+		string weak = NewAccountInLobby();
+		uint weakKey = User.Key;
 		PlayDungeon("800001");
 		for (int i = 0; i < 9; i++)
 			Fight();
@@ -242,6 +243,20 @@ public class BattleJobTests : GameTest
 		Run("click " + M + "HeroTournament", "frames 10");
 		Run("click " + Target(challenger), "frames 1800");
 		Assert.Equal(new[] { "Lose" }, Rows("[UI] Play/TournamentResult/State"));
+
+		// Level 40 takes hundreds of clears: the server's record gives the weak player's first hero the exp. He alone defends, in the first round.
+		Server.world.Find(weakKey).characters[0]["exp"] = "30420";
+		Restart("weak");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10", "click " + W + "HeroTournament/Defense/Party0", "frames 2");
+		string hero = Rows(W + "HeroTournament/SelectEnterCharacter/List/Grid").Single();
+		Run("click " + W + "HeroTournament/SelectEnterCharacter/List/Grid/" + hero + "/Select", "frames 10", "click " + W + "HeroTournament/Close");
+		Assert.Equal("Lv.40", Text(W + "HeroTournament/Defense/Party0/Info/Frame0/FrameInfo/labelLevel"));
+		Restart("challenger");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10");
+		Run("click " + Target(weak), "frames 1800");
+		Assert.Equal(new[] { "Win" }, Rows("[UI] Play/TournamentResult/State"));
 	}
 
 	// The target slot of the hero tournament window that shows that nickname.
