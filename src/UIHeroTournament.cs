@@ -61,8 +61,8 @@ public class UIHeroTournament : UIManager
 	}
 
 	/// <summary>
-	/// One slot a target (labelNickName, labelRank) with his three defence parties; the slots left
-	/// over hide.
+	/// The player's defence parties as the server keeps them, and one slot a target (labelNickName,
+	/// labelRank) with his three defence parties; the slots left over hide.
 	/// </summary>
 	void OnNetworkCallback_GetHeroTournamentTargets(Hashtable result)
 	{
@@ -70,6 +70,18 @@ public class UIHeroTournament : UIManager
 		info.rank = (int)(long)result["rank"];
 		info.accumTrophy = (int)(long)result["accumTrophy"];
 		info.targetInfos.Clear();
+
+		ArrayList defenseParties = (ArrayList)result["defenseParties"];
+		for (int p = 0; p < defenseParties.Count && p < info.defensePartyInfos.Length; ++p)
+		{
+			info.defensePartyInfos[p] = new TournamentInfo.PartyInfo(p);
+			foreach (string key in ((string)defenseParties[p]).Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries))
+			{
+				CharInfo charInfo = Root.Instance.UserInfo.GetCharInfoByKey(uint.Parse(key));
+				if (charInfo != null)
+					info.defensePartyInfos[p].AddCharInfo(charInfo);
+			}
+		}
 
 		ArrayList targets = (ArrayList)result["targets"];
 		for (int i = 0; i < targetSlots.Length; ++i)

@@ -35,7 +35,7 @@ namespace GameServer
 			return account.tournamentRank;
 		}
 
-		/// <summary>The player's rank and trophies, and the three other users nearest his rank as targets, with their defence parties.</summary>
+		/// <summary>The player's rank, trophies and defence parties as he set them, and the three other users nearest his rank as targets, with their defence parties.</summary>
 		public static JsonObject getHeroTournamentTargets(Call call)
 		{
 			// Users take ranks in the order they joined.
@@ -46,7 +46,10 @@ namespace GameServer
 			{
 				targets.Add(new JsonObject { ["userKey"] = other.key, ["rank"] = other.tournamentRank, ["nickname"] = (string)other.user["nickname"], ["parties"] = Parties(other) });
 			}
-			return new JsonObject { ["rank"] = mine, ["accumTrophy"] = call.account.accumTrophy, ["targets"] = targets };
+			string[] saved;
+			defenseParties.TryGetValue(call.account, out saved);
+			JsonArray parties = new JsonArray((saved ?? new string[0]).Select(p => (JsonNode)p).ToArray());
+			return new JsonObject { ["rank"] = mine, ["accumTrophy"] = call.account.accumTrophy, ["targets"] = targets, ["defenseParties"] = parties };
 		}
 
 		/// <summary>("keys;keys;keys"): the player's three defence parties, character keys comma-separated.</summary>

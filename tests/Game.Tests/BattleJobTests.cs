@@ -209,7 +209,7 @@ public class BattleJobTests : GameTest
 	}
 
 	[Fact]
-	public void AHeroTournamentChallengeWonTakesTheTargetsRank()
+	public void AHeroTournamentChallengeFightsTheTargetsDefencePartiesAndWinsATrophy()
 	{
 		string target = NewAccountInLobby();
 		Restart("challenger");
@@ -251,6 +251,9 @@ public class BattleJobTests : GameTest
 		Run("click " + M + "HeroTournament", "frames 10", "click " + W + "HeroTournament/Defense/Party0", "frames 2");
 		string hero = Rows(W + "HeroTournament/SelectEnterCharacter/List/Grid").Single();
 		Run("click " + W + "HeroTournament/SelectEnterCharacter/List/Grid/" + hero + "/Select", "frames 10", "click " + W + "HeroTournament/Close");
+		Restart("weak");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10");
 		Assert.Equal("Lv.40", Text(W + "HeroTournament/Defense/Party0/Info/Frame0/FrameInfo/labelLevel"));
 		Restart("challenger");
 		Boot();
