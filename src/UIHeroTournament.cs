@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The hero tournament window ("HeroTournament"): the player's rank, trophies and defense
 /// parties, the targets the server offers and the parties edited in the character list
-/// (SelectEnterCharacter), whose defence parties are kept by the server for the players who
-/// challenge him; a tapped target is challenged in 10.PlayTournament.
+/// (SelectEnterCharacter); the server keeps the defence parties for those who challenge the
+/// player. A tapped target is challenged in 10.PlayTournament, against his defence parties.
 /// </summary>
 public class UIHeroTournament : UIManager
 {

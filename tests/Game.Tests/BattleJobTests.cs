@@ -211,10 +211,18 @@ public class BattleJobTests : GameTest
 	[Fact]
 	public void AHeroTournamentChallengeFightsTheTargetsDefencePartiesAndWinsATrophy()
 	{
+		// Three players take ranks in the order they joined: a weak one, the target, the challenger. Level 2 opens the
+		// tournament: ten clears; ten more make the challenger's characters stronger.
+		Restart("weak");
+		string weak = NewAccountInLobby();
+		uint weakKey = User.Key;
+		PlayDungeon("800001");
+		for (int i = 0; i < 9; i++)
+			Fight();
+		Restart();
 		string target = NewAccountInLobby();
 		Restart("challenger");
 		string challenger = NewAccountInLobby();
-		// Level 2 opens the tournament: ten clears; ten more make the characters stronger.
 		PlayDungeon("800001");
 		for (int i = 0; i < 19; i++)
 			Fight();
@@ -234,12 +242,7 @@ public class BattleJobTests : GameTest
 
 		// A challenger weaker than his target loses to the target's parties.
 		Restart("weak");
-		string weak = NewAccountInLobby();
-		uint weakKey = User.Key;
-		PlayDungeon("800001");
-		for (int i = 0; i < 9; i++)
-			Fight();
-		LeaveDungeons();
+		Boot();
 		Run("click " + M + "HeroTournament", "frames 10");
 		Run("click " + Target(challenger), "frames 1800");
 		Assert.Equal(new[] { "Lose" }, Rows("[UI] Play/TournamentResult/State"));
