@@ -144,7 +144,7 @@ public class BattleJobTests : GameTest
 		Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
 		Run("click " + W + "Arena/ArenaWait/Challenge", "frames 60");
 		Assert.Contains("scene 10.PlayArena", Run("scene"));
-		// An opponent with five matches or fewer fights in his characters' first form at level 1: two clears win.
+		// Up to the player's fifth match the opponent fights in his characters' first form at level 1: two clears win.
 		Run("frames 600");
 		Assert.Contains("scene 04.Lobby", Run("scene"));
 		Assert.Equal("Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
