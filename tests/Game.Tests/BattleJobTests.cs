@@ -1,7 +1,13 @@
 // The way into battle and back: dungeon, chest game and result, sweep, raids, arena, the missions the clears count for, treasure island,
 // the daily temple, event dungeons and the hero tournament.
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using Player;
+using UnityEngine;
 using Xunit;
 
 public class BattleJobTests : GameTest
@@ -116,43 +122,89 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	}
 
 	[Fact]
-	public void AMultiRaidRoomSeatsThePlayerAndStartsThroughTheBattleServer()
+	public void AMultiRaidRoomOfTwoPlayersStartsOnceAndEndsWithOneChestEach()
 	{
+		const string Room = W + "SelectRaid/Raid/", Reward = "[UI] Play/SelectRewardRaid";
+		Restart("member");
+		string member = Raids();
+		Restart();
 		string nickname = Raids();
-		Run("click " + W + "SelectRaid/State/SelectMode/SelectMulti", "frames 5", "click " + W + "SelectRaid/State/SelectLevel/Monsters/SpiderQueen/Checkbox", "frames 5",
-			"click " + W + "SelectRaid/State/SelectLevel/Levels/SpiderQueen/Easy");
-		Until(() => Shown(W + "SelectRaid/Raid/Party/Slot0/Info"));
-		Assert.Equal(nickname, Text(W + "SelectRaid/Raid/Party/Slot0/labelNickName"));
-		Run("click " + W + "SelectRaid/Raid/Start");
-		Until(() => Run("scene").Contains("scene 10.PlayRaid"));
-		Assert.Contains("scene 10.PlayRaid", Run("scene"));
+		using (OtherPlayer other = new OtherPlayer(Path.Combine(PersistentData, "member")))
+		{
+			other.Run("frames 400", "click Intro/Window/TouchScreen", "frames 60");
+			Run("click " + W + "SelectRaid/State/SelectMode/SelectMulti", "frames 5", "click " + W + "SelectRaid/State/SelectLevel/Monsters/SpiderQueen/Checkbox", "frames 5",
+				"click " + W + "SelectRaid/State/SelectLevel/Levels/SpiderQueen/Easy");
+			Until(() => Shown(Room + "Party/Slot0/Info"));
+			Assert.Equal(nickname, Text(Room + "Party/Slot0/labelNickName"));
+			Run("click " + Room + "Invite", "frames 5", "click " + Room + "InvitePopup/SearchUser", "frames 2", "type " + Room + "InvitePopup/SearchPopup/Input " + member,
+				"click " + Room + "InvitePopup/SearchPopup/Search", "frames 5", "click " + Box + "oneButton");
+			Until(() => other.Run("frames 5", "dump [UI] Common/RaidInvite").StartsWith("RaidInvite"));
+			other.Run("click [UI] Common/RaidInvite", "frames 5", "click " + Box + "twoButton2");
+			Until(() => Text(Room + "Party/Slot1/labelNickName") == member && Shown(Room + "Party/Slot1/Info"));
+			Run("click " + Room + "Start");
+
+			// The member plays at a third of the pace: the master's kill ends his battle, and both pick from the chests.
+			Until(() => other.Run("frames 2", "dump " + Reward + "/labelTimeValue").Contains("Raid limittime") && Shown(Reward));
+			Until(() => other.Run("frames 30", "scene").Contains("scene 04.Lobby") && Run("scene").Contains("scene 04.Lobby"));
+			foreach (string output in new[] { Log.ToString(), other.Output })
+			{
+				Assert.Single(output.Split('\n'), line => line == "[error] OnStartBattle()");
+				Assert.DoesNotContain("PlayRaid::OnDisconnect", output);
+			}
+			Assert.False(Shown("[UI] Common/MessageBox"));
+		}
+
+		// One chest each: the Great Forge Stone or the Steel Sword of the raid's drop row.
+		Restart();
+		Boot();
+		Assert.Equal(1, User.GetDontEquipedItemList().Count(i => i.id == 400002) + (User.GetMaterialItemByID(2200002)?.bundleCount ?? 0));
 	}
 
 	[Fact]
 	public void TheArenaMatchesAnotherPlayerAndCountsTheMatch()
 	{
-		NewAccountInLobby();
+		string ally = NewAccountInLobby();
 		Restart("challenger");
 		string nickname = NewAccountInLobby();
 		PlayDungeon("800001");
 		PlayDungeon("800002");
+		Run("click " + M + "AllyPresent", "frames 5", "type " + W + "Ally/FindAlly/ID " + ally, "click " + W + "Ally/FindAlly/FindID", "frames 5", "click [UI] Common/AllyRequest/btnAddAllyConfirm", "frames 5");
+		Restart();
+		Boot();
+		Run("click " + M + "AllyPresent", "frames 5", "click " + W + "Ally/Request", "frames 5");
+		Run("click " + W + "Ally/List/" + Rows(W + "Ally/List").Single() + "/State/Request/Accept", "frames 5");
+		Restart("challenger");
+		Boot();
 		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript");
 		Assert.Equal("Fight other players for trophies.", Text(W + "Arena/ScriptPortrait/labelScript"));
 		Run("click " + W + "Arena/ScriptPortrait/NextScript");
 		Assert.Equal("Arena total rate 0 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("-", Text(W + "Arena/labelRank"));
 		Run("click " + W + "Arena/Challenge", "frames 30");
 		Assert.Equal(nickname, Text(W + "Arena/ArenaWait/Ally/nick"));
+		Assert.Equal("-", Text(W + "Arena/ArenaWait/Ally/rank"));
 		Assert.NotEqual(nickname, Text(W + "Arena/ArenaWait/Enemy/nick"));
+		// The opponent can be refreshed again once the new one has faded in.
+		for (int i = 0; i < 2; i++)
+		{
+			Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
+			Run("click " + W + "Arena/ArenaWait/RefreshMatchUser", "frames 2", "click " + Box + "twoButton2", "frames 60");
+		}
+		Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
 		Run("click " + W + "Arena/ArenaWait/Challenge", "frames 60");
 		Assert.Contains("scene 10.PlayArena", Run("scene"));
+		// Up to the player's fifth match the opponent fights in his characters' first form at level 1: two clears win.
 		Run("frames 600");
-		// The opponent is the best-ranked other player: the match may be lost, and then its advice page waits for a touch.
-		bool lost = Shown("[UI] Play/DefeatPopup");
-		if (lost)
-			Run("click [UI] Play/DefeatPopup/Confirm", "frames 60");
-
 		Assert.Contains("scene 04.Lobby", Run("scene"));
-		Assert.Equal(lost ? "Arena total rate 0 1" : "Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
+		Assert.Equal("4/5", Text(Lobby + "TopMenu/StaminaPVP/labelPvPStaminaValue"));
+
+		// A friendly match against the ally's deck costs nothing and counts for nothing.
+		Run("click " + W + "Arena/AllyBattle", "frames 10");
+		Run("click " + W + "Arena/ArenaSelectAlly/List/Grid/" + Rows(W + "Arena/ArenaSelectAlly/List/Grid").Single() + "/Select/SelectAlly", "click " + W + "Arena/ArenaSelectAlly/Enter", "frames 60");
+		Assert.Contains("scene 10.PlayArena", Run("scene"));
+		Run("frames 600");
+		Assert.Equal("Arena total rate 1 0", Text(W + "Arena/labelWinLose"));
 		Assert.Equal("4/5", Text(Lobby + "TopMenu/StaminaPVP/labelPvPStaminaValue"));
 	}
 
@@ -201,18 +253,26 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	}
 
 	[Fact]
-	public void AHeroTournamentChallengeWonTakesTheTargetsRank()
+	public void AHeroTournamentChallengeFightsTheTargetsDefencePartiesAndWinsATrophy()
 	{
-		string target = NewAccountInLobby();
-		Restart("challenger");
-		NewAccountInLobby();
-		// Level 2 opens the tournament: ten clears.
+		// Three players take ranks in the order they joined: a weak one, the target, the challenger. Level 2 opens the
+		// tournament: ten clears; ten more make the challenger's characters stronger.
+		Restart("weak");
+		string weak = NewAccountInLobby();
+		uint weakKey = User.Key;
 		PlayDungeon("800001");
 		for (int i = 0; i < 9; i++)
 			Fight();
+		Restart();
+		string target = NewAccountInLobby();
+		Restart("challenger");
+		string challenger = NewAccountInLobby();
+		PlayDungeon("800001");
+		for (int i = 0; i < 19; i++)
+			Fight();
 		LeaveDungeons();
 		Run("click " + M + "HeroTournament", "frames 10");
-		string slot = W + "HeroTournament/Targets/" + Rows(W + "HeroTournament/Targets").Single(t => Text(W + "HeroTournament/Targets/" + t + "/labelNickName") == target);
+		string slot = Target(target);
 		string mine = Text(W + "HeroTournament/labelRank"), theirs = Text(slot + "/labelRank");
 		Assert.Equal("0", Text(W + "HeroTournament/labelTrophy"));
 
@@ -222,6 +282,37 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 		Run("click [UI] Play/TournamentResult/Confirm", "frames 200");
 		Assert.Equal(theirs, Text(W + "HeroTournament/labelRank"));
 		Assert.Equal("1", Text(W + "HeroTournament/labelTrophy"));
+		Assert.Equal("1", Text(Lobby + "TopMenu/labelTrophyValue"));
+
+		// A challenger weaker than his target loses to the target's parties.
+		Restart("weak");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10");
+		Run("click " + Target(challenger), "frames 1800");
+		Assert.Equal(new[] { "Lose" }, Rows("[UI] Play/TournamentResult/State"));
+
+		// Level 40 takes hundreds of clears: the server's record gives the weak player's first hero the exp. He alone defends, in the first round.
+		Server.world.Find(weakKey).characters[0]["exp"] = "30420";
+		Restart("weak");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10", "click " + W + "HeroTournament/Defense/Party0", "frames 2");
+		string hero = Rows(W + "HeroTournament/SelectEnterCharacter/List/Grid").Single();
+		Run("click " + W + "HeroTournament/SelectEnterCharacter/List/Grid/" + hero + "/Select", "frames 10", "click " + W + "HeroTournament/Close");
+		Restart("weak");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10");
+		Assert.Equal("Lv.40", Text(W + "HeroTournament/Defense/Party0/Info/Frame0/FrameInfo/labelLevel"));
+		Restart("challenger");
+		Boot();
+		Run("click " + M + "HeroTournament", "frames 10");
+		Run("click " + Target(weak), "frames 1800");
+		Assert.Equal(new[] { "Win" }, Rows("[UI] Play/TournamentResult/State"));
+	}
+
+	// The target slot of the hero tournament window that shows that nickname.
+	string Target(string nickname)
+	{
+		return W + "HeroTournament/Targets/" + Rows(W + "HeroTournament/Targets").Single(t => Text(W + "HeroTournament/Targets/" + t + "/labelNickName") == nickname);
 	}
 
 	[Fact]
@@ -241,6 +332,49 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	void LeaveDungeons()
 	{
 		Run("click " + W + "SelectAlly/Back", "click " + W + "SelectDungeonNew/Back", "frames 3", "click " + W + "SelectBattleArea/Back", "frames 3", "click " + W + "SelectWorld/Back", "frames 3");
+	}
+
+	// A second player on a device of his own: the Player program in a process of its own, fed typed commands.
+	sealed class OtherPlayer : IDisposable
+	{
+		readonly Process process;
+		readonly StringBuilder output = new StringBuilder();
+		int marks;
+
+		public OtherPlayer(string data)
+		{
+			process = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { typeof(Host).Assembly.Location, "--resources", EngineHost.ResourcesRoot, "--data", data }, RedirectStandardInput = true, RedirectStandardOutput = true });
+			process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+			process.BeginOutputReadLine();
+		}
+
+		public string Output
+		{
+			get { lock (output) return output.ToString(); }
+		}
+
+		// Runs the commands; returns what they printed once the Player has got through them.
+		public string Run(params string[] commands)
+		{
+			string mark = "[player] not found: mark" + ++marks;
+			int from = Output.Length;
+			foreach (string command in commands.Append("dump mark" + marks))
+				process.StandardInput.WriteLine(command);
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.Elapsed.TotalSeconds < 30; Thread.Sleep(5))
+			{
+				string text = Output.Substring(from);
+				if (text.Contains(mark))
+					return text.Substring(0, text.IndexOf(mark));
+			}
+			throw new TimeoutException(string.Join(", ", commands));
+		}
+
+		public void Dispose()
+		{
+			process.StandardInput.WriteLine("quit");
+			if (!process.WaitForExit(10000))
+				process.Kill();
+		}
 	}
 
 	// A new account that has cleared the first area opens the raid menu past its tutorial; returns its nickname.
