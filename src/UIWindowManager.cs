@@ -173,12 +173,17 @@ public class UIWindowManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A window of this scene, or else any shown object of that name (a popup of [UI] Common, a scene root).
+	/// A window of this scene, or else a shown screen of that name (a popup of [UI] Common, a panel
+	/// inside a window) or scene root.
 	/// </summary>
 	public bool IsShow(string name)
 	{
 		UIWindow window = FindUIWindow(name);
-		return window != null ? window.gameObject.activeInHierarchy : GameObject.Find(name) != null;
+		if (window != null)
+			return window.gameObject.activeInHierarchy;
+		GameObject root = GameObject.Find(name);
+		return (root != null && root.transform.parent == null) ||
+			System.Array.Exists(FindObjectsOfType(typeof(UIManager)), m => m.name == name);
 	}
 
 	/// <summary>

@@ -106,5 +106,10 @@ namespace UnityEngine
 				return o;
 			return null;
 		}
+
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			return System.Linq.Enumerable.ToArray(EngineHost.FindObjects(type));
+		}
 	}
 }
