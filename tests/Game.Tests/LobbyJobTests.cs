@@ -65,7 +65,9 @@ public class LobbyJobTests : GameTest
 		PlayDungeon("800002");
 		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
 
-		Run("click " + Lobby + "BottomMenu/btnMenuShop", "frames 2", "click " + Lobby + "MenuShop/BuyCharacterSlot", "frames 2");
+		Run("click " + Lobby + "BottomMenu/btnMenuShop", "frames 2");
+		Assert.False(Shown(Lobby + "MainMenu"));
+		Run("click " + Lobby + "MenuShop/BuyCharacterSlot", "frames 2");
 		Assert.Equal("Question buy characterslot 10 5", Text(Box + "labelMessage"));
 		Run("click " + Box + "twoButton2", "frames 10");
 		Assert.Equal("Buy characterslot 5 30 35", Text(Box + "labelMessage"));
@@ -73,12 +75,13 @@ public class LobbyJobTests : GameTest
 
 		Run("click " + Box + "oneButton", "click " + Lobby + "MenuShop/BuyDeckPreset", "frames 2", "click " + Box + "twoButton2", "frames 10", "click " + Box + "oneButton");
 		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));
-		Assert.Equal(new[] { "Deck0", "Deck1" }, Rows(Lobby + "MainMenu/List/Grid"));
 		Assert.Equal(new[] { "Deck0", "Deck1" }, Rows(W + "Arena/Formation/DeckList/Grid"));
 		Assert.Equal("Formation value 1 2", Text(W + "Arena/Formation/labelFormationCount"));
 
 		Run("click " + Lobby + "MenuShop/Back", "frames 2");
 		Assert.False(Shown(Lobby + "MenuShop"));
+		Assert.True(Shown(Lobby + "MainMenu"));
+		Assert.Equal(new[] { "Deck0", "Deck1" }, Rows(Lobby + "MainMenu/List/Grid"));
 		Assert.Contains("btnMain (on)", Run("dump " + Lobby + "BottomMenu"));
 	}
 

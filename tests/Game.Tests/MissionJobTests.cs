@@ -44,12 +44,15 @@ public class MissionJobTests : GameTest
 
 		Restart();
 		Boot();
-		Run("click " + Lobby + "BottomMenu/Achievement", "frames 3", "click " + W + "MenuAchievement/Dailymission", "frames 5");
+		Run("click " + Lobby + "BottomMenu/Achievement", "frames 3");
+		Assert.False(Shown(Lobby + "MainMenu"));
+		Run("click " + W + "MenuAchievement/Dailymission", "frames 5");
 		Assert.Equal("일일미션", Text(W + "Mission/labelTitle"));
 		Run("click " + W + "Mission/Tab/TabCompletedAchievement", "frames 5");
 		Assert.Equal(new[] { "1500002" }, Rows(W + "Mission/List/Grid"));
 		Run("click " + W + "Mission/Back", "click " + W + "MenuAchievement/Back", "frames 2");
 		Assert.False(Shown(W + "MenuAchievement"));
+		Assert.True(Shown(Lobby + "MainMenu"));
 		Assert.Contains("btnMain (on)", Run("dump " + Lobby + "BottomMenu/btnMain"));
 	}
 

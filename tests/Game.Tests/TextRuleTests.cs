@@ -47,6 +47,6 @@ public class TextRuleTests : GameTest
 		Run("click " + Lobby + "TopMenu/Chat", "frames 30", "click " + Chat + "Tab/btnRaid", "type " + Chat + "State/RaidChatting/inputMessage hello",
 			"click " + Chat + "Tab/btnChannel", "frames 2");
 		// The raid tab's notices show in the channel list.
-		Assert.Equal("Battle server disconnected", Text(Chat + "State/ChannelChatting/List/Grid/1/labelMessage"));
+		Assert.Contains("labelMessage \"Battle server disconnected\"", Run("dump " + Chat + "State/ChannelChatting/List"));
 	}
 }
