@@ -23,7 +23,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Counts "key,id,type,count,condition;..." (CompletionHelper's form); attendance (type 39) once a day. A completion that
+		/// Counts "key,id,type,count,condition;..." (CompletionHelper's form); attendance once a day. A completion that
 		/// reaches its COUNT waits for its reward (1), which goes to the mailbox (if it has one); taking
 		/// that mail receives it (2).
 		/// </summary>
@@ -34,13 +34,15 @@ namespace GameServer
 			{
 				JsonObject row = Account.Find(Rows(account), "completionID", entry[1]);
 				var data = account.world.data.Row("DataCompletion", entry[1]);
-				if (row == null || Account.Num(row["rewardState"]) != 0 || data.L("TYPE") == 39 && (string)row["countDay"] == DateTime.Today.ToString("yyyyMMdd"))
+				string today = DateTime.Today.ToString("yyyyMMdd");
+				bool attendance = data.L("TYPE") == (long)ECompletionType.Attendance;
+				if (row == null || Account.Num(row["rewardState"]) != 0 || attendance && (string)row["countDay"] == today)
 				{
 					continue;
 				}
-				if (data.L("TYPE") == 39)
+				if (attendance)
 				{
-					row["countDay"] = DateTime.Today.ToString("yyyyMMdd");
+					row["countDay"] = today;
 				}
 				long count = System.Math.Min(data.L("COUNT"), Account.Num(row["count"]) + long.Parse(entry[3]));
 				row["count"] = count;

@@ -157,7 +157,7 @@ namespace GameServer
 				};
 				events.Add(new JsonObject { ["eventKey"] = area.L("ID"), ["mainType"] = 2, ["subType"] = 0, ["storeType"] = "", ["language"] = "", ["contents"] = contents.ToJsonString(options) });
 			}
-			foreach (Dictionary<string, string> day in data.Rows("DataCompletion").Where(r => r.L("CATEGORY") == 2 && r.L("TYPE") == 39))
+			foreach (Dictionary<string, string> day in data.Rows("DataCompletion").Where(r => r.L("CATEGORY") == 2 && r.L("TYPE") == (long)ECompletionType.Attendance))
 			{
 				JsonObject contents = new JsonObject { ["startTime"] = day.S("START_TIME"), ["endTime"] = day.S("END_TIME") };
 				events.Add(new JsonObject { ["eventKey"] = day.L("ID"), ["mainType"] = 1, ["subType"] = 0, ["storeType"] = "", ["language"] = "", ["contents"] = contents.ToJsonString(options) });
