@@ -1,8 +1,8 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
-/// One asset bundle: a named group of assets of one type, read from the Resources folder
-/// "<type>/<name>".
+/// One asset bundle: a named group of assets of one type, loaded from its downloaded file.
 /// </summary>
 public class XSAssetBundle
 {
@@ -30,6 +30,7 @@ public class XSAssetBundle
 	public string name;
 	public Type type;
 	public HashSet<string> assets = new HashSet<string>();
+	public AssetBundle assetBundle;
 	// How many times the bundle was asked for.
 	public int refCount;
 }

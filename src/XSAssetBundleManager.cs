@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The asset bundles of the build. The patch reads the bundle list "bundles.txt" from the patch
 /// address: one bundle a line, "name<TAB>type<TAB>asset,asset,...", then downloads each bundle
-/// "<name>.unity3d" beside it.
+/// "<name>.unity3d" beside it. An asset loads only from a downloaded bundle that lists it.
 /// </summary>
 public class XSAssetBundleManager : MonoBehaviour
 {
@@ -98,6 +98,7 @@ public class XSAssetBundleManager : MonoBehaviour
 				Fail(path, download.error);
 				yield break;
 			}
+			bundles[name].assetBundle = download.assetBundle;
 			downloadedCount++;
 		}
 		download = null;
@@ -127,8 +128,10 @@ public class XSAssetBundleManager : MonoBehaviour
 
 	public UnityEngine.Object GetAsset(string bundleName, string assetName, Type assetType, XSAssetBundle.Type type)
 	{
-		GetAssetBundleRef(bundleName, type);
-		return Resources.Load(type + "/" + bundleName + "/" + assetName, assetType);
+		XSAssetBundle bundle = GetAssetBundleRef(bundleName, type);
+		if (bundle.assetBundle == null || !bundle.assets.Contains(assetName))
+			return null;
+		return bundle.assetBundle.Load(assetName, assetType);
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ namespace GameServer
 {
 	public class Server : IDisposable
 	{
-		/// <summary>bundle/bundles.txt: the asset bundles that the views' XSAudioBundleData and XSPSBundleData name.</summary>
+		/// <summary>bundle/bundles.txt: the asset bundles served, one a line (name, type, its assets comma-separated).</summary>
 		const string Bundles = "XSAudio_BGM\tAudio\tbgm_intro\nXSTexture_Effect\tTexture\teff_intro\n";
 		public readonly Settings settings;
 		public readonly GameData data;
@@ -151,8 +151,8 @@ namespace GameServer
 		/// import that file, in the data file's form. A .txt beside a file is its lower-case hex MD5.
 		/// Filter/Filter_&lt;language&gt;.txt is the word filter (filter.txt beside the program, one word a
 		/// line; a second tab-separated column matches the whole name only). bundle/&lt;name&gt;.png is a
-		/// blank 1x1 image (the package banners and icons). bundle/bundles.txt lists the asset bundles that
-		/// the client's views name (name, type, assets); bundle/&lt;name&gt;.unity3d is each one, blank.
+		/// blank 1x1 image (the package banners and icons). bundle/bundles.txt is Bundles;
+		/// bundle/&lt;name&gt;.unity3d is each bundle: the names of its assets, one a line.
 		/// </summary>
 		byte[] PatchFile(string path)
 		{
@@ -160,9 +160,10 @@ namespace GameServer
 			{
 				return Encoding.UTF8.GetBytes(Bundles);
 			}
-			if (path.StartsWith("bundle/") && path.EndsWith(".unity3d") && Bundles.Contains(Path.GetFileNameWithoutExtension(path) + "\t"))
+			string bundle = Bundles.Split('\n').FirstOrDefault(line => line.Length > 0 && path == "bundle/" + line.Split('\t')[0] + ".unity3d");
+			if (bundle != null)
 			{
-				return new byte[0];
+				return Encoding.UTF8.GetBytes(bundle.Split('\t')[2].Replace(',', '\n'));
 			}
 			if (path.StartsWith("bundle/") && path.EndsWith(".png"))
 			{

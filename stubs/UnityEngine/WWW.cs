@@ -61,6 +61,11 @@ namespace UnityEngine
 			}
 		}
 
+		public AssetBundle assetBundle
+		{
+			get { return new AssetBundle(m_Bytes); }
+		}
+
 		public Texture2D texture
 		{
 			get

@@ -113,13 +113,26 @@ public class BootJobTests : GameTest
 	public void AnAssetBundleBuildPatchesItsBundlesAndReachesTheLobby()
 	{
 		Build("useAssetBundle = true");
-		Play("01.Logo", "frames 400");
-		Assert.Equal("2/2", XSAssetBundleManager.Instance.progressCountOfDownloadBundles);
-		// The loading cartoon ran during the download, from its first cut; the intro's music and effect come from their bundles.
+		// The player's music volume as the options saved it; before the patch no music plays and no effect has its material.
+		SettingPrefs.Instance.BGMRatio = 0.4f;
+		Play("01.Logo", "frames 100");
+		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(AudioSource)), source => ((AudioSource)source).isPlaying);
+		Assert.DoesNotContain(Object.FindObjectsOfType(typeof(Renderer)), renderer => ((Renderer)renderer).sharedMaterial != null);
+		// The loading cartoon ran during the download, from its first cut; the music (at the player's volume) and the effect come from the downloaded bundles.
+		Run("frames 300");
 		Assert.Equal(new[] { "Cut13" }, Rows("Intro/LoadingToon/Cuts"));
 		Assert.False(Shown("Intro/LoadingToon"));
-		Assert.True(Host.Find("Intro/BGM").GetComponent<AudioSource>().isPlaying);
-		Assert.NotNull(Host.Find("Intro/Effect").renderer.sharedMaterial);
+		AudioSource music = Host.Find("[UI] Common/BGM").GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
+		Assert.Equal(("bgm_intro", 0.4f), (music.clip.name, music.volume));
+		GameObject effect = Host.Find("[UI] Common/Effect");
+		Assert.Equal("eff_intro", effect.renderer.sharedMaterial.name);
+		// A name no bundle lists gives nothing.
+		effect.GetComponent<XSPSBundleData>().name = "no_such_material";
+		effect.renderer.sharedMaterial = null;
+		effect.SetActive(false);
+		effect.SetActive(true);
+		Assert.Null(effect.renderer.sharedMaterial);
 
 		Run("click Intro/Window/TouchScreen", "frames 30", "click Openning/SelectCharacter/SaintWest", "frames 60", "click Openning/CharacterInfo/SelectCharacter", "frames 1");
 		Run("type Openning/CreateNickname/Input Bundle1", "click Openning/CreateNickname/Confirm", "frames 60", "click [Scene] PrologueBattle/Prologue/Skip", "frames 600");
