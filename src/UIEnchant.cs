@@ -79,6 +79,7 @@ public class UIEnchant : UIManager
 		}
 		keyGroup.Clear();
 		labelCount.text = "0";
+		uiUnit.SelectedCharacterInfo = targetCharacterInfo;
 		UIManagerHelper.SetCharacterFrameLow(uiTargetCharacterFrame.gameObject, targetCharacterInfo);
 
 		Messenger<UIUnit.State>.Broadcast("OnChangeState", UIUnit.State.ENCHANT_RESULT);

@@ -109,7 +109,7 @@ public class UIFormation : UIManager
 
 	void OnClickUpgrade(GameObject go)
 	{
-		if (uiUnit.SelectedCharacterInfo != null && uiUnit.SelectedCharacterInfo.CharacterData.GetUPGRADE_CHAR_ID() != null)
+		if (uiUnit.SelectedCharacterInfo != null && NavigateHelper.UpgradeIsPossibleCharacter(uiUnit.SelectedCharacterInfo))
 		{
 			ChangeUnitState(UIUnit.State.UPGRADE_SELECT_MATERIAL);
 		}

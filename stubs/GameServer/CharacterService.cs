@@ -111,10 +111,18 @@ namespace GameServer
 			return new JsonObject { ["gold"] = account.Get("gold") };
 		}
 
-		/// <summary>(characterKey): the character takes its next form (DataActor UPGRADE_CHAR_ID), keeping its key.</summary>
+		/// <summary>
+		/// (characterKey): a character at its MAX_LEVEL and maxes.characterEnchantCountByGrade takes its
+		/// next form (DataActor UPGRADE_CHAR_ID), keeping its key; no price is named for it.
+		/// </summary>
 		public static JsonObject upgradeCharacter(Call call)
 		{
 			JsonObject target = call.account.Character(call.S(0));
+			var actor = call.data.Row("DataActor", (string)target["characterID"]);
+			if (actor.S("UPGRADE_CHAR_ID").Length == 0 || call.world.Level(actor.S("EXP_TABLE"), Account.Num(target["exp"])) < actor.L("MAX_LEVEL") || Account.Num(target["enchantCount"]) < call.world.ExtraInfo("maxes", "characterEnchantCountByGrade", actor.S("GRADE")))
+			{
+				throw new ApiError(Protocol.ErrorCode.ERROR_UNKNOWN);
+			}
 			uint id = Combined(call, target);
 			target["characterID"] = id.ToString();
 			call.account.book.Add(id);

@@ -12,10 +12,14 @@ public class UnitJobTests : GameTest
 	[Fact]
 	public void TheUnitScreenSellsAHeroAndFeedsAnotherToEnchantThenUpgradesTheHero()
 	{
-		NewAccountInLobby();
-		// Two grade-B heroes, as a summon gives them.
-		Server.world.Find(User.Key).AddCharacter(100001);
-		Server.world.Find(User.Key).AddCharacter(100009);
+		string nickname = NewAccountInLobby();
+		// Two grade-B heroes, as a summon gives them; the hero in front at its last level, one enchant below its last.
+		Account(nickname).AddCharacter(100001);
+		Account(nickname).AddCharacter(100009);
+		CharInfo hero = User.GetCurrentDeckInfo().GetCharInfo(0);
+		var record = Account(nickname).Character(hero.Key.ToString());
+		record["exp"] = GameHelper.GetCharacterExpByLevel(hero.ID, hero.CharacterData.GetMAX_LEVEL()).ToString();
+		record["enchantCount"] = (Server.world.ExtraInfo("maxes", "characterEnchantCountByGrade", "2") - 1).ToString();
 		Restart();
 		Boot();
 		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
@@ -30,18 +34,23 @@ public class UnitJobTests : GameTest
 		Assert.DoesNotContain(bought[0], Rows(Unit + "List/Grid"));
 		Assert.Equal(10000 + price, User.Gold);
 
-		Run("click " + Unit + "Back", "frames 2", "click " + Unit + "State/Formation/DeckSlot0", "frames 2", "click " + Unit + "State/Formation/Enchant", "frames 2",
+		// Not yet at its last enchant, the hero is not offered the upgrade.
+		Run("click " + Unit + "Back", "frames 2", "click " + Unit + "State/Formation/DeckSlot0", "frames 2", "click " + Unit + "State/Formation/Upgrade", "frames 2");
+		Assert.True(Shown(Unit + "State/Formation"));
+		Run("click " + Unit + "State/Formation/Enchant", "frames 2",
 			"click " + Unit + "List/Grid/" + bought[1], "frames 2", "click " + Unit + "State/Enchant/Enchant", "frames 5");
-		Assert.Equal("Rachel is now enchanted to +1.", Text(Unit + "ResultPopup/labelResultDesc"));
+		Assert.Equal("Rachel is now enchanted to +7.", Text(Unit + "ResultPopup/labelResultDesc"));
 		// The hero in the result laughs and shows its emoticon; the merge's buttons are not offered.
 		Assert.Equal("Head#Face04", Host.Find(Unit + "ResultPopup/CharacterFrameMid/Model/Human_Rachel01/Face").GetComponent<UISprite>().spriteName);
 		Assert.True(Shown(Unit + "ResultPopup/CharacterFrameMid/Model/Human_Rachel01/Emoticon/imgEmotion"));
 		Assert.False(Shown(Unit + "ResultPopup/Result/SuccessedCombine/btnRecombine"));
-		Run("click " + Unit + "ResultPopup/Confirm", "frames 3", "click " + Unit + "Back", "frames 2");
+		// At its last enchant the hero, selected again, is back on the first page.
+		Run("click " + Unit + "ResultPopup/Confirm", "frames 3");
 		Assert.DoesNotContain(bought[1], Rows(Unit + "List/Grid"));
+		Assert.True(Shown(Unit + "State/Formation"));
+		Assert.True(Shown(Unit + "List/Grid/" + hero.Key + "/Selection"));
 
-		Run("click " + Unit + "State/Formation/DeckSlot0",
-			"click " + Unit + "State/Formation/Upgrade", "frames 2", "click " + Unit + "State/Upgrade/Upgrade", "frames 5");
+		Run("click " + Unit + "State/Formation/Upgrade", "frames 2", "click " + Unit + "State/Upgrade/Upgrade", "frames 5");
 		Assert.Equal("Upgraded to grade A: Rachel.", Text(Unit + "ResultPopup/labelResultDesc"));
 		Assert.Equal(new[] { "Human_Rachel02" }, Rows(Unit + "ResultPopup/CharacterFrameMid/Model"));
 	}
