@@ -47,11 +47,11 @@ public class UICharacterDetailInfo : UIManager
 	}
 
 	/// <summary>
-	/// Shown on top, once its parts are enabled and listen.
+	/// Shown on top; refreshed on the next frame, once its parts, enabled after it, listen.
 	/// </summary>
 	void OnTopPosition()
 	{
-		Refresh();
+		Invoke("Refresh", 0f);
 	}
 
 	void OnDisable()

@@ -91,6 +91,12 @@ public class UnitJobTests : GameTest
 		Run("click " + Item + "Normal/Inventory/List/Grid/0", "frames 2", "click " + Item + "Normal/Equip/btnSell", "frames 5");
 		Assert.Equal(4, Rows(Item + "Normal/Inventory/List/Grid").Length);
 		Assert.True(User.Gold > gold);
+
+		// The worn piece shows in its slot when the window opens in the next game.
+		Restart();
+		Boot();
+		Run("click " + Lobby + "BottomMenu/Inventory", "frames 5");
+		Assert.True(Shown(Item + "Normal/Equip/" + bag[second].key + "/imgIcon"));
 	}
 
 	[Fact]
