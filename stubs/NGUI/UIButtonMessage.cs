@@ -1,5 +1,6 @@
 // Stands in for NGUI's UIButtonMessage, with this game's additions (long-tap trigger,
-// doNotAutoRegister): on its trigger it sends functionName to target with its own object.
+// doNotAutoRegister): on its trigger it sends functionName to target with its own object; a press
+// sends OnPress(true), its release OnPress(false).
 using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
@@ -8,6 +9,7 @@ public class UIButtonMessage : MonoBehaviour
 	{
 		OnClick,
 		OnPress,
+		OnRelease,
 		OnLongTap,
 	}
 
@@ -26,7 +28,7 @@ public class UIButtonMessage : MonoBehaviour
 
 	void OnPress(bool isPressed)
 	{
-		if (enabled && isPressed && trigger == Trigger.OnPress) Send();
+		if (enabled && trigger == (isPressed ? Trigger.OnPress : Trigger.OnRelease)) Send();
 	}
 
 	void OnLongTap()
