@@ -294,7 +294,7 @@ public class LobbyJobTests : GameTest
 	}
 
 	[Fact]
-	public void HelpShowsItsScriptAndTheGuideMarksItsStepUntilNextStep()
+	public void EachHelpShowsItsScreensScriptAPressShowsUntilReleaseAndTheGuideMarksItsStepOnlyWhileItRuns()
 	{
 		NewAccountInLobby();
 		Run("click " + M + "AllyPresent", "frames 5", "click " + W + "Ally/Help", "frames 3");
@@ -303,6 +303,9 @@ public class LobbyJobTests : GameTest
 		Run("click " + W + "UIScriptPortrait/NextScript", "frames 3", "click " + W + "Ally/Back", "frames 3");
 		Assert.False(Shown(W + "UIScriptPortrait"));
 		Assert.Equal(1f, UnityEngine.Time.timeScale);
+		Run("click " + Lobby + "BottomMenu/Mission", "frames 5", "click " + W + "Mission/Help", "frames 3");
+		Assert.Equal("Finish missions for rewards.", Text(W + "UIScriptPortrait/labelScript"));
+		Run("click " + W + "UIScriptPortrait/NextScript", "frames 3", "click " + W + "Mission/Back", "frames 3");
 
 		// The first guide, equipping, leads from the unit button through the leader and his equipment to Equip, marking each step; Equip ends it.
 		const string Formation = W + "Unit/State/Formation/", Equip = W + "CharacterDetailInfo/Edit/Item/State/Normal/";
@@ -317,6 +320,24 @@ public class LobbyJobTests : GameTest
 		Assert.True(Shown(Equip + "Equip/btnEquip/Effect"));
 		Run("click " + Equip + "Equip/btnEquip", "frames 5");
 		Assert.Equal(new[] { "EquipEnchant" }, Rows(Lobby + "GuideState/State"));
+
+		// With every guide done none runs: its steps' buttons move nothing, and the unit screen's enchant tells its own help.
+		foreach (var guide in typeof(SettingPrefs).GetProperties().Where(p => p.Name.EndsWith("_GUIDE")))
+			guide.SetValue(SettingPrefs.Instance, false);
+		Restart();
+		Boot();
+		Assert.Equal(new[] { "Max" }, Rows(Lobby + "GuideState/State"));
+		Assert.DoesNotContain("NextStep", Run("click " + Lobby + "BottomMenu/Unit", "frames 3", "click " + Formation + "DeckSlot0", "frames 3"));
+		Run("click " + Formation + "Enchant", "frames 3", "click " + W + "Unit/State/Enchant/Help", "frames 3");
+		Assert.Equal("Feed other heroes to a hero to enchant it.", Text(W + "UIScriptPortrait/labelScript"));
+
+		// A new player's skill frame shows the skill while pressed and hides it on release.
+		Restart("new");
+		Boot();
+		Run("click Openning/SelectCharacter/SaintWest", "frames 60", "send Openning/CharacterInfo/SkillFrame0 OnPress true", "frames 1");
+		Assert.Equal("Slash", Text("[UI] Common/SkillDetail/labelName"));
+		Run("send Openning/CharacterInfo/SkillFrame0 OnPress false", "frames 1");
+		Assert.False(Shown("[UI] Common/SkillDetail"));
 	}
 
 	[Fact]
