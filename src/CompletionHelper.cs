@@ -897,10 +897,11 @@ public class CompletionHelper
 		}
 		
 		// The tutorial ends with its last mission.
-		List<CompletionInfo> tutorial = Root.Instance.UserInfo.GetCompletionByCategory( (int)ECompletionCategory.Tutorial );
+		List<CompletionInfo> tutorial = Root.Instance.UserInfo.GetCompletionByCategory( (uint)ECompletionCategory.MISSION ).FindAll( c => CompletionInfo.IsTutorial( c.id ) );
 		if( !Root.Instance.UserInfo.isCompleteTutorial && tutorial.Count > 0 && tutorial.TrueForAll( c => c.rewardState != (int)EMissionState.NotCompleted ) )
 		{
 			Root.Instance.UserInfo.isCompleteTutorial = true;
+			UIMission.IsReSetMissionList = true;
 			Messenger.Broadcast( "OnCompleteTutorial", MessengerMode.DONT_REQUIRE_LISTENER );
 		}
 		

@@ -54,10 +54,13 @@ public class CompletionInfo
 		}
 	}
 
+	/// <summary>
+	/// A tutorial mission: a data row with an id up to 1100000, the ids CompletionHelper's tutorial pass counts.
+	/// </summary>
 	public static bool IsTutorial(uint id)
 	{
 		DataCompletion data = DataCompletion.GetByID(id);
-		return data != null && data.GetCATEGORY() == (uint)ECompletionCategory.Tutorial;
+		return data != null && id <= 1100000u;
 	}
 
 	/// <summary>

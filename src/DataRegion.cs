@@ -7,7 +7,7 @@ public class DataRegion : DataTable<DataRegion>
 		SAINTWEST_EASY = 500001,
 		SAINTWEST_NORMAL = 500002,
 		SAINTWEST_HARD = 500003,
-		TUTORIAL = 650000,
+		TUTORIAL_EASY = 650000,
 		EVENT = 620001,
 	}
 

@@ -10,6 +10,8 @@ public class UITutorial : UIManager
 	public int currentPointIndex;
 	// Whether the tutorial's dungeon is played with an ally.
 	public bool isUseAlly = true;
+	// The shop's Package tab, closed until the tutorial ends: no package is offered meanwhile.
+	GameObject closedShopTab;
 
 	/// <summary>
 	/// The boot camp follows the tutorial.
@@ -30,11 +32,21 @@ public class UITutorial : UIManager
 	void OnEnable()
 	{
 		Messenger<float, string>.AddListener("OnMoveNextStepDelay", OnMoveNextStepDelay);
+		Messenger.AddListener("OnCompleteTutorial", OnCompleteTutorial);
 	}
 
 	void OnDisable()
 	{
 		Messenger<float, string>.RemoveListener("OnMoveNextStepDelay", OnMoveNextStepDelay);
+		Messenger.RemoveListener("OnCompleteTutorial", OnCompleteTutorial);
+	}
+
+	void OnCompleteTutorial()
+	{
+		if (closedShopTab != null)
+		{
+			closedShopTab.SetActive(true);
+		}
 	}
 
 	void OnMoveNextStepDelay(float delay, string step)
@@ -48,7 +60,8 @@ public class UITutorial : UIManager
 	}
 
 	/// <summary>
-	/// The shop list stays at its first line, where the tutorial's summons are.
+	/// The shop list stays at its first line, where the tutorial's summons are, and the shop keeps
+	/// to the tabs the tutorial allows.
 	/// </summary>
 	public void RestrictShopList(XSUIDraggablePanelInventory panel, int count)
 	{
@@ -56,6 +69,8 @@ public class UITutorial : UIManager
 		{
 			panel.ResetPosition_V2(0);
 		}
+		closedShopTab = NGUITools.FindInParents<UIShop>(panel.gameObject).tabs[(int)UIShop.Tab.Package].checkbox.gameObject;
+		closedShopTab.SetActive(false);
 	}
 
 	/// <summary>

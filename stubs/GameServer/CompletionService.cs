@@ -56,8 +56,8 @@ namespace GameServer
 				}
 				result.Add(new JsonObject { ["completionKey"] = row["completionKey"].DeepClone(), ["completionID"] = row["completionID"].DeepClone(), ["count"] = count });
 			}
-			// The tutorial (CATEGORY 0) ends with its last mission.
-			if (account.world.data.Rows("DataCompletion").Where(d => d.L("CATEGORY") == 0).All(d => Account.Num(Account.Find(account.completions, "completionID", d["ID"])["rewardState"]) != 0))
+			// The tutorial (ids up to 1100000) ends with its last mission.
+			if (account.world.data.Rows("DataCompletion").Where(d => d.L("ID") <= 1100000).All(d => Account.Num(Account.Find(account.completions, "completionID", d["ID"])["rewardState"]) != 0))
 			{
 				account.user["isCompleteTutorial"] = true;
 			}

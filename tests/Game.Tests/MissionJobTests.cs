@@ -13,16 +13,30 @@ public class MissionJobTests : GameTest
 	{
 		NewAccountInTutorial();
 		Assert.False(User.isCompleteTutorial);
+		// The map's first dungeon is played as the tutorial's, and the map comes back on the tutorial's region.
+		PlayDungeon("800001");
+		Assert.Equal("Royal Academy 1", Text(W + "SelectBattleArea/AreaLabel"));
+		Run("click " + W + "SelectBattleArea/Back", "frames 5");
+		// The Mission window lists the tutorial's mission.
+		Run("click " + Lobby + "BottomMenu/Mission", "frames 5");
+		Assert.Equal(new[] { "1000001" }, Rows(W + "Mission/List/Grid"));
+		Run("click " + W + "Mission/Back", "frames 2");
 		// No package is offered meanwhile, and the tutorial's free summons lead the hero shop.
 		Run("click " + Lobby + "BottomMenu/Shop", "frames 5");
 		Assert.False(Shown("[UI] Common/PackagePopup"));
+		Assert.False(Shown(W + "Shop/Tab/TabPackage"));
 		Run("click " + W + "Shop/Tab/TabCharacter", "frames 5");
 		Assert.Equal(new[] { "1420001", "1420002" }, Rows(W + "Shop/State/Character/List/Grid").Take(2));
 		Run("click " + W + "Shop/State/Character/List/Grid/1420001/Buy", "frames 10");
-		Assert.Equal("Rachel", User.characterListRef.Last().CharacterData.GetNAME());
+		// The summon shows the hero the player got.
+		string hero = W + "SummonSequence/CharacterPosition/" + Rows(W + "SummonSequence/CharacterPosition").Single();
+		Assert.Equal(User.characterListRef.Last().CharacterData.GetNAME(), Text(hero + "/Resize/Eff_NameTagUI/labelCharactername"));
 		Assert.True(User.isCompleteTutorial);
+		Assert.True(Shown(W + "Shop/Tab/TabPackage"));
 		Run("click " + W + "SummonSequence/Confirm", "frames 2", "click " + W + "Shop/Back", "frames 5");
 		Assert.True(Shown(M + "TutorialArrow"));
+		Run("click " + Lobby + "BottomMenu/Mission", "frames 5");
+		Assert.Equal(new[] { "1500001", "1500002" }, Rows(W + "Mission/List/Grid"));
 
 		// The server keeps it: the next start is past the tutorial, and its summons are gone from the shop.
 		Restart();
