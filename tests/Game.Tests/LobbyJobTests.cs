@@ -37,7 +37,7 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("9000", Text(Lobby + "TopMenu/labelGoldValue"));
 
 		// Stamina is asked for and charged at COST x VALUE.
-		Run("click " + Box + "oneButton", "click " + W + "Shop/Tab/TabVipRecharge", "frames 5", "click " + W + "Shop/State/VipRecharge/List/Grid/1410020/Buy", "frames 2");
+		Run("click " + Box + "oneButton", "click " + W + "Shop/Tab/TabVipRecharge", "frames 5", "click " + W + "Shop/State/VipRecharge/List/Grid/1410019/Buy", "frames 2");
 		Assert.Equal("Buy [ffd200]Stamina[-] for [ffd200]10Cash[-]?", Text(Box + "labelMessage"));
 		Run("click " + Box + "twoButton2", "frames 10", "click " + Box + "oneButton");
 		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));

@@ -71,15 +71,20 @@ public class MissionJobTests : GameTest
 	}
 
 	[Fact]
-	public void TheServeQuestCountsTheClearOfItsDungeonAndPaysByMail()
+	public void TheServeQuestAndTheBootCampLevelCountTheirDungeonClearsAndPayByMail()
 	{
-		NewAccountInLobby();
+		string nickname = NewAccountInLobby();
+		// The boot camp's level mission counts a clear made at level 5, not the one that leads there.
+		Server.world.accounts.First(a => (string)a.user?["nickname"] == nickname).user["exp"] = 990L;
 		PlayDungeon("800001");
+		Assert.Equal(0, User.GetCompletion(1500033).count);
 		PlayDungeon("800002");
 		// Its one quest done, the serve quests are closed.
 		Assert.False(Shown(M + "Quest/ShowServeQuest"));
 		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
-		Assert.Contains("800", Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
+		string[] gold = Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")).ToArray();
+		Assert.Contains("800", gold);
+		Assert.Contains("2000", gold);
 	}
 
 	[Fact]

@@ -1,9 +1,23 @@
-// When the local pushes for recharged stamina come.
+// When the local pushes for recharged stamina and the free gold come.
 using System;
+using System.Linq;
 using Xunit;
 
 public class PushRuleTests : GameTest
 {
+	[Fact]
+	public void TheFreeGoldIsBoughtOnceADayAndItsPushComesWhenItCanBeBoughtAgain()
+	{
+		NewAccountInLobby();
+		const string Gold = W + "Shop/State/VipRecharge/List/Grid/1410020/Buy";
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click [UI] Common/PackagePopup/Back", "frames 2", "click " + W + "Shop/Tab/TabVipRecharge", "frames 5");
+		Run("click " + Gold, "frames 10", "click " + Box + "oneButton");
+		Assert.Equal(11000, User.Gold);
+		Assert.False(Shown(Gold));
+		ELANManager.Scheduled push = ELANManager.scheduled.Last(n => n.ID == 7);
+		Assert.InRange((push.time - DateTime.Now).TotalMinutes, 1439, 1440);
+	}
+
 	[Fact]
 	public void StaminaPushesComeWhenTheLastPointIsBack()
 	{
