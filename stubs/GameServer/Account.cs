@@ -23,6 +23,8 @@ namespace GameServer
 		public uint key;
 		public string channelUserID;
 		public string sessionKey;
+		/// <summary>When LoginService.login last signed the account in.</summary>
+		public string loginTime;
 		/// <summary>UserInfo's keys (KEYS.md); null until UserService.createUser.</summary>
 		public JsonObject user;
 		public JsonArray characters = new JsonArray();
@@ -52,10 +54,15 @@ namespace GameServer
 		/// <summary>The dungeon entered last and the drops drawn for it ("dropInfoID,itemID,count").</summary>
 		public uint dungeonID;
 		public List<string> drops = new List<string>();
+		/// <summary>The ally taken into the dungeon entered last (its user key, or a built-in ally's character id); ally user key -> when last taken along.</summary>
+		public uint allyKey;
+		public Dictionary<uint, string> playedWith = new Dictionary<uint, string>();
 		public long arenaWin;
 		public long arenaMatchCount;
 		public long arenaPoint;
 		public long consecutiveWin;
+		/// <summary>The opponent the arena last showed.</summary>
+		public uint arenaEnemy;
 		/// <summary>Hero tournament rank (0 = none yet) and trophies won there.</summary>
 		public int tournamentRank;
 		public long accumTrophy;
@@ -324,11 +331,13 @@ namespace GameServer
 			return deckKey;
 		}
 
-		/// <summary>Another account as an ally row, with its state as this account sees it.</summary>
+		/// <summary>Another account as an ally row, with its state as this account sees it and when this account last took it into a dungeon.</summary>
 		public JsonObject AllyRowOf(Account other)
 		{
 			int state;
-			return other.AllyRow(allies.TryGetValue(other.key, out state) ? state : (int)EAllyStateType.None);
+			JsonObject row = other.AllyRow(allies.TryGetValue(other.key, out state) ? state : (int)EAllyStateType.None);
+			row["lastWithPlayTime"] = playedWith.GetValueOrDefault(other.key);
+			return row;
 		}
 
 		/// <summary>An ally row (KEYS.md) showing this account to others.</summary>
@@ -338,7 +347,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["userKey"] = key.ToString(), ["accountKey"] = key.ToString(), ["nickname"] = (string)user["nickname"], ["exp"] = Get("exp").ToString(),
-				["arenaTitle"] = Get("arenaTitle").ToString(), ["lastDungeonID"] = Get("lastDungeonID").ToString(), ["loginTime"] = Now(), ["state"] = state.ToString(),
+				["arenaTitle"] = Get("arenaTitle").ToString(), ["lastDungeonID"] = Get("lastDungeonID").ToString(), ["loginTime"] = loginTime, ["state"] = state.ToString(),
 				["mainCharacter"] = leader?.DeepClone(), ["nationSkillUserLevel"] = Get("nationSkillUserLevel").ToString(), ["nationSkillLevels"] = (string)user["nationSkillLevels"]
 			};
 		}

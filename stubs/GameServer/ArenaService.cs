@@ -51,6 +51,7 @@ namespace GameServer
 			reply["equipItems"] = new JsonArray(enemy.equipItems.Where(e => slots.Contains((string)e["characterKey"])).Select(e => e.DeepClone()).ToArray());
 			reply["rank"] = Ranking(call.world).IndexOf(enemy) + 1;
 			reply["addPoint"] = 0;
+			call.account.arenaEnemy = enemy.key;
 			return reply;
 		}
 
@@ -92,10 +93,10 @@ namespace GameServer
 			return new JsonObject { ["totalMatchCount"] = account.arenaMatchCount };
 		}
 
-		/// <summary>Another opponent for prices.refreshArenaMatchUser gold.</summary>
+		/// <summary>Another opponent than the one shown (the same one when there is no other) for prices.refreshArenaMatchUser gold.</summary>
 		public static JsonObject refreshMatchUser(Call call)
 		{
-			Account enemy = call.world.Find(Match(call, Match(call))) ?? call.world.Find(Match(call));
+			Account enemy = call.world.Find(Match(call, call.account.arenaEnemy)) ?? call.world.Find(Match(call));
 			if (enemy == null)
 			{
 				throw new ApiError(ErrorCode.ERROR_UNKNOWN);

@@ -20,15 +20,16 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Draws one entry by RANDOM_RATIO from each DataDropInfo row of the dungeon: a reward
-		/// ("EnumID,count") or a monster group, whose first monster with a DROP_CHAR_ID drops that
-		/// character. Wave monster rows (TYPE 9) and wave gold rows (TYPE 11) drop nothing. Gives
-		/// "dropInfoID,itemID,count".
+		/// Draws one entry by RANDOM_RATIO from each row that the client lists for the dungeon: its
+		/// DROP_MONSTER_GROUP_ID row (GameHelper.GetMonstersByDungeonID), a monster group whose first
+		/// monster with a DROP_CHAR_ID drops that character, and its reward rows of TYPE 8 and 10
+		/// (GameDropHelper), a reward "EnumID,count". Gives "dropInfoID,itemID,count".
 		/// </summary>
 		public static List<string> Draw(World world, string dungeonID)
 		{
 			List<string> drops = new List<string>();
-			foreach (var row in world.data.Rows("DataDropInfo").Where(r => r.S("DUNGEON_ID") == dungeonID && r.L("TYPE") != 9 && r.L("TYPE") != 11))
+			string group = world.data.Row("DataDungeon", dungeonID).S("DROP_MONSTER_GROUP_ID");
+			foreach (var row in world.data.Rows("DataDropInfo").Where(r => r["ID"] == group || r.S("DUNGEON_ID") == dungeonID && (r.L("TYPE") == 8 || r.L("TYPE") == 10)))
 			{
 				string[] values = row.List("RANDOM_VALUE", ';');
 				int[] ratios = row.List("RANDOM_RATIO", ';').Select(int.Parse).ToArray();
@@ -88,7 +89,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Gives each of the listed characters ("key,exp;key,exp", BattleInfo.GetCharactersKeyString)
-		/// the exp; answers their keys, and the ids of those that reach their MAX_LEVEL with it
+		/// the exp, up to what its MAX_LEVEL needs; answers their keys, and the ids of those that reach their MAX_LEVEL with it
 		/// (each pays rewards.characterMaster cash).
 		/// </summary>
 		public static JsonObject CharacterExp(Account account, string characterKeys, long exp)
@@ -104,9 +105,10 @@ namespace GameServer
 				}
 				var actor = account.world.data.Row("DataActor", (string)character["characterID"]);
 				long before = Account.Num(character["exp"]);
-				character["exp"] = (before + exp).ToString();
+				long after = account.world.CharacterExp(actor, before + exp);
+				character["exp"] = after.ToString();
 				up.Add(key);
-				if (account.world.Level(actor.S("EXP_TABLE"), before) < actor.L("MAX_LEVEL") && account.world.Level(actor.S("EXP_TABLE"), before + exp) >= actor.L("MAX_LEVEL"))
+				if (account.world.Level(actor.S("EXP_TABLE"), before) < actor.L("MAX_LEVEL") && account.world.Level(actor.S("EXP_TABLE"), after) >= actor.L("MAX_LEVEL"))
 				{
 					masters.Add((string)character["characterID"]);
 					account.Add("cash", account.world.ExtraInfo("rewards", "characterMaster"));
@@ -129,7 +131,8 @@ namespace GameServer
 
 		/// <summary>
 		/// (dungeonID, eventKey, allyKey, allyMainCharacterKey, hash): pays COST_STAMINA, counts an
-		/// entry where the dungeon has an ENTER_COUNT, draws the drops, and sends the ally's leader.
+		/// entry where the dungeon has an ENTER_COUNT, draws the drops, and sends the ally's leader;
+		/// the ally is remembered for the clear's points and as played with now.
 		/// </summary>
 		public static JsonObject enterDungeon(Call call)
 		{
@@ -147,11 +150,13 @@ namespace GameServer
 			JsonObject reply = new JsonObject { ["restStamina"] = account.Add("stamina", -dungeon.L("COST_STAMINA")), ["dungeonID"] = dungeon.L("ID") };
 			account.dungeonID = uint.Parse(dungeon["ID"]);
 			account.drops = Draw(call.world, dungeon["ID"]);
+			account.allyKey = (uint)call.N(2);
 			reply["dropInfos"] = new JsonArray(account.drops.Select(d => (JsonNode)d).ToArray());
 			reply["dungeonRetry"] = call.account.DungeonRetry().DeepClone();
 			Account ally = call.world.Find((uint)call.N(2));
 			if (ally != null)
 			{
+				account.playedWith[ally.key] = Account.Now();
 				JsonObject leader = Account.Find(ally.characters, "characterKey", call.S(3)) ?? ally.Leader();
 				reply["allyCharacter"] = leader?.DeepClone();
 				reply["allyEquipItems"] = new JsonArray(ally.equipItems.Where(e => (string)e["characterKey"] == (string)leader?["characterKey"]).Select(e => e.DeepClone()).ToArray());
@@ -212,7 +217,9 @@ namespace GameServer
 			{
 				call.user["lastDungeonID"] = next;
 			}
-			string allyPoint = call.N(10) != 0 ? "recieveAllyPointWithAlly" : call.N(11) != 0 ? "recieveAllyPointWithRecommendedAlly" : null;
+			// The ally taken along pays what his row showed: an ally or a recommended player their rewards, a built-in ally none.
+			int state;
+			string allyPoint = call.world.Find(account.allyKey) == null ? null : account.allies.TryGetValue(account.allyKey, out state) && state == (int)EAllyStateType.Allied ? "recieveAllyPointWithAlly" : "recieveAllyPointWithRecommendedAlly";
 			reply["allyPoint"] = allyPoint == null ? 0 : account.Add("allyPoint", call.world.ExtraInfo("rewards", allyPoint));
 			reply["nextDungeonID"] = account.Get("lastDungeonID");
 			reply["gold"] = account.Add("gold", gold);

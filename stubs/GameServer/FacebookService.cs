@@ -26,10 +26,11 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>(facebookID): stamina sent to that friend now.</summary>
+		/// <summary>(facebookID): stamina sent to that friend now; one who plays here gets a mail of one stamina from the sender.</summary>
 		public static JsonObject sendStamina(Call call)
 		{
 			call.account.staminaSent[call.S(0)] = Account.Now();
+			call.world.accounts.FirstOrDefault(a => a.user != null && a.facebookID == call.S(0))?.AddMail(0, (long)EGoodsType.Stamina, "1", "UI_LABEL_FACEBOOK_SEND_STAMINA", string.Empty, call.account);
 			return new JsonObject { ["facebookID"] = call.S(0) };
 		}
 

@@ -61,7 +61,7 @@ namespace GameServer
 
 		/// <summary>
 		/// (characterKey, materialID): one potion gives the character etc.materialExpByLevel exp of
-		/// the potion's level; isMaster is 1 when that brings it to its MAX_LEVEL.
+		/// the potion's level, up to what its MAX_LEVEL needs; isMaster is 1 when that brings it to its MAX_LEVEL.
 		/// </summary>
 		public static JsonObject useCharacterPotion(Call call)
 		{
@@ -69,7 +69,7 @@ namespace GameServer
 			call.account.AddItem((uint)call.N(1), -1);
 			var actor = call.data.Row("DataActor", (string)character["characterID"]);
 			long exp = Account.Num(character["exp"]);
-			long added = exp + call.world.ExtraInfo("etc", "materialExpByLevel", call.data.Row("DataMaterial", call.S(1)).S("LEVEL"));
+			long added = call.world.CharacterExp(actor, exp + call.world.ExtraInfo("etc", "materialExpByLevel", call.data.Row("DataMaterial", call.S(1)).S("LEVEL")));
 			bool master = call.world.Level(actor.S("EXP_TABLE"), exp) < actor.L("MAX_LEVEL") && call.world.Level(actor.S("EXP_TABLE"), added) >= actor.L("MAX_LEVEL");
 			character["exp"] = added.ToString();
 			return new JsonObject { ["remainCount"] = MaterialCount(call, call.S(1)), ["exp"] = added, ["isMaster"] = master ? 1 : 0 };

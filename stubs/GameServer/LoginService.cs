@@ -28,6 +28,7 @@ namespace GameServer
 				call.world.accounts.Add(account);
 			}
 			account.sessionKey = Guid.NewGuid().ToString("N");
+			account.loginTime = Account.Now();
 			account.facebookID = call.S(11) == "0" ? string.Empty : call.S(11);
 			return new JsonObject { ["accountKey"] = account.key, ["sessionKey"] = account.sessionKey, ["jaldaRexAuthData"] = authData };
 		}

@@ -159,7 +159,7 @@ namespace GameServer
 		/// <summary>Other users who are not allies yet, to take along as mercenaries.</summary>
 		public static JsonObject getRecommandedMercenaries(Call call)
 		{
-			return new JsonObject { ["mercenaries"] = new JsonArray(call.world.accounts.Where(a => a.user != null && a != call.account && !call.account.allies.ContainsKey(a.key)).Take(10).Select(a => (JsonNode)a.AllyRow((int)EAllyStateType.None)).ToArray()) };
+			return new JsonObject { ["mercenaries"] = new JsonArray(call.world.accounts.Where(a => a.user != null && a != call.account && !call.account.allies.ContainsKey(a.key)).Take(10).Select(a => (JsonNode)call.account.AllyRowOf(a)).ToArray()) };
 		}
 
 		/// <summary>(userKey): recommends that user once, up to maxes.recommendation.</summary>

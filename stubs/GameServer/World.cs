@@ -85,14 +85,12 @@ namespace GameServer
 
 		/// <summary>
 		/// One summon from a table: a nation's character (DataActor) of a grade from the lowest to the
-		/// highest that the DataGacha row (ID or EnumID) names in its DESC ("Grade B to A"), a first
-		/// form without one; or any DataEquipment / DataMaterial row. Rows without a GACHA_GRADE (the
-		/// jewels) are never drawn.
+		/// highest that the DataGacha row (ID or EnumID) lists in its GRADE, a first form without one; or
+		/// any DataEquipment / DataMaterial row. Rows without a GACHA_GRADE (the jewels) are never drawn.
 		/// </summary>
 		public string Summon(string table, string gacha = "")
 		{
-			string[] names = Enum.GetNames(typeof(EGrade));
-			long[] grades = data.Row("DataGacha", gacha).S("DESC").Split(' ').Where(names.Contains).Select(n => (long)Array.IndexOf(names, n)).ToArray();
+			long[] grades = data.Row("DataGacha", gacha).List("GRADE").Select(long.Parse).ToArray();
 			List<Dictionary<string, string>> rows = data.Rows(table).Where(r => r.L("GACHA_GRADE") > 0 && (table != "DataActor" || r.L("NATION") > 0 && (grades.Length > 0 ? r.L("GRADE") >= grades.Min() && r.L("GRADE") <= grades.Max() : r["ID"] == r.S("ROOT_CHARACTER")))).ToList();
 			return rows[random.Next(rows.Count)]["ID"];
 		}
@@ -110,6 +108,13 @@ namespace GameServer
 				}
 			}
 			return level;
+		}
+
+		/// <summary>The exp a character (DataActor row) keeps: at most what its MAX_LEVEL needs in its EXP_TABLE.</summary>
+		public long CharacterExp(Dictionary<string, string> actor, long exp)
+		{
+			string[] levels = data.Row("DataBalance", actor.S("EXP_TABLE")).List("LEVEL");
+			return Math.Min(exp, long.Parse(levels[Math.Min(levels.Length, (int)actor.L("MAX_LEVEL")) - 1]));
 		}
 
 		/// <summary>A new key for an account, character, item, deck, mail or purchase.</summary>

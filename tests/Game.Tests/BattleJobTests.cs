@@ -35,7 +35,7 @@ public class BattleJobTests : GameTest
 		// Spending stamina schedules the local notification for its recharge.
 		Assert.Contains("[notification] scheduled #1", Log.ToString());
 
-		// The first chest, then a paid retry's second: the clear grants both, the waves' gold and the summoned ally's points.
+		// The first chest, then a paid retry's second: the clear grants both and the waves' gold; a built-in ally's row shows no points, and he pays none.
 		const string Shells = "[UI] Play/RewardShellGame/Shells/";
 		Run("frames 300", "click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100");
 		Assert.True(Shown("[UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect"));
@@ -46,7 +46,7 @@ public class BattleJobTests : GameTest
 		Assert.All(picked, id => Assert.True(User.GetMaterialItemByID(id) != null || User.GetDontEquipedItemList().Any(i => i.id == id)));
 		Assert.Equal(95, User.Cash);
 		Assert.Equal(10100, User.Gold);
-		Assert.Equal(10, User.AllyPoint);
+		Assert.Equal(0, User.AllyPoint);
 		Assert.Equal("+10", Text("[UI] Play/BattleResult/labelUserExp"));
 		Assert.Equal("+10", Text("[UI] Play/BattleResult/Deck/Slot0/labelExp"));
 		Run("click [UI] Play/BattleResult/Confirm", "frames 30");
@@ -163,6 +163,9 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	[Fact]
 	public void TheArenaMatchesAnotherPlayerAndCountsTheMatch()
 	{
+		Restart("third");
+		NewAccountInLobby();
+		Restart();
 		string ally = NewAccountInLobby();
 		Restart("challenger");
 		string nickname = NewAccountInLobby();
@@ -184,11 +187,13 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 		Assert.Equal(nickname, Text(W + "Arena/ArenaWait/Ally/nick"));
 		Assert.Equal("-", Text(W + "Arena/ArenaWait/Ally/rank"));
 		Assert.NotEqual(nickname, Text(W + "Arena/ArenaWait/Enemy/nick"));
-		// The opponent can be refreshed again once the new one has faded in.
+		// The opponent can be refreshed again once the new one has faded in; each refresh shows another one.
 		for (int i = 0; i < 2; i++)
 		{
+			string enemy = Text(W + "Arena/ArenaWait/Enemy/nick");
 			Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
 			Run("click " + W + "Arena/ArenaWait/RefreshMatchUser", "frames 2", "click " + Box + "twoButton2", "frames 60");
+			Assert.NotEqual(enemy, Text(W + "Arena/ArenaWait/Enemy/nick"));
 		}
 		Assert.True(Shown(W + "Arena/ArenaWait/RefreshMatchUser"));
 		Run("click " + W + "Arena/ArenaWait/Challenge", "frames 60");
@@ -218,6 +223,11 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 		Assert.Equal(new[] { "Selected" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/840001/State"));
 		Assert.Equal("4", Text(W + "SelectDungeonNew/labelCostStamina"));
 		Assert.Equal(new[] { "Normal" }, Rows(W + "SelectDungeonNew/DungeonList/Grid/840002/DungeonState"));
+		// The cave draws from the monster row that its list shows (DROP_MONSTER_GROUP_ID): Bathory.
+		int bathory = User.characterListRef.Count(c => c.ID == 100001);
+		Run("click " + W + "SelectDungeonNew/Enter", "frames 30");
+		Fight();
+		Assert.Equal(bathory + 1, User.characterListRef.Count(c => c.ID == 100001));
 		LeaveDungeons();
 		Run("click " + M + "TreasureIsland", "frames 5");
 		Assert.Equal("Treasure Cave", Text(W + "TreasureIsland/labelName"));
@@ -291,7 +301,8 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 		Run("click " + Target(challenger), "frames 1800");
 		Assert.Equal(new[] { "Lose" }, Rows("[UI] Play/TournamentResult/State"));
 
-		// Level 40 takes hundreds of clears: the server's record gives the weak player's first hero the exp. He alone defends, in the first round.
+		// Level 40 takes hundreds of clears: the server's record gives the weak player's first hero his final form, which reaches 40, and the exp. He alone defends, in the first round.
+		Server.world.Find(weakKey).characters[0]["characterID"] = "100020";
 		Server.world.Find(weakKey).characters[0]["exp"] = "30420";
 		Restart("weak");
 		Boot();
@@ -319,6 +330,11 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	public void TheBossNoticeOfAComingAreaLeadsIntoTheSpecialDungeon()
 	{
 		NewAccountInLobby();
+		// The first hero stands 10 exp short of his form's MAX_LEVEL (30 at 16820 exp: the server's record gives it); a clear of 20 brings him only there.
+		uint hero = uint.Parse((string)Server.world.Find(User.Key).characters[0]["characterKey"]);
+		Server.world.Find(User.Key).characters[0]["exp"] = "16810";
+		Restart();
+		Boot();
 		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
 			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/3/MapNotice/Boss/SkyBoss01", "frames 5");
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
@@ -326,6 +342,9 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 		Fight();
 		Assert.Equal("20/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
+		Restart();
+		Boot();
+		Assert.Equal(16820, User.GetCharInfoByKey(hero).Exp);
 	}
 
 	// Closes the dungeon windows that the lobby reopens after a battle.

@@ -119,10 +119,10 @@ public abstract class GameTest : IDisposable
 		Fight();
 	}
 
-	// From the ally pick of a dungeon: the first ally, the battle, the first chest, the result, back in the lobby.
-	protected void Fight()
+	// From the ally pick of a dungeon: the ally of that row (the first built-in one), the battle, the first chest, the result, back in the lobby.
+	protected void Fight(string ally = "Exos_0")
 	{
-		Run("click " + W + "SelectAlly/List/Grid/Exos_0/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter");
+		Run("click " + W + "SelectAlly/List/Grid/" + ally + "/Select/SelectAlly", "frames 2", "click " + W + "SelectAlly/btnEnter");
 		// A boss dungeon's dialogue, before the fight and after the win, is read to its end.
 		for (int i = 0; i < 36; i++)
 		{

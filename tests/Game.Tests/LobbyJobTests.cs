@@ -1,7 +1,9 @@
 // The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
 // Facebook friends, character details, help and guides, and the small ones.
 extern alias server;
+using System;
 using System.Linq;
+using System.Threading;
 using Player;
 using Xunit;
 
@@ -150,6 +152,10 @@ public class LobbyJobTests : GameTest
 	[Fact]
 	public void AnAllyRequestFoundByNicknameReachesTheOtherPlayerWhoAcceptsIt()
 	{
+		// A third player, to be recommended.
+		Restart("recommended");
+		NewAccountInLobby();
+		Restart();
 		string other = NewAccountInLobby();
 		Restart("requester");
 		string me = NewAccountInLobby();
@@ -177,6 +183,8 @@ public class LobbyJobTests : GameTest
 		Run("click " + Box + "oneButton", "type " + Message + "imgTypeSquare thanks", "click " + Message + "btnConfirm", "frames 10");
 		Assert.Equal("Send mail succeeded", Text(Box + "labelMessage"));
 		Assert.False(Shown(Message));
+		DateTime seen = DateTime.Now;
+		Thread.Sleep(1000);
 
 		Restart("requester");
 		Boot();
@@ -186,6 +194,27 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("thanks", Text(Message + "imgTypeSquare/labelChattingMsg"));
 		Run("click " + Message + "btnConfirm", "frames 2");
 		Assert.Equal("TO. " + other, Text(Message + "labelTitle"));
+
+		// In the ally pick the ally shows his own last login and the points he pays; a recommended player pays fewer.
+		string friend = User.GetAllyByNickName(other).Key.ToString();
+		Assert.True(User.GetAlly(uint.Parse(friend)).LoginTime <= seen);
+		const string Allies = W + "SelectAlly/List/Grid/";
+		Run("click " + Message + "Close", "click " + W + "MailBox/Back", "frames 2", "click " + M + "AllyCount", "frames 10", "click " + W + "Ally/Back", "frames 2");
+		string recommended = User.sortedAllyListByTitleAndWithPlay.First(a => a.Value.AllyInfoType == AllyInfo.AllyType.RECOMMEND).Key.ToString();
+		foreach (string ally in new[] { friend, recommended })
+		{
+			Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
+				"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10", "click " + W + "SelectDungeonNew/Enter", "frames 30");
+			Assert.Equal(ally == friend ? "10" : "5", Text(Allies + ally + "/labelPoint"));
+			Fight(ally);
+		}
+		Assert.Equal(15, User.AllyPoint);
+		// Taken along, he waits out the cool-down (times.sendAllyPointWithPlay, 12 minutes) before he can be picked again.
+		Restart("requester");
+		Boot();
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
+			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10", "click " + W + "SelectDungeonNew/Enter", "frames 30");
+		Assert.Equal("00:11", Text(Allies + friend + "/Select/SelectAlly/labelSelectAlly"));
 	}
 
 	[Fact]
@@ -368,7 +397,7 @@ public class LobbyJobTests : GameTest
 		Restart();
 		Boot();
 		Restart("friend");
-		NewAccountInLobby();
+		string me = NewAccountInLobby();
 		Run("click " + Lobby + "TopMenu/MyCard", "frames 2", "click " + Box + "twoButton2", "frames 5");
 		Restart("friend");
 		Boot();
@@ -382,5 +411,15 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("<1/1>", Text(W + "FaceBookFriend/State/FacebookEvent/EventList/Grid/1500072/labelSliderValue"));
 		Run("click " + W + "FaceBookFriend/Tab/TabInstalled", "frames 5", "click " + friend + "/State/Installed/VisitUser", "frames 10");
 		Assert.Equal(other, Text(M + "UserInfo/labelUserNickName"));
+
+		// The friend finds the stamina in his mailbox's Recovery tab, as a mail from the sender.
+		Restart();
+		Boot();
+		int stamina = User.Stamina;
+		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Recovery", "frames 10");
+		string mail = Rows(W + "MailBox/List").Single(m => Text(W + "MailBox/List/" + m + "/labelTitle").EndsWith(" " + me + " "));
+		Assert.Equal("1", Text(W + "MailBox/List/" + mail + "/Items/Stamina/labelValue"));
+		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
+		Assert.Equal(stamina + 1, User.Stamina);
 	}
 }
