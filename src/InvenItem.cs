@@ -19,9 +19,9 @@ public abstract class InvenItem
 	public abstract string GetNAME();
 
 	public abstract UIItemInventory.Tab inventoryTab { get; }
-	public virtual int priceOfSale { get { return 0; } }
+	public virtual int priceOfSale { get; }
 	public abstract int priceOfEnchant { get; }
-	public virtual int priceOfUpgrade { get { return 0; } }
+	public virtual int priceOfUpgrade { get; }
 
 	public virtual bool isConsumable { get { return false; } }
 	public virtual bool isMaterial { get { return false; } }

@@ -374,11 +374,13 @@ public class Root : MonoBehaviour
 		// The configUrl setting, when given, points every server type at it; the addresses below
 		// are used only without it.
 		if (string.IsNullOrEmpty(buildSettings.configUrl))
-		switch (buildSettings.serverType)
 		{
-			case BuildSettings.ServerType.Dev_GF:		NetworkManager.Instance.ServerProperty.ApiServerUrl = "http://203.0.113.10:780/download/assetbundle/config.xml";			break;
-			case BuildSettings.ServerType.Staging_GF:	NetworkManager.Instance.ServerProperty.ApiServerUrl = "https://patch.example/live/config_staging.xml";	break;
-			case BuildSettings.ServerType.Production_GF:NetworkManager.Instance.ServerProperty.ApiServerUrl = "https://patch.example/live/config_new.xml";				break;
+			switch (buildSettings.serverType)
+			{
+				case BuildSettings.ServerType.Dev_GF:		NetworkManager.Instance.ServerProperty.ApiServerUrl = "http://203.0.113.10:780/download/assetbundle/config.xml";			break;
+				case BuildSettings.ServerType.Staging_GF:	NetworkManager.Instance.ServerProperty.ApiServerUrl = "https://patch.example/live/config_staging.xml";	break;
+				case BuildSettings.ServerType.Production_GF:NetworkManager.Instance.ServerProperty.ApiServerUrl = "https://patch.example/live/config_new.xml";				break;
+			}
 		}
 		Debug.Log("Connect Server IP :" + NetworkManager.Instance.ServerProperty.ApiServerUrl);
 		// The language is forced here, so any saved language choice is overwritten on every load.

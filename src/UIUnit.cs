@@ -299,7 +299,7 @@ public class UIUnit : FSM<UIUnit.State>
 
 					if(actor.GetSCENARIO() == target.GetSCENARIO())
 					{
-						// The material must share the target's scenario. Pets (ROLE 4) always qualify,
+						// The material must share the target's scenario. Pets always qualify,
 						// while other characters need a grade above A (hyper rare) plus both max level and
 						// max enchant.
 						if((actor.GetGRADE() > (uint)EGrade.A && item.IsMaxLevel && item.IsMaxEnchant) || actor.GetROLE() == ROLE.PET)

@@ -64,7 +64,6 @@ public class UserInfo
 	List<int> nationSkillLevels = new List<int>();
 	List<int> dungeonRatings = new List<int>();
 	HashSet<uint> book = new HashSet<uint>();
-	HashSet<uint> masterCharacterIDs = new HashSet<uint>();
 	List<CharInfo> characterList = new List<CharInfo>();
 	List<DeckInfo> deckList = new List<DeckInfo>();
 	List<EquipItem> equipItems = new List<EquipItem>();
@@ -365,11 +364,11 @@ public class UserInfo
 	}
 
 	/// <summary>
-	/// The character (by data id) reached its master reward.
+	/// The character (by data id) reached its master reward; nothing in the client reads a master
+	/// mark, so none is kept.
 	/// </summary>
 	public void SetCharacterMaster(uint id)
 	{
-		masterCharacterIDs.Add(id);
 	}
 
 	public bool isEnoughCharacterInventory()
