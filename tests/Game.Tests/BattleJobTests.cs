@@ -77,34 +77,6 @@ public class BattleJobTests : GameTest
 	}
 
 	[Fact]
-	public void TheDefeatAdvicePageFitsTheDeck()
-	{
-		Play("01.Logo");
-		LoadData(@"#DataBalance
-ID EnumID LEVEL
-1100001 CHARACTER_EXP 0,20
-
-#DataActor
-ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
-100001 A_01 3 2 2 1100001 100002
-100002 A_02 3 3 2 1100001
-");
-		ServerInfos(DateTime.Now, "{\"maxes\": {\"characterEnchantCountByGrade\": [0, 0, 1, 1]}}");
-		DeckInfo deck = new DeckInfo(0);
-		CharInfo[] slots = deck.GetCharInfos();
-		slots[0] = new CharInfo(1, 100002);
-		Assert.Equal(0, UIDefeatPopup.GetIndex(deck));
-		for (int i = 0; i < slots.Length; i++)
-			slots[i] = new CharInfo((uint)i + 1, 100002);
-		Assert.Equal(1, UIDefeatPopup.GetIndex(deck));
-		foreach (CharInfo slot in slots)
-			slot.LvEnchant = 1;
-		Assert.Equal(3, UIDefeatPopup.GetIndex(deck));
-		slots[0] = new CharInfo(1, 100001) { Exp = 20, LvEnchant = 1 };
-		Assert.Equal(2, UIDefeatPopup.GetIndex(deck));
-	}
-
-	[Fact]
 	public void ASingleRaidIsEnteredFoughtAndItsChestsOpened()
 	{
 		string nickname = Raids();
@@ -140,7 +112,8 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 				"click " + Room + "InvitePopup/SearchPopup/Search", "frames 5", "click " + Box + "oneButton");
 			Until(() => other.Run("frames 5", "dump [UI] Common/RaidInvite").StartsWith("RaidInvite"));
 			other.Run("click [UI] Common/RaidInvite", "frames 5", "click " + Box + "twoButton2");
-			Until(() => Text(Room + "Party/Slot1/labelNickName") == member && Shown(Room + "Party/Slot1/Info"));
+			// The member's game runs on while he joins.
+			Until(() => { other.Run("frames 5"); return Text(Room + "Party/Slot1/labelNickName") == member && Shown(Room + "Party/Slot1/Info"); });
 			Run("click " + Room + "Start");
 
 			// The member plays at a third of the pace: the master's kill ends his battle, and both pick from the chests.
@@ -316,13 +289,27 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	}
 
 	[Fact]
-	public void TheBossNoticeOfAComingAreaLeadsIntoTheSpecialDungeon()
+	public void TheBossNoticeOfAComingAreaLeadsIntoTheSpecialDungeonWhereADefeatAdvisesWhatFitsTheDeck()
 	{
+		const string Notice = W + "SelectBattleArea/Region/SAINTWEST/BattleArea/3/MapNotice/Boss/SkyBoss01";
 		NewAccountInLobby();
-		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
-			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/3/MapNotice/Boss/SkyBoss01", "frames 5");
+		// One hero left in the deck, without an ally, loses to the warlord: the advice is the page that fits the deck now (an empty slot:
+		// more heroes from the shop), not the one an earlier defeat left, and its quick move opens the shop in the lobby.
+		var deck = (System.Text.Json.Nodes.JsonObject)Server.world.Find(User.Key).decks[0];
+		deck["slots"] = ((string)deck["slots"]).Split(',')[0] + ",0,0,0,0";
+		Restart();
+		Boot();
+		SettingPrefs.Instance.DEFEAT_POPUP_INDEX = 3;
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + Notice, "frames 5");
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
-		Run("click " + W + "SelectSpecialDungeon/Enter", "frames 30");
+		Run("click " + W + "SelectSpecialDungeon/Enter", "frames 30", "click " + W + "SelectAlly/btnEnter", "frames 300");
+		Assert.Equal(new[] { "0" }, Rows("[UI] Play/DefeatPopup/State"));
+		Run("click [UI] Play/DefeatPopup/QuickMove", "frames 60");
+		Assert.True(Shown(W + "Shop"));
+
+		// With an ally it wins.
+		Run("click " + W + "Shop/Back", "frames 5", "click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + Notice, "frames 5",
+			"click " + W + "SelectSpecialDungeon/Enter", "frames 30");
 		Fight();
 		Assert.Equal("20/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));

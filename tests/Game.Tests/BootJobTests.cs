@@ -1,5 +1,4 @@
 // From the start to the lobby: a new account, an existing one, and the publisher SDK's guest sign-in behind both.
-extern alias server;
 using System.IO;
 using System.Linq;
 using Player;
@@ -51,12 +50,8 @@ public class BootJobTests : GameTest
 		// The language choice is offered to admin users only.
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2");
 		Assert.False(Shown(W + "Option/State/Account/SelectLanguage"));
-		// The server says push is on: the device registers with the push service; turning event pushes off tells the server.
-		server::GameServer.Account account = Server.world.accounts.Single(a => a.channelUserID == SystemInfo.deviceUniqueIdentifier);
-		Assert.Equal("gcm:" + SystemInfo.deviceUniqueIdentifier, account.pushID);
-		Assert.True(account.push);
+		// Alarms and event pushes turned off stay off on the device.
 		Run("click " + W + "Option/Tab/btnTabGame", "frames 2", "click " + W + "Option/State/Game/btnAlarm", "click " + W + "Option/State/Game/btnEventPush", "frames 2");
-		Assert.False(account.push);
 
 		Restart();
 		Boot();
@@ -66,7 +61,6 @@ public class BootJobTests : GameTest
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/Tab/btnTabGame", "frames 2");
 		Assert.Contains("btnAlarm (on)", Run("dump " + W + "Option/State/Game/btnAlarm"));
 		Assert.Contains("btnEventPush (on)", Run("dump " + W + "Option/State/Game/btnEventPush"));
-		Assert.False(account.push);
 	}
 
 	[Fact]

@@ -134,11 +134,14 @@ public abstract class GameTest : IDisposable
 			"click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30", "click [UI] Play/BattleResult/Confirm", "frames 30");
 	}
 
-	// Runs frames until the condition holds, for replies that come over a socket in real time.
+	// Runs frames until the condition holds, for replies that come over a socket in real time; ten seconds without it fail the test.
 	protected void Until(Func<bool> condition)
 	{
-		for (Stopwatch watch = Stopwatch.StartNew(); !condition() && watch.Elapsed.TotalSeconds < 10; Thread.Sleep(10))
+		for (Stopwatch watch = Stopwatch.StartNew(); !condition(); Thread.Sleep(10))
+		{
+			Assert.True(watch.Elapsed.TotalSeconds < 10, "The awaited condition did not come within ten seconds.");
 			Run("frames 5");
+		}
 	}
 
 	protected static bool Shown(string path)

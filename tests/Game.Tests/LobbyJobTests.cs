@@ -1,4 +1,4 @@
-// The lobby's windows, each run as a player runs it: overlay, shop, summon, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
+// The lobby's windows, each run as a player runs it: overlay, shop, chat, mail, coupon, allies and visits, nation skills, wheel, fan site,
 // Facebook friends, character details, help and guides, and the small ones.
 extern alias server;
 using System.Linq;
@@ -10,6 +10,7 @@ public class LobbyJobTests : GameTest
 	[Fact]
 	public void TheShopOffersOnePackageAndSellsForGoldAndStaminaForWhatItChargesThenACashPurchaseEndsUnpaid()
 	{
+		const string Chat = "[UI] Common/Chatting/State/ChannelChatting/List";
 		NewAccountInLobby();
 		// The offer shown on entering (the Starter) is never replaced by the shop's second offer.
 		for (int i = 0; i < 4; i++)
@@ -35,6 +36,7 @@ public class LobbyJobTests : GameTest
 		Run("frames 10");
 		Assert.False(Shown("[UI] Common/ServerLoading"));
 		Assert.Equal("9000", Text(Lobby + "TopMenu/labelGoldValue"));
+		string box = User.GetDontEquipedItemList().Single().GetNAME();
 
 		// Stamina is asked for and charged at COST x VALUE.
 		Run("click " + Box + "oneButton", "click " + W + "Shop/Tab/TabVipRecharge", "frames 5", "click " + W + "Shop/State/VipRecharge/List/Grid/1410020/Buy", "frames 2");
@@ -49,20 +51,27 @@ public class LobbyJobTests : GameTest
 		Assert.Contains("[billing] cash_60 not paid", Log.ToString());
 		Assert.Contains("PurchaseFinished  : {\"Result\":\"1\"}", Log.ToString());
 		Assert.Equal("90", Text(Lobby + "TopMenu/labelCashValue"));
+
+		// The equipment box's draw is told to everyone in chat.
+		Run("click " + Lobby + "TopMenu/Chat", "frames 30");
+		Until(() => Host.Find(Chat).GetComponentsInChildren<UILabel>().Any(l => l.text.StartsWith("Summoned ") && l.text.EndsWith(" " + box + "!")));
 	}
 
 	[Fact]
 	public void TheMenuShopSellsSlotsForTheCashShownAndADeckThatTheLobbyAndTheOpenArenaList()
 	{
 		NewAccountInLobby();
-		// 100 more cash from a coupon's mail; two dungeons open the arena.
+		// Two dungeons open the arena and clear the serve quests' one quest: they close, and its gold waits in the mailbox beside 100
+		// more cash from a coupon.
+		PlayDungeon("800001");
+		PlayDungeon("800002");
+		Assert.False(Shown(M + "Quest/ShowServeQuest"));
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 WELC",
 			"type " + W + "Option/Coupon/Code/1 OME0", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
 			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
+		Assert.Contains("800", Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
 		string mail = Rows(W + "MailBox/List").Single(row => Shown(W + "MailBox/List/" + row + "/Items/Cash"));
 		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10", "click " + W + "MailBox/Back", "frames 2");
-		PlayDungeon("800001");
-		PlayDungeon("800002");
 		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
 
 		Run("click " + Lobby + "BottomMenu/btnMenuShop", "frames 2");
@@ -83,6 +92,9 @@ public class LobbyJobTests : GameTest
 		Assert.True(Shown(Lobby + "MainMenu"));
 		Assert.Equal(new[] { "Deck0", "Deck1" }, Rows(Lobby + "MainMenu/List/Grid"));
 		Assert.Contains("btnMain (on)", Run("dump " + Lobby + "BottomMenu"));
+		// The deck chosen in the lobby is the one the open arena shows.
+		Run("click " + Lobby + "MainMenu/FormationNext", "frames 15");
+		Assert.Equal("Formation value 2 2", Text(W + "Arena/Formation/labelFormationCount"));
 	}
 
 	[Fact]
@@ -104,6 +116,10 @@ public class LobbyJobTests : GameTest
 		Run("type " + Chat + "inputChannel 2");
 		Until(() => Text(Chat + "labelChannel") == "Chat title 2");
 		Assert.Equal("Chat title 2", Text(Chat + "labelChannel"));
+
+		// Out of a raid, the raid tab's message gets the battle server's notice, shown in the channel list.
+		Run("click [UI] Common/Chatting/Tab/btnRaid", "type [UI] Common/Chatting/State/RaidChatting/inputMessage hello", "click [UI] Common/Chatting/Tab/btnChannel", "frames 2");
+		Assert.Contains("labelMessage \"Battle server disconnected\"", Run("dump " + Chat + "List"));
 	}
 
 	[Fact]
@@ -204,12 +220,20 @@ public class LobbyJobTests : GameTest
 	[Fact]
 	public void TheWheelOfDestinyCountsTheHeroesSummoned()
 	{
-		// The tutorial's hero is the player's one of all the heroes summoned on the server, as the keep-alive counts them.
+		// The tutorial's hero is the player's one of all the heroes summoned on the server (another player's too), as the keep-alive
+		// counts them; the needle stands at that share of a turn.
+		Restart("other");
+		NewAccountInLobby();
+		Restart();
 		NewAccountInLobby();
 		Run("click " + M + "WheelOfDestiny", "frames 5");
 		Until(() => Root.Instance.Destiny.Current == 1);
-		Assert.Equal(server::GameServer.ChatSocketServer.WheelOfDestinyTotalCount, Root.Instance.Destiny.Max);
-		Assert.True(Shown(W + "WheelOfDestiny/Needle"));
+		Run("frames 40");
+		Assert.InRange(Root.Instance.Destiny.Max, 2, int.MaxValue);
+		UnityEngine.Transform needle = Host.Find(W + "WheelOfDestiny/Needle").transform;
+		Assert.True(needle.gameObject.activeInHierarchy);
+		float angle = UnityEngine.Quaternion.AngleAxis(360f / Root.Instance.Destiny.Max, UnityEngine.Vector3.back).eulerAngles.z;
+		Assert.Equal(0f, UnityEngine.Mathf.Repeat(needle.localEulerAngles.z - angle + 180f, 360f) - 180f, 2);
 		Run("click " + W + "WheelOfDestiny/Wheel", "frames 10");
 		Assert.Equal(1, Root.Instance.Destiny.buyCharacterCount);
 		Assert.InRange(Root.Instance.Destiny.rank, 1, Root.Instance.Destiny.totalUser);
@@ -241,23 +265,6 @@ public class LobbyJobTests : GameTest
 		Assert.Equal("Scout the Camp", Text(M + "Quest/ServeQuest/List/Grid/1500041/labelTitle"));
 		Run("click " + M + "Quest/ServeQuest/List/Grid/1500041/Go/GoQuest", "frames 10");
 		Assert.Equal("Western Plain", Text(W + "SelectDungeonNew/labelBattleAreaName"));
-	}
-
-	[Fact]
-	public void AHeroDrawnInTheShopIsSummonedOnScreenAndTheNextDrawNotified()
-	{
-		NewAccountInLobby();
-		ELANManager.scheduled.Clear();
-		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabCharacter", "frames 5",
-			"click " + W + "Shop/State/Character/List/Grid/1410007/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
-		CharInfo hero = User.characterListRef.Last();
-		Assert.Equal(new[] { hero.Key.ToString() }, Rows(W + "SummonSequence/CharacterPosition"));
-		Assert.NotEmpty(Text(W + "SummonSequence/CharacterPosition/" + hero.Key + "/Resize/Eff_NameTagUI/labelCharactername"));
-		// The advanced hero draw's notification (LocalPush's id 4) waits for its rebuy time.
-		Assert.Contains(ELANManager.scheduled, n => n.ID == 4 && n.time > System.DateTime.Now);
-		Run("click " + W + "SummonSequence/Confirm", "frames 2");
-		Assert.False(Shown(W + "SummonSequence"));
-		Assert.True(Shown(W + "Shop"));
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
-// The lobby's missions and events, each run as a player runs it: the tutorial, the achievement menu's missions, the serve quest, the
-// hero and login events, the boot camp and the comeback.
+// The lobby's missions and events, each run as a player runs it: the tutorial, the shop's hero draws and the achievement menu's
+// missions, the hero and login events, the boot camp and the comeback.
 using System;
 using System.Linq;
 using Player;
@@ -33,11 +33,30 @@ public class MissionJobTests : GameTest
 	}
 
 	[Fact]
-	public void TheAchievementMenuOpensTheMissionsWhereATakenRewardIsFiledAsCompleted()
+	public void AHeroDrawnInTheShopIsSummonedOnScreenAndItsDailyMissionFiledAsCompletedInTheAchievementMenuOnceItsRewardIsTaken()
 	{
-		NewAccountInLobby();
+		string nickname = NewAccountInLobby();
+		// 200 more cash, for the ten-hero draw after the first.
+		Server.world.accounts.Find(a => (string)a.user?["nickname"] == nickname).Add("cash", 200);
+		Restart();
+		Boot();
+		ELANManager.scheduled.Clear();
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click [UI] Common/PackagePopup/Back", "frames 2", "click " + W + "Shop/Tab/TabCharacter", "frames 5",
+			"click " + W + "Shop/State/Character/List/Grid/1410007/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
+		CharInfo hero = User.characterListRef.Last();
+		Assert.Equal(new[] { hero.Key.ToString() }, Rows(W + "SummonSequence/CharacterPosition"));
+		Assert.NotEmpty(Text(W + "SummonSequence/CharacterPosition/" + hero.Key + "/Resize/Eff_NameTagUI/labelCharactername"));
+		// The advanced hero draw's notification (LocalPush's id 4) waits for its rebuy time.
+		Assert.Contains(ELANManager.scheduled, n => n.ID == 4 && n.time > DateTime.Now);
+		Run("click " + W + "SummonSequence/Confirm", "frames 2");
+		Assert.False(Shown(W + "SummonSequence"));
+		Assert.True(Shown(W + "Shop"));
+		// Ten heroes drawn at once are listed.
+		Run("click " + W + "Shop/State/Character/List/Grid/1410009/Buy", "frames 2", "click " + Box + "twoButton2", "frames 10");
+		Assert.Equal(10, Rows(W + "SummonSequence/CharacterList").Length);
+		Run("click " + W + "SummonSequence/Confirm", "frames 2", "click " + W + "Shop/Back", "frames 5");
+
 		// The daily summon's reward waits in the mailbox until it is taken.
-		Buy("Character", "1410007");
 		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
 		foreach (string mail in Rows(W + "MailBox/List"))
 			Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
@@ -57,25 +76,17 @@ public class MissionJobTests : GameTest
 	}
 
 	[Fact]
-	public void TheServeQuestCountsTheClearOfItsDungeonAndPaysByMail()
-	{
-		NewAccountInLobby();
-		PlayDungeon("800001");
-		PlayDungeon("800002");
-		// Its one quest done, the serve quests are closed.
-		Assert.False(Shown(M + "Quest/ShowServeQuest"));
-		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
-		Assert.Contains("800", Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
-	}
-
-	[Fact]
 	public void TheHeroEventIntroducesItsHeroOnceAndTheLoginEventCountsTheNextLogin()
 	{
 		NewAccountInLobby();
 		Assert.Equal("Hero event sub description B Garff", Text(M + "Popup/TempHeroEvent/labelDesc"));
 
-		Restart();
-		Boot();
+		// Two more starts on one day count one login.
+		for (int i = 0; i < 2; i++)
+		{
+			Restart();
+			Boot();
+		}
 		Assert.False(Shown(M + "Popup/TempHeroEvent"));
 		// The events of this start's first keep-alive.
 		Until(() => HotTime.buffRef(ECompletionType.Attendance).FirstOrDefault() == User.GetCompletion(1500012));

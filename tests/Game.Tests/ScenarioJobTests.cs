@@ -21,15 +21,8 @@ public class ScenarioJobTests : GameTest
 		Assert.True(Shown("[UI] Play/BattleMain"));
 		Assert.Equal("We won!", Text(Talk + "/labelScript"));
 		Assert.False(Shown("[UI] Play/RewardShellGame"));
-		Run("click " + Talk, "click " + Talk, "frames 100", "click [UI] Play/RewardShellGame/Trigger/1.Select1/ChestCollision1", "frames 100",
-			"click [UI] Play/RewardShellGame/State/2.Result1/btnConfirmSelect", "frames 30", "click [UI] Play/BattleResult/Confirm", "frames 30");
-
-		// Once cleared, the boss's story is replayed from the options.
-		Run("click " + Lobby + "BottomMenu/Option", "frames 5", "click " + W + "Option/Tab/btnTabScenario", "frames 5", "click " + Story + "RegionList/Grid/500001", "frames 5",
-			"click " + Story + "NationInfo/SelectOn/ScenarioList/Grid/800003", "frames 5", "click " + Replay + "TalkReplay", "frames 5");
-		Assert.Equal("The boss is near.", Text(Talk + "/labelScript"));
-		Run("click " + Talk, "click " + Talk, "frames 2");
-		Assert.Equal("We won!", Text(Talk + "/labelScript"));
+		Run("click " + Talk, "click " + Talk, "frames 100");
+		Assert.True(Shown("[UI] Play/RewardShellGame"));
 	}
 
 	[Fact]

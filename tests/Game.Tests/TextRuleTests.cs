@@ -1,4 +1,4 @@
-// The word filter, nickname check, mission list merge and the raid chat's disconnect text.
+// The word filter, nickname check and mission list merge.
 using System.IO;
 using Xunit;
 
@@ -37,16 +37,5 @@ public class TextRuleTests : GameTest
 	public void CompletionsAreMergedByMissionId()
 	{
 		Assert.Equal("1,10,2,3,a;3,11,1,1,c", CompletionHelper.Distinct("1,10,2,3,a;2,10,2,5,b;;3,11,1,1,c"));
-	}
-
-	[Fact]
-	public void TheRaidTabSaysTheBattleServerIsNotConnected()
-	{
-		const string Chat = "[UI] Common/Chatting/";
-		NewAccountInLobby();
-		Run("click " + Lobby + "TopMenu/Chat", "frames 30", "click " + Chat + "Tab/btnRaid", "type " + Chat + "State/RaidChatting/inputMessage hello",
-			"click " + Chat + "Tab/btnChannel", "frames 2");
-		// The raid tab's notices show in the channel list.
-		Assert.Contains("labelMessage \"Battle server disconnected\"", Run("dump " + Chat + "State/ChannelChatting/List"));
 	}
 }

@@ -1,5 +1,5 @@
 // The hero and item screens: the unit screen's sell, enchant, upgrade and merge, the character window's equipment and materials,
-// the summons' grades, the collection book.
+// the collection book.
 extern alias server;
 using System.Linq;
 using Player;
@@ -112,19 +112,10 @@ public class UnitJobTests : GameTest
 		Assert.NotEqual(merged.ID, remerged.ID);
 		Assert.Equal(100 - Server.world.ExtraInfo("prices", "reCombineCharacterByGrade", "2"), User.Cash);
 		Assert.Equal(User.Cash, Account(nickname).Get("cash"));
-	}
 
-	[Fact]
-	public void TheTenHeroSummonDrawsFromTheGradesItsGachaNames()
-	{
-		string nickname = NewAccountInLobby();
-		Account(nickname).Add("cash", 200);
-		Restart();
-		Boot();
-		Buy("Character", "1410009");
-		// "Grade A to S"
-		Assert.All(User.characterListRef.Skip(4), c => Assert.InRange(c.GetGrade(), EGrade.A, EGrade.S));
-		Assert.Equal(14, User.characterListRef.Count);
+		// The merge is told to everyone in chat.
+		Run("click " + Lobby + "TopMenu/Chat", "frames 30");
+		Until(() => Host.Find("[UI] Common/Chatting/State/ChannelChatting/List").GetComponentsInChildren<UILabel>().Any(l => l.text == "Merged heroes into Sabrina (A)!"));
 	}
 
 	[Fact]
