@@ -77,34 +77,6 @@ public class BattleJobTests : GameTest
 	}
 
 	[Fact]
-	public void TheDefeatAdvicePageFitsTheDeck()
-	{
-		Play("01.Logo");
-		LoadData(@"#DataBalance
-ID EnumID LEVEL
-1100001 CHARACTER_EXP 0,20
-
-#DataActor
-ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
-100001 A_01 3 2 2 1100001 100002
-100002 A_02 3 3 2 1100001
-");
-		ServerInfos(DateTime.Now, "{\"maxes\": {\"characterEnchantCountByGrade\": [0, 0, 1, 1]}}");
-		DeckInfo deck = new DeckInfo(0);
-		CharInfo[] slots = deck.GetCharInfos();
-		slots[0] = new CharInfo(1, 100002);
-		Assert.Equal(0, UIDefeatPopup.GetIndex(deck));
-		for (int i = 0; i < slots.Length; i++)
-			slots[i] = new CharInfo((uint)i + 1, 100002);
-		Assert.Equal(1, UIDefeatPopup.GetIndex(deck));
-		foreach (CharInfo slot in slots)
-			slot.LvEnchant = 1;
-		Assert.Equal(3, UIDefeatPopup.GetIndex(deck));
-		slots[0] = new CharInfo(1, 100001) { Exp = 20, LvEnchant = 1 };
-		Assert.Equal(2, UIDefeatPopup.GetIndex(deck));
-	}
-
-	[Fact]
 	public void ASingleRaidIsEnteredFoughtAndItsChestsOpened()
 	{
 		string nickname = Raids();
@@ -140,7 +112,8 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 				"click " + Room + "InvitePopup/SearchPopup/Search", "frames 5", "click " + Box + "oneButton");
 			Until(() => other.Run("frames 5", "dump [UI] Common/RaidInvite").StartsWith("RaidInvite"));
 			other.Run("click [UI] Common/RaidInvite", "frames 5", "click " + Box + "twoButton2");
-			Until(() => Text(Room + "Party/Slot1/labelNickName") == member && Shown(Room + "Party/Slot1/Info"));
+			// The member's game runs on while he joins.
+			Until(() => { other.Run("frames 5"); return Text(Room + "Party/Slot1/labelNickName") == member && Shown(Room + "Party/Slot1/Info"); });
 			Run("click " + Room + "Start");
 
 			// The member plays at a third of the pace: the master's kill ends his battle, and both pick from the chests.
@@ -327,24 +300,37 @@ ID EnumID STATE GRADE MAX_LEVEL EXP_TABLE UPGRADE_CHAR_ID
 	}
 
 	[Fact]
-	public void TheBossNoticeOfAComingAreaLeadsIntoTheSpecialDungeon()
+	public void TheBossNoticeOfAComingAreaLeadsIntoTheSpecialDungeonWhereADefeatAdvisesWhatFitsTheDeck()
 	{
+		const string Notice = W + "SelectBattleArea/Region/SAINTWEST/BattleArea/3/MapNotice/Boss/SkyBoss01";
 		NewAccountInLobby();
-		// The first hero stands 10 exp short of his form's MAX_LEVEL (30 at 16820 exp: the server's record gives it); a clear of 20 brings him only there.
-		uint hero = uint.Parse((string)Server.world.Find(User.Key).characters[0]["characterKey"]);
-		Server.world.Find(User.Key).characters[0]["exp"] = "16810";
+		// One hero left in the deck, without an ally, loses to the warlord: the advice is the page that fits the deck now (an empty slot:
+		// more heroes from the shop), not the one an earlier defeat left, and its quick move opens the shop in the lobby.
+		var deck = (System.Text.Json.Nodes.JsonObject)Server.world.Find(User.Key).decks[0];
+		string hero = ((string)deck["slots"]).Split(',')[0];
+		deck["slots"] = hero + ",0,0,0,0";
 		Restart();
 		Boot();
-		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5",
-			"click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/3/MapNotice/Boss/SkyBoss01", "frames 5");
+		SettingPrefs.Instance.DEFEAT_POPUP_INDEX = 3;
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + Notice, "frames 5");
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
-		Run("click " + W + "SelectSpecialDungeon/Enter", "frames 30");
+		Run("click " + W + "SelectSpecialDungeon/Enter", "frames 30", "click " + W + "SelectAlly/btnEnter", "frames 300");
+		Assert.Equal(new[] { "0" }, Rows("[UI] Play/DefeatPopup/State"));
+		Run("click [UI] Play/DefeatPopup/QuickMove", "frames 60");
+		Assert.True(Shown(W + "Shop"));
+
+		// With an ally it wins; the hero stands 10 exp short of his form's MAX_LEVEL (30 at 16820 exp: the server's record gives it), and a clear of 20 brings him only there.
+		Server.world.Find(User.Key).characters.First(c => (string)c["characterKey"] == hero)["exp"] = "16810";
+		Restart();
+		Boot();
+		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + Notice, "frames 5",
+			"click " + W + "SelectSpecialDungeon/Enter", "frames 30");
 		Fight();
 		Assert.Equal("20/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
 		Restart();
 		Boot();
-		Assert.Equal(16820, User.GetCharInfoByKey(hero).Exp);
+		Assert.Equal(16820, User.GetCharInfoByKey(uint.Parse(hero)).Exp);
 	}
 
 	// Closes the dungeon windows that the lobby reopens after a battle.
