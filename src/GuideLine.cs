@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,6 +9,9 @@ public class GuideLine : MonoBehaviour
 {
 	public GameObject[] StepTarget;
 
+	// The messages this line put on its targets; another line may share a target.
+	List<UIButtonMessage> messages = new List<UIButtonMessage>();
+
 	void OnEnable()
 	{
 		GuideState guideState = NGUITools.FindInParents<GuideState>(gameObject);
@@ -17,19 +21,15 @@ public class GuideLine : MonoBehaviour
 			message.doNotAutoRegister = true;
 			message.target = guideState.gameObject;
 			message.functionName = "OnClickNextStep";
+			messages.Add(message);
 		}
 	}
 
 	void OnDisable()
 	{
-		foreach (GameObject target in StepTarget)
-		{
-			foreach (UIButtonMessage message in target.GetComponents<UIButtonMessage>())
-			{
-				if (message.functionName == "OnClickNextStep")
-					Destroy(message);
-			}
-		}
+		foreach (UIButtonMessage message in messages)
+			Destroy(message);
+		messages.Clear();
 	}
 
 	public GameObject GetTarget(int step)

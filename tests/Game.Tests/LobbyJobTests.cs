@@ -361,9 +361,26 @@ public class LobbyJobTests : GameTest
 		Run("click " + Equip + "Equip/btnEquip", "frames 5");
 		Assert.Equal(new[] { "EquipEnchant" }, Rows(Lobby + "GuideState/State"));
 
+		// Each pending guide in turn, in the same game, starts as the last ends and ends through its own buttons; a last button not shown
+		// (the upgrades, for a piece or hero that has none) leaves the unit button, which any last step takes.
+		void Follow(string next, params string[] clicks)
+		{
+			foreach (string back in new[] { W + "CharacterDetailInfo/Back", W + "Unit/Back", W + "Unit/Back" })
+				Run(Shown(back) ? "click " + back : "frames 1", "frames 3");
+			foreach (string click in clicks)
+				Run("click " + (Shown(click) ? click : Lobby + "BottomMenu/Unit"), "frames 3");
+			Assert.Equal(new[] { next }, Rows(Lobby + "GuideState/State"));
+		}
+		string[] toItem = { Lobby + "BottomMenu/Unit", Formation + "DeckSlot0", Formation + "Item" }, toSlot = toItem.Take(2).ToArray();
+		Follow("EquipUpgrade", toItem.Append(Equip + "Equip/btnEnchant").Append(W + "CharacterDetailInfo/Edit/Item/State/Enchant/btnEnchant").ToArray());
+		Follow("CharEnchant", toItem.Append(Equip + "Equip/btnEquipUpgrade").ToArray());
+		Follow("CharUpgrade", toSlot.Append(Formation + "Enchant").Append(W + "Unit/State/Enchant/Enchant").ToArray());
+		Follow("CharSkillUp", toSlot.Append(Formation + "Upgrade").Append(W + "Unit/State/Upgrade/Upgrade").ToArray());
+		Follow("CharLevelUp", toItem);
+		Follow("NationSkillUp", toItem.Append(Equip + "Inventory/TabConsume").ToArray());
+		Follow("Max", Lobby + "BottomMenu/NationSkill");
+
 		// With every guide done none runs: its steps' buttons move nothing, and the unit screen's enchant tells its own help.
-		foreach (var guide in typeof(SettingPrefs).GetProperties().Where(p => p.Name.EndsWith("_GUIDE")))
-			guide.SetValue(SettingPrefs.Instance, false);
 		Restart();
 		Boot();
 		Assert.Equal(new[] { "Max" }, Rows(Lobby + "GuideState/State"));
