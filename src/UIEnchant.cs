@@ -33,11 +33,15 @@ public class UIEnchant : UIManager
 	}
 
 	/// <summary>
-	/// The target itself, characters in a deck and liked ones cannot be used up.
+	/// The target itself, characters in a deck and liked ones cannot be used up, nor more than
+	/// take the target to its last enchant.
 	/// </summary>
 	public bool CanBeMaterial(CharInfo charInfo)
 	{
 		if (charInfo.Key == targetCharacterInfo.Key)
+			return false;
+
+		if (!keyGroup.Contains(charInfo.Key) && keyGroup.Count >= GameHelper.GameExtraInfoFromArrayList<int>("maxes", "characterEnchantCountByGrade", targetCharacterInfo.CharacterData.GetGRADE()) - targetCharacterInfo.LvEnchant)
 			return false;
 
 		if (Root.Instance.UserInfo.IsSettingDeck(charInfo))

@@ -83,17 +83,17 @@ namespace GameServer
 			return new JsonObject { ["gold"] = gold, ["openEquipmentSlot"] = (string)target["openEquipmentSlot"], ["materialKey"] = long.Parse((string)material["characterKey"]) };
 		}
 
-		/// <summary>(targetKey, "key,key,..."): the materials are used up; each enchants the target once, up to maxes.characterEnchantCountByGrade.</summary>
+		/// <summary>(targetKey, "key,key,..."): each material enchants the target once and is used up, up to maxes.characterEnchantCountByGrade; those past it are kept.</summary>
 		public static JsonObject enchantCharacter(Call call)
 		{
 			Account account = call.account;
 			JsonObject target = account.Character(call.S(0));
-			JsonObject[] materials = call.List(1).Select(account.Character).ToArray();
+			long max = call.world.ExtraInfo("maxes", "characterEnchantCountByGrade", Grade(call, target).ToString());
+			JsonObject[] materials = call.List(1).Select(account.Character).Take((int)(max - Account.Num(target["enchantCount"]))).ToArray();
 			foreach (JsonObject material in materials)
 			{
 				account.RemoveCharacter(material);
 			}
-			long max = call.world.ExtraInfo("maxes", "characterEnchantCountByGrade", Grade(call, target).ToString());
 			long count = System.Math.Min(max, Account.Num(target["enchantCount"]) + materials.Length);
 			target["enchantCount"] = count.ToString();
 			return new JsonObject { ["enchantCount"] = count };

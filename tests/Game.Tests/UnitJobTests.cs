@@ -13,8 +13,9 @@ public class UnitJobTests : GameTest
 	public void TheUnitScreenSellsAHeroAndFeedsAnotherToEnchantThenUpgradesTheHero()
 	{
 		string nickname = NewAccountInLobby();
-		// Two grade-B heroes, as a summon gives them; the hero in front at its last level, one enchant below its last.
+		// Three grade-B heroes, as a summon gives them; the hero in front at its last level, one enchant below its last.
 		Account(nickname).AddCharacter(100001);
+		Account(nickname).AddCharacter(100009);
 		Account(nickname).AddCharacter(100009);
 		CharInfo hero = User.GetCurrentDeckInfo().GetCharInfo(0);
 		var record = Account(nickname).Character(hero.Key.ToString());
@@ -25,7 +26,7 @@ public class UnitJobTests : GameTest
 		Run("click " + Lobby + "BottomMenu/Unit", "frames 3");
 		// After the nation's three heroes and the tutorial's.
 		string[] bought = Rows(Unit + "List/Grid").Skip(4).ToArray();
-		Assert.Equal(2, bought.Length);
+		Assert.Equal(3, bought.Length);
 
 		Run("click " + Unit + "State/Formation/Sell", "frames 2", "click " + Unit + "List/Grid/" + bought[0], "frames 2");
 		int price = int.Parse(Text(Unit + "State/Sell/labelGold"));
@@ -38,7 +39,7 @@ public class UnitJobTests : GameTest
 		Run("click " + Unit + "Back", "frames 2", "click " + Unit + "State/Formation/DeckSlot0", "frames 2", "click " + Unit + "State/Formation/Upgrade", "frames 2");
 		Assert.True(Shown(Unit + "State/Formation"));
 		Run("click " + Unit + "State/Formation/Enchant", "frames 2",
-			"click " + Unit + "List/Grid/" + bought[1], "frames 2", "click " + Unit + "State/Enchant/Enchant", "frames 5");
+			"click " + Unit + "List/Grid/" + bought[1], "click " + Unit + "List/Grid/" + bought[2], "frames 2", "click " + Unit + "State/Enchant/Enchant", "frames 5");
 		Assert.Equal("Rachel is now enchanted to +7.", Text(Unit + "ResultPopup/labelResultDesc"));
 		// The hero in the result laughs and shows its emoticon; the merge's buttons are not offered.
 		Assert.Equal("Head#Face04", Host.Find(Unit + "ResultPopup/CharacterFrameMid/Model/Human_Rachel01/Face").GetComponent<UISprite>().spriteName);
@@ -46,7 +47,9 @@ public class UnitJobTests : GameTest
 		Assert.False(Shown(Unit + "ResultPopup/Result/SuccessedCombine/btnRecombine"));
 		// At its last enchant the hero, selected again, is back on the first page.
 		Run("click " + Unit + "ResultPopup/Confirm", "frames 3");
+		// The material past the last enchant is kept.
 		Assert.DoesNotContain(bought[1], Rows(Unit + "List/Grid"));
+		Assert.Contains(bought[2], Rows(Unit + "List/Grid"));
 		Assert.True(Shown(Unit + "State/Formation"));
 		Assert.True(Shown(Unit + "List/Grid/" + hero.Key + "/Selection"));
 
@@ -124,7 +127,7 @@ public class UnitJobTests : GameTest
 		Assert.Null(User.GetCharInfoByKey(merged.Key));
 		Assert.Equal(EGrade.A, remerged.GetGrade());
 		Assert.True(Shown(Unit + "ResultPopup/CharacterFrameMid/Model/" + remerged.CharacterData.GetPREFAB_NAME() + "/Emoticon/imgEmotion"));
-		Assert.NotEqual(merged.ID, remerged.ID);
+		Assert.Equal("Combined into grade A: " + remerged.Name + ".", Text(Unit + "ResultPopup/labelResultDesc"));
 		Assert.Equal(100 - Server.world.ExtraInfo("prices", "reCombineCharacterByGrade", "2"), User.Cash);
 		Assert.Equal(User.Cash, Account(nickname).Get("cash"));
 
