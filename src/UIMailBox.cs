@@ -119,9 +119,11 @@ public class UIMailBox : UIManager
 
 	void OnNetworkCallback_ConfirmMail(Hashtable result)
 	{
-		if ((long)result["goodsType"] != 0)
+		// Each currency the mail gives comes under its own name, with its new total.
+		foreach (string name in new[] { "gold", "cash", "allyPoint", "skullRing", "trophy", "gem", "stamina", "pstamina" })
 		{
-			GameHelper.SetMyGoods(result);
+			if (result.ContainsKey(name))
+				Root.Instance.UserInfo.SetGoods((int)System.Enum.Parse(typeof(EGoodsType), name, true), (int)(long)result[name]);
 		}
 
 		// "key,id,count" each.

@@ -251,7 +251,7 @@ namespace GameServer
 
 		/// <summary>
 		/// Gives one reward of (EGoodsType, value) and writes it into the reply the way the client's
-		/// reward callbacks read it: currencies as goodsType/goods (the new total), characters and
+		/// reward callbacks read it: each currency under its own name (its new total), characters and
 		/// items as "key,id,count" in rewardCharacterInfos/rewardItemInfos. A value is an amount, an
 		/// id, or "id,count"; a package gives each of its DataPackage rewards.
 		/// </summary>
@@ -263,8 +263,7 @@ namespace GameServer
 			string name = GoodsKey(goodsType);
 			if (name != null)
 			{
-				reply["goodsType"] = goodsType;
-				reply["goods"] = Add(name, id);
+				reply[name] = Add(name, id);
 			}
 			else if (goodsType == (long)EGoodsType.Package)
 			{

@@ -15,7 +15,7 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
-	public static readonly server::GameServer.Server Server = server::GameServer.Server.Start(new server::GameServer.Settings { httpPort = 0, chatPort = 0, battlePort = 0, coupons = { ["WELCOME00001"] = "2,100" } });
+	public static readonly server::GameServer.Server Server = server::GameServer.Server.Start(new server::GameServer.Settings { httpPort = 0, chatPort = 0, battlePort = 0, coupons = { ["WELCOME00001"] = "2,100", ["STARTER00001"] = "14,2700001" } });
 	static readonly string Temp = Directory.CreateTempSubdirectory("game-tests-").FullName;
 	static readonly string Resources = CopyResources();
 	static int accounts;

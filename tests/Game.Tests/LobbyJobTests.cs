@@ -73,10 +73,10 @@ public class LobbyJobTests : GameTest
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 WELC",
 			"type " + W + "Option/Coupon/Code/1 OME0", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
 			"click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
-		string[] gold = Rows(W + "MailBox/List").Where(m => Shown(W + "MailBox/List/" + m + "/Items/Gold")).Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")).ToArray();
+		string[] gold = Rows(W + "MailBox/List").Where(m => Shown(W + "MailBox/List/" + m + "/0/Gold")).Select(m => Text(W + "MailBox/List/" + m + "/0/Gold/labelValue")).ToArray();
 		Assert.Contains("800", gold);
 		Assert.Contains("2000", gold);
-		string mail = Rows(W + "MailBox/List").Single(row => Shown(W + "MailBox/List/" + row + "/Items/Cash"));
+		string mail = Rows(W + "MailBox/List").Single(row => Shown(W + "MailBox/List/" + row + "/0/Cash"));
 		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10", "click " + W + "MailBox/Back", "frames 2");
 		Run("click " + M + "Arena", "frames 30", "click " + W + "Arena/ScriptPortrait/NextScript", "click " + W + "Arena/ScriptPortrait/NextScript");
 
@@ -140,7 +140,7 @@ public class LobbyJobTests : GameTest
 
 		// The boot camp's first day counts the same attendance.
 		Run("click " + Box + "oneButton", "click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
-		Assert.Equal(new[] { "1000", "1000" }, Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
+		Assert.Equal(new[] { "1000", "1000" }, Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/0/Gold/labelValue")));
 		foreach (string mail in Rows(W + "MailBox/List"))
 			Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
 		Assert.Empty(Rows(W + "MailBox/List"));
@@ -150,7 +150,12 @@ public class LobbyJobTests : GameTest
 		Run("click " + W + "MailBox/Gacha", "frames 10");
 		string hero = Assert.Single(Rows(W + "MailBox/List"));
 		Assert.StartsWith("'Hero event reward'", Text(W + "MailBox/List/" + hero + "/labelTitle"));
-		Assert.Equal("5", Text(W + "MailBox/List/" + hero + "/Items/Material/labelCount"));
+		Assert.Equal("5", Text(W + "MailBox/List/" + hero + "/0/Material/labelCount"));
+		// Its Hero Book is told of while pressed.
+		Run("send " + W + "MailBox/List/" + hero + "/0/Material OnPress true", "frames 1");
+		Assert.Equal("Hero Book", Text("[UI] Common/OtherItemSimpleInfo/labelName"));
+		Run("send " + W + "MailBox/List/" + hero + "/0/Material OnPress false", "frames 1");
+		Assert.False(Shown("[UI] Common/OtherItemSimpleInfo"));
 	}
 
 	[Fact]
@@ -165,8 +170,17 @@ public class LobbyJobTests : GameTest
 			Assert.Equal(message, Text(Box + "labelMessage"));
 			Run("click " + Box + "oneButton");
 		}
+		Run("click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 STAR", "type " + W + "Option/Coupon/Code/1 TER0",
+			"type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton");
 		Run("click " + W + "Option/Back", "click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
 		Assert.Contains("labelDesc \"[ffd200]100 Cash[-] WELCOME00001\"", Run("dump " + W + "MailBox/List"));
+
+		// The starter package's mail pays its cash and its gold at once.
+		Run("click " + W + "MailBox/Gacha", "frames 10");
+		int cash = User.Cash, gold = User.Gold;
+		Run("click " + W + "MailBox/List/" + Rows(W + "MailBox/List").Single(m => Shown(W + "MailBox/List/" + m + "/0/Cash")) + "/Get", "frames 10");
+		Assert.Equal((cash + 300).ToString(), Text(Lobby + "TopMenu/labelCashValue"));
+		Assert.Equal((gold + 50000).ToString(), Text(Lobby + "TopMenu/labelGoldValue"));
 	}
 
 	[Fact]
@@ -450,7 +464,7 @@ public class LobbyJobTests : GameTest
 		int stamina = User.Stamina;
 		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Recovery", "frames 10");
 		string mail = Rows(W + "MailBox/List").Single(m => Text(W + "MailBox/List/" + m + "/labelTitle").EndsWith(" " + me + " "));
-		Assert.Equal("1", Text(W + "MailBox/List/" + mail + "/Items/Stamina/labelValue"));
+		Assert.Equal("1", Text(W + "MailBox/List/" + mail + "/0/Stamina/labelValue"));
 		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
 		Assert.Equal(stamina + 1, User.Stamina);
 	}

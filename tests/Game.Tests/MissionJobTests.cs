@@ -136,6 +136,6 @@ public class MissionJobTests : GameTest
 		Assert.Equal(new[] { "NextDay" }, Rows(W + "Comeback/list/Day3/Item/Stamp"));
 		Assert.True(Shown(W + "Comeback/list/Day2/Item/Cash"));
 		Run("click " + W + "Comeback/Back", "click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Present", "frames 10");
-		Assert.Contains("10000", Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/Items/Gold/labelValue")));
+		Assert.Contains("10000", Rows(W + "MailBox/List").Select(m => Text(W + "MailBox/List/" + m + "/0/Gold/labelValue")));
 	}
 }
