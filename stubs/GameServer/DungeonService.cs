@@ -168,7 +168,7 @@ namespace GameServer
 		/// <summary>
 		/// (isRetry, characterKeys, gold, -, -, "dungeonIndex,rating", continues, seconds, power,
 		/// guerrillaShopID, exosAllyKey, followAllyKey, time, drops): the dungeon entered last is
-		/// cleared once: its drops, the gold won, CLEAR_EXP for the user and each character, the
+		/// cleared once: its drops, the gold won, CLEAR_EXP for each character, COST_STAMINA for the user, the
 		/// best rating, and the next campaign dungeon as the last dungeon. A paid retry also gives the
 		/// second chest and answers retryRandomCard 1: the client shuffles for that second pick.
 		/// </summary>
@@ -223,7 +223,7 @@ namespace GameServer
 			reply["allyPoint"] = allyPoint == null ? 0 : account.Add("allyPoint", call.world.ExtraInfo("rewards", allyPoint));
 			reply["nextDungeonID"] = account.Get("lastDungeonID");
 			reply["gold"] = account.Add("gold", gold);
-			account.AddExp(exp);
+			account.AddExp(dungeon.L("COST_STAMINA"));
 			reply["cash"] = account.Get("cash");
 			reply["stamina"] = account.Get("stamina");
 			reply["userExp"] = account.Get("exp");
@@ -237,7 +237,7 @@ namespace GameServer
 
 		/// <summary>
 		/// (dungeonID, repeat): a cleared dungeon is run that many times without playing, for a
-		/// dungeon ticket and its COST_STAMINA each: fresh drops, its waves' gold and CLEAR_EXP every time.
+		/// dungeon ticket and its COST_STAMINA each: fresh drops, its waves' gold and COST_STAMINA for the user every time.
 		/// </summary>
 		public static JsonObject instantClearDungeon(Call call)
 		{
@@ -258,7 +258,7 @@ namespace GameServer
 				run["rewardGold"] = gold;
 				account.Add("gold", gold);
 				runs.Add(run);
-				account.AddExp(dungeon.L("CLEAR_EXP"));
+				account.AddExp(dungeon.L("COST_STAMINA"));
 			}
 			return new JsonObject
 			{

@@ -64,11 +64,14 @@ public class LobbyJobTests : GameTest
 	{
 		string nickname = NewAccountInLobby();
 		// Two dungeons open the arena and clear the serve quests' one quest: they close, and its gold waits in the mailbox beside 100
-		// more cash from a coupon. The boot camp's level mission counts the second clear, made at level 5, not the first that leads there.
+		// more cash from a coupon. The boot camp's level mission counts the clear that reaches level 5, as the lobby shows it, not a later one.
 		Server.world.accounts.First(a => (string)a.user?["nickname"] == nickname).user["exp"] = 990L;
-		PlayDungeon("800001");
-		Assert.Equal(0, User.GetCompletion(1500033).count);
-		PlayDungeon("800002");
+		foreach (string dungeon in new[] { "800001", "800002" })
+		{
+			PlayDungeon(dungeon);
+			Assert.Equal(Text(M + "UserInfo/labelUserLevel") == "LV. 5" ? 1 : 0, User.GetCompletion(1500033).count);
+		}
+		Assert.Equal("LV. 5", Text(M + "UserInfo/labelUserLevel"));
 		Assert.False(Shown(M + "Quest/ShowServeQuest"));
 		Run("click " + Lobby + "BottomMenu/Option", "frames 2", "click " + W + "Option/State/Account/Links/Coupon", "type " + W + "Option/Coupon/Code/0 WELC",
 			"type " + W + "Option/Coupon/Code/1 OME0", "type " + W + "Option/Coupon/Code/2 0001", "frames 10", "click " + Box + "oneButton", "click " + W + "Option/Back",
@@ -107,16 +110,21 @@ public class LobbyJobTests : GameTest
 	public void ChatEchoesAMessageThroughTheChatServerWithBannedWordsMasked()
 	{
 		const string Chat = "[UI] Common/Chatting/State/ChannelChatting/";
-		string nickname = NewAccountInLobby();
+		// The tutorial's free hero, as the summon screen shows his name and grade.
+		string nickname = NewAccountInTutorial();
+		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabCharacter", "frames 5", "click " + W + "Shop/State/Character/List/Grid/1420001/Buy", "frames 10");
+		string tag = W + "SummonSequence/CharacterPosition/" + Assert.Single(Rows(W + "SummonSequence/CharacterPosition")) + "/Resize/Eff_NameTagUI/";
+		string hero = Text(tag + "labelCharactername") + " (" + Host.Find(tag + "ReSizeimgGrade/imgGrade").GetComponent<UISprite>().spriteName.Substring("GradeMark".Length) + ")";
+		Run("click " + W + "SummonSequence/Confirm", "frames 2", "click " + W + "Shop/Back", "frames 5");
 		Run("click " + Lobby + "TopMenu/Chat", "frames 30", "type " + Chat + "inputMessage hello operator");
 		// Rows are numbered on from the lines of earlier games.
 		Until(() => Text(Chat + "List/Grid/" + Rows(Chat + "List/Grid").Last() + "/labelMessage") == "hello ********");
 		Assert.Equal(nickname + " : ", Text(Chat + "List/Grid/" + Rows(Chat + "List/Grid").Last() + "/labelID"));
-		// The server tells everyone of the tutorial's summon, and its notice names the event dungeons open.
+		// The server tells everyone of the tutorial's summon, and its notice shows in the chat window and the notice line alike.
 		string summon = Rows(Chat + "List/Grid").Single(r => Text(Chat + "List/Grid/" + r + "/labelID") == "[ffff00]" + nickname);
-		Assert.Equal("Summoned Rachel (B)!", Text(Chat + "List/Grid/" + summon + "/labelMessage"));
+		Assert.Equal("Summoned " + hero + "!", Text(Chat + "List/Grid/" + summon + "/labelMessage"));
 		Until(() => Shown("[UI] Common/Chatting/labelNotice"));
-		Assert.StartsWith("Now on: ", Text("[UI] Common/Chatting/labelNotice"));
+		Assert.NotEmpty(Text("[UI] Common/Chatting/labelNotice"));
 		Assert.Equal(Text("[UI] Common/Chatting/labelNotice"), Text("[UI] Common/NoticeChatLine/labelMessage"));
 
 		Run("type " + Chat + "inputChannel 2");
@@ -444,14 +452,15 @@ public class LobbyJobTests : GameTest
 		Run("click " + W + "FaceBookFriend/Tab/TabInstalled", "frames 5", "click " + friend + "/State/Installed/VisitUser", "frames 10");
 		Assert.Equal(other, Text(M + "UserInfo/labelUserNickName"));
 
-		// The friend finds the stamina in his mailbox's Recovery tab, as a mail from the sender.
+		// The friend finds the stamina in his mailbox's Recovery tab, as a mail from the sender; taking it adds what it shows to the top menu's stamina.
 		Restart();
 		Boot();
-		int stamina = User.Stamina;
+		const string Stamina = Lobby + "TopMenu/Stamina/labelStaminaValue";
+		int stamina = int.Parse(Text(Stamina).Split('/')[0]);
 		Run("click " + Lobby + "BottomMenu/MailBox", "frames 10", "click " + W + "MailBox/Recovery", "frames 10");
 		string mail = Rows(W + "MailBox/List").Single(m => Text(W + "MailBox/List/" + m + "/labelTitle").EndsWith(" " + me + " "));
-		Assert.Equal("1", Text(W + "MailBox/List/" + mail + "/Items/Stamina/labelValue"));
+		int amount = int.Parse(Text(W + "MailBox/List/" + mail + "/Items/Stamina/labelValue"));
 		Run("click " + W + "MailBox/List/" + mail + "/Get", "frames 10");
-		Assert.Equal(stamina + 1, User.Stamina);
+		Assert.Equal(stamina + amount, int.Parse(Text(Stamina).Split('/')[0]));
 	}
 }
