@@ -16,6 +16,7 @@ public class BattleJobTests : GameTest
 	public void ADungeonIsPickedOnTheMapPlayedWithAnAllyAndItsChestAndResultPaid()
 	{
 		NewAccountInLobby();
+		int exp = User.Exp, cost = DataDungeon.GetByID(800001).GetCOST_STAMINA();
 		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5");
 		Assert.Equal("1-1 Western Plain", Text(W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active/labelName"));
 		Run("click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10");
@@ -47,14 +48,14 @@ public class BattleJobTests : GameTest
 		Assert.Equal(95, User.Cash);
 		Assert.Equal(10100, User.Gold);
 		Assert.Equal(0, User.AllyPoint);
-		Assert.Equal("+10", Text("[UI] Play/BattleResult/labelUserExp"));
+		Assert.Equal("+" + cost, Text("[UI] Play/BattleResult/labelUserExp"));
 		Assert.Equal("+10", Text("[UI] Play/BattleResult/Deck/Slot0/labelExp"));
 		Run("click [UI] Play/BattleResult/Confirm", "frames 30");
 
 		Assert.Contains("scene 04.Lobby", Run("scene"));
 		Assert.True(Shown(W + "SelectWorld"));
 		Assert.Equal("45/50", Text(Lobby + "TopMenu/Stamina/labelStaminaValue"));
-		Assert.Equal("10/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
+		Assert.Equal(exp + cost + "/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
 		Assert.Equal("1 / 3", Text(M + "Quest/labelPG"));
 	}
 
@@ -65,7 +66,7 @@ public class BattleJobTests : GameTest
 		PlayDungeon("800001");
 		Run("click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + W + "SelectBattleArea/Region/SAINTWEST/BattleArea/1/BtnState/Active", "frames 10",
 			"click " + W + "SelectDungeonNew/DungeonList/Grid/800001", "frames 2", "click " + W + "SelectDungeonNew/GetOnce", "frames 10");
-		Assert.Equal("10", Text(W + "InstantDropInfo/labelExp"));
+		Assert.Equal(DataDungeon.GetByID(800001).GetCOST_STAMINA().ToString(), Text(W + "InstantDropInfo/labelExp"));
 		Assert.Equal("100", Text(W + "InstantDropInfo/labelGold"));
 		Assert.Equal(10200, User.Gold);
 		Assert.Equal("10200", Text(Lobby + "TopMenu/labelGoldValue"));
@@ -238,18 +239,18 @@ public class BattleJobTests : GameTest
 	[Fact]
 	public void AHeroTournamentChallengeFightsTheTargetsDefencePartiesAndWinsATrophy()
 	{
-		// Three players take ranks in the order they joined: a weak one, the target, the challenger. Level 2 opens the
-		// tournament: ten clears; ten more make the challenger's characters stronger.
+		// Three players take ranks in the order they joined: a weak one, the target, the challenger. Level 2 (100 exp) opens the
+		// tournament: the server's record gives the weak player that exp and the challenger half of it, which his tenth clear fills
+		// up; the new level's stamina pays ten more clears that make his characters stronger.
 		Restart("weak");
 		string weak = NewAccountInLobby();
 		uint weakKey = User.Key;
-		PlayDungeon("800001");
-		for (int i = 0; i < 9; i++)
-			Fight();
+		Server.world.Find(weakKey).user["exp"] = 100L;
 		Restart();
 		string target = NewAccountInLobby();
 		Restart("challenger");
 		string challenger = NewAccountInLobby();
+		Server.world.Find(User.Key).user["exp"] = 50L;
 		PlayDungeon("800001");
 		for (int i = 0; i < 19; i++)
 			Fight();
@@ -323,10 +324,11 @@ public class BattleJobTests : GameTest
 		Server.world.Find(User.Key).characters.First(c => (string)c["characterKey"] == hero)["exp"] = "16810";
 		Restart();
 		Boot();
+		int exp = User.Exp;
 		Run("click " + Lobby + "BottomMenu/SelectWorld", "frames 5", "click " + W + "SelectWorld/Regions/SaintWest/State/Open", "frames 5", "click " + Notice, "frames 5",
 			"click " + W + "SelectSpecialDungeon/Enter", "frames 30");
 		Fight();
-		Assert.Equal("20/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
+		Assert.Equal(exp + DataDungeon.GetByID(810001).GetCOST_STAMINA() + "/100", Text(M + "UserInfo/sliderUserExp/labelUserExp"));
 		Assert.Equal("Goblin Warlord", Text(W + "SelectSpecialDungeon/labelName"));
 		Restart();
 		Boot();
