@@ -37,7 +37,7 @@ namespace GameServer
 			{
 				completion["rewardState"] = 2L;
 			}
-			JsonObject reply = new JsonObject { ["mailKey"] = call.N(0), ["goodsType"] = 0, ["goods"] = 0, ["rewardCharacterInfos"] = new JsonArray(), ["rewardItemInfos"] = new JsonArray() };
+			JsonObject reply = new JsonObject { ["mailKey"] = call.N(0), ["rewardCharacterInfos"] = new JsonArray(), ["rewardItemInfos"] = new JsonArray() };
 			if (Account.Num(mail["subType"]) != 0)
 			{
 				call.account.Grant(Account.Num(mail["subType"]), Account.Num(mail["value"]) + "," + Account.Num(mail["count"]), reply);
