@@ -48,9 +48,9 @@ public class AnimationPlayerController : MonoBehaviour
 				}
 			}
 
-			// Waits until at least one animation has started, so the object is not disabled before
-			// anything plays.
-			if (isPlayAnimation && disableWhenFinished && !player.isPlaying)
+			// Waits until every state has started and the last one has ended, so the object is not
+			// disabled in the middle of the sequence.
+			if (isPlayAnimation && disableWhenFinished && index >= states.Length && !player.isPlaying)
 			{
                 gameObject.SetActive(false);
             }
