@@ -321,7 +321,7 @@ public class BattleNetworkInterface : BaseNetworkInterface {
 		state = State.DISCONNECTED;
 		recvKeepAliveTime = 0f;
 		if(UIWindowManager.Instance.IsShow("Raid") ||
-		   UIWindowManager.Instance.IsShow("[Scene] PlayRaid"))
+		   GameObject.Find("[Scene] PlayRaid"))
 		{
 			Messenger.Broadcast("OnDisconnect", MessengerMode.DONT_REQUIRE_LISTENER);
 		}
