@@ -25,6 +25,10 @@ public class Billboard : MonoBehaviour
         if (mainCamera == null)
         {
             mainCamera = Camera.main;
+            if (mainCamera == null)
+            {
+                return;
+            }
             mainCameraPos = mainCamera.transform.position;
             // The first run only records the position, so aiming waits until the camera moves.
             return;
