@@ -276,11 +276,11 @@ public class ChatNetworkInterface : BaseNetworkInterface
 		ChatServer.Disconnect();
 
         MaxChannelCount = maxChannelCount;
-		// Convert.ToDateTime uses the current culture, so the server's date strings must match it
-		// or this throws.
-		NetworkManager.Instance.ServerProperty.NextArenaRankUpdateDateTime = Convert.ToDateTime(nextArenaRankUpdateDateTime);
-		NetworkManager.Instance.ServerProperty.NextHeroTournamentRankUpdateDateTime = Convert.ToDateTime(nextHeroTournamentRankUpdateDateTime);
-		NetworkManager.Instance.ServerProperty.ChatServerTime = Convert.ToDateTime(currentDateTime);
+		// Server date strings are parsed with the invariant culture, so the device locale does not
+		// affect them.
+		NetworkManager.Instance.ServerProperty.NextArenaRankUpdateDateTime = Convert.ToDateTime(nextArenaRankUpdateDateTime, CultureInfo.InvariantCulture);
+		NetworkManager.Instance.ServerProperty.NextHeroTournamentRankUpdateDateTime = Convert.ToDateTime(nextHeroTournamentRankUpdateDateTime, CultureInfo.InvariantCulture);
+		NetworkManager.Instance.ServerProperty.ChatServerTime = Convert.ToDateTime(currentDateTime, CultureInfo.InvariantCulture);
 		// Pairs server time with local time so elapsed local time can be added to ChatServerTime
 		// later.
 		TimeHelper.localStartTimeForChatServer = DateTime.Now;
