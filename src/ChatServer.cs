@@ -148,7 +148,11 @@ public class ChatServer : Protocol.ChatReceiver
 		}
 		else if(e.LastOperation == SocketAsyncOperation.Receive)
 		{
-			if(e.SocketError == SocketError.Success)
+			if(e.BytesTransferred == 0)
+			{
+				this.Disconnect();
+			}
+			else if(e.SocketError == SocketError.Success)
 			{
 				// Bytes go through stream decoding before they are buffered, so the buffered
 				// stream is in order.
