@@ -34,6 +34,7 @@ public class RenvanixDownloadManager : MonoBehaviour
 
     string defaultURL = string.Empty;
     Dictionary<string, float> progress = new Dictionary<string, float>();
+    List<string> pendingBoxDownloads = new List<string>();
 
     public float GetProgress(string path)
     {
@@ -163,15 +164,17 @@ public class RenvanixDownloadManager : MonoBehaviour
         {
             if (showMessageBox)
             {
-                // The callback starts the download whichever button is pressed, and Download has
-                // already returned by then.
+                // The callback starts the download whichever button is pressed, and Download waits
+                // until that download has ended.
+                pendingBoxDownloads.Add(path);
                 MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", string.Format("UI_LABEL_WIFI_WARNNING"), "CONFIRM", OnMessageBoxCallback_WarnningDownload, path);
+                while (pendingBoxDownloads.Contains(path))
+                    yield return null;
             }
             else
             {
-                // This coroutine is started but not awaited, so Download returns before the file
-                // arrives and DownloadList moves on to the next path.
-                StartCoroutine(WarnningDownload(path));
+                // This coroutine is awaited, so DownloadList moves on only after the file arrives.
+                yield return StartCoroutine(WarnningDownload(path));
             }               
 
         }
@@ -250,7 +253,13 @@ public class RenvanixDownloadManager : MonoBehaviour
 
     private void OnMessageBoxCallback_WarnningDownload(int buttonIndex, string path)
     {
-        StartCoroutine(WarnningDownload(path));
+        StartCoroutine(WarnningDownloadFromBox(path));
+    }
+
+    private IEnumerator WarnningDownloadFromBox(string path)
+    {
+        yield return StartCoroutine(WarnningDownload(path));
+        pendingBoxDownloads.Remove(path);
     }
 }
 
