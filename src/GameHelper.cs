@@ -2326,6 +2326,11 @@ public class GameHelper
 			}
 		}
 
+		if(idx >= dailyUpdateTimes.Length)
+		{
+			idx = 0;
+		}
+
 		bool isNextDay = false;
 		if(dailyUpdateTimes[idx] == "24")
 		{
