@@ -337,9 +337,8 @@ public class Intro : FSM<Intro.State>
 		yield return StartCoroutine(DownloadConfig(NetworkManager.Instance.ServerProperty.ApiServerUrl));
 		if (configInfos.servers.Count > 1)
 		{
-			// If the stored ID matches no entry, configInfos.ip stays empty, and that empty value
-			// is written to ApiServerUrl below.
-			if (Root.Instance.ServerID >= 0)
+			// A stored ID that matches no entry falls through to the picker below.
+			if (Root.Instance.ServerID >= 0 && configInfos.servers.Exists(s => s.id == Root.Instance.ServerID))
 			{
 				int i = 0;
 				for (int imax = configInfos.servers.Count; i < imax; i++)
