@@ -293,6 +293,7 @@ public class PlayTournament : MonoBehaviour
 		break;
 
 		case EPlayState.Play:
+			battleSystem.RestoreBattleTimeScale();
 			battleSystem.IsPlayableBattle = true;
 			battleSystem.IsPauseBattle = false;
 		break;
