@@ -608,7 +608,7 @@ public class Root : MonoBehaviour
 	public bool CheckPackageCondition(uint shopID)
 	{
 		DataPackageShop dataPackageShop = DataPackageShop.GetByID(shopID);
-		bool condition = false;
+		bool condition = true;
 		// DataPackageShop.GetByID is used without a null check, and UserInfo is read below, so the
 		// caller must pass a known shop ID and have a logged-in user.
 		EPackageShopConditionType conditionType = (EPackageShopConditionType)dataPackageShop.GetCONDITION_TYPE();
@@ -631,8 +631,7 @@ public class Root : MonoBehaviour
 			}
 
 			// The All sign type, and any sign type not handled here, leaves the condition false.
-			// None as the condition type also returns false, so only a matching comparison returns
-			// true.
+			// None as the condition type returns true, with no comparison made.
 			if (signType != EPackageShopConditionSignType.All)
 			{
 				if (signType == EPackageShopConditionSignType.Equal)

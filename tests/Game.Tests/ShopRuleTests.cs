@@ -34,7 +34,7 @@ ID CONDITION_TYPE CONDITION_VALUE CONDITION_SIGN_TYPE
 ");
 		Root.Instance.UserInfo = new UserInfo(Json("""{"exp": 150, "vipExp": 60, "lastDungeonID": 800003}"""));
 
-		Assert.Equal("True False True True False False False", string.Join(" ", new uint[] { 1, 2, 3, 4, 5, 6, 7 }.Select(Root.Instance.CheckPackageCondition)));
+		Assert.Equal("True False True True False True False", string.Join(" ", new uint[] { 1, 2, 3, 4, 5, 6, 7 }.Select(Root.Instance.CheckPackageCondition)));
 	}
 
 	[Fact]
