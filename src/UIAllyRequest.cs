@@ -76,10 +76,9 @@ public class UIAllyRequest : UIManager {
 					break;
             case "labelCharacterLevel":
             {	// character level
-				// This reads slot 0 with no null check, unlike Refresh, so an ally with an empty
-				// leader slot fails here.
+				// An ally with an empty leader slot leaves this label empty, as Refresh also allows.
 				CharInfo leaderCharInfo = AllyInfo.GetDeck().GetCharInfo(0);
-                label.text = "Lv."+leaderCharInfo.Level;
+                label.text = leaderCharInfo != null ? "Lv."+leaderCharInfo.Level : string.Empty;
             	break;
 			}
             case "labelLevel":
@@ -92,13 +91,13 @@ public class UIAllyRequest : UIManager {
 					label.text = AllyInfo.Profile;
 					break;
             case "labelFriended":
-					// None and WaittingForAccept both show the "already requested" text; any state
+					// Request and WaittingForAccept both show the "already requested" text; any state
 					// other than these and Allied clears the label.
 					if(AllyInfo.State==EAllyStateType.Allied)
 					{
 						label.text = Localization.Localize("ALLY_ALREADY_ALLIED");
 					}
-					else if(AllyInfo.State==EAllyStateType.None || AllyInfo.State==EAllyStateType.WaittingForAccept)
+					else if(AllyInfo.State==EAllyStateType.Request || AllyInfo.State==EAllyStateType.WaittingForAccept)
 					{
 						label.text = Localization.Localize("ALLY_ALREADY_REQUESTED");
 					}

@@ -203,6 +203,7 @@ public class LobbyJobTests : GameTest
 		string me = NewAccountInLobby();
 		Run("click " + M + "AllyPresent", "frames 5", "type " + W + "Ally/FindAlly/ID " + other, "click " + W + "Ally/FindAlly/FindID", "frames 5");
 		Assert.Equal(other, Text("[UI] Common/AllyRequest/labelAllyName"));
+		Assert.Equal("", Text("[UI] Common/AllyRequest/labelFriended"));
 		Run("click [UI] Common/AllyRequest/btnAddAllyConfirm", "frames 5");
 		Assert.Equal("Ally complete request", Text(Box + "labelMessage"));
 
