@@ -28,6 +28,8 @@ public class UIArenaFormation : UIManager {
 	void OnDisable()
 	{
 		Messenger.RemoveListener("OnRefreshArenaDeckList",OnRefreshArenaDeckList);
+		// Coroutines stop on disable, so OnEndScrollDrag will not run for an unfinished scroll.
+		isScrollDraging = false;
 	}
 	void OnRefreshArenaDeckList()
 	{
@@ -122,8 +124,22 @@ public class UIArenaFormation : UIManager {
 		Debug.Log("OnNetworkCallback_UpdateSelectedDeckKey() : " + result["deckKey"]);
 		uint deckKey = (uint)((long)result["deckKey"]);
 		
-		// Uses savedDeckIdx at reply time, so a later change before the reply is what gets stored.
-		Root.Instance.UserInfo.DeckIndex = savedDeckIdx;
+		// Stores the deck the server reports as selected.
+		for (int i = 0; i < Root.Instance.UserInfo.MaxCurrentDeckCount; i++)
+		{
+			if (Root.Instance.UserInfo.GetCurrentDeckInfo(i).Key == deckKey)
+			{
+				Root.Instance.UserInfo.DeckIndex = i;
+				break;
+			}
+		}
+		// If the shown deck changed before the reply, tell the server again.
+		if (savedDeckIdx >= 0 && Root.Instance.UserInfo.DeckIndex != savedDeckIdx)
+		{
+			DeckInfo info = Root.Instance.UserInfo.GetCurrentDeckInfo(savedDeckIdx);
+			NetworkManager.Instance.Call(OnNetworkCallback_UpdateSelectedDeckKey, "DeckService.updateSelectedDeckKey",
+			                             info.Key);
+		}
 	}
 	
 	void OnFinishedDragDeck(int index)
