@@ -12,6 +12,9 @@ public class UIAttendanceItem : UIManager
 	
 	public XSUIState stampState;
 
+	// Reward object cloned by the last refresh.
+	private GameObject rewardClone;
+
 	public class AttendanceItemInfo 
 	{
 		public AttendanceItemInfo(int _day, EGoodsType _type, string _value,string _name)
@@ -74,11 +77,17 @@ public class UIAttendanceItem : UIManager
 			}
 
 			// The chosen state's object is a template that gets cloned into this item.
+			if (rewardClone != null)
+			{
+				Destroy(rewardClone);
+				rewardClone = null;
+			}
 			GameObject gameObjectReward = rewardState.SetActive(stateName);
 			if (gameObjectReward != null)
 			{
-				// A new clone is made on every refresh and earlier clones are not removed here.
+				// A new clone is made on every refresh; the previous one is removed above.
 				GameObject go = (GameObject)Instantiate(gameObjectReward, new Vector3(0f, 0f, 0f), Quaternion.identity);
+				rewardClone = go;
 				go.SetActive(true);
 				// Drops the clone suffix so name-based lookups still match.
 				go.name = go.name.Replace("(Clone)", string.Empty);
