@@ -119,7 +119,7 @@ public class UIBootCampItem : MonoBehaviour
 			(uitype == eType.Mission && type == EGoodsType.Package)
 		) {
 			if (imgCompleteFrame != null) {
-				imgCompleteFrame.gameObject.SetActive(info.count >= info.dataCompletion.GetCOUNT());
+				imgCompleteFrame.gameObject.SetActive(info.dataCompletion != null && info.count >= info.dataCompletion.GetCOUNT());
 			}
 
 			if (imgComplete != null) {
@@ -135,7 +135,7 @@ public class UIBootCampItem : MonoBehaviour
 			}
 		} else {
 			if (imgComplete != null) {
-				imgComplete.gameObject.SetActive(info.count >= info.dataCompletion.GetCOUNT());
+				imgComplete.gameObject.SetActive(info.dataCompletion != null && info.count >= info.dataCompletion.GetCOUNT());
 			}
 
 			if (imgCompleteFrame != null) {
