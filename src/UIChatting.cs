@@ -453,15 +453,15 @@ public class UIChatting : UIManager
 
 	void AddChatData(ChatData data)
 	{
-		// Only Raid and Guild change the target view; RaidNotice and GuildNotice fall through to
-		// the channel view even though they were counted in the raid or guild list above.
+		// Raid and Guild messages and their notices go to their own views; all other types go to
+		// the channel view.
 		XSUIList chatList = channelChatList;
 
-		if(data.type == ChatMessageType.Raid)
+		if(data.type == ChatMessageType.Raid || data.type == ChatMessageType.RaidNotice)
 		{
 			chatList = raidChatList;
 		}
-		else if(data.type == ChatMessageType.Guild)
+		else if(data.type == ChatMessageType.Guild || data.type == ChatMessageType.GuildNotice)
 		{
 			chatList = guildChatList;
 		}
@@ -595,7 +595,7 @@ public class UIChatting : UIManager
 		for(int i=0; i<removeList.Count; i++)
 		{
 			ChatData data = removeList[i];
-			// When no row matches, removeIndex stays 0 and the first entry is used.
+			// When no row matches, removeIndex stays 0 and the check below returns.
 			if(data.chattingCount.ToString().Equals(removeItem.name))
 			{
 				removeIndex = i;
@@ -603,6 +603,8 @@ public class UIChatting : UIManager
 			}
 		}
 
+		if(removeList.Count == 0 || !removeList[removeIndex].chattingCount.ToString().Equals(removeItem.name))
+			return;
 		uint key = removeList[removeIndex].key;
 		
 		// 자신이면 패스
@@ -653,6 +655,8 @@ public class UIChatting : UIManager
 			}
 		}
 
+		if(removeList.Count == 0 || !removeList[removeIndex].chattingCount.ToString().Equals(removeItem.name))
+			return;
 		Root.Instance.CommonUIManager.OnShowCharacterSimpleInfo(removeList[removeIndex].itemCode);
 	}
 

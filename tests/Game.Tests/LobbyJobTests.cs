@@ -131,9 +131,10 @@ public class LobbyJobTests : GameTest
 		Until(() => Text(Chat + "labelChannel") == "Chat title 2");
 		Assert.Equal("Chat title 2", Text(Chat + "labelChannel"));
 
-		// Out of a raid, the raid tab's message gets the battle server's notice, shown in the channel list.
-		Run("click [UI] Common/Chatting/Tab/btnRaid", "type [UI] Common/Chatting/State/RaidChatting/inputMessage hello", "click [UI] Common/Chatting/Tab/btnChannel", "frames 2");
-		Assert.Contains("labelMessage \"Battle server disconnected\"", Run("dump " + Chat + "List"));
+		// Out of a raid, the raid tab's message gets the battle server's notice, shown in the raid list.
+		Run("click [UI] Common/Chatting/Tab/btnRaid", "type [UI] Common/Chatting/State/RaidChatting/inputMessage hello", "frames 2");
+		Assert.Contains("labelMessage \"Battle server disconnected\"", Run("dump [UI] Common/Chatting/State/RaidChatting/List"));
+		Run("click [UI] Common/Chatting/Tab/btnChannel");
 	}
 
 	[Fact]
