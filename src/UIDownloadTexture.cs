@@ -66,11 +66,13 @@ public class UIDownloadTexture : MonoBehaviour
 				}
 				
 				// The object is toggled off and on so the new texture is picked up.
+				string loadedUrl = strUrl;
 				ut.gameObject.SetActive(false);
 				
 				ut.material.mainTexture = mTex;
 				
 				ut.gameObject.SetActive(true);
+				strUrl = loadedUrl;
 			}
 
 			// Listeners get the final URL from the request along with the texture; having no
