@@ -233,8 +233,8 @@ public class UILoginEvent : UIManager
 				posY *= -1;
 				// Vertical flip; the rotation used depends on whether the horizontal flip was
 				// already applied.
-				vBackground.transform.localRotation = vBackground.transform.localRotation.y > 0 ? Quaternion.AngleAxis(180, Vector3.right) : Quaternion.AngleAxis(180, Vector3.forward);
-				grid.transform.parent.localPosition = new Vector3(Mathf.Abs(originGridPosition.x), Mathf.Abs(originGridPosition.y) * -1);
+				vBackground.transform.localRotation = vBackground.transform.localRotation.y > 0 ? Quaternion.AngleAxis(180, Vector3.forward) : Quaternion.AngleAxis(180, Vector3.right);
+				grid.transform.parent.localPosition = new Vector3(grid.transform.parent.localPosition.x, Mathf.Abs(originGridPosition.y) * -1);
 			}
 
 			// set screen position
