@@ -37,9 +37,9 @@ public class UIMenuShopCash : UIManager
 					number = Regex.Match(comp.transform.parent.gameObject.name, @"\d+").Value;
 					foreach(string key in hashCash.Keys)
 					{
-						// Contains is a substring test, so "cash1" also matches "cash10"; the
-						// first key enumerated wins.
-						if(key.Contains("cash" + int.Parse(number).ToString()))
+						// The key must end with "cash<N>" exactly, so "cash1" does not match
+						// "cash10".
+						if(key.EndsWith("cash" + int.Parse(number).ToString()))
 						{
 							comp.text = string.Format(Localization.instance.Get("UI_LABEL_CASH_AMOUNT"), 
 							                          hashCash[key].ToString());
