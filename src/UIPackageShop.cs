@@ -457,7 +457,9 @@ public class UIPackageShop : FSM<UIPackageShop.State>
             }
             else
             {
+                Root.Instance.CommonUIManager.HideServerLoading();
                 Debug.LogError("PayError!!!!!!!!!!!!!!!!!!!!! itemID != storeKey = " + itemID + " != " + storeKey);
+                MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", "MSG_ERROR_PAY_FAIL", "CONFIRM", null, string.Empty);
             }
         }
         else
