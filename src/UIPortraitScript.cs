@@ -219,6 +219,11 @@ public class UIPortraitScript : MonoBehaviour
         }
 
         UICharacterPortrait portrait = GetTalkerObject(pos_talker[1]);
+        if (portrait == null)
+        {
+            Debug.LogError("Portrait not found : " + pos_talker[1]);
+            return;
+        }
         //현재 열린 초상화 닫기
 
         if (currentPortrait[index == 0 ? 1 : 0] != null)
