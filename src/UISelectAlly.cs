@@ -45,6 +45,7 @@ public class UISelectAlly : FSM<UISelectAlly.State>
 
     public GameObject btnEnter;
     uint dungeonID;
+    uint enterDungeonID;
 
     /// <summary>
     /// Re-enables the enter button, which is turned off once a dungeon entry has succeeded.
@@ -409,20 +410,22 @@ public class UISelectAlly : FSM<UISelectAlly.State>
         
         uint allyKey = (uint)(selectedAlly != null ? selectedAlly.Key : 0);
 
+        enterDungeonID = dungeonID;
+
         // Get Dungeon Data
         if (dd.GetTYPE() != 4 && dd.GetTYPE() != 6) // 4 : Multi Raid, 6 : Raid 가 던전 파일이 없음
         {
 			if(Root.Instance.UserInfo != null)
 			{
 				// During the tutorial the dungeon ID is moved up by 50000. After the tutorial, IDs
-				// above 850000 are moved back down. Both steps change the stored dungeonID, and
+				// above 850000 are moved back down. Both steps change enterDungeonID, and
 				// that value is what gets sent to the server later.
 				if (Root.Instance.UserInfo.isCompleteTutorial == false)
 				{
-					dungeonID += 50000;
+					enterDungeonID += 50000;
 				}
-				else if (dungeonID > 850000)
-					dungeonID -= 50000;
+				else if (enterDungeonID > 850000)
+					enterDungeonID -= 50000;
 			}
 						
             NetworkManager.Instance.Call(OnNetworkCallback_GetCharactersSimpleInfo,
@@ -709,7 +712,7 @@ public class UISelectAlly : FSM<UISelectAlly.State>
 
 		NetworkManager.Instance.Call(OnNetworkCallback_EnterDungeon
 									, "DungeonService.enterDungeon"
-									, dungeonID
+									, enterDungeonID
 									, eventKey
 									, allyKey
 									, allyUlti
