@@ -557,7 +557,7 @@ public class UIShop : FSM<UIShop.Tab>
 		if (Root.Instance.UserInfo != null && !Root.Instance.UserInfo.isCompleteTutorial)
 		{
 			if (Root.Instance.tutorialUIManager != null)
-				Root.Instance.tutorialUIManager.RestrictShopList (penalList [(int)CurrentState], listShopInfo [(int)CurrentState].Count);
+				Root.Instance.tutorialUIManager.RestrictShopList (penalList [(int)CurrentState], CurrentState == Tab.Package ? listPackageShopInfo.Count : listShopInfo [(int)CurrentState].Count);
 		}
 	}
 
@@ -887,12 +887,14 @@ public class UIShop : FSM<UIShop.Tab>
 			}
 			else
 			{
+				Root.Instance.CommonUIManager.HideServerLoading();
 				Debug.LogError("PayError!!!!!!!!!!!!!!!!!!!!! itemID != storeKey = " + itemID + " != " + storeKey);
+				MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", "MSG_ERROR_PAY_FAIL", "CONFIRM", null, string.Empty);
 			}
 		}
 		else
 		{
-			// The loading indicator is hidden only on the early failure path. On the matched path
+			// The loading indicator is hidden on the failure paths. On the matched path
 			// it is left to BuyCash.
 			Root.Instance.CommonUIManager.HideServerLoading();
 			
