@@ -65,7 +65,7 @@ public class UISuperEnchant : FSM<UISuperEnchant.State>
 	void OnSelectedInventoryCharacter(CharInfo charInfo)
 	{
 		// 동일 캐릭터 선택은 반려
-		if (targetCharacterInfo.Key == charInfo.Key) {
+		if (targetCharacterInfo != null && targetCharacterInfo.Key == charInfo.Key) {
 			charInfo = null;
 		}
 
