@@ -130,13 +130,13 @@ public class XSUICenterOnChild : MonoBehaviour
         {
             if (UICamera.currentTouch.totalDelta.x > 5f)
             {
-                if (closestIndex - 1 >= 0)
-                    closest = trans.GetChild(closestIndex - 1);
+                for (int i = closestIndex - 1; i >= 0; --i)
+                    if (trans.GetChild(i).gameObject.activeSelf) { closest = trans.GetChild(i); break; }
             }
             else if (UICamera.currentTouch.totalDelta.x < -5f)
             {
-                if (closestIndex + 1 < trans.childCount)
-                    closest = trans.GetChild(closestIndex + 1);
+                for (int i = closestIndex + 1; i < trans.childCount; ++i)
+                    if (trans.GetChild(i).gameObject.activeSelf) { closest = trans.GetChild(i); break; }
             }
             else
             {
