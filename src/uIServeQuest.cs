@@ -42,9 +42,10 @@ public class UIServeQuest : UIManager
         var tempList = Root.Instance.UserInfo.GetCompletionByCategory((int) ECompletionCategory.SERVE_QUEST);
 
         listServeQuset.Clear();
-        foreach (var completion in tempList)
-            if (completion.count < completion.dataCompletion.GetCOUNT())
-                listServeQuset.Add(completion);
+        if (null != tempList)
+            foreach (var completion in tempList)
+                if (completion.count < completion.dataCompletion.GetCOUNT())
+                    listServeQuset.Add(completion);
 
         panel.BuildInventory(listServeQuset.Count, RefreshServeQuestList, gameObject, null, null, 0);
     }
