@@ -35,7 +35,7 @@ public class UIMenuShopGold : UIManager
 				number = Regex.Match(comp.transform.parent.gameObject.name, @"\d+").Value;
 				foreach(string key in hashGold.Keys)
 				{
-					if(key.Contains("gold" + int.Parse(number).ToString()))
+					if(key.StartsWith("gold" + int.Parse(number).ToString() + "."))
 					{
 						// name[1] requires the key to contain a dot; a key without one throws
 						// IndexOutOfRangeException.
@@ -57,7 +57,7 @@ public class UIMenuShopGold : UIManager
 				number = Regex.Match(comp.transform.parent.gameObject.name, @"\d+").Value;
 				foreach(string key in hashGold.Keys)
 				{
-					if(key.Contains("gold" + int.Parse(number).ToString()))
+					if(key.StartsWith("gold" + int.Parse(number).ToString() + "."))
 					{
 						// Shows the configured price, while the amount label shows the number in
 						// the key.
