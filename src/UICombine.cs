@@ -69,7 +69,7 @@ public class UICombine : FSM<UICombine.State>
 
         // Picking the target itself as material clears the material slot instead, so one character
         // can never fill both slots.
-        if (targetCharacterInfo.Key == charInfo.Key)
+        if (targetCharacterInfo != null && targetCharacterInfo.Key == charInfo.Key)
         {
             charInfo = null;
         }
