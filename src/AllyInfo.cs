@@ -60,8 +60,8 @@ public class AllyInfo
 		arenaTitle = Convert.ToInt32(row["arenaTitle"]);
 		LastDungeonID = Convert.ToInt32(row["lastDungeonID"]);
 		State = (EAllyStateType)Convert.ToInt32(row["state"]);
-		LoginTime = Convert.ToDateTime(row["loginTime"]);
-		LastWithPlayTime = Convert.ToDateTime(row["lastWithPlayTime"]);
+		LoginTime = Convert.ToDateTime(row["loginTime"], System.Globalization.CultureInfo.InvariantCulture);
+		LastWithPlayTime = Convert.ToDateTime(row["lastWithPlayTime"], System.Globalization.CultureInfo.InvariantCulture);
 		NationSkill = row;
 		Hashtable character = row["mainCharacter"] as Hashtable;
 		if (character != null)

@@ -480,14 +480,14 @@ public class CompletionHelper
 			case ECompletionTermType.DAILY	:
 				if( data.GetSTART_TIME() != null && data.GetEND_TIME() != null )
 				{
-					// Convert.ToDateTime uses the current culture, so the table strings must parse
-					// in it.
-					if ( dateTime < Convert.ToDateTime(data.GetSTART_TIME()) )
+					// The table strings are parsed with the invariant culture, so the device locale
+					// does not affect them.
+					if ( dateTime < Convert.ToDateTime(data.GetSTART_TIME(), System.Globalization.CultureInfo.InvariantCulture) )
 					{
 						return false;
 					}
 					
-					if ( dateTime > Convert.ToDateTime(data.GetEND_TIME()) )
+					if ( dateTime > Convert.ToDateTime(data.GetEND_TIME(), System.Globalization.CultureInfo.InvariantCulture) )
 					{
 						return false;
 					}

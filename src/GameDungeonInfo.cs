@@ -23,8 +23,8 @@ public class GameDungeonInfo
 		eventKey = Convert.ToUInt32(row["eventKey"]);
 		battleAreaID = Convert.ToUInt32(row["battleAreaID"]);
 		title = Convert.ToString(row["title"]);
-		startTime = Convert.ToDateTime(row["startTime"]);
-		endTime = Convert.ToDateTime(row["endTime"]);
+		startTime = Convert.ToDateTime(row["startTime"], System.Globalization.CultureInfo.InvariantCulture);
+		endTime = Convert.ToDateTime(row["endTime"], System.Globalization.CultureInfo.InvariantCulture);
 		GameHelper.GetDungeonByBattleAreaID(battleAreaID, ref dungeons);
 	}
 

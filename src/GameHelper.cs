@@ -405,7 +405,7 @@ public class GameHelper
 		{
 			charInfo.SelectedDeckKey = int.Parse((string)character["selectedDeckKey"]);
 		}
-		charInfo.CreateDate = Convert.ToDateTime((string)character["createDate"]);
+		charInfo.CreateDate = Convert.ToDateTime((string)character["createDate"], System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	static public bool IsNeedRaidPrefabName(string name)

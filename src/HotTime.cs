@@ -21,13 +21,13 @@ public static class HotTime
 			get
 			{
 				DateTime now = TimeHelper.GetServerCurrentTime();
-				return Convert.ToDateTime(contents["startTime"]) <= now && now < endTime;
+				return Convert.ToDateTime(contents["startTime"], System.Globalization.CultureInfo.InvariantCulture) <= now && now < endTime;
 			}
 		}
 
 		public DateTime endTime
 		{
-			get { return Convert.ToDateTime(contents["endTime"]); }
+			get { return Convert.ToDateTime(contents["endTime"], System.Globalization.CultureInfo.InvariantCulture); }
 		}
 
 		public string[] List(string key)

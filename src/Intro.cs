@@ -954,7 +954,7 @@ public class Intro : FSM<Intro.State>
 			uint packageShopKey = uint.Parse(hashtable["packageShopKey"].ToString());
 			int rebuyPeriod = int.Parse(hashtable["rebuyPeriod"].ToString());
 			int rebuyType = int.Parse(hashtable["rebuyType"].ToString());
-			DateTime endDate = DateTime.Parse(hashtable["updateDateTime"].ToString());
+			DateTime endDate = DateTime.Parse(hashtable["updateDateTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			Root.Instance.AddPackageItem(packageShopKey, packageShopID, packageRewardID, endDate, (EPackageShopRebuyType)rebuyType, rebuyPeriod);
 		}
 		NetworkManager.Instance.CallWithoutProgressUI(OnNetworkCallback_GetWheelOfDestinyRank, "GlobalService.getWheelOfDestinyRank", Root.Instance.UserInfo.Key);

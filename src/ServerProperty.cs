@@ -60,7 +60,7 @@ public class ServerProperty
 		BattleManagerServerIP = result["battleManagerServerIP"] as string;
 		BattleManagerServerPort = Convert.ToInt32(result["battleManagerServerPort"]);
 
-		ServerTime = Convert.ToDateTime(result["serverTime"]);
+		ServerTime = Convert.ToDateTime(result["serverTime"], System.Globalization.CultureInfo.InvariantCulture);
 		localTimeForServerTime = DateTime.Now;
 	}
 

@@ -713,7 +713,7 @@ public class UIFBFriend : FSM<UIFBFriend.State>
 				}
 				else
 				{
-					GFSDKManager.Instance.FaceBookFriend[(int)Tab.Installed][facebookID].SendTime = DateTime.Parse(friend["staminaSendTime"].ToString());
+					GFSDKManager.Instance.FaceBookFriend[(int)Tab.Installed][facebookID].SendTime = DateTime.Parse(friend["staminaSendTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 				}
 			}
 		}

@@ -609,7 +609,7 @@ public class UIPackageShop : FSM<UIPackageShop.State>
         Root.Instance.UserInfo.VipExp = vipExp;
 
         uint shopKey = uint.Parse(result["packageShopKey"].ToString());
-        DateTime now = DateTime.Parse(result["serverTime"].ToString());
+        DateTime now = DateTime.Parse(result["serverTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 
         DataPackageShop dataPackage = DataPackageShop.GetByID(this.packageShopID);
         DataShop dataShop = DataShop.GetByID(selectedItemID);
@@ -659,7 +659,7 @@ public class UIPackageShop : FSM<UIPackageShop.State>
         Root.Instance.UserInfo.VipExp = vipExp;
 
         uint shopKey = uint.Parse(result["packageShopKey"].ToString());
-        DateTime now = DateTime.Parse(result["serverTime"].ToString());
+        DateTime now = DateTime.Parse(result["serverTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
         DataPackageShop dataPackage = DataPackageShop.GetByID(this.packageShopID);
         DataShop dataShop = DataShop.GetByID(selectedItemID);
         uint id = (uint)(int)Enum.Parse(typeof(DataPackage.ePackageID), dataShop.GetVALUE_TYPE());

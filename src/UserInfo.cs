@@ -98,10 +98,10 @@ public class UserInfo
 		MyCardCoin = Convert.ToInt32(result["myCardCoin"]);
 		stamina = Convert.ToInt32(result["stamina"]);
 		MaxStamina = Convert.ToInt32(result["maxStamina"]);
-		staminaUpdatedTime = Convert.ToDateTime(result["staminaUpdateTime"]);
+		staminaUpdatedTime = Convert.ToDateTime(result["staminaUpdateTime"], System.Globalization.CultureInfo.InvariantCulture);
 		pStamina = Convert.ToInt32(result["pstamina"]);
 		MaxPStamina = Convert.ToInt32(result["maxPStamina"]);
-		pStaminaUpdatedTime = Convert.ToDateTime(result["pstaminaUpdateTime"]);
+		pStaminaUpdatedTime = Convert.ToDateTime(result["pstaminaUpdateTime"], System.Globalization.CultureInfo.InvariantCulture);
 		MaxCharacterInventoryCount = Convert.ToInt32(result["characterInventoryCount"]);
 		MaxItemInventoryCount = Convert.ToInt32(result["itemInventoryCount"]);
 		selectedDeckKey = Convert.ToInt32(result["selectedDeckKey"]);
@@ -121,7 +121,7 @@ public class UserInfo
 		dungeonRatings = ToList(result["dungeonRatings"]);
 		DungeonRetry = result["dungeonRetry"] as Hashtable ?? new Hashtable();
 		Rebuy = Convert.ToString(result["rebuy"]);
-		FacebookInviteTime = Convert.ToDateTime(result["facebookInviteTime"]);
+		FacebookInviteTime = Convert.ToDateTime(result["facebookInviteTime"], System.Globalization.CultureInfo.InvariantCulture);
 		Hashtable shops = result["specialShops"] as Hashtable;
 		if (shops != null)
 		{
