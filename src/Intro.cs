@@ -195,34 +195,34 @@ public class Intro : FSM<Intro.State>
 	{
 		XmlDocument xmlDocument = new XmlDocument();
 		xmlDocument.LoadXml(xml.Trim());
-		XmlNode xmlNode = xmlDocument.SelectSingleNode("config");
-		configInfos.maintenance = Convert.ToInt16(xmlNode.SelectSingleNode("maintenance").InnerText);
-		configInfos.time = xmlNode.SelectSingleNode("time").InnerText;
-		XmlNode xmlNode2 = xmlNode.SelectSingleNode("server_list/branch");
-		configInfos.branchCode = Convert.ToInt16(xmlNode2.Attributes.GetNamedItem("code").Value);
+		XmlNode configNode = xmlDocument.SelectSingleNode("config");
+		configInfos.maintenance = Convert.ToInt16(configNode.SelectSingleNode("maintenance").InnerText);
+		configInfos.time = configNode.SelectSingleNode("time").InnerText;
+		XmlNode branchNode = configNode.SelectSingleNode("server_list/branch");
+		configInfos.branchCode = Convert.ToInt16(branchNode.Attributes.GetNamedItem("code").Value);
 		configInfos.servers.Clear();
 		// One struct is reused for every entry. Add copies the value, so each list element stays
 		// independent, and every field is overwritten on each pass.
-		ConfigInfos.Server item = default(ConfigInfos.Server);
-		foreach (XmlNode childNode in xmlNode2.ChildNodes)
+		ConfigInfos.Server server = default(ConfigInfos.Server);
+		foreach (XmlNode childNode in branchNode.ChildNodes)
 		{
 			if (childNode.Attributes == null)
 			{
 				continue;
 			}
-			item.id = Convert.ToInt16(childNode.Attributes.GetNamedItem("id").Value);
-			item.maintenance = Convert.ToInt16(childNode.SelectSingleNode("server_maintenance").InnerText);
-			item.ip = childNode.SelectSingleNode("ip").InnerText;
-			XmlNode xmlNode3 = childNode.SelectSingleNode("suffix");
-			item.suffix = ((xmlNode3 != null) ? xmlNode3.InnerText : string.Empty);
+			server.id = Convert.ToInt16(childNode.Attributes.GetNamedItem("id").Value);
+			server.maintenance = Convert.ToInt16(childNode.SelectSingleNode("server_maintenance").InnerText);
+			server.ip = childNode.SelectSingleNode("ip").InnerText;
+			XmlNode suffixNode = childNode.SelectSingleNode("suffix");
+			server.suffix = ((suffixNode != null) ? suffixNode.InnerText : string.Empty);
 			// The display name falls back in this order: the per-language name_<language> node,
 			// then the localized nation name, then the fixed name for id 0. The signature looks
 			// like "3. Name suffix".
-			string text = ((item.id != 0) ? Localization.instance.Get("Portrait_" + (ENation)item.id) : "Raimz");
-			xmlNode3 = childNode.SelectSingleNode("name_" + Root.Instance.buildSettings.languageType);
-			text = ((xmlNode3 != null) ? xmlNode3.InnerText : text);
-			item.signature = string.Format("{0}. {1} {2}", item.id, text, item.suffix);
-			configInfos.servers.Add(item);
+			string displayName = ((server.id != 0) ? Localization.instance.Get("Portrait_" + (ENation)server.id) : "Raimz");
+			XmlNode nameNode = childNode.SelectSingleNode("name_" + Root.Instance.buildSettings.languageType);
+			displayName = ((nameNode != null) ? nameNode.InnerText : displayName);
+			server.signature = string.Format("{0}. {1} {2}", server.id, displayName, server.suffix);
+			configInfos.servers.Add(server);
 		}
 		// The static count mirrors the list size so that other code can read it without this
 		// instance.
@@ -260,13 +260,13 @@ public class Intro : FSM<Intro.State>
 			yield return StartCoroutine(SceneManager.Instance.LoadCommonUI());
 		}
 		Root.IsVisitUser = false;
-		GameObject controlGameObject = GetControlGameObject("BI", introUIManager.gameObject);
-		if (controlGameObject != null)
+		GameObject biObject = GetControlGameObject("BI", introUIManager.gameObject);
+		if (biObject != null)
 		{
-			XSUIState controlComponent = GetControlComponent<XSUIState>("State", controlGameObject);
-			if (controlComponent != null)
+			XSUIState biState = GetControlComponent<XSUIState>("State", biObject);
+			if (biState != null)
 			{
-				controlComponent.SetActive((Root.Instance.buildSettings.languageType != BuildSettings.LanguageType.zh_TW) ? "Origin" : "GF");
+				biState.SetActive((Root.Instance.buildSettings.languageType != BuildSettings.LanguageType.zh_TW) ? "Origin" : "GF");
 			}
 		}
 		yield return new WaitForSeconds(5.5f);
@@ -285,21 +285,21 @@ public class Intro : FSM<Intro.State>
 		{
 			return;
 		}
-		GameObject controlGameObject = GetControlGameObject("btnConnect", uiSelectServer);
-		if (controlGameObject != null)
+		GameObject connectButton = GetControlGameObject("btnConnect", uiSelectServer);
+		if (connectButton != null)
 		{
-			controlGameObject.SetActive(checkbox.name != "blur");
+			connectButton.SetActive(checkbox.name != "blur");
 		}
 		uiServerTrigger.SetActive(checkbox.name);
-		int result;
-		if (!checkbox.isChecked || !int.TryParse(checkbox.name, out result))
+		int serverId;
+		if (!checkbox.isChecked || !int.TryParse(checkbox.name, out serverId))
 		{
 			return;
 		}
 		int i = 0;
 		for (int count = configInfos.servers.Count; i < count; i++)
 		{
-			if (result != configInfos.servers[i].id)
+			if (serverId != configInfos.servers[i].id)
 			{
 				continue;
 			}
@@ -341,7 +341,7 @@ public class Intro : FSM<Intro.State>
 			if (Root.Instance.ServerID >= 0 && configInfos.servers.Exists(s => s.id == Root.Instance.ServerID))
 			{
 				int i = 0;
-				for (int imax = configInfos.servers.Count; i < imax; i++)
+				for (int count = configInfos.servers.Count; i < count; i++)
 				{
 					if (Root.Instance.ServerID == configInfos.servers[i].id)
 					{
@@ -358,38 +358,37 @@ public class Intro : FSM<Intro.State>
 			{
 				uiSelectServer.SetActive(true);
 				uiServerTrigger.SetActive("blur");
-				UITable controlComponent = GetControlComponent<UITable>("table", uiSelectServer);
-				if (controlComponent != null)
+				UITable serverTable = GetControlComponent<UITable>("table", uiSelectServer);
+				if (serverTable != null)
 				{
-					Transform transform = controlComponent.transform;
+					Transform tableTransform = serverTable.transform;
 					int j = 0;
 					for (int count = configInfos.servers.Count; j < count; j++)
 					{
-						Transform transform2 = transform;
-						ConfigInfos.Server server2 = configInfos.servers[j];
-						Transform transform3 = transform2.FindChild(server2.id.ToString());
+						ConfigInfos.Server server = configInfos.servers[j];
+						Transform serverEntry = tableTransform.FindChild(server.id.ToString());
 						// Entries are found by child name equal to the server ID, so the picker
 						// prefab must contain a child for every ID the config can list. The "blur"
 						// child is the entry meaning nothing is selected.
-						if (!(transform3.name == "blur"))
+						if (!(serverEntry.name == "blur"))
 						{
-							transform3.gameObject.SetActive(j < configInfos.servers.Count);
-							if (transform3.gameObject.activeSelf)
+							serverEntry.gameObject.SetActive(j < configInfos.servers.Count);
+							if (serverEntry.gameObject.activeSelf)
 							{
-								GameObject controlGameObject = GetControlGameObject("EffLock", transform3.gameObject);
-								if (controlGameObject != null)
+								GameObject lockEffect = GetControlGameObject("EffLock", serverEntry.gameObject);
+								if (lockEffect != null)
 								{
-									controlGameObject.SetActive(configInfos.servers[j].maintenance > 0);
+									lockEffect.SetActive(configInfos.servers[j].maintenance > 0);
 								}
-								UILabel controlComponent2 = GetControlComponent<UILabel>("labelDesc", transform3.gameObject);
-								if (controlComponent2 != null)
+								UILabel descriptionLabel = GetControlComponent<UILabel>("labelDesc", serverEntry.gameObject);
+								if (descriptionLabel != null)
 								{
-									controlComponent2.text = configInfos.servers[j].signature;
+									descriptionLabel.text = configInfos.servers[j].signature;
 								}
 							}
 						}
 					}
-					controlComponent.repositionNow = true;
+					serverTable.repositionNow = true;
 				}
 				// Blocks until OnClickConnect sets the flag. OnCheckServer has already stored the
 				// chosen server, because OnClickConnect records nothing itself.
@@ -699,13 +698,13 @@ public class Intro : FSM<Intro.State>
 		{
 			return;
 		}
-		string text = Application.persistentDataPath + "/" + dataFileName;
-		if (!System.IO.File.Exists(text))
+		string dataFilePath = Application.persistentDataPath + "/" + dataFileName;
+		if (!System.IO.File.Exists(dataFilePath))
 		{
-			Debug.LogError(string.Format("File({0}) does not exist", text));
+			Debug.LogError(string.Format("File({0}) does not exist", dataFilePath));
 			return;
 		}
-		FileStream file = new FileStream(text, FileMode.Open, FileAccess.Read);
+		FileStream file = new FileStream(dataFilePath, FileMode.Open, FileAccess.Read);
 		StreamReader streamReader = new StreamReader(file, System.Text.Encoding.UTF8);
 		try
 		{
@@ -717,9 +716,9 @@ public class Intro : FSM<Intro.State>
 		}
 		catch (Exception ex)
 		{
-			string text2 = string.Format(Localization.Localize("MSG_LOAD_DATA_ERROR"), DatabaseHelper.dataVersion);
+			string message = string.Format(Localization.Localize("MSG_LOAD_DATA_ERROR"), DatabaseHelper.dataVersion);
 			Debug.LogError(ex.Message);
-			MessageBoxHelper.ShowMessageBox_OneButton(Localization.Localize("ALERT"), text2, Localization.Localize("CONFIRM"), OnMessageBoxCallback_Exception);
+			MessageBoxHelper.ShowMessageBox_OneButton(Localization.Localize("ALERT"), message, Localization.Localize("CONFIRM"), OnMessageBoxCallback_Exception);
 			Debug.LogError(ex.StackTrace);
 			return;
 		}
@@ -753,8 +752,8 @@ public class Intro : FSM<Intro.State>
 		{
 			Root.Instance.SetNewUserState(ENewUserState.FailedPatchData);
 			downloadState.Set(Localization.instance.Get("UI_LABEL_UPDATE_FAILED"), 0f);
-			string text = string.Format(Localization.Localize("MSG_FAILED_DOWNLOAD_GAMEDATA"), System.IO.Path.GetFileNameWithoutExtension(path));
-			MessageBoxHelper.ShowMessageBoxKey_OneButton(Localization.Localize("ALERT"), text, Localization.Localize("CONFIRM"), OnMessageBoxCallback_GoTitle);
+			string message = string.Format(Localization.Localize("MSG_FAILED_DOWNLOAD_GAMEDATA"), System.IO.Path.GetFileNameWithoutExtension(path));
+			MessageBoxHelper.ShowMessageBoxKey_OneButton(Localization.Localize("ALERT"), message, Localization.Localize("CONFIRM"), OnMessageBoxCallback_GoTitle);
 		}
 		else
 		{
@@ -790,17 +789,17 @@ public class Intro : FSM<Intro.State>
 		{
 			GFSDKManager.Instance.GoogleInAppInit();
 		}
-		string text = (string)result["patchType"];
+		string patchType = (string)result["patchType"];
 		// The data file name depends on the data version just stored by SettingEnvironmentInfos,
 		// so it has to be built after that call. For example, version 12 gives "data_v12.bytes".
 		// PATCH_DATA and OnCompletedDownload both read this name.
 		dataFileName = "data_v" + NetworkManager.Instance.ServerProperty.ClientDataVersion + ".bytes";
 		Root.Instance.SetNewUserState(ENewUserState.GetEnvInfo);
-		if (text.Equals("recommanded"))
+		if (patchType.Equals("recommanded"))
 		{
 			MessageBoxHelper.ShowNativeMessageBoxKey_TwoButton("ALERT", "ERROR_SYSTEM_NEED_TO_PATCH_RECOMMANDED", "NO", "YES", OnMessageBox_Patch, "recommanded");
 		}
-		else if (text.Equals("force"))
+		else if (patchType.Equals("force"))
 		{
 			MessageBoxHelper.ShowNativeMessageBoxKey_OneButton("ALERT", "ERROR_SYSTEM_NEED_TO_PATCH", "CONFIRM", OnMessageBox_Patch, "force");
 		}
@@ -942,19 +941,19 @@ public class Intro : FSM<Intro.State>
 	{
 		Debug.Log(result.toJson().ToString());
 		Root.Instance.ClearPackageItem();
-		ArrayList arrayList = (ArrayList)result["packageShop"];
-		for (int i = 0; i < arrayList.Count; i++)
+		ArrayList packages = (ArrayList)result["packageShop"];
+		for (int i = 0; i < packages.Count; i++)
 		{
-			Hashtable hashtable = (Hashtable)arrayList[i];
-			Debug.Log(hashtable.toJson().ToString());
+			Hashtable package = (Hashtable)packages[i];
+			Debug.Log(package.toJson().ToString());
 			// Every field is parsed from its string form, so a missing key or a bad value throws
 			// and stops the chain.
-			uint packageShopID = uint.Parse(hashtable["packageShopID"].ToString());
-			uint packageRewardID = uint.Parse(hashtable["packageRewardID"].ToString());
-			uint packageShopKey = uint.Parse(hashtable["packageShopKey"].ToString());
-			int rebuyPeriod = int.Parse(hashtable["rebuyPeriod"].ToString());
-			int rebuyType = int.Parse(hashtable["rebuyType"].ToString());
-			DateTime endDate = DateTime.Parse(hashtable["updateDateTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
+			uint packageShopID = uint.Parse(package["packageShopID"].ToString());
+			uint packageRewardID = uint.Parse(package["packageRewardID"].ToString());
+			uint packageShopKey = uint.Parse(package["packageShopKey"].ToString());
+			int rebuyPeriod = int.Parse(package["rebuyPeriod"].ToString());
+			int rebuyType = int.Parse(package["rebuyType"].ToString());
+			DateTime endDate = DateTime.Parse(package["updateDateTime"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
 			Root.Instance.AddPackageItem(packageShopKey, packageShopID, packageRewardID, endDate, (EPackageShopRebuyType)rebuyType, rebuyPeriod);
 		}
 		NetworkManager.Instance.CallWithoutProgressUI(OnNetworkCallback_GetWheelOfDestinyRank, "GlobalService.getWheelOfDestinyRank", Root.Instance.UserInfo.Key);
@@ -968,50 +967,50 @@ public class Intro : FSM<Intro.State>
 	public static void OnNetworkCallback_GetWheelOfDestinyRank(Hashtable result)
 	{
 		Root.Instance.Destiny.SetRank(result);
-		string text = CompletionHelper.checkCompletion(ECompletionType.Login, "0", 1);
-		string text2 = CompletionHelper.checkCompletion(ECompletionType.VipLevelBenefit, Root.Instance.UserInfo.VipLevel.ToString(), 1);
-		if (text2 != string.Empty)
+		string completionIds = CompletionHelper.checkCompletion(ECompletionType.Login, "0", 1);
+		string vipLevelBenefit = CompletionHelper.checkCompletion(ECompletionType.VipLevelBenefit, Root.Instance.UserInfo.VipLevel.ToString(), 1);
+		if (vipLevelBenefit != string.Empty)
 		{
-			if (text != string.Empty)
+			if (completionIds != string.Empty)
 			{
-				text += ";";
+				completionIds += ";";
 			}
-			text += text2;
+			completionIds += vipLevelBenefit;
 		}
 		if (Root.Instance.UserInfo.VipLevel > 0)
 		{
-			string text3 = CompletionHelper.checkCompletion(ECompletionType.VipCashBack, "0", 1);
-			if (text3 != string.Empty)
+			string vipCashBack = CompletionHelper.checkCompletion(ECompletionType.VipCashBack, "0", 1);
+			if (vipCashBack != string.Empty)
 			{
-				if (text != string.Empty)
+				if (completionIds != string.Empty)
 				{
-					text += ";";
+					completionIds += ";";
 				}
-				text += text3;
+				completionIds += vipCashBack;
 			}
 		}
-		string text4 = ((Root.Instance.UserInfo.ArenaTitle != 0) ? CompletionHelper.checkCompletion(ECompletionType.ArenaTitle, Root.Instance.UserInfo.ArenaTitle.ToString(), 1) : string.Empty);
-		if (text4 != string.Empty)
+		string arenaTitle = ((Root.Instance.UserInfo.ArenaTitle != 0) ? CompletionHelper.checkCompletion(ECompletionType.ArenaTitle, Root.Instance.UserInfo.ArenaTitle.ToString(), 1) : string.Empty);
+		if (arenaTitle != string.Empty)
 		{
-			if (text != string.Empty)
+			if (completionIds != string.Empty)
 			{
-				text += ";";
+				completionIds += ";";
 			}
-			text += text4;
+			completionIds += arenaTitle;
 		}
-		string text5 = CompletionHelper.checkCompletion(ECompletionType.Attendance, "1", 1);
-		if (text5 != string.Empty)
+		string attendance = CompletionHelper.checkCompletion(ECompletionType.Attendance, "1", 1);
+		if (attendance != string.Empty)
 		{
-			if (text != string.Empty)
+			if (completionIds != string.Empty)
 			{
-				text += ";";
+				completionIds += ";";
 			}
-			text += text5;
+			completionIds += attendance;
 		}
-		if (text != string.Empty)
+		if (completionIds != string.Empty)
 		{
-			text = CompletionHelper.Distinct(text);
-			NetworkManager.Instance.AddPayload("checkCompletions", text);
+			completionIds = CompletionHelper.Distinct(completionIds);
+			NetworkManager.Instance.AddPayload("checkCompletions", completionIds);
 		}
 		NetworkManager.Instance.CallWithoutProgressUI(OnNetworkCallback_Attendance, "UserService.attendance");
 	}
@@ -1019,12 +1018,12 @@ public class Intro : FSM<Intro.State>
 	public static void OnNetworkCallback_Attendance(Hashtable result)
 	{
 		// isUpdate equal to 1 marks attendance as checked; any other value clears it.
-		int num = (int)(long)result["isUpdate"];
+		int isUpdate = (int)(long)result["isUpdate"];
 		int attendanceCount = (int)(long)result["attendanceCount"];
 		Root.Instance.UserInfo.heroEventID = (int)(long)result["heroEventID"];
 		Root.Instance.UserInfo.nextHeroEventID = (int)(long)result["nextHeroEventID"];
 		Root.Instance.UserInfo.heroEventCount = (int)(long)result["heroEventCount"];
-		Root.Instance.UserInfo.IsAttendanceCheck = num == 1;
+		Root.Instance.UserInfo.IsAttendanceCheck = isUpdate == 1;
 		Root.Instance.UserInfo.AttendanceCount = attendanceCount;
 		Root.Instance.UserInfo.ReturnCount = (int)(long)result["returnCount"];
 		NetworkManager.Instance.CallWithoutProgressUI(OnNetworkCallback_GetClearedDungeonIDs, "DungeonService.getMyClearedDungeonIDs");
