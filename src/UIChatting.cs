@@ -221,17 +221,17 @@ public class UIChatting : UIManager
 
 	void OnSubmitChannel(string inputString)
 	{
-		int result = 0;
-		// channelInput is parsed instead of the callback argument; a parse failure leaves result
+		int channelNo = 0;
+		// channelInput is parsed instead of the callback argument; a parse failure leaves channelNo
 		// at 0, which the range check below rejects.
-		bool isSuccessed = int.TryParse(channelInput.text, out result);
+		bool isSuccessed = int.TryParse(channelInput.text, out channelNo);
 
 		// 채널번호 리셋
 		channelInput.text = string.Empty;
 
 		int maxChannelCount = NetworkManager.ChatInterface.MaxChannelCount;
 		// Valid channels run from 1 to MaxChannelCount inclusive.
-		if(!isSuccessed || result <1 || result > maxChannelCount)
+		if(!isSuccessed || channelNo <1 || channelNo > maxChannelCount)
 		{
 			MessageBoxHelper.ShowMessageBox_OneButton(
 					Localization.Localize("ALERT"),
@@ -242,8 +242,8 @@ public class UIChatting : UIManager
 			return;
 		}
 
-		bool result2 = NetworkManager.ChatInterface.SendChangeChannel(result);
-		if(result2 == false)
+		bool isSent = NetworkManager.ChatInterface.SendChangeChannel(channelNo);
+		if(isSent == false)
 		{
 			AddChattingNotice(Localization.Localize("ERROR_CHATSERVER_DISCONNECTED"));
 			return;
