@@ -995,18 +995,18 @@ public class UILobbyMain : UIManager
 			}
 		}
 
-		// data1 ends as the highest index of a reached notice. It also stays 0 when none is
+		// lastReachedNotice ends as the highest index of a reached notice. It also stays 0 when none is
 		// reached, so with a single notice the check below treats it as reached.
-		int data1 = 0;
+		int lastReachedNotice = 0;
 		for(int i = 0; i < noticeCompletionInfo.Count; i++)
 		{
 			if(noticeCompletionInfo[i].count >= noticeCompletionInfo[i].dataCompletion.GetCOUNT())
 			{
-				data1 = i;
+				lastReachedNotice = i;
 			}
 		}
 
-		if(data1 >= noticeCompletionInfo.Count - 1)
+		if(lastReachedNotice >= noticeCompletionInfo.Count - 1)
 		{
 			for(int i = 0; i < completionCompletionInfo.Count; i++)
 			{
