@@ -179,12 +179,12 @@ public class UIItemEquip : MonoBehaviour
 			this.RefreshDetailInfo();
 			return;
 		}
-		UICheckbox component2 = this.uiCurrentTabEquipSlot[(int)(type - EEquipItemType.Weapon)].GetComponent<UICheckbox>();
-		if (!component2.isChecked || force)
+		UICheckbox selectedCheckbox = this.uiCurrentTabEquipSlot[(int)(type - EEquipItemType.Weapon)].GetComponent<UICheckbox>();
+		if (!selectedCheckbox.isChecked || force)
 		{
-			component2.optionCanBeNone = true;
-			component2.isChecked = true;
-			component2.optionCanBeNone = false;
+			selectedCheckbox.optionCanBeNone = true;
+			selectedCheckbox.isChecked = true;
+			selectedCheckbox.optionCanBeNone = false;
 		}
 		this.selectedEquipType = type;
 		CharInfo charInfo = this.uiCharDetailInfo.GetCharInfo();
@@ -386,9 +386,9 @@ public class UIItemEquip : MonoBehaviour
 				EquipItem equipItemByCharacterKey = Root.Instance.UserInfo.GetEquipItemByCharacterKey(this.uiCharDetailInfo.GetCharInfo().Key, num + ((this.currentEquipSlotTab != UIItemEquip.EquipSlot.Extension) ? 3 : 0));
 				if (equipItemByCharacterKey != null)
 				{
-					EEquipItemSubType eEquipItemSubType = (EEquipItemSubType)equipItemByCharacterKey.data.GetSUB_TYPE();
-					EEquipItemSubType eEquipItemSubType2 = (EEquipItemSubType)DataEquipment.GetByID(this.uiInven.selectedItem.id).GetSUB_TYPE();
-					if (eEquipItemSubType == eEquipItemSubType2)
+					EEquipItemSubType wornSubType = (EEquipItemSubType)equipItemByCharacterKey.data.GetSUB_TYPE();
+					EEquipItemSubType selectedSubType = (EEquipItemSubType)DataEquipment.GetByID(this.uiInven.selectedItem.id).GetSUB_TYPE();
+					if (wornSubType == selectedSubType)
 					{
 						MessageBoxHelper.ShowMessageBoxKey_OneButton("ALERT", "MSG_EQUIPITEM_EQUIP_EXEPTION_0", "CONFIRM", null, string.Empty);
 						return;
