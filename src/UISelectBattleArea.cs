@@ -554,19 +554,19 @@ public class UISelectBattleArea : UIManager
 					}
 				}
 				
-				GameObject obj2 = GetControlGameObject("AreaStar",list[i].gameObject);
+				GameObject areaStar = GetControlGameObject("AreaStar",list[i].gameObject);
 				
-				if(null == obj2)
+				if(null == areaStar)
 				{
-					GameObject srcObj2 = ResourceHelper.Load("Prefab/UI/AreaStar") as GameObject;
-					if(srcObj2 != null)
+					GameObject srcAreaStar = ResourceHelper.Load("Prefab/UI/AreaStar") as GameObject;
+					if(srcAreaStar != null)
 					{
-						srcObj2.transform.localPosition = Vector3.zero;
-						srcObj2.transform.localRotation = Quaternion.identity;
-						srcObj2.transform.localScale = Vector3.one;
+						srcAreaStar.transform.localPosition = Vector3.zero;
+						srcAreaStar.transform.localRotation = Quaternion.identity;
+						srcAreaStar.transform.localScale = Vector3.one;
 						
-						obj2 = NGUITools.AddChild(list[i].gameObject, srcObj2);
-						obj2.name = "AreaStar";
+						areaStar = NGUITools.AddChild(list[i].gameObject, srcAreaStar);
+						areaStar.name = "AreaStar";
 					}
 				}
 				
@@ -579,17 +579,17 @@ public class UISelectBattleArea : UIManager
 				if(district > lastDistrict)
 				{
 					state.SetActive("DeActive");
-					if (obj2 != null)
+					if (areaStar != null)
 					{
-						obj2.SetActive(false);
+						areaStar.SetActive(false);
 					}
 				}
 				else if(currentID < id)
 				{
 					state.SetActive("Disable");
-					if (obj2 != null)
+					if (areaStar != null)
 					{
-						obj2.SetActive(false);
+						areaStar.SetActive(false);
 					}
 					
 					DataDungeon bossDungeon = GameHelper.GetBossDungeonByBattleAreaID(id);
@@ -649,9 +649,9 @@ public class UISelectBattleArea : UIManager
 					string action = (district == selectedDistrict && id != AreaClearSequence.nextID) ? "Active" : "Disable";
 					GameObject go = state.SetActive(action);
 					
-					if (obj2 != null)
+					if (areaStar != null)
 					{
-						UIAreaStar star = obj2.GetComponent<UIAreaStar>();
+						UIAreaStar star = areaStar.GetComponent<UIAreaStar>();
 						star.SetStar(action, id);
 					}
 					
@@ -1008,15 +1008,15 @@ public class UISelectBattleArea : UIManager
 					
 					for(int i=0;i<list.Count;++i)
 					{
-						GameObject obj2 = Instantiate(srcChar,Vector3.zero, Quaternion.identity) as GameObject;
-						obj2.SetActive(true);
-						Transform tf = obj2.transform;
+						GameObject charEntry = Instantiate(srcChar,Vector3.zero, Quaternion.identity) as GameObject;
+						charEntry.SetActive(true);
+						Transform tf = charEntry.transform;
 						tf.parent = grid.transform;
 						tf.localPosition = Vector3.zero;
 						tf.localScale = Vector3.one;
 						
 						
-						UIDownloadTexture tex = GetControlComponent<UIDownloadTexture>("FacebookImg",obj2);
+						UIDownloadTexture tex = GetControlComponent<UIDownloadTexture>("FacebookImg",charEntry);
 						
 						if(null != tex)
 						{
@@ -1042,7 +1042,7 @@ public class UISelectBattleArea : UIManager
 							}
 						}
 						
-						UILabel name = GetControlComponent<UILabel>("labelName",obj2);
+						UILabel name = GetControlComponent<UILabel>("labelName",charEntry);
 						if(null != name)
 						{
 							name.text = list[i].data.Name;
@@ -1086,32 +1086,32 @@ public class UISelectBattleArea : UIManager
 					
 					for(int i=0;i<list.Count;++i)
 					{
-						GameObject obj2 = Instantiate(srcChar,Vector3.zero, Quaternion.identity) as GameObject;
-						obj2.SetActive(true);
-						Transform tf = obj2.transform;
+						GameObject charEntry = Instantiate(srcChar,Vector3.zero, Quaternion.identity) as GameObject;
+						charEntry.SetActive(true);
+						Transform tf = charEntry.transform;
 						tf.parent = grid.transform;
 						tf.localPosition = Vector3.zero;
 						tf.localScale = Vector3.one;
 						
-						UILabel name = GetControlComponent<UILabel>("labelName",obj2);
+						UILabel name = GetControlComponent<UILabel>("labelName",charEntry);
 						if(null != name)
 						{
 							name.text = list[i].Nickname;
 						}
 						
-						UILabel rank = GetControlComponent<UILabel>("labelRank",obj2);
+						UILabel rank = GetControlComponent<UILabel>("labelRank",charEntry);
 						if(null != rank)
 						{
 							rank.text = Localization.instance.Get("ARENA_" + (EArenaTitle)list[i].arenaTitle);
 						}
 						
-						UISprite rankImg = GetControlComponent<UISprite>("SpriteRank",obj2);
+						UISprite rankImg = GetControlComponent<UISprite>("SpriteRank",charEntry);
 						if(null != rankImg)
 						{
 							rankImg.spriteName = "Rank_" + list[i].arenaTitle.ToString("D2");
 						}
 						
-						UICharacterFrameLow frame = GetControlComponent<UICharacterFrameLow>("CharacterFrameLow",obj2);
+						UICharacterFrameLow frame = GetControlComponent<UICharacterFrameLow>("CharacterFrameLow",charEntry);
 						if( null != frame)
 						{
 							CharInfo charinfo = list[i].GetDeck().GetCharInfo(0);
@@ -1160,32 +1160,32 @@ public class UISelectBattleArea : UIManager
 					
 					for(int i=0;i<list.Count;++i)
 					{
-						GameObject obj2 = Instantiate(srcChar,Vector3.zero, Quaternion.identity) as GameObject;
-						obj2.SetActive(true);
-						Transform tf = obj2.transform;
+						GameObject charEntry = Instantiate(srcChar,Vector3.zero, Quaternion.identity) as GameObject;
+						charEntry.SetActive(true);
+						Transform tf = charEntry.transform;
 						tf.parent = grid.transform;
 						tf.localPosition = Vector3.zero;
 						tf.localScale = Vector3.one;
 						
-						UILabel name = GetControlComponent<UILabel>("labelName",obj2);
+						UILabel name = GetControlComponent<UILabel>("labelName",charEntry);
 						if(null != name)
 						{
 							name.text = list[i].Nickname;
 						}
 						
-						UILabel rank = GetControlComponent<UILabel>("labelRank",obj2);
+						UILabel rank = GetControlComponent<UILabel>("labelRank",charEntry);
 						if(null != rank)
 						{
 							rank.text = Localization.instance.Get("ARENA_" + (EArenaTitle)list[i].arenaTitle);
 						}
 						
-						UISprite rankImg = GetControlComponent<UISprite>("SpriteRank",obj2);
+						UISprite rankImg = GetControlComponent<UISprite>("SpriteRank",charEntry);
 						if(null != rankImg)
 						{
 							rankImg.spriteName = "Rank_" + list[i].arenaTitle.ToString("D2");
 						}
 						
-						UICharacterFrameLow frame = GetControlComponent<UICharacterFrameLow>("CharacterFrameLow",obj2);
+						UICharacterFrameLow frame = GetControlComponent<UICharacterFrameLow>("CharacterFrameLow",charEntry);
 						if( null != frame)
 						{
 							CharInfo charinfo = list[i].GetDeck().GetCharInfo(0);
