@@ -629,8 +629,8 @@ public class UIDungeonEvent : FSM<UIDungeonEvent.State>
                                 EBattleRewardType type = GameHelper.GetBattleRewardTypeByID(datas[listIndex]);
                                 if (type == EBattleRewardType.Character)
                                 {
-                                    GameObject go2 = state.SetActive("Character");
-                                    UICharacterFrameLow uiCharacterFrameLow = go2.GetComponent<UICharacterFrameLow>();
+                                    GameObject characterGO = state.SetActive("Character");
+                                    UICharacterFrameLow uiCharacterFrameLow = characterGO.GetComponent<UICharacterFrameLow>();
                                     if (uiCharacterFrameLow != null)
                                     {
                                         uiCharacterFrameLow.Setup(datas[listIndex], 1, 0, 0, null, true);
@@ -648,8 +648,8 @@ public class UIDungeonEvent : FSM<UIDungeonEvent.State>
                                 }
                                 else // gold
                                 {
-                                    GameObject go3 = state.SetActive("Gold");
-                                    UILabel label = GetControlComponent<UILabel>("GoldValue", go3);
+                                    GameObject goldGO = state.SetActive("Gold");
+                                    UILabel label = GetControlComponent<UILabel>("GoldValue", goldGO);
                                     if (label != null)
                                     {
                                         label.text = datas[listIndex].ToString();
