@@ -207,20 +207,20 @@ public class UIRewardShellGame : FSM<UIRewardShellGame.State>
 
             // Random.Range with int arguments excludes the upper bound, so this yields 1 or 2.
             // That picks which of the two unchosen chests shows reward 1 and which shows reward 2.
-            int index2 = UnityEngine.Random.Range(0, 2) + 1;
+            int rewardIndex = UnityEngine.Random.Range(0, 2) + 1;
 
             foreach (UIShellItem item in shellItem)
             {
                 if (shellItem[index] == item)
                     continue;
 
-                rewardID = battleInfo.GetBattleResultRewardIDByIndex(index2);
-                count = battleInfo.GetBattleResultRewardCountByIndex(index2);
+                rewardID = battleInfo.GetBattleResultRewardIDByIndex(rewardIndex);
+                count = battleInfo.GetBattleResultRewardCountByIndex(rewardIndex);
                 item.Setup(rewardID, count);
 
                 // Toggles between 1 and 2, so the two unchosen chests always get different
                 // rewards. For example, a start of 2 gives 2 then 1.
-                index2 = index2 == 1 ? 2 : 1;
+                rewardIndex = rewardIndex == 1 ? 2 : 1;
             }
         }
 
@@ -539,7 +539,7 @@ public class UIRewardShellGame : FSM<UIRewardShellGame.State>
             }
         }
 
-        UIBattleResult result1 = UIWindowManager.Instance.GetUIWindowComponent<UIBattleResult>("BattleResult");
+        UIBattleResult battleResult = UIWindowManager.Instance.GetUIWindowComponent<UIBattleResult>("BattleResult");
 
         // 레벨업한 캐릭터 붉은 테두리 표시
         string[] upKeys = ((string)result["expUpCharacterKeysString"]).Split(',');
@@ -557,12 +557,12 @@ public class UIRewardShellGame : FSM<UIRewardShellGame.State>
             string key = Array.Find(upKeys, (element) => element.Equals(charInfo.Key.ToString()));
             if (key != null)
             {
-                result1.SetResultDeckItem(i, charInfo, battleInfo.dropCharacterExp);
+                battleResult.SetResultDeckItem(i, charInfo, battleInfo.dropCharacterExp);
                 charInfo.Exp += battleInfo.dropCharacterExp;
             }
             else
             {
-                result1.SetResultDeckItem(i, charInfo, 0);
+                battleResult.SetResultDeckItem(i, charInfo, 0);
             }
         }
 
@@ -607,16 +607,16 @@ public class UIRewardShellGame : FSM<UIRewardShellGame.State>
         // Stores only the gain from this clear. For example, 1200 before and 1350 after gives 150.
         battleInfo.UserExp = Root.Instance.UserInfo.Exp - prevExp;
         battleInfo.CharacterExp = (int)(long)result["rewardCharacterExp"];
-        result1.SetUserInfo(prevExp, Root.Instance.UserInfo.Exp, Root.Instance.UserInfo.Level > prevLevel);
+        battleResult.SetUserInfo(prevExp, Root.Instance.UserInfo.Exp, Root.Instance.UserInfo.Level > prevLevel);
 
         // A retryRandomCard of 0 means no paid retry is pending, so the result window opens. Any
         // other value replays the shuffle for a second pick.
         if ((int)(long)result["retryRandomCard"] == 0)
         {
             gameObject.SetActive(false);
-            result1.gameObject.SetActive(true);
+            battleResult.gameObject.SetActive(true);
 
-            result1.labelGold.Setup(0, battleInfo.GetTotalClearGold(), 1.5f);
+            battleResult.labelGold.Setup(0, battleInfo.GetTotalClearGold(), 1.5f);
         }
         else
         {
