@@ -32,9 +32,9 @@ public class UIBottomMenu : UIManager
 		effClick	= GetControlGameObject("EffClick", null);
 
 		// Hidden while a visiting user is looking at a guild in the ToVisit state.
-		GameObject go1 = GetControlGameObject("btnGuild", gameObject);
-		if (go1 != null) {
-			go1.SetActive ( !(Root.IsVisitUser && UIGuild.instance != null && UIGuild.instance.CurrentState == UIGuild.State.ToVisit) );
+		GameObject btnGuild = GetControlGameObject("btnGuild", gameObject);
+		if (btnGuild != null) {
+			btnGuild.SetActive ( !(Root.IsVisitUser && UIGuild.instance != null && UIGuild.instance.CurrentState == UIGuild.State.ToVisit) );
 		}
 
 		RefreshButtonMenuNotice();
