@@ -339,12 +339,12 @@ public class UIBootCampItem : MonoBehaviour
 					tooltip.ui.ClearItems();
 
 					for(int i = 0; i < dataPackage.GetREWARD_TYPECount(); i++) {
-						GameObject go1 = tooltip.ui.AddItem(i.ToString(), gameObject);
+						GameObject tooltipItem = tooltip.ui.AddItem(i.ToString(), gameObject);
 
-						if(go1 != null) {
-							go1.SetActive(true);
+						if(tooltipItem != null) {
+							tooltipItem.SetActive(true);
 
-							XSUIState state = go1.GetComponent<XSUIState>();
+							XSUIState state = tooltipItem.GetComponent<XSUIState>();
 
 							if(state != null) {
 								if(dataPackage.GetREWARD_TYPE(i) == (uint)EGoodsType.Material) {
