@@ -94,16 +94,16 @@ public class UIManager : MonoBehaviour
             // 檢查LocalizeKey是否存在，沒有設定就不必跑轉文字
             if (item.localKey.Length <= 0) continue;
 			
-			string temp = item.localKey.Trim();
-			string temp1 = Localization.Localize(temp);
+			string key = item.localKey.Trim();
+			string translated = Localization.Localize(key);
 			
 			// Localize hands the key back when there is no translation, so an untranslated label
 			// shows its trimmed key.
-			if(!temp.Equals(temp1)){
-				item.text = temp1;
+			if(!key.Equals(translated)){
+				item.text = translated;
 			}else
 			{
-				item.text = temp;
+				item.text = key;
 			}
 			
         }
