@@ -121,8 +121,8 @@ public class UISelectCharacter : UIManager
         {
             if(selectCharacter[i] != go)
             {
-                XSUIState state1 = selectCharacter[i].GetComponentInChildren<XSUIState>();
-                state1.SetActive("Normal");
+                XSUIState otherState = selectCharacter[i].GetComponentInChildren<XSUIState>();
+                otherState.SetActive("Normal");
             }
         }
 
