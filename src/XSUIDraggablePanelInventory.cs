@@ -341,7 +341,7 @@ public class XSUIDraggablePanelInventory : UIDraggablePanel
             if (list.Count < datasize2)
             {
                 int repeat = datasize2 - list.Count;
-                int count2 = this.list.Count;
+                int existingLineCount = this.list.Count;
                 for (int i = 0; i < repeat; ++i)
                 {
                     Line line = new Line();
@@ -350,7 +350,7 @@ public class XSUIDraggablePanelInventory : UIDraggablePanel
                     {
                         line.go[j] = xslist.AddItem("item", (listener != null) ? listener : gameObject);
                     }
-                    line.idx = count2 + i;
+                    line.idx = existingLineCount + i;
                     line.data = data;
                     list.Add(line);
                 }
