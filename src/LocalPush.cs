@@ -191,14 +191,14 @@ public class LocalPush : MonoBehaviour
 		int TotalSec = NowSec;
 		TotalSec += (Root.Instance.UserInfo.MaxStamina - Root.Instance.UserInfo.Stamina - 1) * RechargeTime;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE09");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG09");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE09");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG09");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			// With stamina full, or a total of zero or less, the pending push is cancelled instead
 			// of sent. This call needs RechargedStaminaPush to be assigned.
 			if( Root.Instance.UserInfo.Stamina < Root.Instance.UserInfo.MaxStamina && TotalSec > 0 )
-				SetPush(RechargedStaminaPush, (int)ePUSHID.RECHARGED_STAMINA, message, message2, TotalSec);
+				SetPush(RechargedStaminaPush, (int)ePUSHID.RECHARGED_STAMINA, title, message, TotalSec);
 			else
 				RechargedStaminaPush.cancel();
 		}
@@ -219,14 +219,14 @@ public class LocalPush : MonoBehaviour
 		int TotalSec = NowSec;
 		TotalSec += (Root.Instance.UserInfo.MaxPStamina - Root.Instance.UserInfo.PStamina - 1) * RechargeTime;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE10");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG010");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE10");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG010");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			// With PStamina full, or a total of zero or less, the pending push is cancelled
 			// instead of sent.
 			if( Root.Instance.UserInfo.PStamina < Root.Instance.UserInfo.MaxPStamina && TotalSec > 0 )
-				SetPush(RechargedPStaminaPush, (int)ePUSHID.RECHARGED_PSTAMINA, message, message2, TotalSec);
+				SetPush(RechargedPStaminaPush, (int)ePUSHID.RECHARGED_PSTAMINA, title, message, TotalSec);
 			else
 				RechargedPStaminaPush.cancel();
 		}
@@ -247,12 +247,12 @@ public class LocalPush : MonoBehaviour
 		if( Rebuy.expiredTime != null )
 			RemainSecond = (int)( Rebuy._expiredTime - TimeHelper.GetServerCurrentTime() ).TotalSeconds;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE05");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG05");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE05");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG05");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			if( RemainSecond > 0 )
-				SetPush(CharGachaNormalPush, (int)ePUSHID.CHAR_GACHA_NORMAL, message, message2, RemainSecond);
+				SetPush(CharGachaNormalPush, (int)ePUSHID.CHAR_GACHA_NORMAL, title, message, RemainSecond);
 		}
 		
 		Debug.Log("CharGachaNormalPushOn " + RemainSecond);
@@ -270,12 +270,12 @@ public class LocalPush : MonoBehaviour
 		if( Rebuy.expiredTime != null )
 			RemainSecond = (int)( Rebuy._expiredTime - TimeHelper.GetServerCurrentTime() ).TotalSeconds;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE04");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG04");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE04");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG04");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			if( RemainSecond > 0 )
-				SetPush(CharGachaAdvancedPush, (int)ePUSHID.CHAR_GACHA_ADVANCED, message, message2, RemainSecond);
+				SetPush(CharGachaAdvancedPush, (int)ePUSHID.CHAR_GACHA_ADVANCED, title, message, RemainSecond);
 		}
 
 		Debug.Log("CharGachaAdvancedPushOn " + RemainSecond);
@@ -293,12 +293,12 @@ public class LocalPush : MonoBehaviour
 		if( Rebuy.expiredTime != null )
 			RemainSecond = (int)( Rebuy._expiredTime - TimeHelper.GetServerCurrentTime() ).TotalSeconds;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE07");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG07");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE07");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG07");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			if( RemainSecond > 0 )
-				SetPush(ItemGachaNormalPush, (int)ePUSHID.ITEM_GACHA_NORMAL, message, message2, RemainSecond);
+				SetPush(ItemGachaNormalPush, (int)ePUSHID.ITEM_GACHA_NORMAL, title, message, RemainSecond);
 		}
 		
 		Debug.Log("ItemGachaNormalPushOn " + RemainSecond);
@@ -316,12 +316,12 @@ public class LocalPush : MonoBehaviour
 		if( Rebuy.expiredTime != null )
 			RemainSecond = (int)( Rebuy._expiredTime - TimeHelper.GetServerCurrentTime() ).TotalSeconds;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE06");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG06");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE06");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG06");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			if( RemainSecond > 0 )
-				SetPush(ItemGachaAdvancedPush, (int)ePUSHID.ITEM_GACHA_ADVANCED, message, message2, RemainSecond);
+				SetPush(ItemGachaAdvancedPush, (int)ePUSHID.ITEM_GACHA_ADVANCED, title, message, RemainSecond);
 		}
 		
 		Debug.Log("ItemGachaAdvancedPushOn " + RemainSecond);
@@ -339,12 +339,12 @@ public class LocalPush : MonoBehaviour
 		if( Rebuy.expiredTime != null )
 			RemainSecond = (int)( Rebuy._expiredTime - TimeHelper.GetServerCurrentTime() ).TotalSeconds;
 
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE08");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG08");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE08");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG08");
 		if( UnityEngine.Application.platform == RuntimePlatform.Android )
 		{
 			if( RemainSecond > 0 )
-				SetPush(FreeGoldPush, (int)ePUSHID.FREE_GOLD, message, message2, RemainSecond);
+				SetPush(FreeGoldPush, (int)ePUSHID.FREE_GOLD, title, message, RemainSecond);
 		}
 
 		Debug.Log("FreeGoldPushOn " + RemainSecond);
@@ -357,8 +357,8 @@ public class LocalPush : MonoBehaviour
 
 		int RemainSeconds = GetDelaySecond(PushTime); // 초 계산
 		int PushPeriod = 24 * 3600;
-		string message = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE11");
-		string message2 = Localization.Localize("UI_LABEL_LOCALPUSH_MSG011");
+		string title = Localization.Localize("UI_LABEL_LOCALPUSH_TITLE11");
+		string message = Localization.Localize("UI_LABEL_LOCALPUSH_MSG011");
 
 		// Repeating notifications are cancelled. The delay and period worked out above are only
 		// logged.
