@@ -199,46 +199,46 @@ public class UIItemEquip : MonoBehaviour
 		}
 		for (EEquipItemType eEquipItemType = EEquipItemType.Weapon; eEquipItemType < EEquipItemType.Max; eEquipItemType++)
 		{
-			int num = (int)(eEquipItemType - EEquipItemType.Weapon);
+			int slotIndex = (int)(eEquipItemType - EEquipItemType.Weapon);
 			// A slot counts as open on Basic always. On Extension it counts as open only if the
 			// character opened that slot index.
-			bool flag = this.currentEquipSlotTab != UIItemEquip.EquipSlot.Extension || info.IsOpenEquipmentSlot(num);
+			bool isSlotOpen = this.currentEquipSlotTab != UIItemEquip.EquipSlot.Extension || info.IsOpenEquipmentSlot(slotIndex);
 			// Extension items are stored at slot numbers 3-5, so the offset is added here but not
 			// in equipItem.
-			EquipItem equipItemByCharacterKey = Root.Instance.UserInfo.GetEquipItemByCharacterKey(info.Key, num + ((this.currentEquipSlotTab != UIItemEquip.EquipSlot.Extension) ? 0 : 3));
+			EquipItem equipItemByCharacterKey = Root.Instance.UserInfo.GetEquipItemByCharacterKey(info.Key, slotIndex + ((this.currentEquipSlotTab != UIItemEquip.EquipSlot.Extension) ? 0 : 3));
 			if (equipItemByCharacterKey != null)
 			{
-				this.equipItem[num] = equipItemByCharacterKey;
-				this.uiCurrentTabEquipSlot[num].gameObject.name = this.equipItem[num].key.ToString();
+				this.equipItem[slotIndex] = equipItemByCharacterKey;
+				this.uiCurrentTabEquipSlot[slotIndex].gameObject.name = this.equipItem[slotIndex].key.ToString();
 				// An item that can be upgraded one step is drawn in the Upgradable state.
-				if (NavigateHelper.UpgradeIsPossibleOneDepth(this.equipItem[num].id, this.equipItem[num].EnchantCount))
+				if (NavigateHelper.UpgradeIsPossibleOneDepth(this.equipItem[slotIndex].id, this.equipItem[slotIndex].EnchantCount))
 				{
-					this.uiCurrentTabEquipSlot[num].Setup(this.equipItem[num], UIItemFrame.EStateCurrent.Upgradable, false);
+					this.uiCurrentTabEquipSlot[slotIndex].Setup(this.equipItem[slotIndex], UIItemFrame.EStateCurrent.Upgradable, false);
 				}
 				else
 				{
-					this.uiCurrentTabEquipSlot[num].Setup(this.equipItem[num], UIItemFrame.EStateCurrent.Normal, false);
+					this.uiCurrentTabEquipSlot[slotIndex].Setup(this.equipItem[slotIndex], UIItemFrame.EStateCurrent.Normal, false);
 				}
 			}
-			else if (flag)
+			else if (isSlotOpen)
 			{
-				this.equipItem[num] = null;
-				EEquipItemType equipType = (num >= 3) ? ((EEquipItemType)(num - 2)) : ((EEquipItemType)(num + 1));
+				this.equipItem[slotIndex] = null;
+				EEquipItemType equipType = (slotIndex >= 3) ? ((EEquipItemType)(slotIndex - 2)) : ((EEquipItemType)(slotIndex + 1));
 				if (NavigateHelper.EquipPossible(equipType))
 				{
 					// An empty open slot also uses the Upgradable state when an item can be
 					// equipped there, to draw attention to it.
-					this.uiCurrentTabEquipSlot[num].Reset(UIItemFrame.EStateCurrent.Upgradable);
+					this.uiCurrentTabEquipSlot[slotIndex].Reset(UIItemFrame.EStateCurrent.Upgradable);
 				}
 				else
 				{
-					this.uiCurrentTabEquipSlot[num].Reset(UIItemFrame.EStateCurrent.Empty);
+					this.uiCurrentTabEquipSlot[slotIndex].Reset(UIItemFrame.EStateCurrent.Empty);
 				}
 			}
 			else
 			{
-				this.equipItem[num] = null;
-				this.uiCurrentTabEquipSlot[num].Reset(UIItemFrame.EStateCurrent.Locked);
+				this.equipItem[slotIndex] = null;
+				this.uiCurrentTabEquipSlot[slotIndex].Reset(UIItemFrame.EStateCurrent.Locked);
 			}
 		}
 		// RefreshDetailInfo depends on equipItem, so it must run after the loop has filled it.
