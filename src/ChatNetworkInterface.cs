@@ -328,7 +328,7 @@ public class ChatNetworkInterface : BaseNetworkInterface
 		// rewardArenaTitle is present.
 		int score = int.Parse((string)result["rewardArenaTitle"]);
 		
-		Root.Instance.UserInfo.ArenaTitle = (int)score;
+		Root.Instance.UserInfo.ArenaTitle = score;
 		Root.Instance.UserInfo.ArenaRecord.totalMatchCount = int.Parse((string)result["totalMatchCount"]);
 
 		string completion = Root.Instance.UserInfo.ArenaTitle != 0 ? 

@@ -362,7 +362,7 @@ public class CompletionHelper
 			if( split.ContainsKey( categoryConditions[i] ) )
 				split[ categoryConditions[i] ]++;
 			else
-				split.Add( categoryConditions[i], (int)1 );
+				split.Add( categoryConditions[i], 1 );
 		}
 		
 		Dictionary<uint, DataActor> dataActor = DataActor.GetDicDataActor();

@@ -183,7 +183,7 @@ public class LocalPush : MonoBehaviour
 	/// </summary>
 	public void RechargedStaminaPushOn()	//스테미너
 	{
-		int RechargeTime = (int)NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "staminaRecharge");
+		int RechargeTime = NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "staminaRecharge");
 		
 		TimeSpan CurTime = TimeHelper.GetDiffTimeFromCurrentTime( Root.Instance.UserInfo.StaminaUpdatedTime );
 		
@@ -211,7 +211,7 @@ public class LocalPush : MonoBehaviour
 	/// </summary>
 	public void RechargedPStaminaPushOn()	//프리모
 	{
-		int RechargeTime = (int)NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "pstaminaRecharge");
+		int RechargeTime = NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "pstaminaRecharge");
 		
 		TimeSpan CurTime = TimeHelper.GetDiffTimeFromCurrentTime( Root.Instance.UserInfo.PStaminaUpdatedTime );
 
@@ -353,7 +353,7 @@ public class LocalPush : MonoBehaviour
 	public void DailyLoginPushOn()
 	{
 		// This is the server's daily reset hour, counted from midnight.
-		int PushTime = (int)NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "completionDailyResetHour");
+		int PushTime = NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("times", "completionDailyResetHour");
 
 		int RemainSeconds = GetDelaySecond(PushTime); // 초 계산
 		int PushPeriod = 24 * 3600;

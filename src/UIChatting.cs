@@ -623,7 +623,7 @@ public class UIChatting : UIManager
 		}
 		else
 		{
-			UIAllyRequest uiAllyReq = Root.Instance.CommonUIManager.GetControlGameObject("AllyRequest", null).GetComponent<UIAllyRequest>() as UIAllyRequest;
+			UIAllyRequest uiAllyReq = Root.Instance.CommonUIManager.GetControlGameObject("AllyRequest", null).GetComponent<UIAllyRequest>();
 			uiAllyReq.AllyInfo = btmAllyInfo;
 			uiAllyReq.gameObject.SetActive(true);
 		}
@@ -665,7 +665,7 @@ public class UIChatting : UIManager
 		AllyInfo btmAllyInfo = new AllyInfo(data, AllyInfo.AllyType.FIND);
 		UIManager cm = Root.Instance.GetUIManager("CommonMenu");
 
-		UIAllyRequest uiAllyReq = Root.Instance.CommonUIManager.GetControlGameObject("AllyRequest", null).GetComponent<UIAllyRequest>() as UIAllyRequest;
+		UIAllyRequest uiAllyReq = Root.Instance.CommonUIManager.GetControlGameObject("AllyRequest", null).GetComponent<UIAllyRequest>();
 		uiAllyReq.AllyInfo = btmAllyInfo;
 		uiAllyReq.gameObject.SetActive(true);
 

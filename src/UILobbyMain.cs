@@ -1160,9 +1160,9 @@ public class UILobbyMain : UIManager
 
 		// Arena title art and text appear only from TENBOYS upward. The sprite name is the title
 		// number zero-padded to two digits, for example 7 becomes "Rank_07".
-		if ((int)Root.Instance.UserInfo.ArenaTitle >= (int)EArenaTitle.TENBOYS)
+		if (Root.Instance.UserInfo.ArenaTitle >= (int)EArenaTitle.TENBOYS)
 		{
-			ArenaTitle.spriteName = "Rank_" + ((int)Root.Instance.UserInfo.ArenaTitle).ToString("D2");
+			ArenaTitle.spriteName = "Rank_" + Root.Instance.UserInfo.ArenaTitle.ToString("D2");
 			lblArenaTitle.text = Localization.Localize("ARENA_" + ((EArenaTitle)Root.Instance.UserInfo.ArenaTitle).ToString());
 		}
 		

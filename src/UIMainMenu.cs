@@ -152,7 +152,7 @@ public class UIMainMenu : UIManager
 
 	private void OnNetworkCallback_UpdateDeckSlot(Hashtable result)
 	{
-		string resultText = (string)result[(object)"result"];
+		string resultText = (string)result["result"];
 		// The saved deck index changes only once the server answers "ok".
 		if (resultText.Equals("ok"))
 		{

@@ -217,7 +217,7 @@ public class UIOption : UIManager
 		if( Root.Instance.UserInfo != null )
 		{
 			// The language button appears only for UserType 100 and above.
-			btnLanguage.SetActive( (int)Root.Instance.UserInfo.UserType >= 100 );
+			btnLanguage.SetActive( Root.Instance.UserInfo.UserType >= 100 );
 		}
 
     }

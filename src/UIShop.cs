@@ -619,7 +619,7 @@ public class UIShop : FSM<UIShop.Tab>
 		{
 			// Flat index is row times columns plus column. With 3 slots per row, row 2 slot 1 maps
 			// to index 7. Slots past the end of the list are hidden.
-			int index = line.idx * (int)line.go.Length + i;
+			int index = line.idx * line.go.Length + i;
 			if (index < listCurrentShopInfo.Count)
 			{
 				line.go[i].SetActive(true);
@@ -641,7 +641,7 @@ public class UIShop : FSM<UIShop.Tab>
 	{
 		for (int i=0; i<line.go.Length; i++)
 		{
-			int index = line.idx * (int)line.go.Length + i;
+			int index = line.idx * line.go.Length + i;
 			if (index < listPackageShopInfo.Count)
 			{
 				line.go[i].SetActive(true);
@@ -985,7 +985,7 @@ public class UIShop : FSM<UIShop.Tab>
 	{
 		for (int i=0; i<line.go.Length; i++)
 		{
-			int index = line.idx * (int)line.go.Length + i;
+			int index = line.idx * line.go.Length + i;
 			if (index < listCompletionInfo.Count)
 			{
 				line.go[i].name = listCompletionInfo[index].id.ToString();

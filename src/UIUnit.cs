@@ -423,7 +423,7 @@ public class UIUnit : FSM<UIUnit.State>
 				if(charFrame != null)
 				{
 					charFrame.callback = InitializeAtLoad;
-					charFrame.SetPlayerCharacterKey((int)charInfo.ID, (int)charInfo.Key, (int)charInfo.Level, (int)charInfo.LvEnchant, charInfo.ultimate);
+					charFrame.SetPlayerCharacterKey((int)charInfo.ID, (int)charInfo.Key, charInfo.Level, charInfo.LvEnchant, charInfo.ultimate);
 				}
 				
 				// 선택됐는지 여부 체크
@@ -466,7 +466,7 @@ public class UIUnit : FSM<UIUnit.State>
 					}
 				}
 
-				UIManager manager = (UIManager)Root.Instance.GetUIManager("GuideState");
+				UIManager manager = Root.Instance.GetUIManager("GuideState");
 				if(manager != null)
 				{
 					GuideState script = manager.GetComponent<GuideState>();
