@@ -27,9 +27,9 @@ public class UIMissionItem : MonoBehaviour
         if(info == null)
             return;
 
-        // For type 55 the reward amount comes from the server table for the player's VIP level
+        // For VipCashBack missions the reward amount comes from the server table for the player's VIP level
         // instead of the mission's own value.
-        if (info.type == 55)
+        if (info.type == (int)ECompletionType.VipCashBack)
         {
             int amount = NetworkManager.Instance.ServerProperty.GameExtraInfos<int>("rewards", "vipCashBackValue", Root.Instance.UserInfo.VipLevel.ToString());
             GameHelper.RefreshRewardList(gridItems, rewardState, info.rewardType, amount.ToString(), gameObject, info.rewardUserExp);
