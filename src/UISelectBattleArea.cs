@@ -802,20 +802,20 @@ public class UISelectBattleArea : UIManager
 				string[] splits = enumDungeon.Split('_');
 
 				// The enum ID of the last dungeon is expected to carry its one-based step in part
-				// five and the total in part six. The bar shows the number of completed steps, num
+				// five and the total in part six. The bar shows the number of completed steps, step
 				// - 1.
 				int max = int.Parse(splits[5]);
-				int num = int.Parse(splits[4]);
+				int step = int.Parse(splits[4]);
 				UILabel label = GetControlComponent<UILabel>("labelSliderValue", go);
 				if (label != null)
 				{
-					label.text = (num-1) + " / " + max;
+					label.text = (step-1) + " / " + max;
 				}
 				UISlider slider = GetControlComponent<UISlider>("Bar", go);
 				// max > 0 avoids dividing by zero.
 				if (max > 0 && slider != null)
 				{
-					slider.sliderValue = (float)(num-1) / (float)max;
+					slider.sliderValue = (float)(step-1) / (float)max;
 				}
 			}
 			UIGrid reward = GetControlComponent<UIGrid>("listReward", goQuest);
