@@ -584,7 +584,7 @@ public class UIChatting : UIManager
 
 	void OnClickID(GameObject obj)
 	{
-		int removeIndex = 0;
+		int removeIndex = -1;
 		
 		GameObject removeItem = obj.transform.parent.gameObject;
 		List<ChatData> removeList = ChannelChattingList;
@@ -595,7 +595,7 @@ public class UIChatting : UIManager
 		for(int i=0; i<removeList.Count; i++)
 		{
 			ChatData data = removeList[i];
-			// When no row matches, removeIndex stays 0 and the check below returns.
+			// When no row matches, removeIndex stays -1 and the check below returns.
 			if(data.chattingCount.ToString().Equals(removeItem.name))
 			{
 				removeIndex = i;
@@ -603,7 +603,7 @@ public class UIChatting : UIManager
 			}
 		}
 
-		if(removeList.Count == 0 || !removeList[removeIndex].chattingCount.ToString().Equals(removeItem.name))
+		if(removeIndex < 0)
 			return;
 		uint key = removeList[removeIndex].key;
 		
@@ -631,7 +631,7 @@ public class UIChatting : UIManager
 
 	void OnClickMessage(GameObject obj)
 	{
-		int removeIndex = 0;
+		int removeIndex = -1;
 		GameObject removeItem = obj.transform.parent.gameObject;
 		
 		List<ChatData> removeList = null;
@@ -655,7 +655,7 @@ public class UIChatting : UIManager
 			}
 		}
 
-		if(removeList.Count == 0 || !removeList[removeIndex].chattingCount.ToString().Equals(removeItem.name))
+		if(removeIndex < 0)
 			return;
 		Root.Instance.CommonUIManager.OnShowCharacterSimpleInfo(removeList[removeIndex].itemCode);
 	}
