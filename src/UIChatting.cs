@@ -375,8 +375,9 @@ public class UIChatting : UIManager
 	public void AddChattingMessage(ChatData data)
 	{
 		// Each branch trims its list first: when the view holds more than 30 rows, the oldest row
-		// is removed from both the data list and the view so their indices stay aligned. For
-		// example, with 31 rows shown, row 0 goes before the 32nd is added.
+		// is removed from the view and its entry from the data list. For example, with 31 rows
+		// shown, row 0 goes before the 32nd is added. The channel view also shows notices and
+		// gacha item lines, which have no entry, so its entry is found by the row's name.
 		if(data.type == ChatMessageType.Raid || data.type == ChatMessageType.RaidNotice)
 		{
 			// 최대 30개 리스트 제한
@@ -396,7 +397,7 @@ public class UIChatting : UIManager
 			// 최대 30개 리스트 제한
 			if( 30 < this.channelChatList.GetItemCount())
 			{
-				ChannelChattingList.RemoveAt(0);
+				ChannelChattingList.RemoveAll(d => d.chattingCount.ToString().Equals(channelChatList.GetItemByIndex(0).name));
 				channelChatList.RemoveItem(0);
 			}
 
@@ -411,7 +412,7 @@ public class UIChatting : UIManager
 			// 최대 30개 리스트 제한
 			if( 30 < this.channelChatList.GetItemCount())
 			{
-				ChannelChattingList.RemoveAt(0);
+				ChannelChattingList.RemoveAll(d => d.chattingCount.ToString().Equals(channelChatList.GetItemByIndex(0).name));
 				channelChatList.RemoveItem(0);
 			}
 			

@@ -112,6 +112,14 @@ public class LobbyJobTests : GameTest
 		const string Chat = "[UI] Common/Chatting/State/ChannelChatting/";
 		// The tutorial's free hero, as the summon screen shows his name and grade.
 		string nickname = NewAccountInTutorial();
+		// Channel changes fill the view with notices, which have no entry of their own; the summon's line still takes the place of the oldest.
+		Run("click " + Lobby + "TopMenu/Chat", "frames 30");
+		for (int channel = 2; channel <= 31; channel++)
+		{
+			Run("type " + Chat + "inputChannel " + channel);
+			Until(() => Text(Chat + "labelChannel") == "Chat title " + channel);
+		}
+		Run("click [UI] Common/Chatting/Close", "frames 2");
 		Run("click " + Lobby + "BottomMenu/Shop", "frames 5", "click " + W + "Shop/Tab/TabCharacter", "frames 5", "click " + W + "Shop/State/Character/List/Grid/1420001/Buy", "frames 10");
 		string tag = W + "SummonSequence/CharacterPosition/" + Assert.Single(Rows(W + "SummonSequence/CharacterPosition")) + "/Resize/Eff_NameTagUI/";
 		string hero = Text(tag + "labelCharactername") + " (" + Host.Find(tag + "ReSizeimgGrade/imgGrade").GetComponent<UISprite>().spriteName.Substring("GradeMark".Length) + ")";
