@@ -539,8 +539,7 @@ public class UIShopItem : MonoBehaviour
     private void CountRebuyTimer()
     {
         RebuyInfo rebuyLocalInfo = Root.Instance.UserInfo.GetRebuyLocalInfo(uint.Parse(this.gameObject.name));
-        // rebuyRemainTime is only recomputed in SetRebuyState. Between refreshes it stays as it
-        // was, and only the label text follows the real clock.
+        rebuyRemainTime = rebuyLocalInfo._expiredTime - TimeHelper.GetServerCurrentTime();
         if (System.TimeSpan.Zero < rebuyRemainTime && rebuyLocalInfo.expiredTime != null)
         {
             if (labelRebuy.GetComponent<UILabel>() != null)

@@ -16,6 +16,9 @@ public class PushRuleTests : GameTest
 		Assert.False(Shown(Gold));
 		ELANManager.Scheduled push = ELANManager.scheduled.Last(n => n.ID == 7);
 		Assert.InRange((push.time - DateTime.Now).TotalMinutes, 1439, 1440);
+		// A player who stays on the screen until the delay is over can buy it again.
+		User.GetRebuyLocalInfo(1410020)._expiredTime = TimeHelper.GetServerCurrentTime().AddSeconds(1);
+		Until(() => Shown(Gold));
 	}
 
 	[Fact]
