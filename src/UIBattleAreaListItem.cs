@@ -74,9 +74,7 @@ public class UIBattleAreaListItem : UIManager {
         }
         else
         {
-            // Any partial progress is overwritten with 0.5, so two stars always show:
-            // (int)(0.5*10)/2 = 2.
-            resultProgress = 0.5f;
+            // A star for each fifth of the progress, e.g. (int)(0.5*10)/2 = 2.
             for (int i=0; i < (int)(resultProgress*10) / 2; i++)
             {
                 starSprites[i].SetActive(true);
