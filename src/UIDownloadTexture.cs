@@ -43,6 +43,8 @@ public class UIDownloadTexture : MonoBehaviour
 			return;
 		}
 
+		// An earlier download still under way is dropped, so it can't overwrite this one.
+		StopAllCoroutines();
 		StartCoroutine(DownloadURLTexture());
 	}
 	
